@@ -1,0 +1,15 @@
+namespace LanbeTro.Core.Client
+{
+    /// <summary>
+    /// Service endpoints clients connect to.
+    /// </summary>
+    public enum SparkEndPointType
+    {
+        Security,
+        ConnectedDisplay,
+        Management,
+        Spark,
+        Provisioning,
+        Teams
+    }
+}

@@ -1,0 +1,12 @@
+namespace LanbeTro.Core.DataTransferObjects
+{
+    /// <summary>
+    /// Result of viewing a log.
+    /// </summary>
+    public enum LogViewResults
+    {
+        Successful,
+        Failed,
+        CouldNotFindConfigurationTitle
+    }
+}

@@ -1,0 +1,3 @@
+namespace IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp
+{
+}

@@ -1,0 +1,6 @@
+using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.Framework.Storage;
+
+namespace IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp
+{
+}

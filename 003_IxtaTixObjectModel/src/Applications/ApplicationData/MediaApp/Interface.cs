@@ -1,0 +1,5 @@
+using IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp.VideoRendering;
+
+namespace IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp
+{
+}

@@ -1,0 +1,6 @@
+using IxtaTix.ObjectModel;
+using IxtaTix.ObjectModel.Framework;
+
+namespace IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp
+{
+}

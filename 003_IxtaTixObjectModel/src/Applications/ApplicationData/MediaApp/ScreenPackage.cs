@@ -1,0 +1,5 @@
+using IxtaTix.ObjectModel.Framework;
+
+namespace IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp
+{
+}

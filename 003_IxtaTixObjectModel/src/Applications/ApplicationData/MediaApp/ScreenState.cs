@@ -1,0 +1,7 @@
+using IxtaTix.ObjectModel;
+using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.Framework.Storage;
+
+namespace IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp
+{
+}

@@ -1,0 +1,11 @@
+namespace IxtaTix.ObjectModel.Applications.ApplicationData
+{
+    /// <summary>
+    /// NotConnected is zero and is the default.
+    /// </summary>
+    public enum WiFiServerStatusValue
+    {
+        NotConnected,
+        Connected
+    }
+}

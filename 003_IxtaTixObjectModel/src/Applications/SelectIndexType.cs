@@ -1,0 +1,12 @@
+namespace IxtaTix.ObjectModel.Applications
+{
+    /// <summary>
+    /// SelectRoot is zero and is the default.
+    /// </summary>
+    public enum SelectIndexType
+    {
+        SelectRoot,
+        SelectCurrent,
+        SelectNowPlaying,
+    }
+}

@@ -1,0 +1,11 @@
+namespace IxtaTix.ObjectModel.Applications
+{
+    /// <summary>
+    /// MainStream is zero and is the default.
+    /// </summary>
+    public enum StreamId
+    {
+        MainStream,
+        SubStream
+    }
+}

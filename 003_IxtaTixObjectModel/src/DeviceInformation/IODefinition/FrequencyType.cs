@@ -1,0 +1,19 @@
+using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.Framework.Storage;
+using IxtaTix.ObjectModel.UnitConversion;
+
+using System.ComponentModel;
+
+namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
+{
+    /// <summary>
+    /// Hertz is zero and is the default.
+    /// </summary>
+    public enum FrequencyType
+    {
+        [Description("Hertz")]
+        Hertz,
+        [Description("Counts")]
+        Counts,
+    }
+}

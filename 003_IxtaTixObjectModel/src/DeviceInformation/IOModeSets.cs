@@ -1,0 +1,15 @@
+using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.Framework.Storage;
+
+namespace IxtaTix.ObjectModel.DeviceInformation
+{
+    /// <summary>
+    /// PV780Modes is zero and is the default set.
+    /// </summary>
+    public enum IOModeSets
+    {
+        PV780Modes,
+        ScallyModes,
+        FuriousModes,
+    }
+}

@@ -1,0 +1,5 @@
+using IxtaTix.ObjectModel;
+
+namespace IxtaTix.ObjectModel.DeviceInformation
+{
+}

@@ -1,0 +1,14 @@
+using IxtaTix.ObjectModel.Properties;
+using IxtaTix.ObjectModel.Framework;
+
+namespace IxtaTix.ObjectModel.Programming
+{
+	/// <summary>
+	/// Event raised by a state machine transition. StateMachineOuputObject resolves its state
+	/// machine.
+	/// </summary>
+	public class ConfigurationEventTransition : ConfigurationEventBase
+	{
+		public static readonly EntityClass ConfigurationEventPLUClass = new EntityClass("ConfigurationEventTransition");
+	}
+}

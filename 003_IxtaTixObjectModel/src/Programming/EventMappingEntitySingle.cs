@@ -1,0 +1,16 @@
+using IxtaTix.ObjectModel.Framework;
+
+namespace IxtaTix.ObjectModel.Programming
+{
+    /// <summary>
+    /// Concrete event mapping with the default ConfigurationEvent behaviour.
+    /// </summary>
+    public class EventMappingEntitySingle : EventMappingEntityBase
+    {
+        public static readonly EntityClass ConfigurationRootClass = new("EventMappingEntitySingle");
+
+        public EventMappingEntitySingle()
+        {
+        }
+    }
+}

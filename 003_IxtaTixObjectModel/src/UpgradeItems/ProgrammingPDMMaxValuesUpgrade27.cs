@@ -1,0 +1,51 @@
+namespace IxtaTix.ObjectModel.UpgradeItems
+{
+    using System.Collections.Generic;
+    using System.Xml.Linq;
+    using IxtaTix.ObjectModel.Applications;
+    using IxtaTix.ObjectModel.Framework.Utility;
+
+    /// <summary>
+    ///     Limited PDM Max values to the new lower values.
+    /// </summary>
+    public class ProgrammingPDMMaxValuesUpgrade27 : UpgradeMethod
+    {
+        /// <summary>
+        ///     Initializes a new instance of the ProgrammingPDMMaxValuesUpgrade27 class
+        /// </summary>
+        public ProgrammingPDMMaxValuesUpgrade27()
+            : base(@"ProgrammingConfiguration/ProgrammingConfiguration.xml", 2710448L)
+        {
+        }
+
+        /// <summary>
+        ///     Make the change
+        /// </summary>
+        /// <param name="document">XDocument that contains the data</param>
+        /// <param name="context">Collection of information pertaining to the processing</param>
+        public override void UpgradeData(XDocument document, Dictionary<string, object> context)
+        {
+            Arg.ValidateNotNull("document", document);
+            Arg.ValidateNotNull("context", context);
+
+            // Existing outputs above the new limits are clamped down to them, while values below
+            // the limits are left as they are.
+            var maxStalledResistance = ApplicationData.PdmOutput.StalledResistanceMaximum;
+            var maxGain = ApplicationData.PdmOutput.GainMaximum;
+            foreach (var xmlOutput in document.Descendants("PdmOutput"))
+            {
+                // double.Parse uses the current culture, so a decimal separator that differs from
+                // the one in the file makes parsing fail or give a wrong value.
+                if (double.Parse(xmlOutput.Element("MotorModelStalledResistance").Value) > maxStalledResistance)
+                {
+                    xmlOutput.Element("MotorModelStalledResistance").Value = maxStalledResistance.ToString();
+                }
+
+                if (double.Parse(xmlOutput.Element("MotorModelGain").Value) > maxGain)
+                {
+                    xmlOutput.Element("MotorModelGain").Value = maxGain.ToString();
+                }
+            }
+        }
+    }
+}

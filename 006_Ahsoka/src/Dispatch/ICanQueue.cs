@@ -1,0 +1,7 @@
+namespace Ahsoka.Dispatch
+{
+    public interface ICanQueue
+    {
+        void Enqueue(object message);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Ahsoka.Dispatch
+{
+    public interface IDispatchSource
+    {
+        event EventHandler<EventArgs> HandleDispatchMessage;
+    }
+}

@@ -1,0 +1,11 @@
+using ProtoBuf;
+
+namespace Ahsoka.ServiceFramework
+{
+    [ProtoContract]
+    public enum ChallengeOptions
+    {
+        NotRequired,
+        RequireDisplayChallenge
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ahsoka.ServiceFramework
+{
+    public enum EventState
+    {
+        None,
+        Passed,
+        Prepassed,
+        Prefailed,
+        Failed,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ahsoka.ServiceFramework
+{
+    public interface IAhsokaClientSocket
+    {
+        void Connect(IAhsokaClientEndPoint endPoint);
+        void Disconnect();
+        void SendMessage(AhsokaClientMessage message);
+    }
+}

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using Ahsoka.Installer;
+using Ahsoka.ServiceFramework;
+using Ahsoka.System;
+using ProtoBuf;
+
+namespace Ahsoka.Services.Gateway
+{
+    /// <summary>
+    /// Defines the message types and generic messages for the GatewayService
+    /// </summary>
+    internal class GatewayServiceMessages : AhsokaMessagesBase
+    {
+        
+        /// <summary>
+        /// No messages are registered; the gateway carries ids defined by other services.
+        /// </summary>
+        public GatewayServiceMessages()
+        {
+        }
+        protected override Dictionary<string, byte[]> OnGetAdditionalClientResources(ApplicationType type, bool includeImplementation)
+        {
+            var result = base.OnGetAdditionalClientResources(type, true);
+            // The gateway proto is filled from the SparkService resource.
+            result.Add(@"Ahsoka.Proto\GatewayService.proto", Properties.Resources.SparkService);
+            return result;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using ProtoBuf;
+using System.ComponentModel;
+
+namespace Ahsoka.Services.System
+{
+    [ProtoContract]
+    public class LoadApplicationReply : Ahsoka.Utility.IFileTransmitReply, IExtensible
+    {
+        private IExtension __pbn__extensionData;
+        IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+            => Extensible.GetExtensionObject(ref __pbn__extensionData, createIfMissing);
+
+        [ProtoMember(1, Name = "upload_id")]
+        public int UploadId { get; set; }
+
+        [ProtoMember(2, Name = "file_name")]
+        [DefaultValue("")]
+        public string FileName { get; set; } = "";
+
+        [ProtoMember(3, Name = "max_bytes_per_message")]
+        public int MaxBytesPerMessage { get; set; }
+
+        [ProtoMember(5, Name = "reply_status")]
+        public Ahsoka.System.MessageReplyStatus ReplyStatus { get; set; }
+
+        [ProtoMember(6, Name = "reply_reason")]
+        [DefaultValue("")]
+        public string ReplyReason { get; set; } = "";
+
+    }
+}
