@@ -51,5 +51,8 @@ namespace LanbeTro.Core.DataTransferObjects
 
         [DataMember()]
         public bool UseDeviceIDForLookup { get; set; }
+
+        [DataMember()]
+        public bool IsFactory { get; set; }
     }
 }

@@ -35,5 +35,8 @@ namespace LanbeTro.Core.DataTransferObjects
         /// </summary>
         [DataMember()]
         public string FactoryInfo { get; set; }
+
+        [DataMember()]
+        public string DevicePublicKey { get; set; }
     }
 }

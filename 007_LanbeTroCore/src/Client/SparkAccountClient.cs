@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using LanbeTro.Core.DataTransferObjects;
+using Newtonsoft.Json;
 
 namespace LanbeTro.Core.Client
 {
@@ -10,11 +11,44 @@ namespace LanbeTro.Core.Client
     /// </summary>
     public class SparkAccountClient : SparkClientBase
     {
-        public static SparkAccountClient SharedSparkClient { get; } = new SparkAccountClient();
+        /// <summary>
+        /// The team client is the fullest account client (teams, containers, devices, licences), so
+        /// the shared account client is that one instance.
+        /// </summary>
+        public static SparkTeamClient SharedSparkClient => SparkTeamClient.SharedSparkClient;
+
+        /// <summary>
+        /// The endpoint this client was made for.
+        /// </summary>
+        public SparkEndPointType EndPointType { get; }
 
         protected SparkAccountClient()
         {
             
+        }
+
+        protected SparkAccountClient(SparkEndPointType endPointType)
+        {
+            EndPointType = endPointType;
+        }
+
+        /// <summary>
+        /// A REST address below the service root of the current server:
+        /// https://{host}/V1{relativePath}, e.g. /Teams/{teamID}/Containers.
+        /// </summary>
+        public UriBuilder GetUrl(string relativePath)
+        {
+            return new UriBuilder(GetRootAddress(currentServer) + relativePath);
+        }
+
+        /// <summary>
+        /// PUTs the provisioning info to the team's device licences and returns the signed result.
+        /// </summary>
+        public virtual ProvisioningResult ProvisionDeviceLicenses(string teamId, string deviceId, ProvisioningInfo provisioningInfo)
+        {
+            var url = GetUrl($"/Teams/{teamId}/Devices/{deviceId}/Licenses");
+
+            return JsonConvert.DeserializeObject<ProvisioningResult>(Put(url.ToString(), provisioningInfo));
         }
 
         #region GetChannels
@@ -37,6 +71,16 @@ namespace LanbeTro.Core.Client
 
             return this.Get<SparkContainerDTOCollection>(fullAddress);
         }
+
+        /// <summary>
+        /// Up to maxCount containers of the searched channel whose version matches the filter.
+        /// </summary>
+        public SparkContainerDTOCollection SearchContainers(ClientContainerSearchDTO search, int maxCount)
+        {
+            string address = $"{GetEndpointAddress(SparkEndPointType.Spark)}/SearchContainers?count={maxCount}";
+
+            return JsonConvert.DeserializeObject<SparkContainerDTOCollection>(Post(address, search));
+        }
         #endregion
 
         #region Get Download Token
@@ -52,6 +96,15 @@ namespace LanbeTro.Core.Client
 
         public ReleaseDTO GetDownloadToken(Guid releaseID, DateTime expiration)
         {
+            return GetDownloadToken(releaseID, expiration, true);
+        }
+
+        /// <summary>
+        /// logDownload false asks the server not to count this token as a download of the release
+        /// (dependency checks and refreshed tokens).
+        /// </summary>
+        public ReleaseDTO GetDownloadToken(Guid releaseID, DateTime expiration, bool logDownload)
+        {
             string address = this.GetEndpointAddress(SparkEndPointType.Spark);
 
             // Converted to UTC first so the server gets the same instant whatever the local time
@@ -61,7 +114,7 @@ namespace LanbeTro.Core.Client
             // that culture's format.
             string expirationString = System.Net.WebUtility.UrlEncode(utcExpiration.ToLongDateString() + " " + utcExpiration.ToLongTimeString());
 
-            string fullAddress = $"{address}/DownloadToken/{releaseID}?expires={expirationString}";
+            string fullAddress = $"{address}/DownloadToken/{releaseID}?expires={expirationString}&logDownload={logDownload}";
 
             return this.Get<ReleaseDTO>(fullAddress);
         }
@@ -156,6 +209,14 @@ namespace LanbeTro.Core.Client
         public string ReportError(string hostname, ErrorReportDTO error)
         {
             return Put(GetEndpointAddress(hostname, SparkEndPointType.Spark) + "/ReportError", error);
+        }
+
+        /// <summary>
+        /// Reports to the server of the current login.
+        /// </summary>
+        public string ReportError(ErrorReportDTO error)
+        {
+            return ReportError(currentServer, error);
         }
         #endregion
         

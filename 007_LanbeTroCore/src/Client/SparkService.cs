@@ -6,7 +6,6 @@ using LanbeTro.Core.DataTransferObjects;
 using System.Collections.Generic;
 using System.Linq;
 using LanbeTro.Core.Security;
-using IxtaTix.Core.Framework;
 using Newtonsoft.Json;
 using System.Net;
 using LanbeTro.Core.Client;

@@ -2,13 +2,9 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 
-using LanbeTro.Core.Logging;
 using LanbeTro.Core.Framework;
 using LanbeTro.Core.Security;
-using LanbeTro.Core.Framework.Utility;
 using LanbeTro.Core.DataTransferObjects;
-using LanbeTro.Core.Configuration;
-using LanbeTro.Core.Framework.SettingsManagement;
 
 // Newtonsoft
 using Newtonsoft.Json;
@@ -253,7 +249,7 @@ namespace LanbeTro.Core.Client
             return Get<ContainerSearchResultsDTO>(url);
         }
 
-        internal ContainerDTO CreateContainerData(string rootFolder, string[] releaseFiles, string overrideVersion)
+        public ContainerDTO CreateContainerData(string rootFolder, string[] releaseFiles, string overrideVersion)
         {
             ContainerDTO containerToUploadDTO = new ContainerDTO()
             {
@@ -281,7 +277,7 @@ namespace LanbeTro.Core.Client
             return containerToUploadDTO;
         }
 
-        internal void UploadContainer(ContainerDTO containerDTO, TeamDTO team, IProgress<ProgressStatusInfo> progress = null)
+        public void UploadContainer(ContainerDTO containerDTO, TeamDTO team, IProgress<ProgressStatusInfo> progress = null)
         {
             int totalUploadBytes;
             try
@@ -535,11 +531,22 @@ namespace LanbeTro.Core.Client
         /// </summary>
         /// <param name="deviceDto">The device to provision</param>
         /// <returns>The device provisioning token</returns>
-        internal string ProvisionDevice(DeviceDTO deviceDto)
+        public string ProvisionDevice(DeviceDTO deviceDto)
         {
             // PUT /Devices sends back a response and a reference to the newly added Device
             var url = GetUrl("/Devices");
             return Put(url.ToString(), deviceDto);  // returns the provision Token
+        }
+
+        /// <summary>
+        /// Registers a device of the team ahead of its first connection (by platform family and
+        /// device id) and returns its signed licences.
+        /// </summary>
+        public ProvisioningResult PreProvisionDevice(string teamId, string platformFamily, string deviceId, ProvisioningInfo provisioningInfo)
+        {
+            var url = GetUrl($"/Teams/{teamId}/Devices/PreProvision/{platformFamily}/{deviceId}");
+
+            return JsonConvert.DeserializeObject<ProvisioningResult>(Put(url.ToString(), provisioningInfo));
         }
 
         public DeviceSearchResultsDTO GetTeamDevices(string teamId = "") // default all devices

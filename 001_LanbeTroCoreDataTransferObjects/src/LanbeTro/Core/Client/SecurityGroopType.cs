@@ -10,6 +10,12 @@ namespace LanbeTro.Core.Client
         Account,
         Administrator,
         Provisioning,
-        DeviceId
+        DeviceId,
+        Management,
+        ProvisioningAdmin,
+        ReleaseAdmin,
+        RoleBased,
+        SparkProvisioning,
+        User
     }
 }

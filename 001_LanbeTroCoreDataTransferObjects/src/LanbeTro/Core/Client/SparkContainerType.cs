@@ -8,6 +8,7 @@ namespace LanbeTro.Core.Client
         None = -1,
         Software,
         Dependency,
-        CustomerPackage
+        CustomerPackage,
+        Unknown
     }
 }

@@ -10,6 +10,14 @@ namespace LanbeTro.Core.Client
         Management,
         Spark,
         Provisioning,
-        Teams
+        Teams,
+        Azure,
+        EvaluationEndPoint,
+        External,
+        Production,
+        SparkProvisioning,
+        Team,
+        TwoWay,
+        UpdateOnly
     }
 }

@@ -10,5 +10,6 @@ namespace LanbeTro.Core.Client
         Beta,
         Release,
         None = 99,
+        Unknown,
     }
 }

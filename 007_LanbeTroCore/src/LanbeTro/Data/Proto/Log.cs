@@ -4,24 +4,24 @@ using ProtoBuf;
 namespace LanbeTro.Data.Proto
 {
     /// <summary>
-    /// Wire values are set by ProtoEnum and do not follow declaration order; changing any of them
+    /// Wire values are the explicit enum numbers and do not follow declaration order; changing any of them
     /// breaks logs already stored.
     /// </summary>
     [ProtoContract(Name="LogParseType")]
     public enum LogParseType {
-		[ProtoEnum(Name="Int8", Value=20)]
+		[ProtoEnum(Name="Int8")]
 		Int8 = 20,
 		
-		[ProtoEnum(Name="Int16", Value=16)]
+		[ProtoEnum(Name="Int16")]
 		Int16 = 16,
 		
-		[ProtoEnum(Name="Int32", Value=12)]
+		[ProtoEnum(Name="Int32")]
 		Int32 = 12,
 		
-		[ProtoEnum(Name="Float", Value=8)]
+		[ProtoEnum(Name="Float")]
 		Float = 8,
 		
-		[ProtoEnum(Name="Double", Value=4)]
+		[ProtoEnum(Name="Double")]
 		Double = 4,
 	}
 
@@ -30,10 +30,10 @@ namespace LanbeTro.Data.Proto
     /// </summary>
     [ProtoContract(Name="EventType")]
     public enum EventType {
-		[ProtoEnum(Name="Custom", Value=0)]
+		[ProtoEnum(Name="Custom")]
 		Custom = 0,
 		
-		[ProtoEnum(Name="DM", Value=1)]
+		[ProtoEnum(Name="DM")]
 		DM = 1,
 	}
 }
