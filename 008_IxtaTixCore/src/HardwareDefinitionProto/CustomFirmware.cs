@@ -46,6 +46,44 @@ namespace IxtaTix.Core.HardwareDefinitionProto{
     Fw04400601a1 = 1009,
     [ProtoEnum(Name = @"FW04401001A1")]
     Fw04401001a1 = 1010,
+    // Names the object model uses; where one names a part listed above it shares that value.
+    None = TouchNone,
+    FW04400201B3 = Fw04400201b3,
+    FW04400301A0 = Fw04400301a0,
+    FW04400401A9 = Fw04400401a9,
+    FW04400501A7 = Fw04400501a7,
+    FW04400601A1 = Fw04400601a1,
+    FW04400701A0 = Fw04400701a0,
+    FW04400801A0 = Fw04400801a0,
+    FW04401001A1 = Fw04401001a1,
+    ATTouchTuneBlackLabel = 1100,
+    ATTouchTuneBlackLabelSlowRegulationDetectors = 1101,
+    ATTouchTuneCarabou = 1102,
+    ATTouchTuneGlove2 = 1103,
+    ATTouchTuneScallywag = 1104,
+    ATTouchTuneSkinnyPeat = 1105,
+    BlueCapacitive = 1106,
+    BlueMicro = 1107,
+    CosmoWaterReject = 1108,
+    Ctoft2007Classic = 1109,
+    Ctoft2007Special = 1110,
+    Ctoft2007Standard = 1111,
+    Ctoft2007WiderTire = 1112,
+    Ctoft4040Classic = 1113,
+    Ctoft4040DashMagnet = 1114,
+    Ctoft4040DashMarine = 1115,
+    Ctoft4040DashMini = 1116,
+    Ctoft4040DashProFlashLight = 1117,
+    Ctoft4040DashSpecial = 1118,
+    Ctoft4040DashStandard = 1119,
+    Ctoft6060Dash7070 = 1120,
+    Ctoftdefault = 1121,
+    D212PlusClassic = 1122,
+    HakuWaterReject = 1123,
+    Prisoner12 = 1124,
+    Prisoner15 = 1125,
+    RT200s = 1126,
+    ZzAutomotive = 1127,
   }
 
   [Serializable, ProtoContract()]
@@ -116,6 +154,9 @@ namespace IxtaTix.Core.HardwareDefinitionProto{
     /// Total number of families
     /// </summary>
     [ProtoEnum()] eFamilyEnumCount = 10,
+    // Names the object model uses; where one names a part listed above it shares that value.
+    Qvga = 11,
+    ToughTouch25V2 = 12,
   }
 
   [Serializable, ProtoContract()]
@@ -140,6 +181,14 @@ namespace IxtaTix.Core.HardwareDefinitionProto{
     [ProtoEnum(Name = @"PV780")]
     Pv780 = 14,
     [ProtoEnum()] OpenViewSelect = 15,
+    // Names the object model uses; where one names a part listed above it shares that value.
+    Titan = Hv700bp,
+    HV780Bp = Pv780bp,
+    Peat = SkinnyPeat,
+    HalfTitan = Pv500,
+    HV463 = Sotr,
+    TaliskerPlus = Pv780,
+    Benito = Cosmo,
   }
 
   [Serializable, ProtoContract()]
@@ -162,6 +211,27 @@ namespace IxtaTix.Core.HardwareDefinitionProto{
     [ProtoEnum()] eTemplateUseOTP = 22,
     [ProtoEnum()] eTemplateOpenViewSelect = 23,
     [ProtoEnum()] eTemplateOpenViewPro = 24,
+    // Names the object model uses; where one names a part listed above it shares that value.
+    SKINNYPEAT = eTemplateSkinnyPeat,
+    HV500 = 25,
+    HV509 = 26,
+    HV709_VISION = 27,
+    Hwt6230FrFlagship = 28,
+    Hwt6830FrClassic = 29,
+    HwtD120sTank = 30,
+    HwtRatMarine = 31,
+    Md2070MiniDash = 32,
+    Nc2090RaceRobot = 33,
+    Nc4030Ci = 34,
+    Nc4030Standard = 35,
+    Nc4031Display = 36,
+    Nc4050Classic = 37,
+    Nc4050CompetitionCar = 38,
+    Nc4050CompetitionClassic = 39,
+    Nc7070MiniDash = 40,
+    Nc7070Premier = 41,
+    VirtualIfpHv = 42,
+    VirtualIfpLv = 43,
   }
 
   [Serializable, ProtoContract()]
@@ -234,6 +304,17 @@ namespace IxtaTix.Core.HardwareDefinitionProto{
     [ProtoEnum()] e1280x800_12_1InchDataImage = 9,
     [ProtoEnum()] e1920x720_15InchKOE = 10,
     [ProtoEnum()] e1024x600 = 11,
+    // Names the object model uses; where one names a part listed above it shares that value.
+    PvlcdId0122Zsbl = 12,
+    PvlcdId0130Hrtg = 13,
+    PvlcdId0142Mnhd = 14,
+    PvlcdId0147Zstd = 15,
+    PvlcdId0158Zstd = 16,
+    PvlcdId0172Zmnh = 17,
+    PvlcdId0173Zblu = 18,
+    PvlcdId0177Zhit = 19,
+    PvlcdId0178Zblu = 20,
+    PvlcdId0181Whit097800X600 = 21,
   }
 
   [Serializable, ProtoContract()]
@@ -277,6 +358,11 @@ namespace IxtaTix.Core.HardwareDefinitionProto{
     [ProtoEnum()] eMfiI2c5 = 2,
     [ProtoEnum()] eMfiSwitchable = 3,
     [ProtoEnum()] eMfiI2c1 = 4,
+    // Names the object model uses; where one names a part listed above it shares that value.
+    Disabled = 5,
+    Apple = 6,
+    Cypress = 7,
+    Tiger = 8,
   }
 
   [Serializable, ProtoContract()]
@@ -295,6 +381,8 @@ namespace IxtaTix.Core.HardwareDefinitionProto{
   {
     [ProtoEnum()] ePicNone = 0,
     [ProtoEnum()] ePicExists = 1,
+    // Names the object model uses; where one names a part listed above it shares that value.
+    PIC = ePicExists,
   }
 
   [Serializable, ProtoContract()]
@@ -353,6 +441,8 @@ namespace IxtaTix.Core.HardwareDefinitionProto{
     [ProtoEnum()] eTouchUico = 1,
     [ProtoEnum()] eTouchTI = 2,
     [ProtoEnum()] eTouchNVD = 3,
+    // Names the object model uses; where one names a part listed above it shares that value.
+    Disabled = 4,
   }
 
   [Serializable, ProtoContract()]
@@ -361,6 +451,8 @@ namespace IxtaTix.Core.HardwareDefinitionProto{
     [ProtoEnum()] eTunerNone = 0,
     [ProtoEnum()] eTunerSi4743 = 1,
     [ProtoEnum()] eTunerCaribou = 2,
+    // Names the object model uses; where one names a part listed above it shares that value.
+    InvenSenseSI2148 = 3,
   }
 
   [Serializable, ProtoContract()]
@@ -380,6 +472,13 @@ namespace IxtaTix.Core.HardwareDefinitionProto{
     [ProtoEnum()] eVideoIn2Only = 3,
     [ProtoEnum()] eVideoIn3Only = 4,
     [ProtoEnum()] eVideoInTw9990 = 5,
+    // Names the object model uses; where one names a part listed above it shares that value.
+    Ntsc = 6,
+    AnalogRgb = 7,
+    Sm6218 = 8,
+    Ch7025 = 9,
+    Tw9900 = 10,
+    Adv7183 = 11,
   }
 
   /// <summary>

@@ -14,31 +14,47 @@ namespace IxtaTix.Core.ProtoConduit
 		/// <summary>
 		/// Negative values are encoded by protobuf as ten-byte varints.
 		/// </summary>
-		[ProtoEnum(Name = @"Invalid", Value = -1)]
+		[ProtoEnum(Name = @"Invalid")]
 		Invalid = -1,
 
-		[ProtoEnum(Name = @"Integer32", Value = 0)]
+		[ProtoEnum(Name = @"Integer32")]
 		Integer32 = 0,
 
-		[ProtoEnum(Name = @"Float", Value = 1)]
+		[ProtoEnum(Name = @"Float")]
 		Float = 1,
 
-		[ProtoEnum(Name = @"Double", Value = 2)]
+		[ProtoEnum(Name = @"Double")]
 		Double = 2,
 
-		[ProtoEnum(Name = @"Bool", Value = 3)]
+		[ProtoEnum(Name = @"Bool")]
 		Bool = 3,
 
-		[ProtoEnum(Name = @"Integer16", Value = 4)]
+		[ProtoEnum(Name = @"Integer16")]
 		Integer16 = 4,
 
-		[ProtoEnum(Name = @"Integer8", Value = 5)]
+		[ProtoEnum(Name = @"Integer8")]
 		Integer8 = 5,
 
-		[ProtoEnum(Name = @"CharArray", Value = 6)]
+		[ProtoEnum(Name = @"CharArray")]
 		CharArray = 6,
 
-		[ProtoEnum(Name = @"Integer64", Value = 7)]
+		[ProtoEnum(Name = @"Integer64")]
 		Integer64 = 7,
+
+		// The same codes under the names the list viewer uses.
+		ListInt = Integer32,
+		ListFloat = Float,
+		ListDouble = Double,
+		ListBool = Bool,
+		ListShort = Integer16,
+		ListByte = Integer8,
+		ListString = CharArray,
+		ListLong = Integer64,
+		int32 = Integer32,
+		Boolean = Bool,
+		int16 = Integer16,
+		int8 = Integer8,
+		uint8 = Integer8,
+		StringValue = CharArray,
 	}
 }

@@ -20,6 +20,11 @@ namespace IxtaTix.Core.ProtoConduit
 
         public int BufferSize { get; set; } = 65536;
 
+        /// <summary>
+        /// The device's protobuf TCP port.
+        /// </summary>
+        public int Port { get; init; } = 1999;
+
         public IDeviceAddress DeviceAddressProvider { get; init; }
 
         public bool CancelInProgress { get => cancelInProgress; set { cancelInProgress = value; } }
@@ -87,36 +92,36 @@ namespace IxtaTix.Core.ProtoConduit
                 // Set client keep-alive options
                 this.client.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, true);
                 this.client.Client.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveTime, 5); // Send keep-alive probe after 5 sec of inactivity
-                this.client.Client.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.BlockSource, 1); // Block source IP
-                this.client.Client.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.DontRoute, 3); // Don't route
+                this.client.Client.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveInterval, 1); // Probe every 1 sec once probing starts
+                this.client.Client.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveRetryCount, 3); // Give up after 3 unanswered probes
 
                 if (!this.client.Connected)
                 {
-                    ConnectionDiagnosticsLogger.LogConnect(ip, 1999, "ATTEMPTING");
+                    ConnectionDiagnosticsLogger.LogConnect(ip, Port, "ATTEMPTING");
                     Stopwatch timer = Stopwatch.StartNew();
                     
                     try
                     {
-                        var result = this.client.BeginConnect(ip, 1999, null, null);
+                        var result = this.client.BeginConnect(ip, Port, null, null);
                         var success = result.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(messageHandler.ConnectionTimeout));
                         if (this.client != null && success)
                         {
                             this.client.EndConnect(result);
                             connectedIp = ip;
                             timer.Stop();
-                            ConnectionDiagnosticsLogger.LogConnect(ip, 1999, "SUCCESS", timer.ElapsedMilliseconds);
+                            ConnectionDiagnosticsLogger.LogConnect(ip, Port, "SUCCESS", timer.ElapsedMilliseconds);
                         }
                         if (!success)
                         {
                             timer.Stop();
-                            ConnectionDiagnosticsLogger.LogConnect(ip, 1999, $"TIMEOUT after {messageHandler.ConnectionTimeout}ms", timer.ElapsedMilliseconds);
+                            ConnectionDiagnosticsLogger.LogConnect(ip, Port, $"TIMEOUT after {messageHandler.ConnectionTimeout}ms", timer.ElapsedMilliseconds);
                             Disconnect(reason: "unspecified");
                         }
                     }
                     catch (SocketException ex)
                     {
                         timer.Stop();
-                        ConnectionDiagnosticsLogger.LogConnect(ip, 1999, $"FAILED: {ex.SocketErrorCode}", timer.ElapsedMilliseconds);
+                        ConnectionDiagnosticsLogger.LogConnect(ip, Port, $"FAILED: {ex.SocketErrorCode}", timer.ElapsedMilliseconds);
                         Disconnect(reason: "unspecified");
                         return false;
                     }
@@ -369,7 +374,7 @@ namespace IxtaTix.Core.ProtoConduit
 
                     // Buffer to read incoming control messages during upload
                     byte[] peekBuffer = new byte[6];
-                    Task<int> peekTask = networkStream.ReadAsync(peekBuffer, 0, peekBuffer.Length);
+                    Task peekTask = networkStream.ReadExactlyAsync(peekBuffer, 0, peekBuffer.Length).AsTask();
 
                     int lastPercentageComplete = 0;
                     uint orderNumber = 0;
@@ -515,7 +520,7 @@ namespace IxtaTix.Core.ProtoConduit
         static ObjectT? HandleReceiptStream<ObjectT>(IProtobufferMessageHandler handler, Stream input, IxtaTixProtoBufferTypes protoObjectType = IxtaTixProtoBufferTypes.eNoMessage) where ObjectT : class
         {
             byte[] preamble = new byte[6];
-            input.Read(preamble, 0, 6);
+            input.ReadExactly(preamble, 0, 6);
 
             short receiptTypeId = BitConverter.ToInt16(preamble, 0);
             int receiptSize = BitConverter.ToInt32(preamble, 2);
