@@ -2,7 +2,6 @@ using Ahsoka.Installer;
 using Ahsoka.ServiceFramework;
 using Ahsoka.Services.Install;
 using Ahsoka.Services.System;
-using Ahsoka.SSH;
 using Ahsoka.Utility;
 using System;
 using System.Diagnostics.CodeAnalysis;

@@ -252,7 +252,7 @@ namespace Ahsoka.Commands
                            "            [PathToKeyFile] Optional = Private Key File used to Sign / Encrypt this Package")]
         static void PrintManifest(string packageFile, string pathToKeyFile)
         {
-            IProgress<string> progress = new Progress<string>((string info) => { Console.WriteLine(info); });
+            IProgress<string> progress = new LocalProgress<string>((string info) => { Console.WriteLine(info); });
             string signingKey = null;
 
             // If the key file is missing, or its path is null, the manifest is read with a null

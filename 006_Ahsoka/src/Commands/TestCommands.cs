@@ -2,7 +2,7 @@ using Ahsoka.Services;
 using Ahsoka.Services.Security;
 using Ahsoka.Services.System;
 using Ahsoka.ServiceFramework;
-using Ahsoka.SSH;
+using Ahsoka.System;
 using Ahsoka.Utility;
 using System;
 using System.Diagnostics.CodeAnalysis;

@@ -12,7 +12,6 @@ using Ahsoka.Services.Device;
 using Ahsoka.Services.Install;
 using Ahsoka.Services.LayerManager;
 using Ahsoka.System;
-using Ahsoka.System.SystemInfo.Hardware;
 using Ahsoka.Utility;
 using LanbeTro.Core.DataTransferObjects;
 using ProtoBuf;

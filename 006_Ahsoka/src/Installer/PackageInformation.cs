@@ -134,7 +134,7 @@ namespace Ahsoka.Installer
 
 
             info.Version = VersionUtility.GetAppVersionString();
-            info.originalFilePath = path;
+            info.originalFilePath = Path.GetFullPath(path);
             return info;
         }
 

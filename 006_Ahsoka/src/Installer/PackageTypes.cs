@@ -22,6 +22,16 @@ namespace Ahsoka.Installer
         ModelNumberLocked = 0x4,
         SerialNumberLocked = 0x8,
         UnencryptedFile = 0x10,
+
+        /// <summary>
+        /// Install needs the pass key, kept in a hardware key
+        /// </summary>
+        HardwareKey = 0x20,
+
+        /// <summary>
+        /// Install needs the pass key, kept in a software key
+        /// </summary>
+        SoftwareKey = 0x40,
     }
 
     public enum CPPProjectType

@@ -346,7 +346,7 @@ namespace Ahsoka.ServiceFramework
 
     protected virtual IAhsokaClientSocket CreateDefaultSocket(ServiceConfiguration config)
     {
-      if (config.SocketType == SocketTypes.TCPNetwork)
+      if (config.SocketType == TransportSocketTypes.TcpSocket)
         return new TCPClientSocket();
 
       throw new Exception("Socket Type is Not Supported");

@@ -279,7 +279,7 @@ namespace Ahsoka.ServiceFramework
         {
             switch (config.SocketType)
             {
-                case TransportType.Tcp:
+                case Ahsoka.System.TransportSocketTypes.TcpSocket:
                     {
                         return new TCPServiceSocket();
                     }

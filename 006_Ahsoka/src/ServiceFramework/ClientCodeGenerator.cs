@@ -72,9 +72,9 @@ namespace Ahsoka.ServiceFramework
 
       foreach (var entry in resources)
       {
-        // Resource keys are relative paths under the output folder; missing subfolders are created
-        // per entry.
-        string path = Path.Combine(pathToOutput, entry.Key);
+        // Resource keys are relative paths under the output folder (written with backslashes); missing
+        // subfolders are created per entry.
+        string path = Path.Combine(pathToOutput, entry.Key.Replace('\\', Path.DirectorySeparatorChar));
         string dir = Path.GetDirectoryName(path);
         if (!Directory.Exists(dir))
           Directory.CreateDirectory(dir);

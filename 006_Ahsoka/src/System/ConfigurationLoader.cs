@@ -1,4 +1,3 @@
-using Ahsoka.Messaging;
 using Ahsoka.Properties;
 using Ahsoka.ServiceFramework;
 using Ahsoka.System.Hardware;

@@ -1,11 +1,8 @@
 using System;
 using Ahsoka.Properties;
-using Ahsoka.Protobuf;
 using Ahsoka.Services;
 using Ahsoka.Services.Device.Handlers;
 using Ahsoka.Spark;
-using Ahsoka.Spark.Window;
-using Ahsoka.Spark.Window.Display;
 using Ahsoka.System.Hardware;
 using LanbeTro.Core;
 using Renci.SshNet;

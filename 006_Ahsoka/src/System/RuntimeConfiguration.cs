@@ -1,7 +1,6 @@
 using Ahsoka.ServiceFramework;
 using Ahsoka.System.Hardware;
 using Ahsoka.Utility;
-using Ahsoka.Version;
 using Newtonsoft.Json;
 using ProtoBuf;
 using System;
@@ -81,7 +80,7 @@ namespace Ahsoka.System
         internal override void ParseComplete()
         {
             base.ParseComplete();
-            if (Behaviors == EndPointBehaviors.None)
+            if (Behaviors == EndPointBehaviors.NoBehavior)
             {
                 Behaviors = EndPointBehaviors.AutoStart;
             }

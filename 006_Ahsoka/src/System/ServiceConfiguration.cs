@@ -30,7 +30,12 @@ namespace Ahsoka.System
         /// <summary>
         /// Extra build commands
         /// </summary>
-        BuildCommands
+        BuildCommands,
+
+        /// <summary>
+        /// Code generators run while packaging
+        /// </summary>
+        Generator
     }
 
     /// <summary>
@@ -55,7 +60,13 @@ namespace Ahsoka.System
         /// Uses the security service to respond to security requests
         /// </summary>
         [ProtoEnum(Name = "SECURITY_ENABLED")]
-        SecurityEnabled
+        SecurityEnabled,
+
+        /// <summary>
+        /// End point subscribes to the notifications of its service
+        /// </summary>
+        [ProtoEnum(Name = "AHSOKA_NOTIFICATION_SUBSCRIBER")]
+        AhsokaNotificationSubscriber = 4
     }
 
     /// <summary>
@@ -226,6 +237,12 @@ namespace Ahsoka.System
         /// </summary>
         [ProtoEnum(Name = "UBUNTU_64")]
         Ubuntu64 = 8,
+
+        /// <summary>
+        /// OpenView embedded 32-bit targets
+        /// </summary>
+        [ProtoEnum(Name = "OPEN_VIEW_EMBEDDED_32")]
+        OpenViewEmbedded32 = 16,
 
         /// <summary>
         /// Arm Linux

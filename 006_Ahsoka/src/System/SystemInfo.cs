@@ -207,9 +207,9 @@ namespace Ahsoka.System
         /// <returns>True if desktop or regular Linux, False if embedded Openview (arm) or S50(xscale)</returns>
         public static bool IsDesktop()
         {
-            // Linux counts as desktop only when the OS description names Ubuntu; any other Linux
-            // is treated as embedded.
-            return OperatingSystem.IsWindows() || OperatingSystem.IsMacOS() || (OperatingSystem.IsLinux() && RuntimeInformation.OSDescription.Contains("Ubuntu"));
+            // Linux counts as desktop only when the OS description names Ubuntu or Debian (the
+            // development hosts); any other Linux is treated as embedded.
+            return OperatingSystem.IsWindows() || OperatingSystem.IsMacOS() || (OperatingSystem.IsLinux() && (RuntimeInformation.OSDescription.Contains("Ubuntu") || RuntimeInformation.OSDescription.Contains("Debian")));
         }
 
         private static HardwareInfo LoadHardwareInformation()
@@ -295,13 +295,13 @@ namespace Ahsoka.System
                 {
                     AhsokaLogging.LogMessage(AhsokaVerbosity.Medium, "Determine Platform: " + RuntimeInformation.OSDescription);
                     // This is a big hack, but there is no way in .net to determine what type linux of linux we are running.
-                    if (RuntimeInformation.OSDescription.Contains("Ubuntu"))
+                    if (RuntimeInformation.OSDescription.Contains("Ubuntu") || RuntimeInformation.OSDescription.Contains("Debian"))
                     {
                         return PlatformFamily.Ubuntu64;
                     }
                     else
                     {
-                        // Any 64-bit Linux that is not Ubuntu is assumed to be OpenViewLinuxPro.
+                        // Any 64-bit Linux that is not Ubuntu or Debian is assumed to be OpenViewLinuxPro.
                         return PlatformFamily.OpenViewLinuxPro;
                     }
                 }

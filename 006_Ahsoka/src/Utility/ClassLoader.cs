@@ -15,7 +15,7 @@ public static class ClassLoader
     syncRoot = new object();
     lock (syncRoot)
     {
-      var items = AppDomain.CurrentDomain.GetAssemblies().Where(x => x.FullName.StartsWith("Ahsoka."));
+      var items = AppDomain.CurrentDomain.GetAssemblies().Where(x => x.FullName.StartsWith("Ahsoka.") || x == typeof(ClassLoader).Assembly);
       foreach (var item in items)
       {
         assemblies.Add(new WeakReference<Assembly>(item));

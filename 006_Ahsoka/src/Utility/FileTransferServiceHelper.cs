@@ -1,6 +1,6 @@
 using System.Timers;
 using Ahsoka.System.Hardware;
-using Ahsoka.System.SystemInfo;
+using static Ahsoka.System.SystemInfo;
 using Ahsoka.System;
 
 namespace Ahsoka.Utility
@@ -24,7 +24,7 @@ namespace Ahsoka.Utility
     {
       this.transmitInfo = transmitInfo;
       this.uploadId = uploadId;
-      var watchFolder = HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.WatchFolder, true);
+      var watchFolder = SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.WatchFolder, true);
       if(!Directory.Exists(watchFolder))
       {
         Directory.CreateDirectory(watchFolder);
@@ -41,7 +41,7 @@ namespace Ahsoka.Utility
 
     public static FileTransferServiceHelper? CreateFileTransferHelper(IFileTransmit transmitInfo)
     {
-      var watchFolder = HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.WatchFolder, true);
+      var watchFolder = SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.WatchFolder, true);
       if (!IsInsideFolder(watchFolder, transmitInfo.FileName))
       {
         return null;
@@ -139,7 +139,7 @@ namespace Ahsoka.Utility
         
       }
       transfersInProgress.Remove(uploadId);
-      var fileName = Path.Combine(HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.WatchFolder, true) , TransmitInfo.FileName);
+      var fileName = Path.Combine(SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.WatchFolder, true) , TransmitInfo.FileName);
       if(File.Exists(fileName))
       {
         File.Delete(fileName);

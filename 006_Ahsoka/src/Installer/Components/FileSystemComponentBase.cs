@@ -1,7 +1,7 @@
 using Ahsoka.Installer.InstallEngine;
 using Ahsoka.Services.Install;
 using Ahsoka.System.Hardware;
-using Ahsoka.System.SystemInfo;
+using static Ahsoka.System.SystemInfo;
 
 namespace Ahsoka.Installer.Components
 {
@@ -110,7 +110,7 @@ namespace Ahsoka.Installer.Components
             // The package payload is first written to a temp zip, then extracted from disk. The
             // temp file is deleted afterwards, but an exception during extraction leaves it
             // behind.
-            var tempPath = HardwareInfo.TargetPathInfo.GetTempFileName() + ".zip";
+            var tempPath = Ahsoka.System.SystemInfo.HardwareInfo.TargetPathInfo.GetTempFileName() + ".zip";
             // The stream must be closed before ExtractPackage reopens the file by path.
             using (var fs = new FileStream(tempPath, FileMode.OpenOrCreate))
             {

@@ -1,6 +1,6 @@
 using Ahsoka.Services.Install;
 using Ahsoka.System.Hardware;
-using Ahsoka.System.SystemInfo;
+using static Ahsoka.System.SystemInfo;
 using Ahsoka.Utility;
 using Ahsoka.Installer.InstallEngine;
 
@@ -48,7 +48,7 @@ namespace Ahsoka.Installer.Components
 
         protected override string GetTargetPath()
         {
-            return HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.FirmwareUpgradePath, false);
+            return Ahsoka.System.SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.FirmwareUpgradePath, false);
         }
 
         protected override InstallResult OnInstallComponent(InstallContext context, PackageComponent item)

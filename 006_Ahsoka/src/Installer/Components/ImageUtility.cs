@@ -1,4 +1,5 @@
 using Ahsoka.Services;
+using LayerManager = Ahsoka.Services.LayerManager;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Processing;
 

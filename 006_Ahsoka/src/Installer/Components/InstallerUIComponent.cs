@@ -1,7 +1,7 @@
 using Ahsoka.Installer.InstallEngine;
 using Ahsoka.Services.Install;
 using Ahsoka.System.Hardware;
-using Ahsoka.System.SystemInfo;
+using static Ahsoka.System.SystemInfo;
 
 namespace Ahsoka.Installer.Components
 {
@@ -41,7 +41,7 @@ namespace Ahsoka.Installer.Components
 
         protected override string GetTargetPath()
         {
-            return HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.InstallerUIRoot, false);
+            return Ahsoka.System.SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.InstallerUIRoot, false);
         }
     }
 }

@@ -1,6 +1,6 @@
 using Ahsoka.Installer.InstallEngine;
 using Ahsoka.Services.Install;
-using Ahsoka.System.SystemInfo;
+using static Ahsoka.System.SystemInfo;
 using Ahsoka.Utility;
 
 namespace Ahsoka.Installer.Components

@@ -1,7 +1,7 @@
 using Ahsoka.Installer.InstallEngine;
 using Ahsoka.Services.Install;
 using Ahsoka.System.Hardware;
-using Ahsoka.System.SystemInfo;
+using static Ahsoka.System.SystemInfo;
 
 namespace Ahsoka.Installer.Components
 {
@@ -39,7 +39,7 @@ namespace Ahsoka.Installer.Components
             // The image is only re-encoded to PNG when rotation is needed. With Rotate0 the
             // original file bytes ship unchanged.
             if (info.ScreenConfiguration is not null
-                && info.ScreenConfiguration.Orientation != Services.LayerManager.Orientation.Rotate0)
+                && info.ScreenConfiguration.Orientation != Services.LayerManager.Orientation.DefaultOrientation)
             {              
                 data = ImageUtility.RotateImage(info.ScreenConfiguration.Orientation, data);
             }
@@ -66,7 +66,7 @@ namespace Ahsoka.Installer.Components
             try
             {
 
-                var path = HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.BootLogoFileName, true);
+                var path = Ahsoka.System.SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.BootLogoFileName, true);
 
                 var folder = Path.GetDirectoryName(path)!;
                 if (!Directory.Exists(folder))

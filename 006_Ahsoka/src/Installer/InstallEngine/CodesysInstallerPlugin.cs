@@ -2,7 +2,6 @@ namespace Ahsoka.Installer.InstallEngine
 { 
     using global::System.IO;
     using LanbeTro.Core.DataTransferObjects;
-    using LanbeTro.Core.Exceptions;
     using Ahsoka.ServiceFramework;
     using Ahsoka.Services.Install;
     using Ahsoka.System;
@@ -82,7 +81,7 @@ namespace Ahsoka.Installer.InstallEngine
             {
                 // Copies the PlcLogic contents into the root of the temp folder, not into a
                 // PlcLogic subfolder.
-                FileUtilities.CopyDirectory(plcLogicPath, tempPath, true);
+                FileUtilities.CopyDirectory(plcLogicPath, tempPath, true, null);
             }
 
             // Because buildLocation is passed by ref, the later steps and CleanupApplication work

@@ -4,7 +4,6 @@ using LanbeTro.Core.DataTransferObjects;
 using ProtoBuf;
 using System.Linq;
 using System.Text;
-using LanbeTro.Core.Exceptions;
 
 namespace Ahsoka.Installer.InstallEngine
 {

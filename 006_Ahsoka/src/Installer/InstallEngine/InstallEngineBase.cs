@@ -1,5 +1,6 @@
 using Ahsoka.System;
-using Ahsoka.System.SystemInfo;
+using Hardware = Ahsoka.System.Hardware;
+using static Ahsoka.System.SystemInfo;
 using Ahsoka.Utility;
 using System;
 using System.Collections.Generic;
@@ -744,7 +745,7 @@ namespace Ahsoka.Installer.InstallEngine
                 var generatorsForExt = Extensions.GetCommands(this.PackageInformation, extensions.ExtensionName, CommandTypes.Generator);
 
                 foreach (var commandLine in generatorsForExt) {
-                    if (commandLine.Value == GeneratorCommandType.Console) {
+                    if (commandLine.Value == GeneratorCommandType.AhsokaCommandLine) {
                         // Prepare the parameters (including isolating quotes)
                         List<string> components = new List<string>();
                         components.AddRange(Regex.Matches(commandLine.Key, @"[\""].+?[\""]|[^ ]+").Cast<Match>().Select(m => {

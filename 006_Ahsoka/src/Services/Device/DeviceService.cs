@@ -133,7 +133,7 @@ namespace Ahsoka.Services.Device
 
             //First, check if onboard is in the list of available devices, if so send a new device notification
             foreach (var device in featureList.Devices)
-                if (device.State != DeviceState.Unknown)
+                if (device.State != DeviceState.NoState)
                 {
                     // Matching is a case-insensitive substring test on the device type name.
                     if (device.DeviceType.ToString().ToLower().Contains("onboard"))
@@ -173,7 +173,7 @@ namespace Ahsoka.Services.Device
                 var implementedFeatures = DeviceInfo.GetSupportedServices(dev.DeviceType);
 
                 // implementedFeatures is searched with LINQ Contains.
-                if (devRequest.FeatureSearch == SupportedFeatures.Unknown || global::System.Linq.Enumerable.Contains(implementedFeatures, devRequest.FeatureSearch))
+                if (devRequest.FeatureSearch == SupportedFeatures.FeaturesUnknown || global::System.Linq.Enumerable.Contains(implementedFeatures, devRequest.FeatureSearch))
                 {
                     response.Devices.Add(dev);
                 }

@@ -6,14 +6,12 @@ using System.Threading.Tasks;
 using Ahsoka.ServiceFramework;
 using Ahsoka.Utility;
 using Ahsoka.System;
+using Hardware = Ahsoka.System.Hardware;
 using Ahsoka.Installer.InstallEngine;
 using Ahsoka.Installer;
 using Ahsoka.Installer.Components;
 using System.Linq;
 using System.IO.Compression;
-using Ahsoka.Interfaces;
-using Ahsoka.Monitors;
-using Ahsoka.Installer.InstallEngine.InstallSteps;
 
 namespace Ahsoka.Services.Install
 {

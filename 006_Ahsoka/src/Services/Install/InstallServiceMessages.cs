@@ -15,9 +15,9 @@ namespace Ahsoka.Services.Install
         public InstallServiceMessages()
         {
             //Client Initiated Messages
-            RegisterServiceRequest(InstallMessageTypes.Ids.InstallPackage, typeof(InstallPackageRequest), typeof(InstallCompleteInfo), isBlocking: true, async: false, messageCache: true);
-            RegisterServiceNotification(InstallMessageTypes.Ids.InstallProgress, typeof(InstallProgressInfo), messageCache: true);
-            RegisterServiceNotification(InstallMessageTypes.Ids.InstallLog, typeof(InstallLogInfo), messageCache: true);
+            RegisterServiceRequest(InstallMessageTypes.Ids.InstallPackage, typeof(InstallPackageRequest), typeof(InstallCompleteInfo));
+            RegisterServiceNotification(InstallMessageTypes.Ids.InstallProgress, typeof(InstallProgressInfo));
+            RegisterServiceNotification(InstallMessageTypes.Ids.InstallLog, typeof(InstallLogInfo));
         }
         protected override Dictionary<string, byte[]> OnGetAdditionalClientResources(ApplicationType type, bool includeImplementation)
         {

@@ -85,33 +85,33 @@ namespace Ahsoka.Services.Iot
         /// Field numbers are the wire format; keep them when adding fields.
         /// </summary>
         [ProtoMember(1, Name = @"broker_address")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string BrokerAddress { get; set; } = "";
 
         [ProtoMember(2, Name = @"broker_port")]
         public int BrokerPort { get; set; }
 
         [ProtoMember(3, Name = @"device_user_name")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string DeviceUserName { get; set; } = "";
 
         [ProtoMember(4, Name = @"device_password")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string DevicePassword { get; set; } = "";
 
         [ProtoMember(5, Name = @"use_custom_tls_cert")]
         public bool UseCustomTlsCert { get; set; }
 
         [ProtoMember(6, Name = @"custom_tls_public_key_path")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string CustomTlsPublicKeyPath { get; set; } = "";
 
         [ProtoMember(7, Name = @"custom_tls_cert_private_key_path")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string CustomTlsCertPrivateKeyPath { get; set; } = "";
 
         [ProtoMember(8, Name = @"custom_tls_root_ca_path")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string CustomTlsRootCAPath { get; set; } = "";
 
         private IExtension __pbn__extensionData;
@@ -123,7 +123,7 @@ namespace Ahsoka.Services.Iot
     public partial class ClientMessage : IExtensible
     {
         [ProtoMember(1, Name = @"client_id")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string ClientId { get; set; } = "";
 
         private IExtension __pbn__extensionData;
@@ -135,21 +135,21 @@ namespace Ahsoka.Services.Iot
     public partial class ClientConnectionInfo : IExtensible
     {
         [ProtoMember(1, Name = @"client_id")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string ClientId { get; set; } = "";
 
         [ProtoMember(2, Name = @"client_state")]
         public ClientState ClientState { get; set; }
 
         [ProtoMember(3, Name = @"broker_address")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string BrokerAddress { get; set; } = "";
 
         [ProtoMember(4, Name = @"broker_port")]
         public int BrokerPort { get; set; }
 
         [ProtoMember(5, Name = @"result_text")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string ResultText { get; set; } = "";
 
         private IExtension __pbn__extensionData;
@@ -161,11 +161,11 @@ namespace Ahsoka.Services.Iot
     public partial class TopicMessage : IExtensible
     {
         [ProtoMember(1, Name = @"client_id")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string ClientId { get; set; } = "";
 
         [ProtoMember(2, Name = @"topic_name")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string TopicName { get; set; } = "";
 
         /// <summary>
@@ -180,8 +180,8 @@ namespace Ahsoka.Services.Iot
         /// </summary>
         public string PayloadString 
         {
-            get => Payload == null ? "" : System.Text.Encoding.UTF8.GetString(Payload);
-            set => Payload = System.Text.Encoding.UTF8.GetBytes(value);
+            get => Payload == null ? "" : global::System.Text.Encoding.UTF8.GetString(Payload);
+            set => Payload = global::System.Text.Encoding.UTF8.GetBytes(value);
         }
 
         private IExtension __pbn__extensionData;
@@ -193,11 +193,11 @@ namespace Ahsoka.Services.Iot
     public partial class TopicSubscription : IExtensible
     {
         [ProtoMember(1, Name = @"client_id")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string ClientId { get; set; } = "";
 
         [ProtoMember(2, Name = @"topic_name")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string TopicName { get; set; } = "";
 
         [ProtoMember(3, Name = @"quality_of_service")]
@@ -212,11 +212,11 @@ namespace Ahsoka.Services.Iot
     public partial class TopicResult : IExtensible
     {
         [ProtoMember(1, Name = @"client_id")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string ClientId { get; set; } = "";
 
         [ProtoMember(2, Name = @"result_text")]
-        [System.ComponentModel.DefaultValue("")]
+        [global::System.ComponentModel.DefaultValue("")]
         public string ResultText { get; set; } = "";
 
         [ProtoMember(3, Name = @"status")]

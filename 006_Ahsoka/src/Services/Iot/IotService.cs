@@ -2,9 +2,9 @@ using Ahsoka.ServiceFramework;
 using Ahsoka.System;
 using Ahsoka.Utility;
 using MQTTnet;
-using MQTTnet.Client;
 using MQTTnet.Protocol;
 using System;
+using System.Buffers;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
@@ -134,7 +134,7 @@ namespace Ahsoka.Services.Iot
             var client = CreateClientTracker(messageHeader, clientInfo);
             // Every CreateClient builds a fresh MQTT client; nothing is reused from an earlier
             // entry.
-            client.NativeClient = new MqttFactory().CreateMqttClient();
+            client.NativeClient = new MqttClientFactory().CreateMqttClient();
             var optionsBuilder = new MqttClientOptionsBuilder().
             WithClientId(client.ClientId).
             WithCleanSession(true).
@@ -147,15 +147,15 @@ namespace Ahsoka.Services.Iot
             // ConnectionError and no connection is tried.
             if (clientInfo.UseCustomTlsCert)
             {
-                if (System.IO.File.Exists(clientInfo.CustomTlsRootCAPath) &&
-                    System.IO.File.Exists(clientInfo.CustomTlsPublicKeyPath) &&
-                    System.IO.File.Exists(clientInfo.CustomTlsCertPrivateKeyPath))
+                if (global::System.IO.File.Exists(clientInfo.CustomTlsRootCAPath) &&
+                    global::System.IO.File.Exists(clientInfo.CustomTlsPublicKeyPath) &&
+                    global::System.IO.File.Exists(clientInfo.CustomTlsCertPrivateKeyPath))
                 {
 
                     var caCert = new X509Certificate2(client.ClientInfo.CustomTlsRootCAPath);
                     var deviceCert = new X509Certificate2(client.ClientInfo.CustomTlsPublicKeyPath);
-                    var deviceKey = System.Security.Cryptography.RSA.Create();
-                    var keyBuffer = System.IO.File.ReadAllBytes(client.ClientInfo.CustomTlsCertPrivateKeyPath);
+                    var deviceKey = global::System.Security.Cryptography.RSA.Create();
+                    var keyBuffer = global::System.IO.File.ReadAllBytes(client.ClientInfo.CustomTlsCertPrivateKeyPath);
                     // The key file must hold raw PKCS#8 private key bytes, as read straight from
                     // disk.
                     deviceKey.ImportPkcs8PrivateKey(keyBuffer, out _);
@@ -164,11 +164,11 @@ namespace Ahsoka.Services.Iot
                     // private key, which client authentication over TLS needs.
                     var certEx = new X509Certificate2(x509.Export(X509ContentType.Pfx));
 
-                    var tlsOptionsBuilder = new  MqttClientOptionsBuilderTlsParameters
+                    var tlsOptionsBuilder = new MqttClientTlsOptions
                     {
                         UseTls = true,
-                        SslProtocol = System.Security.Authentication.SslProtocols.Tls12,
-                        Certificates = new List<X509Certificate>() { certEx, caCert },
+                        SslProtocol = global::System.Security.Authentication.SslProtocols.Tls12,
+                        ClientCertificatesProvider = new DefaultMqttCertificatesProvider(new List<X509Certificate>() { certEx, caCert }),
                         CertificateValidationHandler = certContext =>
                         {
                             // The broker certificate is accepted only if it chains to the supplied
@@ -187,7 +187,7 @@ namespace Ahsoka.Services.Iot
                             return isValid;
                         }
                     };
-                    optionsBuilder = optionsBuilder.WithTls(tlsOptionsBuilder);
+                    optionsBuilder = optionsBuilder.WithTlsOptions(tlsOptionsBuilder);
                 }
                 else
                 {
@@ -200,7 +200,7 @@ namespace Ahsoka.Services.Iot
             {
                 // Without custom certificates the connection still uses TLS, with the default
                 // certificate checks.
-                optionsBuilder = optionsBuilder.WithTls();
+                optionsBuilder = optionsBuilder.WithTlsOptions(o => o.UseTls());
             }
 
             mqttClientOptions = optionsBuilder.Build();
@@ -213,7 +213,7 @@ namespace Ahsoka.Services.Iot
                 {
                     ClientId = e.ClientId,
                     TopicName = e.ApplicationMessage.Topic,
-                    Payload = e.ApplicationMessage.PayloadSegment.ToArray()
+                    Payload = e.ApplicationMessage.Payload.ToArray()
                 };
                 SendNotification(IotMessageTypes.Ids.TopicReceivedNotification, msg);
                 return Task.CompletedTask;

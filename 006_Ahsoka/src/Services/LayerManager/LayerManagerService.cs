@@ -39,7 +39,7 @@ namespace Ahsoka.Services.LayerManager
             // passed.
             Dictionary<string, byte[]> result = base.OnGetAdditionalClientResources(type, true);
             // Dictionary.Add throws ArgumentException if the base result already holds this key.
-            result.Add("Ahsoka.Proto\\LayoutManagerService.proto", Resources.IotService);
+            result.Add("Ahsoka.Proto\\LayoutManagerService.proto", Resources.LayerManagerService);
             return result;
         }
     }

@@ -1,14 +1,11 @@
 using Ahsoka.ServiceFramework;
-using Ahsoka.Services.NetworkManager.WiFiHotSpot;
 using Ahsoka.System;
-using Ahsoka.System.DeviceDescriptor;
 using Ahsoka.System.Hardware;
 using Ahsoka.Utility;
 using Mono.Unix;
 using Mono.Unix.Native;
 using Newtonsoft.Json;
 using ProtoBuf;
-using SimpleWifi;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Net.NetworkInformation;

@@ -24,17 +24,17 @@ namespace Ahsoka.Services.Network
             /// Values 4, 5 and 7 are not defined. A new id needs a value that the .proto schema
             /// also uses.
             /// </summary>
-            [ProtoEnum(Name = @"NONE", Value = 0)]
+            [ProtoEnum(Name = @"NONE")]
             None = 0,
-            [ProtoEnum(Name = @"GET_ADAPTERS", Value = 1)]
+            [ProtoEnum(Name = @"GET_ADAPTERS")]
             GetAdapters = 1,
-            [ProtoEnum(Name = @"START_NETWORK", Value = 2)]
+            [ProtoEnum(Name = @"START_NETWORK")]
             StartNetwork = 2,
-            [ProtoEnum(Name = @"STOP_NETWORK", Value = 3)]
+            [ProtoEnum(Name = @"STOP_NETWORK")]
             StopNetwork = 3,
-            [ProtoEnum(Name = @"GET_NETWORK_INFORMATION", Value = 6)]
+            [ProtoEnum(Name = @"GET_NETWORK_INFORMATION")]
             GetNetworkInformation = 6,
-            [ProtoEnum(Name = @"NETWORK_STATE_CHANGED", Value = 8)]
+            [ProtoEnum(Name = @"NETWORK_STATE_CHANGED")]
             NetworkStateChanged = 8,
         }
     }

@@ -19,26 +19,26 @@ namespace Ahsoka.Services.Network
         [ProtoContract()]
         public enum Ids
         {
-            [ProtoEnum(Name = @"NONE", Value = 0)]
+            [ProtoEnum(Name = @"NONE")]
             None = 0,
-            [ProtoEnum(Name = @"GET_ADAPTERS", Value = 1)]
+            [ProtoEnum(Name = @"GET_ADAPTERS")]
             GetAdapters = 1,
-            [ProtoEnum(Name = @"START_ACCESS_POINT", Value = 2)]
+            [ProtoEnum(Name = @"START_ACCESS_POINT")]
             StartAccessPoint = 2,
-            [ProtoEnum(Name = @"STOP_ACCESS_POINT", Value = 3)]
+            [ProtoEnum(Name = @"STOP_ACCESS_POINT")]
             StopAccessPoint = 3,
-            [ProtoEnum(Name = @"GET_NETWORK_CONFIGURATION", Value = 6)]
+            [ProtoEnum(Name = @"GET_NETWORK_CONFIGURATION")]
             GetNetworkConfiguration = 6,
-            [ProtoEnum(Name = @"SET_NETWORK_CONFIGURATION", Value = 8)]
+            [ProtoEnum(Name = @"SET_NETWORK_CONFIGURATION")]
             SetNetworkConfiguration = 8,
-            [ProtoEnum(Name = @"GET_CLIENT_LIST", Value = 9)]
+            [ProtoEnum(Name = @"GET_CLIENT_LIST")]
             GetClientList = 9,
             /// <summary>
             /// Client added and client removed are event ids that sit alongside the request ids.
             /// </summary>
-            [ProtoEnum(Name = @"CLIENT_ADDED", Value = 10)]
+            [ProtoEnum(Name = @"CLIENT_ADDED")]
             ClientAdded = 10,
-            [ProtoEnum(Name = @"CLIENT_REMOVED", Value = 11)]
+            [ProtoEnum(Name = @"CLIENT_REMOVED")]
             ClientRemoved = 11,
         }
 

@@ -217,7 +217,7 @@ namespace Ahsoka.Services.Network
                 UpdateCacheValue(WiFiClientServiceMessages.ClientNetworkName, ssid);
             }
             else if (connectionResult == WirelessConnectionState.ClientConnectionFailed ||
-                connectionResult == WirelessConnectionState.Disconnected)
+                connectionResult == WirelessConnectionState.ClientDisconnected)
             {
                 UpdateCacheValue(WiFiClientServiceMessages.ClientNetworkName, string.Empty);
                 UpdateCacheValue(WiFiClientServiceMessages.IPAddress, string.Empty);

@@ -7,6 +7,7 @@ namespace Ahsoka.Services.Security
     using Ahsoka.ServiceFramework;
     using Ahsoka.Services.Iot;
     using Ahsoka.System;
+    using Hardware = Ahsoka.System.Hardware;
     using static Ahsoka.Services.Security.SecurityMessageTypes;
 
     /// <summary>
@@ -83,7 +84,7 @@ namespace Ahsoka.Services.Security
                 return false;
             }
 
-            var myPublicKey = System.SystemInfo.HardwareInfo.GetDeviceSigningKey(false);
+            var myPublicKey = Ahsoka.System.SystemInfo.HardwareInfo.GetDeviceSigningKey(false);
             if (!string.IsNullOrEmpty(myPublicKey))
             {
                 try
@@ -109,7 +110,7 @@ namespace Ahsoka.Services.Security
 
             SendResponse(request, response);
 
-            if (configuration.RequireChallenge == ChallengeOptions.NoChallengeNeeded)
+            if (configuration.RequireChallenge == ChallengeOptions.NotRequired)
             {
                 AhsokaLogging.LogMessage(AhsokaVerbosity.High, "HandleCreateToken - Not Required");
                 SendNotification(Ids.AuthorizationComplete, result);
@@ -192,9 +193,9 @@ namespace Ahsoka.Services.Security
             }
         }
 
-        public TopicResult CompleteChallenge(ChallengeCompleteInfo completeInfo)
+        public Token CompleteChallenge(ChallengeCompleteInfo completeInfo)
         {
-            return SendMessageWithResponse<TopicResult>(SecurityMessageTypes.Ids.CompleteChallenge, completeInfo, int.MaxValue);
+            return SendMessageWithResponse<Token>(SecurityMessageTypes.Ids.CompleteChallenge, completeInfo, int.MaxValue);
         }
 
         /// <inheritdoc/>
@@ -238,7 +239,7 @@ namespace Ahsoka.Services.Security
         /// </summary>
         public byte[] GetLocalSecret()
         {
-            var secretPath = System.SystemInfo.HardwareInfo.TargetPathInfo.GetFactoryPath(Hardware.FactoryPaths.HardwareDeviceSigningKeyPEMFile);
+            var secretPath = Ahsoka.System.SystemInfo.HardwareInfo.TargetPathInfo.GetFactoryPath(Hardware.FactoryPaths.HardwareDeviceSigningKeyPEMFile);
 
             if (global::System.IO.File.Exists(secretPath))
             {

@@ -21,7 +21,7 @@ namespace Ahsoka.Services.Security
         {
             RegisterServiceRequest(SecurityMessageTypes.Ids.RequestToken, typeof(TokenRequestInfo), typeof(TokenRequestResponse), true, false, true);
             RegisterServiceNotification(SecurityMessageTypes.Ids.ChallengeReceived, typeof(ChallengeRequestInfo), true, false);
-            RegisterServiceRequest(SecurityMessageTypes.Ids.CompleteChallenge, typeof(ChallengeCompleteInfo), typeof(EmptyNotification), true, false, true);
+            RegisterServiceRequest(SecurityMessageTypes.Ids.CompleteChallenge, typeof(ChallengeCompleteInfo), typeof(Token), true, false, true);
             RegisterServiceNotification(SecurityMessageTypes.Ids.AuthorizationComplete, typeof(Token), true, false);
         }
 

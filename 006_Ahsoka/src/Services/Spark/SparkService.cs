@@ -7,7 +7,7 @@ using Ahsoka.System.Hardware;
 using Ahsoka.Utility;
 using Ahsoka.Services.System;
 using LanbeTro.Core.Client;
-using LanbeTro.Core.Client.SparkDisplayClient;
+using static LanbeTro.Core.Client.SparkDisplayClient;
 using LanbeTro.Core.DataTransferObjects;
 using LanbeTro.Core.Security;
 using LanbeTro.Core.Utilities;
@@ -26,7 +26,7 @@ namespace Ahsoka.Services.Spark
         internal const string Name = "SparkService";
         private CancellationTokenSource source = new CancellationTokenSource();
         private string autoProvisionAddress = "provisioning.example";
-        static readonly string deviceSigningKey = HardwareInfo.GetDeviceSigningKey(true);
+        static readonly string deviceSigningKey = SystemInfo.HardwareInfo.GetDeviceSigningKey(true);
 
         public SparkService()
             : this(ConfigurationLoader.GetServiceConfig(Name))
@@ -70,7 +70,7 @@ namespace Ahsoka.Services.Spark
         private void HandleSubscribeToAppChange(AhsokaServiceRequest messageHeader)
         {
             var subscription = GetSparkSubscription();
-            var deviceKey = HardwareInfo.GetDeviceSigningKey();
+            var deviceKey = SystemInfo.HardwareInfo.GetDeviceSigningKey();
             Console.WriteLine("Getting Auth Token");
             var authorization = GetDeviceAuthorizationToken(subscription.SubscriptionUrl,
                 Guid.Parse(subscription.DeviceId), deviceKey);
@@ -100,7 +100,7 @@ namespace Ahsoka.Services.Spark
             try
             {
                 var subscription = GetSparkSubscription();
-                var deviceKey = HardwareInfo.GetDeviceSigningKey();
+                var deviceKey = SystemInfo.HardwareInfo.GetDeviceSigningKey();
                 Console.WriteLine("Getting Auth Token");
                 var authorization = GetDeviceAuthorizationToken(subscription.SubscriptionUrl,
                     Guid.Parse(subscription.DeviceId), deviceKey);
@@ -198,7 +198,7 @@ namespace Ahsoka.Services.Spark
                     subscription = GetSparkSubscription();
                 }
 
-                var deviceKey = HardwareInfo.GetDeviceSigningKey();
+                var deviceKey = SystemInfo.HardwareInfo.GetDeviceSigningKey();
                 AhsokaLogging.LogMessage(AhsokaVerbosity.Medium, "Getting Auth Token");
                 var authorization = GetDeviceAuthorizationToken(subscription.SubscriptionUrl,
                     Guid.Parse(subscription.DeviceId), deviceKey);
@@ -214,7 +214,7 @@ namespace Ahsoka.Services.Spark
                         ReleaseId = container.ReleaseID.ToString(),
                         ChannelName = container.ChannelName,
                         ContainerVersion = container.ContainerVersion,
-                        Track = container.TrackType,
+                        Track = (SparkTrack)container.TrackType,
                         ReleaseName = container.ReleaseName,
                         ContainerName = container.ContainerName
                     });
@@ -252,7 +252,7 @@ namespace Ahsoka.Services.Spark
 
         private SparkSubscription AutoProvisionDeviceDTO()
         {
-            var factoryInfo = HardwareInfo.FactoryInfo;
+            var factoryInfo = SystemInfo.HardwareInfo.FactoryInfo;
             if (!SystemInfo.ValidatePlatform())
                 return null;
             var interop = SystemService.GetInterop();
@@ -311,29 +311,29 @@ namespace Ahsoka.Services.Spark
             //Public Key to present to a server
             var publicKey = GetSigningKey();
             var sparkSubscriptionFilePath =
-                HardwareInfo.TargetPathInfo.GetCloudPath(CloudPaths.SparkSubscriptionFile);
+                SystemInfo.HardwareInfo.TargetPathInfo.GetCloudPath(CloudPaths.SparkSubscriptionFile);
             if (File.Exists(sparkSubscriptionFilePath))
             {
                 var sparkSubscriptionText = File.ReadAllText(sparkSubscriptionFilePath);
                 var sparkSubscription = JsonUtility.Deserialize<SparkSubscription>(sparkSubscriptionText);
                 return new SparkSubscriptionInfo
                 {
-                    DeviceId = HardwareInfo.FactoryInfo.DeviceId.ToString(),
+                    DeviceId = SystemInfo.HardwareInfo.FactoryInfo.DeviceId.ToString(),
                     ChannelName = sparkSubscription.ChannelName,
                     ReleaseName = sparkSubscription.ReleaseName,
                     SubscriptionUrl = sparkSubscription.SubscriptionUrl,
                     DeviceKey = publicKey,
-                    SerialNumber = HardwareInfo.FactoryInfo.SerialNumber,
-                    PartNumber = HardwareInfo.FactoryInfo.PartNumber,
+                    SerialNumber = SystemInfo.HardwareInfo.FactoryInfo.SerialNumber,
+                    PartNumber = SystemInfo.HardwareInfo.FactoryInfo.PartNumber,
                 };
             }
 
             return new SparkSubscriptionInfo
             {
-                DeviceId = HardwareInfo.FactoryInfo.DeviceId.ToString(),
+                DeviceId = SystemInfo.HardwareInfo.FactoryInfo.DeviceId.ToString(),
                 DeviceKey = publicKey,
-                SerialNumber = HardwareInfo.FactoryInfo.SerialNumber,
-                PartNumber = HardwareInfo.FactoryInfo.PartNumber,
+                SerialNumber = SystemInfo.HardwareInfo.FactoryInfo.SerialNumber,
+                PartNumber = SystemInfo.HardwareInfo.FactoryInfo.PartNumber,
             };
         }
 
@@ -350,10 +350,10 @@ namespace Ahsoka.Services.Spark
 
         private static void WriteSubscriptionInfo(SparkSubscription sparkSubscription)
         {
-            var filePath = HardwareInfo.TargetPathInfo.GetCloudPath(CloudPaths.SparkSubscriptionFile);
+            var filePath = SystemInfo.HardwareInfo.TargetPathInfo.GetCloudPath(CloudPaths.SparkSubscriptionFile);
             if (sparkSubscription.IsFactorySubscrption != false)
             {
-                filePath = HardwareInfo.TargetPathInfo.GetCloudPath(CloudPaths.FactorySubscriptionFile);
+                filePath = SystemInfo.HardwareInfo.TargetPathInfo.GetCloudPath(CloudPaths.FactorySubscriptionFile);
             }
             var basePath = Path.GetDirectoryName(filePath);
             if (!Directory.Exists(basePath))
@@ -372,7 +372,7 @@ namespace Ahsoka.Services.Spark
                 ProtoBuf.Serializer.Serialize(ms, licenseInfo);
                 
                 Console.WriteLine($"Backing up and Writing new License File");
-                var licensePath = HardwareInfo.TargetPathInfo.GetFactoryPath(FactoryPaths.ModuleLicenseFile);
+                var licensePath = SystemInfo.HardwareInfo.TargetPathInfo.GetFactoryPath(FactoryPaths.ModuleLicenseFile);
                 if (File.Exists(licensePath))
                 {
                     var newFilePath =
@@ -399,7 +399,7 @@ namespace Ahsoka.Services.Spark
             {
                 ChannelName = changesDto.ChannelName,
                 ReleaseName = changesDto.ReleaseName,
-                AppEvent = changesDto.AppEvent,
+                AppEvent = (AppChangesEnum)changesDto.AppEvent,
                 Message = changesDto.Message,
             };
             SendNotification(SparkMessageTypes.Ids.AppChangeNotification, appChange);

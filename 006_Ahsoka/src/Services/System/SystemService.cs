@@ -5,7 +5,6 @@ using Ahsoka.System.Hardware;
 using Ahsoka.Utility;
 using Ahsoka.Installer.Components;
 using Ahsoka.Services.System.Platform;
-using Ahsoka.ServiceFramework.Protos;
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -431,7 +430,7 @@ namespace Ahsoka.Services.System
 
             var lRotatedFile = Path.GetTempFileName() + Path.GetExtension(bootLogo.Path);
 
-            if (bootLogo.Rotation != DisplayOrientation.Ahsoka_0_Degree && File.Exists(bootLogo.Path))
+            if (bootLogo.Rotation != BootLogoRotation.NoRotation && File.Exists(bootLogo.Path))
             {
                 using (MemoryStream imageSource = new MemoryStream(File.ReadAllBytes(bootLogo.Path)))
                 {

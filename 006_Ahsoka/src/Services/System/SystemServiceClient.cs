@@ -4,7 +4,6 @@ using Ahsoka.Utility;
 using Ahsoka.ServiceFramework;
 using System;
 using System.IO;
-using Ahsoka.ServiceFramework.Protos;
 using System.Threading.Tasks;
 
 namespace Ahsoka.Services.System
@@ -45,7 +44,7 @@ namespace Ahsoka.Services.System
                                         int timeoutInMs = int.MaxValue)
         {
             
-            this.SendMessageWithResponse<GetHardwareInformationReply>(SystemMessageTypes.Ids.RequestShutdown, new ShutdownInformation() { ShutdownType = type, ShutdownCode = exitCode }, timeoutInMs);
+            this.SendMessageWithResponse<ShutdownInformation>(SystemMessageTypes.Ids.RequestShutdown, new ShutdownInformation() { ShutdownType = type, ShutdownCode = exitCode }, timeoutInMs);
         }
 
         public GetHardwareInformationReply GetHardwareInformation(int timeoutInMs = Int32.MaxValue)

@@ -50,7 +50,7 @@ public class SystemServiceMessages : AhsokaMessagesBase
         RegisterServiceRequest(SystemMessageTypes.Ids.GetBrightness, typeof(EmptyNotification), typeof(BrightnessInfo));
         RegisterServiceRequest(SystemMessageTypes.Ids.SetBrightness, typeof(BrightnessInfo), typeof(BrightnessInfo));
         RegisterServiceRequest(SystemMessageTypes.Ids.SetBootLogo, typeof(BootLogoInfo), typeof(EmptyNotification));
-        RegisterServiceRequest(SystemMessageTypes.Ids.RequestShutdown, typeof(ShutdownInformation), typeof(EmptyNotification));
+        RegisterServiceRequest(SystemMessageTypes.Ids.RequestShutdown, typeof(ShutdownInformation), typeof(ShutdownInformation));
         RegisterServiceRequest(SystemMessageTypes.Ids.RequestNotif, typeof(EchoValue), typeof(EmptyNotification), false, true);
 
         RegisterServiceNotification(SystemMessageTypes.Ids.TestNotif, typeof(EchoValue), false, true);

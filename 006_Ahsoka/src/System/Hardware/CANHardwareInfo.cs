@@ -1,5 +1,4 @@
 using Ahsoka.Services.Device.Handlers;
-using Ahsoka.System.Helpers;
 using Ahsoka.Utility;
 
 namespace Ahsoka.System.Hardware;

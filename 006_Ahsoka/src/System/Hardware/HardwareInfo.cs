@@ -1,12 +1,8 @@
-using Ahsoka.Networking;
 using Ahsoka.Services.LayerManager;
 using Ahsoka.Services.Network;
-using Ahsoka.Services.Spark.Devices;
-using Ahsoka.System.Configuration;
 using Ahsoka.Utility;
 using Newtonsoft.Json;
 using Ahsoka.Services;
-using Ahsoka.Services.Mqtt;
 
 namespace Ahsoka.System.Hardware;
 

@@ -1,5 +1,3 @@
-using Ahsoka.Installers;
-using Ahsoka.Services.Spark.Devices;
 
 namespace Ahsoka.System.Hardware;
 
@@ -160,7 +158,7 @@ public class TargetPathInfo
         var root = (GetAhsokaPath("service") ?? "");
         var result = path switch
         {
-            ServiceDataPaths.NetworkProfiles => root + "/network/profiles",
+            ServiceDataPaths.NetworkProfileFolder => root + "/network/profiles",
             _ => root
         };
 

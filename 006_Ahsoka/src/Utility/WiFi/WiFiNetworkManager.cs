@@ -2,6 +2,7 @@ using Ahsoka.Dispatch;
 using Ahsoka.Services.Device;
 using Ahsoka.Services.Network;
 using Ahsoka.Utility;
+using Ahsoka.ServiceFramework;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using Ahsoka.Install;
 using Ahsoka.ServiceFramework;
 using Ahsoka.System;
 using Ahsoka.System.Hardware;

@@ -45,7 +45,8 @@ namespace Ahsoka.Services.Network.ESPWifi
         /// <summary>
         /// Number of WIFI encryption modes
         /// </summary>
-        WIFI_AUTH_MAX
+        WIFI_AUTH_MAX,
+        WIFI_AUTH_WPA3_ENTERPRISE = 14
     }
 
     internal enum CommandResult : int

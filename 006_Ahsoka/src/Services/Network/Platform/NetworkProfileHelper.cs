@@ -1,7 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using Ahsoka.ServiceFramework;
-using Ahsoka.System.SystemInfo;
+using static Ahsoka.System.SystemInfo;
 using Ahsoka.Utility;
 using System.Linq;
 using Ahsoka.System.Hardware;
@@ -87,7 +87,7 @@ internal class NetworkProfileHelper
     /// <returns>string path to specific network profile .json file</returns>
     private static string GetProfileFilePath(string adapterID)
     {
-        string baseFolderPath = HardwareInfo.TargetPathInfo.GetServiceDataPath(ServiceDataPaths.NetworkProfileFolder);
+        string baseFolderPath = Ahsoka.System.SystemInfo.HardwareInfo.TargetPathInfo.GetServiceDataPath(ServiceDataPaths.NetworkProfileFolder);
         string folderPath = global::System.IO.Path.Combine(baseFolderPath, $"{adapterID}{(global::System.IO.Path.PathSeparator)}");
         EnsureWithinFolder(baseFolderPath, folderPath, adapterID);
         if (!global::System.IO.Directory.Exists(folderPath)) global::System.IO.Directory.CreateDirectory(folderPath);
@@ -114,7 +114,7 @@ internal class NetworkProfileHelper
         using (Aes aesAlg = Aes.Create())
         {
             aesAlg.KeySize = 256;
-            aesAlg.Key = HardwareInfo.FactoryInfo.DeviceId.ToByteArray();
+            aesAlg.Key = Ahsoka.System.SystemInfo.HardwareInfo.FactoryInfo.DeviceId.ToByteArray();
             aesAlg.Padding = PaddingMode.ANSIX923;
 
             using (var msEncrypt = new global::System.IO.MemoryStream())
@@ -148,7 +148,7 @@ internal class NetworkProfileHelper
             using (Aes aesAlg = Aes.Create())
             {                
                 aesAlg.KeySize = 256;
-                aesAlg.Key = HardwareInfo.FactoryInfo.DeviceId.ToByteArray();
+                aesAlg.Key = Ahsoka.System.SystemInfo.HardwareInfo.FactoryInfo.DeviceId.ToByteArray();
                 aesAlg.Padding = PaddingMode.ANSIX923; 
                 //The code in C# generates a random Initialization Vector that is associated with the encryption key. Since that IV is unique for every encryption, it needs to be embedded in the encrypted string. 
                 //That's why it's fetched again during decryption. It is NOT related to a password or salt at all. It's just required to be unique for each decryption persistence in storage...

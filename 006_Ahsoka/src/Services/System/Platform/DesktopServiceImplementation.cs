@@ -5,7 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using Ahsoka.System;
 using Ahsoka.System.Hardware;
-using Ahsoka.System.SystemInfo;
+using static Ahsoka.System.SystemInfo;
 using Ahsoka.Utility;
 
 namespace Ahsoka.Services.System.Platform;
@@ -89,7 +89,7 @@ class DesktopServiceImplementation : IServiceImplementation
             throw new FileNotFoundException("Logo Path does not Exist");
         }
 
-        var destination = HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.BootLogoFileName, 
+        var destination = SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.BootLogoFileName, 
             true)!;
         
         if (!Directory.Exists(Path.GetDirectoryName(destination)))

@@ -7,7 +7,7 @@ using System.Threading;
 using Ahsoka.ServiceFramework;
 using Ahsoka.System;
 using Ahsoka.System.Hardware;
-using Ahsoka.System.SystemInfo;
+using static Ahsoka.System.SystemInfo;
 using Ahsoka.Utility;
 
 namespace Ahsoka.Services.System.Platform;
@@ -189,7 +189,7 @@ class STServiceImplementation : IServiceImplementation
             return;
         }
 
-        var destination = HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.BootLogoFileName, 
+        var destination = SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.BootLogoFileName, 
             true)!;
         
         File.Copy(logoPath, destination, true);

@@ -7,7 +7,7 @@ using System.Threading;
 using Ahsoka.ServiceFramework;
 using Ahsoka.System;
 using Ahsoka.System.Hardware;
-using Ahsoka.System.SystemInfo;
+using static Ahsoka.System.SystemInfo;
 using Ahsoka.Utility;
 
 namespace Ahsoka.Services.System.Platform;
@@ -119,7 +119,7 @@ class TIServiceImplementation : IServiceImplementation
             return;
         }
         
-        var destination = HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.BootLogoFileName, 
+        var destination = SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.BootLogoFileName, 
             true)!;
         
         File.Copy(logoPath, destination, true);

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Ahsoka.ServiceFramework;
-using Ahsoka.Core;
 using System.Linq;
 
 namespace Ahsoka.Services.Network.AP.Implementation

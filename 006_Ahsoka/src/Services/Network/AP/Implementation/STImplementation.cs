@@ -1,6 +1,7 @@
 using Ahsoka.ServiceFramework;
 using Ahsoka.Services.Network.AP;
 using Ahsoka.Services.Network.ESPWifi;
+using WifiAuthMode = Ahsoka.Services.Network.ESPWifi.WifiEncryptionMode;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Ahsoka.Services.Network.AP.Implementation
@@ -103,7 +104,7 @@ namespace Ahsoka.Services.Network.AP.Implementation
                         MaxConnections = 10,
                         bandwidth = WifiBandwidth.WIFI_BANDWIDTH_HT20,
                         ssid = updateConfiguration.AccessPointConfiguration.Ssid,
-                        encryptionMode = (updateConfiguration.AccessPointConfiguration.SecurityType == SecurityType.IeeeOpen) ? (int)WifiAuthMode.WIFI_AUTH_OPEN : (int)WifiAuthMode.WIFI_AUTH_WPA2_WPA3_PSK,
+                        encryptionMode = (updateConfiguration.AccessPointConfiguration.SecurityType == SecurityType.NoSecurity) ? (int)WifiAuthMode.WIFI_AUTH_OPEN : (int)WifiAuthMode.WIFI_AUTH_WPA2_WPA3_PSK,
                         password = updateConfiguration.AccessPointConfiguration.EncryptionPassKey,
                         channel = updateConfiguration.AccessPointConfiguration.ChannelNumber
                     };

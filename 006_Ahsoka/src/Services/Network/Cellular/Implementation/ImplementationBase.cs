@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Ahsoka.ServiceFramework;
-using Ahsoka.Core;
 using Ahsoka.Utility;
 
 namespace Ahsoka.Services.Network.Cellular.Implementation
@@ -82,16 +81,16 @@ namespace Ahsoka.Services.Network.Cellular.Implementation
         internal IPInfo GetIPInfo(AdapterRequest adapterRequest)
         {
             var info = new IPInfo();
-            var nis = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces();
-            foreach (System.Net.NetworkInformation.NetworkInterface ni in nis)
+            var nis = global::System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces();
+            foreach (global::System.Net.NetworkInformation.NetworkInterface ni in nis)
             {
                 // Matches by case-insensitive substring, so an id of "wwan0" selects any interface
                 // whose id contains it; down interfaces are skipped.
-                if(ni.Id.ToLower().Contains(adapterRequest.AdapterId.ToLower()) && ni.OperationalStatus == System.Net.NetworkInformation.OperationalStatus.Up) {
+                if(ni.Id.ToLower().Contains(adapterRequest.AdapterId.ToLower()) && ni.OperationalStatus == global::System.Net.NetworkInformation.OperationalStatus.Up) {
                     info.AdapterId = ni.Id.ToString();
                     info.MacAddress = ni.GetPhysicalAddress().ToString();
 
-                    System.Net.NetworkInformation.IPInterfaceProperties properties = ni.GetIPProperties();
+                    global::System.Net.NetworkInformation.IPInterfaceProperties properties = ni.GetIPProperties();
 
                     // Only IPv4 DNS servers are kept.
                     foreach (IPAddress dnsAddress in properties.DnsAddresses)
@@ -104,7 +103,7 @@ namespace Ahsoka.Services.Network.Cellular.Implementation
 
                     // With several IPv4 addresses the last one listed wins, and across several
                     // matching interfaces the last interface wins.
-                    foreach (System.Net.NetworkInformation.IPAddressInformation ip in properties.UnicastAddresses)
+                    foreach (global::System.Net.NetworkInformation.IPAddressInformation ip in properties.UnicastAddresses)
                     {
                         if (ip.Address.AddressFamily == AddressFamily.InterNetwork)
                         {

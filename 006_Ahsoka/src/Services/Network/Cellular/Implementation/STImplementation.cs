@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using Ahsoka.Core;
 using Ahsoka.ServiceFramework;
 using Ahsoka.Utility;
 

@@ -1,6 +1,6 @@
 namespace Ahsoka.Services.Network.Client.Implementation;
 
-using System.Diagnostics.CodeAnalysis;
+using global::System.Diagnostics.CodeAnalysis;
 using Ahsoka.ServiceFramework;
 using Ahsoka.Services.Network.Platform;
 

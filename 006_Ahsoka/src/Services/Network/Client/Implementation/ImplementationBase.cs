@@ -5,8 +5,6 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Threading;
 using Ahsoka.ServiceFramework;
-using Ahsoka.Services.Network.Changed_Proto_Files;
-using Ahsoka.Services.Network.PublishData;
 
 namespace Ahsoka.Services.Network.Client.Implementation;
 

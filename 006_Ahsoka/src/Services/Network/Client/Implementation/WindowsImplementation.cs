@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using Ahsoka.Core;
 using Ahsoka.ServiceFramework;
-using SimpleWifi;
 using SimpleWifi.Win32;
 using SimpleWifi.Win32.Interop;
 
@@ -53,7 +51,7 @@ namespace Ahsoka.Services.Network.Client.Implementation
             // adapter id.
             if (wlanInterface is null) return new WirelessNetworkInfoList();
 
-            var networks = new System.Collections.Generic.Dictionary<string, WirelessNetworkInfo>();
+            var networks = new global::System.Collections.Generic.Dictionary<string, WirelessNetworkInfo>();
             // Scan only asks for a refresh; the list read next may still hold results from an
             // earlier scan.
             wlanInterface.Scan();
@@ -63,7 +61,7 @@ namespace Ahsoka.Services.Network.Client.Implementation
             {
                 var result = new WirelessNetworkInfo
                 {
-                    Ssid = System.Text.Encoding.UTF8.GetString(network.dot11Ssid.SSID).Trim('\0'),
+                    Ssid = global::System.Text.Encoding.UTF8.GetString(network.dot11Ssid.SSID).Trim('\0'),
                     SignalLevel = (int)network.wlanSignalQuality,
                     State = network.flags.HasFlag(WlanAvailableNetworkFlags.Connected) ? WirelessConnectionState.ClientConnected : WirelessConnectionState.ClientReady,
                     SecurityType = network.dot11DefaultAuthAlgorithm switch
@@ -116,9 +114,9 @@ namespace Ahsoka.Services.Network.Client.Implementation
                     var profileXml = wlanInterface.GetProfileXml(i.profileName);
                     // First throws if a profile XML has no authentication or encryption element,
                     // which aborts the whole listing.
-                    var authType = System.Xml.Linq.XDocument.Parse(profileXml).Root.Descendants()
+                    var authType = global::System.Xml.Linq.XDocument.Parse(profileXml).Root.Descendants()
                         .First(x => x.Name.LocalName == "authentication").Value;
-                    var authEncr = System.Xml.Linq.XDocument.Parse(profileXml).Root.Descendants()
+                    var authEncr = global::System.Xml.Linq.XDocument.Parse(profileXml).Root.Descendants()
                         .First(x => x.Name.LocalName == "encryption").Value;
 
                     // OS profiles never expose their key, so entries are returned with an empty,
@@ -146,7 +144,7 @@ namespace Ahsoka.Services.Network.Client.Implementation
         {
         }
 
-        private readonly System.Threading.AutoResetEvent connectionListenerCompleted = new(false);
+        private readonly global::System.Threading.AutoResetEvent connectionListenerCompleted = new(false);
         /// <summary>
         /// Connects only to SSIDs that already have an OS profile; for any other SSID no
         /// notification at all is sent.

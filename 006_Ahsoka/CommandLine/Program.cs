@@ -1,0 +1,8 @@
+class Program
+{
+    static void Main(string[] args)
+    {
+/*ClassLoaderAdds*/
+        Ahsoka.CommandLine.Execute(args);
+    }
+}

@@ -1,0 +1,3 @@
+#!/bin/sh
+# Early hardware I/O set-up before the application starts.
+exit 0

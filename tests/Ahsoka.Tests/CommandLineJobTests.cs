@@ -1,0 +1,157 @@
+using System;
+using System.IO;
+using System.Linq;
+
+namespace Ahsoka.Tests;
+
+/// <summary>
+/// Each job of the command line, run through Ahsoka.CommandLine.Execute on files the test makes.
+/// One class, so the jobs run one after another (they share the console and the current folder).
+/// </summary>
+public class CommandLineJobTests
+{
+    static readonly string root = Path.Combine(Path.GetTempPath(), "ahsoka-tests-" + Guid.NewGuid().ToString("N"));
+
+    static CommandLineJobTests()
+    {
+        // The desktop platform's hardware definition, found beside the test binaries as the SDK's
+        // PlatformSupport folder; its root path keeps the factory/installer folders in a temp dir.
+        var hardware = Path.Combine(AppContext.BaseDirectory, "PlatformSupport", "Ubuntu64_TargetSupport", "Hardware");
+        Directory.CreateDirectory(hardware);
+        File.WriteAllText(Path.Combine(hardware, "Ubuntu64.HardwareConfiguration.json"),
+            $"{{ \"factoryInfo\": {{ \"platformFamily\": \"Ubuntu64\", \"platformQualifier\": \"Desktop\", \"rootPath\": \"{Path.Combine(root, "target")}\" }} }}");
+    }
+
+    static string Run(params string[] args)
+    {
+        var console = Console.Out;
+        var directory = Environment.CurrentDirectory;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            CommandLine.Execute(args);
+        }
+        finally
+        {
+            Console.SetOut(console);
+            Environment.CurrentDirectory = directory;
+        }
+        return output.ToString();
+    }
+
+    /// <summary>A C++ application folder and a PackageInfo written before version 3.4.</summary>
+    static string MakeApplication(string name)
+    {
+        var folder = Path.Combine(root, name);
+        Directory.CreateDirectory(Path.Combine(folder, "app"));
+        File.WriteAllText(Path.Combine(folder, "app", "app"), "#!/bin/sh\necho app\n");
+        File.WriteAllText(Path.Combine(folder, "App.PackageInfo.json"), """
+            {
+              "version": "1.0.0",
+              "packageName": "App",
+              "packageType": "pvx1Encrypted",
+              "applicationType": "Cpp",
+              "platformFamily": "Ubuntu64",
+              "platformQualifier": "Desktop",
+              "packageApplicationFolder": "app",
+              "packageOutputDirectory": "out",
+              "execCommand": "./app",
+              "serviceInfo": { "runtimeConfiguration": { "services": [
+                { "serviceName": "SystemService", "dataChannel": "5001", "tcpListenAddress": "*", "tcpConnectionAddress": "127.0.0.1" },
+                { "serviceName": "IotService", "dataChannel": "5009", "tcpListenAddress": "*", "tcpConnectionAddress": "127.0.0.1" }
+              ] } }
+            }
+            """);
+        return folder;
+    }
+
+    [Fact]
+    public void UnknownCommandPrintsHelpWithEveryCommand()
+    {
+        var output = Run("NoSuchCommand");
+
+        Assert.Contains("Usage: Ahsoka.CommandLine --COMMAND", output);
+        foreach (var command in new[] { "GenerateClients", "ProvisionDisplay", "StartInstallService", "ReturnToInstaller", "LoadApplication", "Package", "PackageCustom",
+                     "PrintManifest", "Verify", "FactoryPrep", "Prep", "GetHardwareModel", "GetHardwareSerialNumber", "StartServices", "CreateSparkManifest",
+                     "CreateSparkSubscription", "UploadToSpark", "UploadToSparkWithInfo", "DownloadFromSpark", "Test" })
+            Assert.Contains("--" + command + ":", output);
+    }
+
+    [Fact]
+    public void GenerateClientsWritesCppClientsForTheConfiguredServices()
+    {
+        var folder = MakeApplication("generate");
+        var output = Path.Combine(folder, "clients");
+
+        Run("GenerateClients", Path.Combine(folder, "App.PackageInfo.json"), output);
+
+        var services = Path.Combine(output, "inc", "services");
+        foreach (var file in new[] { "SystemServiceClient.h", "SystemServiceClient.cpp", "SystemServiceMessages.hpp", "IotServiceClient.h", "AhsokaServices.h" })
+            Assert.True(File.Exists(Path.Combine(services, file)), file);
+        Assert.Contains("SendMessageWithResponse<GetHardwareInformationReply>(SystemMessageTypes_Ids_GET_HARDWARE_INFORMATION",
+            File.ReadAllText(Path.Combine(services, "SystemServiceClient.cpp")));
+        Assert.Contains("message LoadApplication {", File.ReadAllText(Path.Combine(output, "Ahsoka.Proto", "SystemService.proto")));
+        Assert.False(File.Exists(Path.Combine(services, "CanServiceClient.h")));
+    }
+
+    [Fact]
+    public void PackageAndPrintManifestOfTheOpv()
+    {
+        var folder = MakeApplication("package");
+
+        var output = Run("Package", folder);
+
+        var opv = Path.Combine(folder, "out", "App.opv");
+        Assert.True(File.Exists(opv), output);
+        Assert.Contains("Package Creation at " + opv + " completed.", output);
+
+        var manifest = Run("PrintManifest", opv);
+        Assert.Contains("Platform Family:       Ubuntu64", manifest);
+        Assert.Contains("Package Type:          opvEncrypted", manifest);
+        Assert.Contains("Signature Is Valid:    True", manifest);
+        Assert.Contains("Application ", manifest);
+    }
+
+    [Fact]
+    public void PackageCustomWritesTheCustomOpv()
+    {
+        var folder = MakeApplication("custom");
+        var customInfo = Path.Combine(folder, "CustomInfo.json");
+        File.WriteAllText(customInfo, """{ "includeApplication": true }""");
+
+        var output = Run("PackageCustom", folder, "App.PackageInfo.json", customInfo);
+
+        Assert.True(File.Exists(Path.Combine(folder, "out", "App.custom.opv")), output);
+    }
+
+    [Fact]
+    public void PackageWithoutPackageInfoGivesItsError()
+    {
+        var folder = Path.Combine(root, "empty");
+        Directory.CreateDirectory(folder);
+
+        var output = Run("Package", folder, "Missing.PackageInfo.json");
+
+        Assert.Contains("Path to PackageInfo was not found Missing.PackageInfo.json in " + folder, output);
+    }
+
+    [Fact]
+    public void VerifyReportsTheFactoryFolderInvalid()
+    {
+        Assert.Contains("Platform Folder " + Path.Combine(root, "target", "factory") + " is Not Valid", Run("Verify"));
+    }
+
+    [Fact]
+    public void HardwareModelAndSerialNumberOfThisDesktop()
+    {
+        Assert.Contains("HardwareModel:Generic Desktop", Run("GetHardwareModel"));
+        Assert.Contains("HardwareSerialNumber:12345678", Run("GetHardwareSerialNumber"));
+    }
+
+    [Fact]
+    public void CreateSparkSubscriptionIsNoLongerSupported()
+    {
+        Assert.Contains("The --CreateSparkSubscription Command is no longer supported.", Run("CreateSparkSubscription"));
+    }
+}
