@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using LanbeTro.Core;
-using LanbeTro.ThirdParty;
+using IxtaTix.ThirdParty;
 
 namespace LanbeTro.Windows.Spark
 {

@@ -87,8 +87,8 @@ namespace LanbeTro.Windows.Spark.ViewModels
                         // changed credentials.
                         SparkViewModel.SharedViewModel.Password = PasswordNew;
                         SparkViewModel.SharedViewModel.AttemptLoginInternal();
+                        return true;
                     }
-                    return true;
                 }
                 catch
                 {
