@@ -308,7 +308,6 @@ namespace IxtaTix.ObjectModel
     {
       var sw = new System.Diagnostics.Stopwatch();
       sw.Start();
-      string backupFilePath = string.Empty;
       List<string> tempFiles = new List<string>();
 
       // Every "*.partial" file in the target folder is removed before saving, not only the one for
@@ -485,11 +484,12 @@ namespace IxtaTix.ObjectModel
         if (config != null)
         {
           config.Dispose();
-          FileInfo fileInfo = new FileInfo(configuration.FileName);
-          File.Delete(configuration.FileName);
-          if (File.Exists(backupFilePath))
+          // The user's file is only replaced by MoveToFinalFileName, so on failure it is kept and
+          // just the unfinished ".partial" file goes.
+          string partialPath = configuration.ConfigurationInformation.FileName + PartialExtension;
+          if (File.Exists(partialPath))
           {
-            File.Move(backupFilePath, configuration.FileName);
+            File.Delete(partialPath);
           }
         }
         else if (configuration.ConfigurationInformation.IsProjectConfiguration)

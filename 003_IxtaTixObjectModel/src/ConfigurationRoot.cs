@@ -1,5 +1,4 @@
 using IxtaTix.Core.ObjectModel;
-using IxtaTix.Core.ObjectModel.Hardware;
 using IxtaTix.ObjectModel.CANbusInformation;
 using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.DeviceInformation;
@@ -7,7 +6,6 @@ using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.GaugeInformation;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.Programming;
-using IxtaTix.ObjectModel.Programming.ExpressionString;
 using IxtaTix.ObjectModel.Programming.Structures;
 using System;
 using System.Collections.Generic;
@@ -16,6 +14,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Path = System.IO.Path;
+using BinaryData = IxtaTix.ObjectModel.Framework.BinaryData;
 
 namespace IxtaTix.ObjectModel
 {
@@ -524,7 +523,7 @@ namespace IxtaTix.ObjectModel
                         this.BinaryFileManager.AddBinaryFile(binData);
                     }
 
-                    if (BinaryData.GetImageType(binData.Data) != ImageFileType.Invalid)
+                    if (BinaryData.GetImageType(binData.Data) != ImageFileType.BIN)
                     {
                         images.Add(binData);
                     }
@@ -569,7 +568,7 @@ namespace IxtaTix.ObjectModel
                             this.BinaryFileManager.AddBinaryFile(binData);
                         }
 
-                        if (BinaryData.GetImageType(binData.Data) != ImageFileType.Invalid)
+                        if (BinaryData.GetImageType(binData.Data) != ImageFileType.BIN)
                         {
                             images.Add(binData);
                         }
@@ -632,7 +631,7 @@ namespace IxtaTix.ObjectModel
             };
 
             int validation = 0;
-            ParallelOptions parallelOptions = new ParallelOptions { CancellationToken = cancellationTokenSource.Token };
+            ParallelOptions parallelOptions = new ParallelOptions { CancellationToken = cancellationTokenSource?.Token ?? CancellationToken.None };
             // The six sub-configurations validate in parallel into one shared collection. Their
             // errors are copied into validationItems only after all of them finish.
             Parallel.ForEach(validationList, parallelOptions, currentItem =>

@@ -1,19 +1,8 @@
 using System.Threading;
 
 using IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard;
-using IxtaTix.ObjectModel.Applications.ApplicationData.SpeechRecognition;
-using IxtaTix.ObjectModel.BusinessLogic;
-using IxtaTix.ObjectModel.BusinessLogic.Network;
 using IxtaTix.ObjectModel.DeviceInformation;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.Radar;
-using IxtaTix.ObjectModel.GameParadigm;
-using IxtaTix.ObjectModel.IO;
-using IxtaTix.ObjectModel.LocationTarget;
-using IxtaTix.ObjectModel.LocationTarget.Weather;
-using IxtaTix.ObjectModel.Logging;
-using IxtaTix.ObjectModel.Protobuf;
-using IxtaTix.ObjectModel.Utilities;
 
 namespace IxtaTix.ObjectModel
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
-using IxtaTix.ObjectModel.ParameterInformation;
 
 namespace IxtaTix.ObjectModel
 {

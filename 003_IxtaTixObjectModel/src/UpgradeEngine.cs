@@ -53,9 +53,15 @@ namespace IxtaTix.ObjectModel
                     XDocument doc = XDocument.Load(inputStream);
                     NamedVersion inputVersion = new NamedVersion();
                     var versionAttribute = doc.Root.Attribute("version");
+                    // A section without a version is read as written by this version (as the
+                    // serializer does), so no step applies.
+                    if (versionAttribute == null)
+                    {
+                        return bytes;
+                    }
                     // A version without three numeric parts gets ".99999" appended, e.g. "2.1"
                     // becomes "2.1.99999", so it compares after every step within 2.1.
-                    if (string.IsNullOrEmpty(Regex.Match(versionAttribute.Value, @"(\d+)\.(\d+).(\d+)").Value))
+                    if (string.IsNullOrEmpty(Regex.Match(versionAttribute.Value, @"(\d+)\.(\d+)\.(\d+)").Value))
                     {
                         versionAttribute.Value = versionAttribute.Value + ".99999";
                     }

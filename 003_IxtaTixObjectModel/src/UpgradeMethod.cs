@@ -41,6 +41,16 @@ namespace IxtaTix.ObjectModel
             return element?.Value;
         }
 
+        internal static string GetValue(XElement parentElement, string propertyName)
+        {
+            return GetAttributeOrElementValue(parentElement, propertyName);
+        }
+
+        internal static void SetValue(XElement parentElement, string propertyName, string propertyValue)
+        {
+            SetAttributeOrElementValue(parentElement, propertyName, propertyValue);
+        }
+
         /// <summary>
         /// Updates both an attribute and an element when both exist; when neither exists, nothing
         /// is created.
@@ -53,6 +63,22 @@ namespace IxtaTix.ObjectModel
             XElement element = parentElement?.Element(propertyName);
             if (element != null)
                 element.Value = propertyValue;
+        }
+    }
+
+    /// <summary>
+    /// Lets upgrade steps call GetAttributeOrElementValue on an element.
+    /// </summary>
+    public static class UpgradeXElementExtensions
+    {
+        public static string GetAttributeOrElementValue(this XElement parentElement, string propertyName)
+        {
+            return UpgradeMethod.GetValue(parentElement, propertyName);
+        }
+
+        public static void SetAttributeOrElementValue(this XElement parentElement, string propertyName, string propertyValue)
+        {
+            UpgradeMethod.SetValue(parentElement, propertyName, propertyValue);
         }
     }
 }

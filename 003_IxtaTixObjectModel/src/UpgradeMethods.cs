@@ -1,13 +1,10 @@
 using System.Linq;
+using IxtaTix.ObjectModel.Framework;
 using LanbeTro.Core;
-using IxtaTix.ObjectModel.Formatters;
 using IxtaTix.ObjectModel.GaugeInformation;
-using IxtaTix.ObjectModel.GaugeInformation.DataWidgets;
 using IxtaTix.ObjectModel.GaugeInformation.PageViews;
 using IxtaTix.ObjectModel.Programming;
-using IxtaTix.ObjectModel.SupportClasses;
 using ELFSharp.ELF;
-using Ahsoka.Ipls.Interfaces;
 using IxtaTix.Core.ObjectModel;
 using IxtaTix.ObjectModel.Properties;
 

@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("RuleEngine.Test")]
 [assembly: InternalsVisibleTo("Ahsoka-Utility-Tests")]
 [assembly: InternalsVisibleTo("Ahsoka.Services.v1-Tests")]
+[assembly: InternalsVisibleTo("Ahsoka.Tests")]
 
 namespace Ahsoka;
 

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using IxtaTix.ObjectModel;
-using IxtaTix.ObjectModel.CommandInterface;
-using IxtaTix.ObjectModel.Communications;
 using IxtaTix.ObjectModel.DeviceInformation;
 using IxtaTix.ObjectModel.DeviceInformation.IODefinition;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.HardwareDefinitions;
+
+using IODefinition = IxtaTix.ObjectModel.DeviceInformation.IODefinition;
 
 namespace IxtaTix.HardwareDefinitions
 {
@@ -106,18 +106,6 @@ namespace IxtaTix.HardwareDefinitions
         #endregion
 
         #region Construction/Initialization
-        protected override void AddUserInterfacePanels(List<DisplayPanelData> panels)
-        {
-            Arg.ValidateNotNull("panels", panels);
-            // The base panels must be added first, or there would be no "Page Designer" panel to
-            // remove. If Find gets no match it returns null, and Remove(null) then removes
-            // nothing.
-            base.AddUserInterfacePanels(panels);
-            panels.Remove(
-                panels.Find(x => x.Title == "Page Designer")
-                );
-        }
-
         public CXM110Definition()
         {
             // This marks the model for the trimmed-down user interface.
@@ -192,44 +180,44 @@ namespace IxtaTix.HardwareDefinitions
 
             IODefinition.AnalogInputOutputMapping analogIn1 = new IODefinition.AnalogInputOutputMapping();
             analogIn1.PortName = "Analog Input 1";
-            // The Configurable flag is combined with the port type, so these inputs take one of
+            // The InputOutputMapping flag is combined with the port type, so these inputs take one of
             // the AnalogIn modes listed above.
-            analogIn1.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.Configurable;
+            analogIn1.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
             InputOutputDefinition.InputOutputChannels.Add(analogIn1);
             
             IODefinition.AnalogInputOutputMapping analogIn2 = new IODefinition.AnalogInputOutputMapping();
             analogIn2.PortName = "Analog Input 2";
-            analogIn2.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.Configurable;
+            analogIn2.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
             InputOutputDefinition.InputOutputChannels.Add(analogIn2);
             
             IODefinition.AnalogInputOutputMapping analogIn3 = new IODefinition.AnalogInputOutputMapping();
             analogIn3.PortName = "Analog Input 3";
-            analogIn3.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.Configurable;
+            analogIn3.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
             InputOutputDefinition.InputOutputChannels.Add(analogIn3);
             
             IODefinition.AnalogInputOutputMapping analogIn4 = new IODefinition.AnalogInputOutputMapping();
             analogIn4.PortName = "Analog Input 4";
-            analogIn4.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.Configurable;
+            analogIn4.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
             InputOutputDefinition.InputOutputChannels.Add(analogIn4);
             
             IODefinition.AnalogInputOutputMapping analogIn5 = new IODefinition.AnalogInputOutputMapping();
             analogIn5.PortName = "Analog Input 5";
-            analogIn5.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.Configurable;
+            analogIn5.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
             InputOutputDefinition.InputOutputChannels.Add(analogIn5);
             
             IODefinition.AnalogInputOutputMapping analogIn6 = new IODefinition.AnalogInputOutputMapping();
             analogIn6.PortName = "Analog Input 6";
-            analogIn6.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.Configurable;
+            analogIn6.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
             InputOutputDefinition.InputOutputChannels.Add(analogIn6);
             
             IODefinition.AnalogInputOutputMapping analogIn7 = new IODefinition.AnalogInputOutputMapping();
             analogIn7.PortName = "Analog Input 7";
-            analogIn7.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.Configurable;
+            analogIn7.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
             InputOutputDefinition.InputOutputChannels.Add(analogIn7);
 
             IODefinition.AnalogInputOutputMapping analogIn8 = new IODefinition.AnalogInputOutputMapping();
             analogIn8.PortName = "Analog Input 8";
-            analogIn8.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.Configurable;
+            analogIn8.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
             InputOutputDefinition.InputOutputChannels.Add(analogIn8);
 
             IODefinition.FrequencyInput Frequency = new IODefinition.FrequencyInput();
@@ -240,74 +228,74 @@ namespace IxtaTix.HardwareDefinitions
 
             IODefinition.AnalogInputOutputMapping AnalogOut = new IODefinition.AnalogInputOutputMapping();
             AnalogOut.PortName = "Analog Output";
-            AnalogOut.PortType = InputOutputPortType.AnalogOut | InputOutputPortType.Configurable;
+            AnalogOut.PortType = InputOutputPortType.AnalogOut | InputOutputPortType.InputOutputMapping;
             InputOutputDefinition.InputOutputChannels.Add(AnalogOut);
 
             IODefinition.StandardInput Battery = new IODefinition.StandardInput();
             Battery.PortName = "Battery Voltage";
-            Battery.PortType = InputOutputPortType.BatteryVoltage;
+            Battery.PortType = InputOutputPortType.BatteryIn;
             InputOutputDefinition.InputOutputChannels.Add(Battery);
 
             // Relay Outputs
             IODefinition.RelayOutput relay1 = new IODefinition.RelayOutput();
             relay1.PortName = "Relay 1";
-            relay1.PortType = InputOutputPortType.RelayOut;
+            relay1.PortType = InputOutputPortType.Relay;
             InputOutputDefinition.InputOutputChannels.Add(relay1);
             
             IODefinition.RelayOutput relay2 = new IODefinition.RelayOutput();
             relay2.PortName = "Relay 2";
-            relay2.PortType = InputOutputPortType.RelayOut;
+            relay2.PortType = InputOutputPortType.Relay;
             InputOutputDefinition.InputOutputChannels.Add(relay2);
             
             IODefinition.RelayOutput relay3 = new IODefinition.RelayOutput();
             relay3.PortName = "Relay 3";
-            relay3.PortType = InputOutputPortType.RelayOut;
+            relay3.PortType = InputOutputPortType.Relay;
             InputOutputDefinition.InputOutputChannels.Add(relay3);
             
             IODefinition.RelayOutput relay4 = new IODefinition.RelayOutput();
             relay4.PortName = "Relay 4";
-            relay4.PortType = InputOutputPortType.RelayOut;
+            relay4.PortType = InputOutputPortType.Relay;
             InputOutputDefinition.InputOutputChannels.Add(relay4);
             
             IODefinition.RelayOutput relay5 = new IODefinition.RelayOutput();
             relay5.PortName = "Relay 5";
-            relay5.PortType = InputOutputPortType.RelayOut;
+            relay5.PortType = InputOutputPortType.Relay;
             InputOutputDefinition.InputOutputChannels.Add(relay5);
             
             IODefinition.RelayOutput relay6 = new IODefinition.RelayOutput();
             relay6.PortName = "Relay 6";
-            relay6.PortType = InputOutputPortType.RelayOut;
+            relay6.PortType = InputOutputPortType.Relay;
             InputOutputDefinition.InputOutputChannels.Add(relay6);
 
             // FEMs
             IODefinition.RelayOutput HighSide2A1 = new IODefinition.RelayOutput();
             HighSide2A1.PortName = "High Side 2A 1";
-            HighSide2A1.PortType = InputOutputPortType.FEM;
+            HighSide2A1.PortType = InputOutputPortType.HighSideOutput;
             InputOutputDefinition.InputOutputChannels.Add(HighSide2A1);
 
             IODefinition.RelayOutput HighSide2A2 = new IODefinition.RelayOutput();
             HighSide2A2.PortName = "High Side 2A 2";
-            HighSide2A2.PortType = InputOutputPortType.FEM;
+            HighSide2A2.PortType = InputOutputPortType.HighSideOutput;
             InputOutputDefinition.InputOutputChannels.Add(HighSide2A2);
 
             IODefinition.RelayOutput HighSide5V1 = new IODefinition.RelayOutput();
             HighSide5V1.PortName = "High Side 5V 1";
-            HighSide5V1.PortType = InputOutputPortType.FEM;
+            HighSide5V1.PortType = InputOutputPortType.HighSideOutput;
             InputOutputDefinition.InputOutputChannels.Add(HighSide5V1);
 
             IODefinition.RelayOutput HighSide5V2 = new IODefinition.RelayOutput();
             HighSide5V2.PortName = "High Side 5V 2";
-            HighSide5V2.PortType = InputOutputPortType.FEM;
+            HighSide5V2.PortType = InputOutputPortType.HighSideOutput;
             InputOutputDefinition.InputOutputChannels.Add(HighSide5V2);
 
             IODefinition.RelayOutput LowSide1A1 = new IODefinition.RelayOutput();
             LowSide1A1.PortName = "Low Side 1A 1";
-            LowSide1A1.PortType = InputOutputPortType.FEM;
+            LowSide1A1.PortType = InputOutputPortType.HighSideOutput;
             InputOutputDefinition.InputOutputChannels.Add(LowSide1A1);
 
             IODefinition.RelayOutput LowSide1A2 = new IODefinition.RelayOutput();
             LowSide1A2.PortName = "Low Side 1A 2";
-            LowSide1A2.PortType = InputOutputPortType.FEM;
+            LowSide1A2.PortType = InputOutputPortType.HighSideOutput;
             InputOutputDefinition.InputOutputChannels.Add(LowSide1A2);
         }
         #endregion

@@ -6,11 +6,9 @@ using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.DeviceInformation;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
-using IxtaTix.ObjectModel.HardwareConfigurationV4;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.DeviceInformation.IODefinition;
 using IxtaTix.HardwareDefinitions.Properties;
-using IxtaTix.ObjectModel.Framework.Configuration;
 
 namespace IxtaTix.HardwareDefinitions
 {
@@ -81,16 +79,6 @@ namespace IxtaTix.HardwareDefinitions
 			get { return Resources.PinoutCXM110; }
 		}
 
-		protected override void AddUserInterfacePanels(List<DisplayPanelData> panels)
-		{
-			Arg.ValidateNotNull("panels", panels);
-			base.AddUserInterfacePanels(panels);
-			// This runs after the base call so that the panel it removes has already been added.
-			// If no panel is titled "Page Designer", Find returns null and Remove(null) just
-			// returns false.
-			panels.Remove(panels.Find(x => x.Title == "Page Designer"));
-		}
-
 		public CXM110r2Definition()
 		{
 			SimplifiedUI = true;
@@ -120,153 +108,153 @@ namespace IxtaTix.HardwareDefinitions
 		{
 			FunctionDigitalInput digitalInput1 = new FunctionDigitalInput();
 			digitalInput1.PortName = "Digital Input 1";
-			digitalInput1.PortType = InputOutputPortType.DigitalInput;
+			digitalInput1.PortType = InputOutputPortType.DigitalIn;
 			InputOutputDefinition.InputOutputChannels.Add(digitalInput1);
 
 			FunctionDigitalInput digitalInput2 = new FunctionDigitalInput();
 			digitalInput2.PortName = "Digital Input 2";
-			digitalInput2.PortType = InputOutputPortType.DigitalInput;
+			digitalInput2.PortType = InputOutputPortType.DigitalIn;
 			InputOutputDefinition.InputOutputChannels.Add(digitalInput2);
 
 			FunctionDigitalInput digitalInput3 = new FunctionDigitalInput();
 			digitalInput3.PortName = "Digital Input 3";
-			digitalInput3.PortType = InputOutputPortType.DigitalInput;
+			digitalInput3.PortType = InputOutputPortType.DigitalIn;
 			InputOutputDefinition.InputOutputChannels.Add(digitalInput3);
 
 			FunctionDigitalInput digitalInput4 = new FunctionDigitalInput();
 			digitalInput4.PortName = "Digital Input 4";
-			digitalInput4.PortType = InputOutputPortType.DigitalInput;
+			digitalInput4.PortType = InputOutputPortType.DigitalIn;
 			InputOutputDefinition.InputOutputChannels.Add(digitalInput4);
 
 			FunctionDigitalInput digitalInput5 = new FunctionDigitalInput();
 			digitalInput5.PortName = "Digital Input 5";
-			digitalInput5.PortType = InputOutputPortType.DigitalInput;
+			digitalInput5.PortType = InputOutputPortType.DigitalIn;
 			InputOutputDefinition.InputOutputChannels.Add(digitalInput5);
 
 			FunctionDigitalInput digitalInput6 = new FunctionDigitalInput();
 			digitalInput6.PortName = "Digital Input 6";
-			digitalInput6.PortType = InputOutputPortType.DigitalInput;
+			digitalInput6.PortType = InputOutputPortType.DigitalIn;
 			InputOutputDefinition.InputOutputChannels.Add(digitalInput6);
 
 
 			// These are the modes offered for universal inputs. Each label is paired with the
 			// numeric code stored for it.
-			this.InputOutputModes.Add(InputOutputPortType.UniversalInput,
+			this.InputOutputModes.Add(InputOutputPortType.AnalogIn,
 				new ConfigListItemCollection());
-			this.InputOutputModes[InputOutputPortType.UniversalInput].Add("Analog in: 0-5V", 80);
-			this.InputOutputModes[InputOutputPortType.UniversalInput].Add("Analog in: 4-20mA", 210);
-			this.InputOutputModes[InputOutputPortType.UniversalInput].Add("Analog in: Resistive 400 ohms pull-up", 81);
-			this.InputOutputModes[InputOutputPortType.UniversalInput].Add("Digital in: 0-5V", 96);
+			this.InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 0-5V", 80);
+			this.InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 4-20mA", 210);
+			this.InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: Resistive 400 ohms pull-up", 81);
+			this.InputOutputModes[InputOutputPortType.AnalogIn].Add("Digital in: 0-5V", 96);
 
 
 			AnalogInputOutputMapping analogInput1 = new AnalogInputOutputMapping();
 			analogInput1.PortName = "Analog Input 1";
-			analogInput1.PortType = InputOutputPortType.AnalogInput;
+			analogInput1.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
 			InputOutputDefinition.InputOutputChannels.Add(analogInput1);
 
 			AnalogInputOutputMapping analogInput2 = new AnalogInputOutputMapping();
 			analogInput2.PortName = "Analog Input 2";
-			analogInput2.PortType = InputOutputPortType.AnalogInput;
+			analogInput2.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
 			InputOutputDefinition.InputOutputChannels.Add(analogInput2);
 
 			AnalogInputOutputMapping analogInput3 = new AnalogInputOutputMapping();
 			analogInput3.PortName = "Analog Input 3";
-			analogInput3.PortType = InputOutputPortType.AnalogInput;
+			analogInput3.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
 			InputOutputDefinition.InputOutputChannels.Add(analogInput3);
 
 			AnalogInputOutputMapping analogInput4 = new AnalogInputOutputMapping();
 			analogInput4.PortName = "Analog Input 4";
-			analogInput4.PortType = InputOutputPortType.AnalogInput;
+			analogInput4.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
 			InputOutputDefinition.InputOutputChannels.Add(analogInput4);
 
 			AnalogInputOutputMapping analogInput5 = new AnalogInputOutputMapping();
 			analogInput5.PortName = "Analog Input 5";
-			analogInput5.PortType = InputOutputPortType.AnalogInput;
+			analogInput5.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
 			InputOutputDefinition.InputOutputChannels.Add(analogInput5);
 
 			AnalogInputOutputMapping analogInput6 = new AnalogInputOutputMapping();
 			analogInput6.PortName = "Analog Input 6";
-			analogInput6.PortType = InputOutputPortType.AnalogInput;
+			analogInput6.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
 			InputOutputDefinition.InputOutputChannels.Add(analogInput6);
 
 			AnalogInputOutputMapping analogInput7 = new AnalogInputOutputMapping();
 			analogInput7.PortName = "Analog Input 7";
-			analogInput7.PortType = InputOutputPortType.AnalogInput;
+			analogInput7.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
 			InputOutputDefinition.InputOutputChannels.Add(analogInput7);
 
 			AnalogInputOutputMapping analogInput8 = new AnalogInputOutputMapping();
 			analogInput8.PortName = "Analog Input 8";
-			analogInput8.PortType = InputOutputPortType.AnalogInput;
+			analogInput8.PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping;
 			InputOutputDefinition.InputOutputChannels.Add(analogInput8);
 
 			FrequencyInput frequencyInput = new FrequencyInput();
 			frequencyInput.PortName = "Frequency Input";
-			frequencyInput.PortType = InputOutputPortType.Frequency;
+			frequencyInput.PortType = InputOutputPortType.FrequencyIn;
 			frequencyInput.NumberOfSamples = 4;
 			InputOutputDefinition.InputOutputChannels.Add(frequencyInput);
 
 			AnalogInputOutputMapping analogOutput = new AnalogInputOutputMapping();
 			analogOutput.PortName = "Analog Output";
-			analogOutput.PortType = InputOutputPortType.AnalogOutput;
+			analogOutput.PortType = InputOutputPortType.AnalogOut | InputOutputPortType.InputOutputMapping;
 			InputOutputDefinition.InputOutputChannels.Add(analogOutput);
 
 			StandardInput batteryVoltageInput = new StandardInput();
 			batteryVoltageInput.PortName = "Battery Voltage";
-			batteryVoltageInput.PortType = InputOutputPortType.BatteryVoltage;
+			batteryVoltageInput.PortType = InputOutputPortType.BatteryIn;
 			InputOutputDefinition.InputOutputChannels.Add(batteryVoltageInput);
 
 			RelayOutput relay1 = new RelayOutput();
 			relay1.PortName = "Relay 1";
-			relay1.PortType = InputOutputPortType.RelayOutput;
+			relay1.PortType = InputOutputPortType.Relay;
 			InputOutputDefinition.InputOutputChannels.Add(relay1);
 			// Each Add gets a new RelayOutput, so reusing the variable leaves the channels already
 			// added unchanged.
 			relay1 = new RelayOutput();
 			relay1.PortName = "Relay 2";
-			relay1.PortType = InputOutputPortType.RelayOutput;
+			relay1.PortType = InputOutputPortType.Relay;
 			InputOutputDefinition.InputOutputChannels.Add(relay1);
 			relay1 = new RelayOutput();
 			relay1.PortName = "Relay 3";
-			relay1.PortType = InputOutputPortType.RelayOutput;
+			relay1.PortType = InputOutputPortType.Relay;
 			InputOutputDefinition.InputOutputChannels.Add(relay1);
 			relay1 = new RelayOutput();
 			relay1.PortName = "Relay 4";
-			relay1.PortType = InputOutputPortType.RelayOutput;
+			relay1.PortType = InputOutputPortType.Relay;
 			InputOutputDefinition.InputOutputChannels.Add(relay1);
 			relay1 = new RelayOutput();
 			relay1.PortName = "Relay 5";
-			relay1.PortType = InputOutputPortType.RelayOutput;
+			relay1.PortType = InputOutputPortType.Relay;
 			InputOutputDefinition.InputOutputChannels.Add(relay1);
 			relay1 = new RelayOutput();
 			relay1.PortName = "Relay 6";
-			relay1.PortType = InputOutputPortType.RelayOutput;
+			relay1.PortType = InputOutputPortType.Relay;
 			InputOutputDefinition.InputOutputChannels.Add(relay1);
 
-			// The same reuse applies here. All six channels in this group have the HighSide2A
+			// The same reuse applies here. All six channels in this group have the HighSideOutput
 			// type, whatever their names say.
 			RelayOutput highSide1 = new RelayOutput();
 			highSide1.PortName = "High Side 2A 1";
-			highSide1.PortType = InputOutputPortType.HighSide2A;
+			highSide1.PortType = InputOutputPortType.HighSideOutput;
 			InputOutputDefinition.InputOutputChannels.Add(highSide1);
 			highSide1 = new RelayOutput();
 			highSide1.PortName = "High Side 2A 2";
-			highSide1.PortType = InputOutputPortType.HighSide2A;
+			highSide1.PortType = InputOutputPortType.HighSideOutput;
 			InputOutputDefinition.InputOutputChannels.Add(highSide1);
 			highSide1 = new RelayOutput();
 			highSide1.PortName = "High Side 5V 1";
-			highSide1.PortType = InputOutputPortType.HighSide2A;
+			highSide1.PortType = InputOutputPortType.HighSideOutput;
 			InputOutputDefinition.InputOutputChannels.Add(highSide1);
 			highSide1 = new RelayOutput();
 			highSide1.PortName = "High Side 5V 2";
-			highSide1.PortType = InputOutputPortType.HighSide2A;
+			highSide1.PortType = InputOutputPortType.HighSideOutput;
 			InputOutputDefinition.InputOutputChannels.Add(highSide1);
 			highSide1 = new RelayOutput();
 			highSide1.PortName = "Low Side 1A 1";
-			highSide1.PortType = InputOutputPortType.HighSide2A;
+			highSide1.PortType = InputOutputPortType.HighSideOutput;
 			InputOutputDefinition.InputOutputChannels.Add(highSide1);
 			highSide1 = new RelayOutput();
 			highSide1.PortName = "Low Side 1A 2";
-			highSide1.PortType = InputOutputPortType.HighSide2A;
+			highSide1.PortType = InputOutputPortType.HighSideOutput;
 			InputOutputDefinition.InputOutputChannels.Add(highSide1);
 		}
 	}

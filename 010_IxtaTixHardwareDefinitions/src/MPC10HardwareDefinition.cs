@@ -146,10 +146,10 @@ namespace IxtaTix.HardwareDefinitions
             // Four ports are listed, but only CAN1 is marked Supported; the other three are
             // Possible.
             this.CanPorts.Clear();
-            this.CanPorts.Add(new CANPortDefinition(CanPortId.CAN1, "CAN Port 1", SupportMode.Supported));
-            this.CanPorts.Add(new CANPortDefinition(CanPortId.CAN2, "CAN Port 2", SupportMode.Possible));
-            this.CanPorts.Add(new CANPortDefinition(CanPortId.CAN3, "CAN Port 3", SupportMode.Possible));
-            this.CanPorts.Add(new CANPortDefinition(CanPortId.CAN4, "CAN Port 4", SupportMode.Possible));
+            this.CanPorts.Add(new CANPortDefinition(CanPortId.CANPort1, "CAN Port 1", SupportMode.Supported));
+            this.CanPorts.Add(new CANPortDefinition(CanPortId.CANPort2, "CAN Port 2", SupportMode.Possible));
+            this.CanPorts.Add(new CANPortDefinition(CanPortId.CANPort3, "CAN Port 3", SupportMode.Possible));
+            this.CanPorts.Add(new CANPortDefinition(CanPortId.CANPort4, "CAN Port 4", SupportMode.Possible));
 
             // Counts only the one Supported port, not the four entries in CanPorts.
             this.CommunicationCapabilities.NumberOfCanPorts = 1;
@@ -164,32 +164,32 @@ namespace IxtaTix.HardwareDefinitions
         /// </summary>
         protected override void OnBuildInputOutputDefinition()
         {
-            FunctionDigitalInput in1 = new FunctionDigitalInput {PortName = "Digital Input 1", PortType =InputOutputPortType.Digital};    // valid on pins 1, 2; bottom of bezel
+            FunctionDigitalInput in1 = new FunctionDigitalInput {PortName = "Digital Input 1", PortType =InputOutputPortType.DigitalIn};    // valid on pins 1, 2; bottom of bezel
             this.InputOutputDefinition.InputOutputChannels.Add(in1);
-            FunctionDigitalInput in2 = new FunctionDigitalInput { PortName = "Digital Input 2", PortType = InputOutputPortType.Digital };    // valid on pins 1, 2; bottom of bezel
+            FunctionDigitalInput in2 = new FunctionDigitalInput { PortName = "Digital Input 2", PortType = InputOutputPortType.DigitalIn };    // valid on pins 1, 2; bottom of bezel
             this.InputOutputDefinition.InputOutputChannels.Add(in2);
-            FunctionDigitalInput in3 = new FunctionDigitalInput { PortName = "Digital Input 3", PortType = InputOutputPortType.Digital };    // valid on pins 1, 2; trailing edge
+            FunctionDigitalInput in3 = new FunctionDigitalInput { PortName = "Digital Input 3", PortType = InputOutputPortType.DigitalIn };    // valid on pins 1, 2; trailing edge
             this.InputOutputDefinition.InputOutputChannels.Add(in3);
-            FunctionDigitalInput in4 = new FunctionDigitalInput { PortName = "Digital Input 4", PortType = InputOutputPortType.Digital };    // valid on pins 1, 2; trailing edge
+            FunctionDigitalInput in4 = new FunctionDigitalInput { PortName = "Digital Input 4", PortType = InputOutputPortType.DigitalIn };    // valid on pins 1, 2; trailing edge
             this.InputOutputDefinition.InputOutputChannels.Add(in4);
-            FunctionDigitalInput in5 = new FunctionDigitalInput { PortName = "Digital Input 5", PortType = InputOutputPortType.Digital };    // valid on pins 1, 2; trailing edge
+            FunctionDigitalInput in5 = new FunctionDigitalInput { PortName = "Digital Input 5", PortType = InputOutputPortType.DigitalIn };    // valid on pins 1, 2; trailing edge
             this.InputOutputDefinition.InputOutputChannels.Add(in5);
             // Prepopulate input/output modes for each IO port
-            InputOutputModes.Add(InputOutputPortType.AnalogInputOutput, new ConfigListItemCollection());
-            InputOutputModes[InputOutputPortType.AnalogInputOutput].Add("Analog in: 0-5V", (int)InputOutputModeType.AnalogInput);
-            InputOutputModes[InputOutputPortType.AnalogInputOutput].Add("Analog in: 4-20mA", (int)InputOutputModeType.AnalogInput420mA);
-            InputOutputModes[InputOutputPortType.AnalogInputOutput].Add("Analog in: Resistive 400 ohms pull-up", (int)InputOutputModeType.AnalogInput400OhmPullUp);
-            InputOutputModes[InputOutputPortType.AnalogInputOutput].Add("Digital in: 0-5V", (int)InputOutputModeType.DigitalInput);
+            InputOutputModes.Add(InputOutputPortType.AnalogIn, new ConfigListItemCollection());
+            InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 0-5V", (int)InputOutputModeType.AnalogInput);
+            InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 4-20mA", (int)InputOutputModeType.AnalogInput420mA);
+            InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: Resistive 400 ohms pull-up", (int)InputOutputModeType.AnalogInput400OhmPullUp);
+            InputOutputModes[InputOutputPortType.AnalogIn].Add("Digital in: 0-5V", (int)InputOutputModeType.DigitalInput);
 
-            AnalogInputOutputMapping in6 = new AnalogInputOutputMapping { PortName = "Analog Input 1", PortType = InputOutputPortType.Analog };    // valid on pins 1, 2; bottom of bezel; backup smart input
+            AnalogInputOutputMapping in6 = new AnalogInputOutputMapping { PortName = "Analog Input 1", PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping };    // valid on pins 1, 2; bottom of bezel; backup smart input
             this.InputOutputDefinition.InputOutputChannels.Add(in6);
-            AnalogInputOutputMapping in7 = new AnalogInputOutputMapping { PortName = "Analog Input 2", PortType = InputOutputPortType.Analog };    // valid on pins 1, 2; trailing edge; backup smart input
+            AnalogInputOutputMapping in7 = new AnalogInputOutputMapping { PortName = "Analog Input 2", PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping };    // valid on pins 1, 2; trailing edge; backup smart input
             this.InputOutputDefinition.InputOutputChannels.Add(in7);
-            AnalogInputOutputMapping in8 = new AnalogInputOutputMapping { PortName = "Analog Input 3", PortType = InputOutputPortType.Analog };    // valid on pins 2, 1; leading edge; backup smart input (duplicate Smart Input AIN3)
+            AnalogInputOutputMapping in8 = new AnalogInputOutputMapping { PortName = "Analog Input 3", PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping };    // valid on pins 2, 1; leading edge; backup smart input (duplicate Smart Input AIN3)
             this.InputOutputDefinition.InputOutputChannels.Add(in8);
-            FrequencyInput in4f = new FrequencyInput { PortName = "Frequency Input", PortType = InputOutputPortType.Frequency, NumberOfSamples = 4 };    // valid on pins 1, 2; bottom of bezel; at 5V
+            FrequencyInput in4f = new FrequencyInput { PortName = "Frequency Input", PortType = InputOutputPortType.FrequencyIn, NumberOfSamples = 4 };    // valid on pins 1, 2; bottom of bezel; at 5V
             this.InputOutputDefinition.InputOutputChannels.Add(in4f);
-            StandardInput in3t = new StandardInput { PortName = "Battery Voltage", PortType = InputOutputPortType.BatteryVoltage };    // valid on any input
+            StandardInput in3t = new StandardInput { PortName = "Battery Voltage", PortType = InputOutputPortType.BatteryIn };    // valid on any input
             this.InputOutputDefinition.InputOutputChannels.Add(in3t);
 
             // One variable is reused for all three relays. Each Add stores the object before the
@@ -203,13 +203,13 @@ namespace IxtaTix.HardwareDefinitions
 
             // The same reuse applies to the four 1A outputs. Each one is a separate RelayOutput
             // instance.
-            RelayOutput out2 = new RelayOutput { PortName = "High Side 1A 1", PortType = InputOutputPortType.HighEnd };    // valid on any output
+            RelayOutput out2 = new RelayOutput { PortName = "High Side 1A 1", PortType = InputOutputPortType.HighSideOutput };    // valid on any output
             this.InputOutputDefinition.InputOutputChannels.Add(out2);
-            out2 = new RelayOutput { PortName = "High Side 1A 2", PortType = InputOutputPortType.HighEnd };    // valid on any output
+            out2 = new RelayOutput { PortName = "High Side 1A 2", PortType = InputOutputPortType.HighSideOutput };    // valid on any output
             this.InputOutputDefinition.InputOutputChannels.Add(out2);
-            out2 = new RelayOutput { PortName = "Low Side 1A 1", PortType = InputOutputPortType.HighEnd };    // valid on any output
+            out2 = new RelayOutput { PortName = "Low Side 1A 1", PortType = InputOutputPortType.HighSideOutput };    // valid on any output
             this.InputOutputDefinition.InputOutputChannels.Add(out2);
-            out2 = new RelayOutput { PortName = "Low Side 1A 2", PortType = InputOutputPortType.HighEnd };    // valid on any output
+            out2 = new RelayOutput { PortName = "Low Side 1A 2", PortType = InputOutputPortType.HighSideOutput };    // valid on any output
             this.InputOutputDefinition.InputOutputChannels.Add(out2);
         }
     }

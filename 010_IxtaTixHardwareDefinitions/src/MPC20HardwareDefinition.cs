@@ -86,19 +86,6 @@ namespace IxtaTix.HardwareDefinitions
 
         #endregion
 
-        #region . AddUserInterfacePanels .
-        protected override void AddUserInterfacePanels(List<DisplayPanelData> panels)
-        {
-            Arg.ValidateNotNull("panels", panels);
-
-            // Simplified mode shows only the shared SimplifiedUIPanelData; otherwise the standard
-            // configuration modules are added. DefinitionName and DefinitionDescription switch
-            // between the plain and "Advanced" forms on the same flag.
-            if (this.SimplifiedUI) panels.Add(HardwareDefinitionBase.SimplifiedUIPanelData);
-            else DisplayHardwareDefinitionBase.AddStandardConfigModules(panels);
-        }
-        #endregion . AddUserInterfacePanels .
-
         #region . GetDefaultConfigurationFiles .
         /// <summary>
         /// Returns a collection of default configuration files for this <see cref="HardwareDefinitionBase"/>.

@@ -10,8 +10,9 @@ namespace IxtaTix.ObjectModel.Applications;
 /// </summary>
 public class APIManager : HardwareApplication
 {
-	public APIManager() : base("APIManager", "API Manager")
+	public APIManager() : base(ApplicationTypes.GenericApp, "API Manager")
 	{
+		ApplicationName = "APIManager";
 		// These four variables pass false as the third argument, unlike the configurable selectors
 		// in the analog input application, which pass true.
 		Variables.Add("10 ms Loop Execution Time", new HardwareVariable("10 ms Loop Execution Time", 0, false));

@@ -13,8 +13,9 @@ public class AnalogInputApplication : HardwareApplication
 	/// <summary>
 	/// Constructor
 	/// </summary>
-	public AnalogInputApplication() : base("AnalogInput", "Analog Input")
+	public AnalogInputApplication() : base(ApplicationTypes.GenericApp, "Analog Input")
 	{
+		ApplicationName = "AnalogInput";
 		// Each source selector maps index 0 to 7 onto Analog 1 to Analog 8, so a stored value of n
 		// selects channel n+1. Index 8 means no source, and the last argument gives the unit shown
 		// for the selected reading.

@@ -25,7 +25,7 @@ namespace IxtaTix.ObjectModel.Applications
         public const string BlueToothDeviceName = "BluetoothDevice";
         public const string PBAPData = "PBAPData";
 
-        public BluetoothApplication() : base("Bluetooth", "Bluetooth Profile Manager")
+        public BluetoothApplication() : base(ApplicationTypes.Bluetooth, "Bluetooth Profile Manager")
         {
             // This application is only included in the all-in-one installation.
             OnlyInAllInstallation = true;
@@ -163,14 +163,14 @@ namespace IxtaTix.ObjectModel.Applications
 			Variables.Add("hardware", new HardwareVariable("Id.Hardware"));
             // The default value is InternalSerial. Only InternalSerial and UsbSerial are offered
             // as named values, even if the enum holds more.
-            Variables.Add("communicationType", new HardwareVariable("Bluetooth.CommunicationType", (int)BluetoothCommunicationType.InternalSerial));
-            Variables["communicationType"].EnumerationValues.Add((int)BluetoothCommunicationType.InternalSerial, BluetoothCommunicationType.InternalSerial.ToString());
-            Variables["communicationType"].EnumerationValues.Add((int)BluetoothCommunicationType.UsbSerial, BluetoothCommunicationType.UsbSerial.ToString());
+            Variables.Add("communicationType", new HardwareVariable("Bluetooth.CommunicationType", (int)BluetoothCommunicationInterface.InternalSerial));
+            Variables["communicationType"].EnumerationValues.Add((int)BluetoothCommunicationInterface.InternalSerial, BluetoothCommunicationInterface.InternalSerial.ToString());
+            Variables["communicationType"].EnumerationValues.Add((int)BluetoothCommunicationInterface.UsbSerial, BluetoothCommunicationInterface.UsbSerial.ToString());
 
             // The default value is Analog, and the named values offered are Analog and I2S.
-            Variables.Add("audioOutputType", new HardwareVariable("Bluetooth.AudioOutputType", (int)M2AudioOutputType.Analog));
-            Variables["audioOutputType"].EnumerationValues.Add((int)M2AudioOutputType.Analog, M2AudioOutputType.Analog.ToString());
-            Variables["audioOutputType"].EnumerationValues.Add((int)M2AudioOutputType.I2S, M2AudioOutputType.I2S.ToString());
+            Variables.Add("audioOutputType", new HardwareVariable("Bluetooth.AudioOutputType", (int)BluetoothAudioOutput.Analog));
+            Variables["audioOutputType"].EnumerationValues.Add((int)BluetoothAudioOutput.Analog, BluetoothAudioOutput.Analog.ToString());
+            Variables["audioOutputType"].EnumerationValues.Add((int)BluetoothAudioOutput.I2S, BluetoothAudioOutput.I2S.ToString());
             Variables.Add("pbapBusy", new HardwareVariable("Bluetooth.PbapBusy"));
             Variables.Add("mapBusy", new HardwareVariable("Bluetooth.MapBusy"));
             Variables.Add("chipType", new HardwareVariable("Bluetooth.ChipType"));
@@ -249,14 +249,14 @@ namespace IxtaTix.ObjectModel.Applications
             });
         }
 
-        public override Type UserInterfaceType
+        public override System.Collections.Generic.List<Type> UserInterfaceTypes
         {
             get
             {
                 // The panel type is resolved by name from the client assembly, so this project has
                 // no compile-time reference to it. Type.GetType returns null when that assembly is
                 // not loaded or the name changes.
-                return System.Type.GetType("IxtaTix.WindowsClient.Applications.ApplicationPanels.BluetoothSettingsPanel, IxtaTix.WindowsClient");
+                return new System.Collections.Generic.List<Type> { System.Type.GetType("IxtaTix.WindowsClient.Applications.ApplicationPanels.BluetoothSettingsPanel, IxtaTix.WindowsClient") };
             }
         }
 

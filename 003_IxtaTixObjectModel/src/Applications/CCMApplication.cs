@@ -1,10 +1,10 @@
 using System;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using IxtaTix.Core.ProtoConduit;
-using IxtaTix.Core.ProtoConduit.Messages;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.HardwareDefinitions;

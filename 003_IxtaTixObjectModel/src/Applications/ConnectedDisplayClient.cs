@@ -1,4 +1,5 @@
 using System;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using System.Collections.Generic;
 using System.Linq;
 using IxtaTix.ObjectModel.HardwareDefinitions;

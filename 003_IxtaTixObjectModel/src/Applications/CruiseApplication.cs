@@ -4,7 +4,6 @@ using System.Xml;
 using System.IO;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel.HardwareDefinitions;
-using IxtaTix.ObjectModel.HardwareDefinitions.CruiseControl;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.Framework.Utility;

@@ -1,6 +1,5 @@
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
-using IxtaTix.ObjectModel.Messaging.Proto;
 using IxtaTix.ObjectModel.Properties;
 using IxtaTix.ObjectModel.Programming;
 using System;

@@ -20,8 +20,9 @@ namespace IxtaTix.ObjectModel.Applications
         /// value must be unique.
         /// </summary>
         public EngineControlApplication()
-            : base("EngineControlApp", "Engine Control App")
+            : base(ApplicationTypes.GenericApp, "Engine Control App")
         {
+            ApplicationName = "EngineControlApp";
             // The TSC1 fields below follow the J1939 SPN numbering named in their keys. Each
             // default is the value the field holds until it is configured.
             Variables.Add("TSC1 Message ID", new HardwareVariable("TSC1 Message ID", (int)0x0C000003, true));

@@ -13,8 +13,9 @@ namespace IxtaTix.ObjectModel.Applications
         /// "EngineStart" is the identifier passed to the base class, and "Engine Start" is the
         /// readable title.
         /// </summary>
-        public EngineStartApplication() : base("EngineStart", "Engine Start")
+        public EngineStartApplication() : base(ApplicationTypes.GenericApp, "Engine Start")
         {
+            ApplicationName = "EngineStart";
             // All five actions take no argument (EMPTY_TYPE with an empty string). UserEStop is
             // registered separately from EStop, so each can be bound on its own.
             Actions.Add(new HardwareAction("StartManual", EMPTY_TYPE, ""));

@@ -6,8 +6,9 @@ namespace IxtaTix.ObjectModel.Applications
 {
     public class EventHistoryApplication : HardwareApplication
     {
-        public EventHistoryApplication() : base("EventHistory", "EventHistory")
+        public EventHistoryApplication() : base(ApplicationTypes.GenericApp, "EventHistory")
         {
+            ApplicationName = "EventHistory";
             // Actions.
             Actions.Add(new HardwareAction("HistoryEnter", EMPTY_TYPE, ""));
             Actions.Add(new HardwareAction("HistoryNext", EMPTY_TYPE, ""));

@@ -1,4 +1,5 @@
 using System;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
@@ -7,7 +8,6 @@ using fpp = IxtaTix.ObjectModel.Framework.EntityProperty;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.HardwareDefinitions;
-using IxtaTix.ObjectModel.HardwareDefinitions.Templates;
 using IxtaTix.Core.ProtoConduit;
 using LanbeTro.Core;
 

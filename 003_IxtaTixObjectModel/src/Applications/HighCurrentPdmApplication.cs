@@ -3,7 +3,6 @@ using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.DeviceInformation;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
-using IxtaTix.ObjectModel.Networking;
 using IxtaTix.ObjectModel.Programming;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using System;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using System.Collections.Generic;
 using System.Linq;
 using IxtaTix.Core;
@@ -347,9 +348,9 @@ namespace IxtaTix.ObjectModel.Applications
 
         foreach (CANPort port in ConfigurationService.CurrentConfiguration.DeviceConfiguration.DevicePortInformation.CANPorts)
         {
-          // A port is listed only when its plug is in J1939 support mode and the port is enabled;
-          // disabled ports and ports in other plug modes are left out.
-          if (ConfigurationService.CurrentConfiguration.HardwareDefinition.GetPlugSupportMode(port.CanPlugId) == PlugSupportMode.J1939 && port.Enabled)
+          // A port is listed only when its plug is supported (J1939) and the port is enabled;
+          // disabled ports and unsupported plugs are left out.
+          if (ConfigurationService.CurrentConfiguration.HardwareDefinition.GetPlugSupportMode(port.CanPlugId) == SupportMode.Supported && port.Enabled)
           {
             // The display, identifier and key all use PlugID, while the object id is the
             // CanPlugId.

@@ -19,12 +19,12 @@ namespace IxtaTix.ObjectModel.Applications
         /// <summary>
         ///   The key data property.
         /// </summary>
-        public static readonly EntityProperty KeyDataBinaryProperty = new EntityProperty(100, "KeyDataBinary", serializerFormat: SerializerFormats.GeneratedConfig | SerializerFormats.ConfigFile);
+        public static readonly EntityProperty KeyDataBinaryProperty = new EntityProperty(100, "KeyDataBinary", serializationType: SerializerFormats.GeneratedConfig | SerializerFormats.ConfigFile);
 
         /// <summary>
         /// The MultiButtonEvents property.
         /// </summary>
-        public static readonly EntityProperty KeyMultiButtonsProperty = new EntityProperty(101, "MultiButtons", serializerFormat: SerializerFormats.Scratchpad);
+        public static readonly EntityProperty KeyMultiButtonsProperty = new EntityProperty(101, "MultiButtons", serializationType: SerializerFormats.Scratchpad);
 
         /// <summary>
         ///   Gets or sets the KeyDataBinary.

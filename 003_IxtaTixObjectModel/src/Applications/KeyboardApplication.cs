@@ -219,7 +219,7 @@ namespace IxtaTix.ObjectModel.Applications
                 {
                     // Other key types fire behaviours rather than produce text, so their data is
                     // left out.
-                    if (kb.KeyType == KeyboardButton.KeyboardButtonType.Button)
+                    if (kb.KeyType == KeyType.Character)
                     {
                         chars.Append(kb.KeyData);
                     }

@@ -17,8 +17,9 @@ namespace IxtaTix.ObjectModel.Applications
         /// <summary>
         /// Initializes a new instance of the <see cref="LCPDMApplication" /> class.
         /// </summary>
-        public LCPDMApplication() : base("DMApp", "Diagnostic Messages")
+        public LCPDMApplication() : base(ApplicationTypes.GenericApp, "Diagnostic Messages")
         {
+            ApplicationName = "DMApp";
             // Registers the navigation and acknowledge commands for the active (DM1) and stored
             // (DM2) fault lists; none takes a parameter.
             Actions.Add(new HardwareAction("DM1GoToFirst", EMPTY_TYPE, String.Empty));
@@ -174,21 +175,21 @@ namespace IxtaTix.ObjectModel.Applications
         /// the UI that will be displayed when an instance of this hardware application
         /// is viewed by the user.
         /// </summary>
-        public override Type UserInterfaceType
+        public override System.Collections.Generic.List<Type> UserInterfaceTypes
         {
             // Resolves the panel by assembly-qualified name so this assembly needs no reference to
             // the client; returns null if that assembly cannot be loaded.
             get
             {
                 // This type is abstracted to it's string value to allow information hiding.
-                return Type.GetType("IxtaTix.WindowsClient.Applications.ApplicationPanels.DM2AppPanel, IxtaTix.WindowsClient");
+                return new System.Collections.Generic.List<Type> { Type.GetType("IxtaTix.WindowsClient.Applications.ApplicationPanels.DM2AppPanel, IxtaTix.WindowsClient"), CommandUserInterfaceType };
             }
         }
         /// <summary>
         /// The command panel is looked up the same way and is null when the client type cannot be
         /// found.
         /// </summary>
-        public override Type CommandUserInterfaceType
+        public Type CommandUserInterfaceType
         {
             get
             {

@@ -10,8 +10,9 @@ namespace IxtaTix.ObjectModel.Applications
 	/// </summary>
 	public class LCPSystemApplication : HardwareApplication
 	{
-		public LCPSystemApplication() : base("SysApp", "System App")
+		public LCPSystemApplication() : base(ApplicationTypes.GenericApp, "System App")
 		{
+			ApplicationName = "SysApp";
 			Actions.Add(new HardwareAction("Power Hold On", EMPTY_TYPE, "")
 			{
                 IncludedHardware = "PV300P PV300P.r2 MPC10 MPC10-Advanced MPC20 MPC20-Advanced MPC20.r2 MPC20.r2-Advanced MPC12 MPC12-Advanced"

@@ -1,4 +1,5 @@
 using System;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -164,7 +165,7 @@ namespace IxtaTix.ObjectModel.Applications
 
             // This action is limited to M2 hardware and carries typed M2BluetoothTxTestData as its
             // action data.
-            Actions.Add(new HardwareAction("Start Tx Test", TxTestDataType, "") { ActionDataHelpText = "Start Bluetooth Tx Text", IncludedHardware = HardwareApplication.M2HardwareList, ActionDataType = typeof(Applications.ApplicationData.M2BluetoothTxTestData), OnlyInAllRelease = true });
+            Actions.Add(new HardwareAction("Start Tx Test", TxTestDataType, "") { ActionDataHelpText = "Start Bluetooth Tx Text", IncludedHardware = HardwareApplication.M2HardwareList, ActionDataType = typeof(M2BluetoothTxTestData), OnlyInAllRelease = true });
 
             Actions.Add(new HardwareAction("Disable Bluetooth iAP", BluetoothDeviceIndex, "")
             { ActionDataHelpText = "Disable and Turn off iAP Profile", OnlyInAllRelease = true });
@@ -189,7 +190,7 @@ namespace IxtaTix.ObjectModel.Applications
 
             // Action data is typed as SendNotificationData instead of a plain list value.
             Actions.Add(new HardwareAction("Send Notification", SendNotificationDataType, "")
-            { ActionDataHelpText = "Send Notification.", ActionDataType = typeof(Applications.ApplicationData.SendNotificationData) });
+            { ActionDataHelpText = "Send Notification.", ActionDataType = typeof(SendNotificationData) });
 
             Actions.Add(new HardwareAction("Stop Selected BT Test", EMPTY_TYPE, "")
             { ActionDataHelpText = "Stop Selected Bluetooth Test" });

@@ -10,8 +10,9 @@ namespace IxtaTix.ObjectModel.Applications
 	/// </summary>
 	public class MakeModelSNApplication : HardwareApplication
 	{
-		public MakeModelSNApplication() : base("MMSN", "MakeModelSN")
+		public MakeModelSNApplication() : base(ApplicationTypes.GenericApp, "MakeModelSN")
 		{
+			ApplicationName = "MMSN";
 			Events.Add("excluded", new HardwareEvent("Model_Regen_Inhibited"));
 			Events.Add("included", new HardwareEvent("Model_Regen_Allowed"));
 		}

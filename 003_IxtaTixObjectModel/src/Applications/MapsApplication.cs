@@ -1,5 +1,6 @@
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.GaugeInformation;
+using IxtaTix.ObjectModel.Applications.Maps;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +35,7 @@ namespace IxtaTix.ObjectModel.Applications
         /// Initializes a new instance of the <see cref="MapsApplication" /> class.
         /// </summary>
         public MapsApplication()
-            : base(MapsApplicationName, "Mapping Application")
+            : base(HardwareDefinitions.ApplicationTypes.Maps, "Mapping Application")
         {
             // The feature is included only in the all-in-one installation.
             this.OnlyInAllInstallation = true;
@@ -267,7 +268,7 @@ namespace IxtaTix.ObjectModel.Applications
         /// <param name="strings">The collection where the strings reside.</param>
         public override void GatherStrings(ConfigurationRoot configurationRoot, StringsList strings)
         {
-            Utility.Arg.ValidateNotNull("StringsList", strings);
+            Framework.Utility.Arg.ValidateNotNull("StringsList", strings);
 
             base.GatherStrings(configurationRoot, strings);
 
@@ -324,11 +325,11 @@ namespace IxtaTix.ObjectModel.Applications
         /// <value>
         /// The type of the user interface.
         /// </value>
-        override public Type UserInterfaceType
+        public override System.Collections.Generic.List<Type> UserInterfaceTypes
         {
             // Resolved by name so this model assembly needs no reference to the client. If that
             // assembly cannot be loaded, Type.GetType returns null.
-            get { return Type.GetType("IxtaTix.WindowsClient.Applications.ApplicationPanels.MapsAppPanel, IxtaTix.WindowsClient"); }
+            get { return new System.Collections.Generic.List<Type> { Type.GetType("IxtaTix.WindowsClient.Applications.ApplicationPanels.MapsAppPanel, IxtaTix.WindowsClient") }; }
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
-using IxtaTix.Core.Framework;
+using Ahsoka.Utility;
 
 namespace IxtaTix.ObjectModel.Applications
 {

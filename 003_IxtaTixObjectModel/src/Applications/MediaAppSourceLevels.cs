@@ -1,4 +1,3 @@
-using IxtaTix.Core.Framework;
 using IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;

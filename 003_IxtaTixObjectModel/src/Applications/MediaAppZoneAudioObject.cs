@@ -1,10 +1,8 @@
 using IxtaTix.ObjectModel.Applications.ApplicationData;
 using IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Hardware;
 using IxtaTix.ObjectModel.Programming;
 using System.Linq;
-using IxtaTix.Core.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 
 namespace IxtaTix.ObjectModel.Applications
@@ -127,7 +125,7 @@ namespace IxtaTix.ObjectModel.Applications
                 var mediaApp = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Applications.FirstOrDefault(x => x.Name == ApplicationTypes.MediaApp.ToString());
                 if(mediaApp is not null)
                 {
-                    info.UpdateDropDownValues(MediaApplication.GetZonesList(mediaApp.ApplicationDataEntity as MediaAppData));
+                    info.UpdateDropDownValues(MediaApplication.GetZonesList(mediaApp.ApplicationDataEntity as MediaAppData, false));
                 }
                 
             }

@@ -1,7 +1,8 @@
 using System;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using System.Collections.Generic;
 using System.Linq;
-using IxtaTix.Core.Framework;
+using Ahsoka.Utility;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp;
 using IxtaTix.ObjectModel.DeviceInformation.IODefinition;
@@ -566,7 +567,7 @@ namespace IxtaTix.ObjectModel.Applications
             // from the list.
             if(v.FirstOrDefault(x => x == data.AudioOutputDevice1) != data.AudioOutputDevice1)
             {
-                validationItems.Add(new ValidationError("AudioOutputDevice is not available: " + data.AudioOutputDevice1, "Media", ErrorLevel.Warning, data.AudioOutputDevice1));
+                validationItems.Add(new ValidationError("AudioOutputDevice is not available: " + data.AudioOutputDevice1, "Media", ErrorLevel.Warning, data));
             }
 
             var amDev = ((DisplayHardwareDefinitionBase)ConfigurationService.CurrentConfiguration.HardwareDefinition).MediaCapabilities.AudioMediaDevices;
@@ -603,7 +604,7 @@ namespace IxtaTix.ObjectModel.Applications
 
                 if(!a2bDat)
                 {
-                    validationItems.Add(new ValidationError("A2B output selected but no SigmaStudio Bus Config .dat file found in Custom DSP Programs.", "Media", ErrorLevel.Warning, data.CustomDspPrograms));
+                    validationItems.Add(new ValidationError("A2B output selected but no SigmaStudio Bus Config .dat file found in Custom DSP Programs.", "Media", ErrorLevel.Warning, data));
                 }
             }
         }
@@ -937,7 +938,7 @@ namespace IxtaTix.ObjectModel.Applications
                 // where the stream is positioned.
                 using var stream = new System.IO.MemoryStream(item.DspFile);
 
-                if (item.FileType == AudioFileTypes.ADSP2106zDsp)
+                if (item.FileType == AudioFileTypes.DSP)
                 {
                     // The program bytes must be a readable zip archive, or opening it throws and
                     // generation stops.

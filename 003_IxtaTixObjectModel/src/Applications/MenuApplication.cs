@@ -19,19 +19,19 @@ namespace IxtaTix.ObjectModel.Applications
         public const string MenuAppName = "Menu";
         public const string GoToMenu = "GoToMenu";
 
-        public override Type UserInterfaceType
+        public override System.Collections.Generic.List<Type> UserInterfaceTypes
         {
             // The panel types are resolved by name from the Windows client assembly, so this
             // returns null if that assembly is not loaded.
-            get { return Type.GetType("IxtaTix.WindowsClient.GaugeInformation.MenuAppPanel, IxtaTix.WindowsClient"); }
+            get { return new System.Collections.Generic.List<Type> { Type.GetType("IxtaTix.WindowsClient.GaugeInformation.MenuAppPanel, IxtaTix.WindowsClient"), CommandUserInterfaceType }; }
         }
 
-        public override Type CommandUserInterfaceType
+        public Type CommandUserInterfaceType
         {
             get { return Type.GetType("IxtaTix.WindowsClient.GaugeInformation.MenuStyleBuilderPanel, IxtaTix.WindowsClient"); }
         }
 
-        public MenuApplication() : base(MenuAppName, "Menu Manager")
+        public MenuApplication() : base(ApplicationTypes.Menu, "Menu Manager")
         {
             // Actions
             Actions.Add(new HardwareAction("MenuBack", EMPTY_TYPE, "") { ActionDataHelpText = "Move menu context back up one level." });

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using IxtaTix.Framework;
 using IxtaTix.Core.ProtoConduit;
 
 using IxtaTix.ObjectModel.DeviceInformation;
-using IxtaTix.ObjectModel.HardwareService;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.Framework;

@@ -1,7 +1,7 @@
 using System;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using System.Collections.Generic;
 
-using IxtaTix.Framework;
 using IxtaTix.Core.ProtoConduit;
 
 using IxtaTix.ObjectModel.Programming;
@@ -82,9 +82,9 @@ namespace IxtaTix.ObjectModel.Applications
                 var actionList = new ConfigListItemCollection();
                 foreach (Variable variable in ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables)
                 {
-                    // A Temporary variable is left out of the list unless the VariableIDs type was
+                    // A variable that is not saved (DoNotSave) is left out of the list unless the VariableIDs type was
                     // asked for.
-                    if (variable.PersistanceEnum != VariablePersistanceType.Temporary ||
+                    if (variable.PersistanceEnum != VariablePersistance.DoNotSave ||
                         actionDataType == VARIABLEALL_TYPE)
                     {
                         actionList.Add(variable.Name, variable.NameIdentifier, variable.GuidAsString, variable.ObjectId);

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using IxtaTix.Framework;
 using IxtaTix.Core.ProtoConduit;
 
 using IxtaTix.ObjectModel.Programming;

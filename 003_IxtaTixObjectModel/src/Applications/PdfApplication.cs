@@ -1,4 +1,5 @@
-using IxtaTix.Core.Framework;
+using Ahsoka.Utility;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;

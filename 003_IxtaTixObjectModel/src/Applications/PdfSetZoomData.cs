@@ -1,4 +1,4 @@
-using IxtaTix.Core.Framework;
+using Ahsoka.Utility;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
 using System;
@@ -51,9 +51,9 @@ namespace IxtaTix.ObjectModel.Applications
 
         public override string ToString()
         {
-            // ZoomPercent is summarised by its number, for example "(150%)". Every other mode is
+            // Percentage is summarised by its number, for example "(150%)". Every other mode is
             // summarised by its description.
-            if(ZoomMode == PdfZoomMode.ZoomPercent)
+            if(ZoomMode == PdfZoomMode.Percentage)
             {
                 return $"({Percentage}%)";
 

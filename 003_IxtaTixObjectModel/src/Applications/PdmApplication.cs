@@ -3,20 +3,11 @@ using System.Collections.Generic;
 using System.IO.Packaging;
 using System.Linq;
 
-using IxtaTix.Core.Logging;
-using IxtaTix.ObjectModel.CommandTransactions;
-using IxtaTix.ObjectModel.Computation;
 using IxtaTix.ObjectModel.DeviceInformation;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.Programming;
-using IxtaTix.ObjectModel.SignalMapping;
-using IxtaTix.ObjectModel.Simulation;
 using IxtaTix.ObjectModel.Applications.ApplicationData;
-using IxtaTix.ObjectModel.Business;
-using IxtaTix.ObjectModel.IO;
-using IxtaTix.ObjectModel.IO.StandardCodecs;
-using IxtaTix.ObjectModel.UiContent;
 
 namespace IxtaTix.ObjectModel.Applications
 {
@@ -262,7 +253,7 @@ namespace IxtaTix.ObjectModel.Applications
 			var currentUnit = configuration.CultureConfiguration.Units.FirstOrDefault(x => x.UnitAbbr == unitAbbr);
 			if (currentUnit == null)
 			{
-				configuration.CultureConfiguration.Units.Add(new IxtaTix.ObjectModel.CultureInformation.Unit { UnitAbbr = unitAbbr });
+				configuration.CultureConfiguration.Units.Add(new IxtaTix.ObjectModel.Framework.Unit { UnitAbbr = unitAbbr });
 			}
 		}
 		public static ConfigListItemCollection GetOvercurrentList(PowerDistributionModule powerDistributionModule)

@@ -23,8 +23,9 @@ namespace IxtaTix.ObjectModel.Applications
         public static readonly string ProjectionVehicleDataType = "ProjectionVehicleData";
 
         public ProjectionApplication()
-            : base(ApplicationTypes.Projection, "Projection Application")
+            : base(ApplicationTypes.GenericApp, "Projection Application")
         {
+            ApplicationName = "Projection";
             OnlyInAllInstallation = true;
 
             Actions.Add(new HardwareAction("SoftkeyPress", ProjectionSoftkeyType, string.Empty));

@@ -2,7 +2,6 @@ namespace IxtaTix.ObjectModel.Applications
 {
     #region Using Directives
 
-    using IxtaTix.Core.Framework;
     using System.ComponentModel;
 
     #endregion

@@ -1,4 +1,4 @@
-using IxtaTix.Core.Framework;
+using Ahsoka.Utility;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.Programming;

@@ -1,7 +1,7 @@
 namespace IxtaTix.ObjectModel.Applications
 {
     #region Using Directives
-    using IxtaTix.Core.Framework;
+    using Ahsoka.Utility;
     using IxtaTix.ObjectModel.Framework;
     using IxtaTix.ObjectModel.Programming;
     using System.Linq;

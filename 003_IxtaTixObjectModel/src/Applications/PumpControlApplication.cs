@@ -9,8 +9,9 @@ namespace IxtaTix.ObjectModel.Applications
     /// </summary>
     public class PumpControlApplication : HardwareApplication
     {
-        public PumpControlApplication() : base("PumpControlApp", "Pump Control")
+        public PumpControlApplication() : base(ApplicationTypes.GenericApp, "Pump Control")
         {
+            ApplicationName = "PumpControlApp";
             // The first argument to Variables.Add is the key used to look the variable up again,
             // so it must be unique: Dictionary.Add throws on a duplicate key, failing the whole
             // constructor.

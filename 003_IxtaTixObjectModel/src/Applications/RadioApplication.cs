@@ -4,7 +4,6 @@ using IxtaTix.ObjectModel.Programming;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using IxtaTix.ObjectModel.Attributes;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.Properties;
 

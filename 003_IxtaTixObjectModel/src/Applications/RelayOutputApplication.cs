@@ -17,8 +17,9 @@ namespace IxtaTix.ObjectModel.Applications
         /// Both base arguments are the same literal "RelayOut". All variables are registered in the
         /// constructor, so every instance carries the full, identical set of outputs and labels.
         /// </summary>
-        public RelayOutputApplication() : base("RelayOut", "RelayOut")
+        public RelayOutputApplication() : base(ApplicationTypes.GenericApp, "RelayOut")
         {
+            ApplicationName = "RelayOut";
             // Only R1F to R4F pass a second constructor argument (32, 2, 39 and 27); R5F and every
             // later variable use the one-argument form. Keep each number with its own relay if the
             // blocks are reordered or copied.

@@ -2,10 +2,8 @@ using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.GaugeInformation;
 using IxtaTix.ObjectModel.HardwareDefinitions;
-using IxtaTix.ObjectModel.Hardware_Information;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.Properties;
-using IxtaTix.ObjectModel.SplashInformation;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -13,7 +11,6 @@ using System.Linq;
 
 
 using IxtaTix.Core.HardwareDefinitionProto;
-using static IxtaTix.ObjectModel.MessagingInformation.CANManager;
 
 namespace IxtaTix.ObjectModel.Applications
 {
@@ -268,7 +265,7 @@ namespace IxtaTix.ObjectModel.Applications
             // reported as critical. With no languages, even 0 fails, because 0 is greater than -1.
             if ((int)languageSelection.InitialValue > ConfigurationService.CurrentConfiguration.CultureConfiguration.Languages.Count - 1)
             {
-                validationItems.Add(new ValidationError("The variable 'LanguageSelection' has an initial value greater than the number of languages", typeof(Variable).PrettyPrint(), ErrorLevel.Critical));
+                validationItems.Add(new ValidationError("The variable 'LanguageSelection' has an initial value greater than the number of languages", "Variable", ErrorLevel.Critical));
             }
             // This list is filled inside the main-thread callbacks and then read by the LogoChoice
             // check. The check must therefore stay after the loop, or it would see an empty list
@@ -290,7 +287,7 @@ namespace IxtaTix.ObjectModel.Applications
                     if (((screenOrientation == 180 || screenOrientation == 0) && (instance.Height > ConfigurationService.CurrentConfiguration.HardwareDefinition.ScreenCapabilities.ScreenSize.Height || instance.Width > ConfigurationService.CurrentConfiguration.HardwareDefinition.ScreenCapabilities.ScreenSize.Width))
                         || ((screenOrientation == 270 || screenOrientation == 90) && (instance.Width > ConfigurationService.CurrentConfiguration.HardwareDefinition.ScreenCapabilities.ScreenSize.Height || instance.Height > ConfigurationService.CurrentConfiguration.HardwareDefinition.ScreenCapabilities.ScreenSize.Width)))
                     {
-                        validationItems.Add(new ValidationError("Bootlogo images must be smaller than the display screen size.", typeof(Screen).PrettyPrint(), ErrorLevel.Critical));
+                        validationItems.Add(new ValidationError("Bootlogo images must be smaller than the display screen size.", "Screen", ErrorLevel.Critical));
                     }
                     // Only logos that hold an image count as valid choices, so an empty slot in
                     // the boot logo collection can never satisfy the LogoChoice check below.
@@ -310,7 +307,7 @@ namespace IxtaTix.ObjectModel.Applications
                 {
                     if (!validLogoIndexes.Contains((int)logoIndex?.InitialValue))
                     {
-                        validationItems.Add(new ValidationError($"{StartupApplication.LogoChoiceVariableName} value is not set to a valid logo index.", typeof(Screen).PrettyPrint(), ErrorLevel.Critical));
+                        validationItems.Add(new ValidationError($"{StartupApplication.LogoChoiceVariableName} value is not set to a valid logo index.", "Screen", ErrorLevel.Critical));
                     }
                 }
             }, true);

@@ -15,8 +15,9 @@ namespace IxtaTix.ObjectModel.Applications
     {        
         #region Constructors
 
-        public ShutdownLoggerApplication() : base("ShutdownLogger", "ShutdownLogger")
+        public ShutdownLoggerApplication() : base(ApplicationTypes.GenericApp, "ShutdownLogger")
         {
+            ApplicationName = "ShutdownLogger";
             RequiresLegacyFileSupport = false;
 
             Actions.Add(new HardwareAction("Clear Log", EMPTY_TYPE, ""));
@@ -26,9 +27,9 @@ namespace IxtaTix.ObjectModel.Applications
 
         #region Public Properties
 
-        public override Type UserInterfaceType
+        public override System.Collections.Generic.List<Type> UserInterfaceTypes
         {
-            get { return Type.GetType("IxtaTix.WindowsClient.Applications.ApplicationPanels.ShutdownLoggerPanel, IxtaTix.WindowsClient"); }
+            get { return new System.Collections.Generic.List<Type> { Type.GetType("IxtaTix.WindowsClient.Applications.ApplicationPanels.ShutdownLoggerPanel, IxtaTix.WindowsClient") }; }
         }
 
         #endregion

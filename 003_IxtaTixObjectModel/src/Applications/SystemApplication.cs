@@ -1,11 +1,11 @@
-using IxtaTix.Core.Framework;
+using System;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
+using System.Collections.Generic;
+using Ahsoka.Utility;
 using IxtaTix.Core.HardwareDefinitionProto;
-using IxtaTix.Core.Networking.Framework;
-using IxtaTix.Core.PiResource;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel.Applications.ApplicationData;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.Conduit;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.Programming;

@@ -9,8 +9,9 @@ namespace IxtaTix.ObjectModel.Applications
     /// </summary>
     public class TSC1Application : HardwareApplication
     { 
-        public TSC1Application() : base("TSC1App", "TSC1 Control") 
+        public TSC1Application() : base(ApplicationTypes.GenericApp, "TSC1 Control") 
         {
+            ApplicationName = "TSC1App";
             // Dictionary keys must match the variable names passed to HardwareVariable, since
             // later lines look entries up by key to attach enumeration values.
             Variables.Add("TSC1 Message ID", new HardwareVariable("TSC1 Message ID", 0x0C000003, true));

@@ -5,16 +5,12 @@ namespace IxtaTix.ObjectModel.Applications
     using System.Linq;
 
     using IxtaTix.Core.NextGenPackage;
-    using IxtaTix.ObjectModel.DevicesInfo;
     using IxtaTix.ObjectModel.Framework;
     using IxtaTix.ObjectModel.Framework.Utility;
     using IxtaTix.ObjectModel.GaugeInformation.PageViews;
-    using IxtaTix.ObjectModel.GaugeInformation.Values.EntityCollection;
     using IxtaTix.ObjectModel.HardwareDefinitions;
     using IxtaTix.ObjectModel.Programming;
 
-    using ControllerType = IxtaTix.Core.ProtoConduit.ControllerType;
-    using ListValue = IxtaTix.ObjectModel.GaugeInformation.Values.ListValue;
 
 
     /// <summary>

@@ -24,8 +24,9 @@ namespace IxtaTix.ObjectModel.Applications
 
         #region Constructors
 
-        public WatchdogApplication() : base(ApplicationNameString, ApplicationDescriptionString)
+        public WatchdogApplication() : base(ApplicationTypes.GenericApp, ApplicationDescriptionString)
         {
+            ApplicationName = ApplicationNameString;
             Actions.Add(new HardwareAction("SuspendWatchdog", UniqueIdData, ""));
             Actions.Add(new HardwareAction("PetWatchdog", UniqueIdData, ""));
         }
@@ -34,9 +35,9 @@ namespace IxtaTix.ObjectModel.Applications
 
         #region Public Properties
 
-        public override Type UserInterfaceType
+        public override System.Collections.Generic.List<Type> UserInterfaceTypes
         {
-            get { return Type.GetType("IxtaTix.WindowsClient.Applications.ApplicationPanels.WatchdogAppPanel, IxtaTix.WindowsClient"); }
+            get { return new System.Collections.Generic.List<Type> { Type.GetType("IxtaTix.WindowsClient.Applications.ApplicationPanels.WatchdogAppPanel, IxtaTix.WindowsClient") }; }
         }
 
         #endregion

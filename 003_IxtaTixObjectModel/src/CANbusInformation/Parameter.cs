@@ -421,7 +421,7 @@ namespace IxtaTix.ObjectModel.CANbusInformation
             return errorList;
         }
 
-        public CultureInformation.Unit InputUnit
+        public Framework.Unit InputUnit
         {
             get
             {

@@ -10,6 +10,7 @@ using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.DrawingEngine;
 using IxtaTix.ObjectModel.GaugeInformation;
 using FontStyle = System.Drawing.FontStyle;
+using BinaryData = IxtaTix.ObjectModel.Framework.BinaryData;
 
 namespace IxtaTix.ObjectModel.CultureInformation;
 

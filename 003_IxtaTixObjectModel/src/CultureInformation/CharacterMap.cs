@@ -4,8 +4,6 @@ using IxtaTix.ObjectModel.Framework;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using IxtaTix.ObjectModel.DrawingEngine;
-using Graphene;
-using IxtaTix.ObjectModel.Framework.Localization;
 using IxtaTix.ObjectModel.GaugeInformation;
 
 

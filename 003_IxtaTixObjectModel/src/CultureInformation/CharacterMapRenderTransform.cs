@@ -1,4 +1,3 @@
-using Graphene;
 using IxtaTix.ObjectModel.DrawingEngine;
 using IxtaTix.ObjectModel.GaugeInformation;
 using System;
@@ -62,7 +61,7 @@ namespace IxtaTix.ObjectModel.CultureInformation;
 			string textToMeasure = text.Trim(' ', '\r', '\n');
 
 		
-			GraphemeCollection words = ConfigurationService.CurrentConfiguration.CultureConfiguration.GetGraphemes(textToMeasure, null);
+			List<string> words = ConfigurationService.CurrentConfiguration.CultureConfiguration.GetGraphemes(textToMeasure, null);
 			foreach (var word in words)
 				{
 				CharacterMapGlyphRenderTransform glyph = GetGlyph(word, true);

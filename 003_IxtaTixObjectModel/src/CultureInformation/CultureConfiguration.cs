@@ -2102,7 +2102,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
             ResourceData data = new ResourceData();
 
             //Calculate the total amount of reserve space in bytes
-            data.TotalAvailableBytes = (ulong)ConfigurationService.CurrentConfiguration.HardwareDefinition.SystemCapabilities.UserDiskLimit * 1024;
+            data.TotalAvailableBytes = (long)ConfigurationService.CurrentConfiguration.HardwareDefinition.SystemCapabilities.UserDiskLimit * 1024;
 
             EntityDataSerializer serializer = new EntityDataSerializer(ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat, true);
 

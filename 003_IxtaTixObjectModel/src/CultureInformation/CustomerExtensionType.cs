@@ -9,6 +9,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
         SharedObject,
         File,
         SecuritySharedObject,
-        CustomInstallTargz
+        CustomInstallTargz,
+        SimplifiedUIGauge
     }
 }

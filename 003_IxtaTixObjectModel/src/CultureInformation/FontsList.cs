@@ -6,7 +6,6 @@ using System.Drawing.Imaging;
 using System.Security.Cryptography;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.GaugeInformation;
-using IxtaTix.Framework;
 using IxtaTix.Core.Framework;
 
 #nullable disable

@@ -1,5 +1,3 @@
-using IxtaTix.ObjectModel.Framework.Serial;
-using IxtaTix.ObjectModel.Framework.Storage;
 
 namespace IxtaTix.ObjectModel.DeviceInformation
 {

@@ -4,7 +4,6 @@ using IxtaTix.ObjectModel.Applications;
 using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.DeviceInformation.IODefinition;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Loader;
 using IxtaTix.ObjectModel.Programming;
 using ProtoBuf;
 using System;

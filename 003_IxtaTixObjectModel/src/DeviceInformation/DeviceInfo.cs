@@ -1,5 +1,4 @@
 using IxtaTix.Core.ObjectModel;
-using IxtaTix.Core.ObjectModel.Data;
 using IxtaTix.ObjectModel.Framework;
 
 namespace IxtaTix.ObjectModel.DeviceInformation

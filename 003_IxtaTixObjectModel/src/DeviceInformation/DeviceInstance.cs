@@ -554,7 +554,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
 
         protected override void OnValidate(ValidationItemCollection validationItems, System.Threading.CancellationTokenSource cancellationTokenSource = null)
         {
-            Utility.Arg.ValidateNotNull("validationItems", validationItems);
+            Framework.Utility.Arg.ValidateNotNull("validationItems", validationItems);
             // The cancellation source is not passed on to the base validation.
             base.OnValidate(validationItems, null);
 

@@ -1,6 +1,5 @@
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.Storage;
 
 namespace IxtaTix.ObjectModel.DeviceInformation
 {

@@ -49,31 +49,31 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         {
             switch (configuration)
             {
-                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.IndustrialIOConfig:
+                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.PV780Configuration:
                     BuildIndustrialConfig();
                     break;
-                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.MarineIOConfig:
+                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.HV700Configuration:
                     BuildMarineConfig();
                     break;
-                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.G1EIoConfig:
+                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.G1EConfiguration:
                     BuildG1EConfig();
                     break;
-                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.FuriousConfig:
+                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.FuriousConfiguration:
                     BuildFuriousConfig();
                     break;
-                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.ScallyOrRedifV2Config:
+                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.ScallyORVConfiguration:
                     BuildScallyORVConfig();
                     break;
-                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.TeeToesConfig:
+                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.TeeTohsConfiguration:
                     BuildTeeToesConfig();
                     break;
-                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.SuntoryConfig:
+                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.SuntoryConfiguration:
                     BuildSuntoryConfig();
                     break;
-                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.HakuConfig:
+                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.HakuConfiguration:
                     BuildHakuConfig();
                     break;
-                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.CosmoConfig:
+                case IxtaTix.Core.HardwareDefinitionProto.IOConfigurationType.CosmoConfiguration:
                     BuildCosmoConfig();
                     break;
             }

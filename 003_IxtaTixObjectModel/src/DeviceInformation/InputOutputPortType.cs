@@ -1,6 +1,4 @@
-using IxtaTix.ObjectModel.UnitConversion;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.Storage;
 
 namespace IxtaTix.ObjectModel.DeviceInformation
 {

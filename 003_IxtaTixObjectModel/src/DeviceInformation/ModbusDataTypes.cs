@@ -3,7 +3,6 @@ using System;
 using Newtonsoft.Json;
 
 using IxtaTix.ObjectModel;
-using IxtaTix.ObjectModel.Framework.Storage;
 
 namespace IxtaTix.ObjectModel.DeviceInformation
 {

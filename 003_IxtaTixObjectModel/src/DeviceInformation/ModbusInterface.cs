@@ -500,7 +500,7 @@ public class ModbusInterface : EntityBase, IHasName
 
         foreach (var device in this.ModbusDevices)
         {
-            _ = device.Validate(validationItems);
+            device.Validate(validationItems);
         }
     }
 

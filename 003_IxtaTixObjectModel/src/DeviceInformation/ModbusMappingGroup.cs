@@ -100,7 +100,7 @@ public class ModbusMappingGroup : EntityBase
                 }
             }
 
-            _ = mapping.Validate(validationItems);
+            mapping.Validate(validationItems);
         }
     }
 

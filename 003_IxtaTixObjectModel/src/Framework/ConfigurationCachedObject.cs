@@ -38,7 +38,7 @@ namespace IxtaTix.ObjectModel.Framework
             // An object created while caching is disabled gets id 0, which is never valid, and is
             // not tracked.
             localCacheID = cacheID;
-            if (cacheID > 0)
+            if (cacheID != 0)
             {
                 cachedItems.Add(this);
             }

@@ -1,7 +1,4 @@
 using IxtaTix.Core.Framework;
-using IxtaTix.Core.Property;
-using IxtaTix.Infrastructure.DataSerialization;
-using IxtaTix.ObjectModel.Documents;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
 using System;
@@ -9,7 +6,6 @@ using System.IO;
 using System.Text;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.Core.NextGenPackage;
-using IxtaTix.Infrastructure.Logging;
 
 namespace IxtaTix.ObjectModel.Framework
 {
@@ -86,7 +82,7 @@ namespace IxtaTix.ObjectModel.Framework
 			{
 				// The encrypted bytes are written before the plain string, so a null value fails
 				// inside GetBytes before either property changes.
-				ModelNumberBytes = RSAEncryption.EncryptWithXmlKey(Encoding.UTF8.GetBytes(value), NextGenPackageUtility.PublicKey);
+				ModelNumberBytes = Ahsoka.Utility.RSAEncryption.EncryptWithPEMKey(Encoding.UTF8.GetBytes(value), NextGenPackageUtility.PublicKey);
 				SetValue(ModelNumbersStringProperty, value);
 			}
 		}
@@ -266,7 +262,7 @@ namespace IxtaTix.ObjectModel.Framework
 				// place.
 				if (value != null)
 				{
-					PasswordBytes = RSAEncryption.EncryptWithXmlKey(Encoding.UTF8.GetBytes(value), NextGenPackageUtility.PublicKey);
+					PasswordBytes = Ahsoka.Utility.RSAEncryption.EncryptWithPEMKey(Encoding.UTF8.GetBytes(value), NextGenPackageUtility.PublicKey);
 				}
 				SetValue(PasswordStringProperty, value);
 				// Skipped while change notification is suspended, as during export, so bulk copies

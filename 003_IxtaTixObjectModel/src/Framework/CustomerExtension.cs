@@ -1,3 +1,4 @@
+using IxtaTix.ObjectModel.CultureInformation;
 using System;
 using System.Drawing.Imaging;
 using System.IO;
@@ -15,6 +16,7 @@ public class CustomerExtension : EntityBase, IDisposable
     public static readonly EntityProperty NameProperty = new EntityProperty(102, "Name", SerializerFormats.Editor);
     public static readonly EntityProperty ArguementsProperty = new EntityProperty(104, "Arguements", SerializerFormats.Editor);
     public static readonly EntityProperty ResourceTypeProperty = new EntityProperty(105, "ResourceType", SerializerFormats.Editor);
+    public static readonly EntityProperty ContainerDataProperty = new EntityProperty(106, "ContainerData", SerializerFormats.Editor);
 
     /// <summary>
     /// Button text, chosen by whether any file bytes are stored.
@@ -44,6 +46,15 @@ public class CustomerExtension : EntityBase, IDisposable
     {
         get { return GetValue<string>(ArguementsProperty); }
         set { SetValue(ArguementsProperty, value, false); }
+    }
+
+    /// <summary>
+    /// Text a simplified-UI gauge extension carries (its container definition).
+    /// </summary>
+    public string ContainerData
+    {
+        get { return GetValue<string>(ContainerDataProperty); }
+        set { SetValue(ContainerDataProperty, value, false); }
     }
 
     public CustomerExtensionType ResourceType

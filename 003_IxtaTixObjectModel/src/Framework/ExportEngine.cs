@@ -1,10 +1,7 @@
-using IxtaTix.ObjectModel.Library;
 using IxtaTix.ObjectModel.Programming;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using IxtaTix.Infrastructure.DataSerialization;
-using IxtaTix.Infrastructure.Logging;
 
 namespace IxtaTix.ObjectModel.Framework
 {

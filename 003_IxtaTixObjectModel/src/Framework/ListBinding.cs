@@ -106,7 +106,7 @@ namespace IxtaTix.ObjectModel.Framework
         {
             get
             {
-                var list = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.FirstOrDefault(x => x.ListManagerType == this.ListName);
+                var list = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.FirstOrDefault(x => (ListManagerType)x.ListManagerType == this.ListName);
                 if (list != null)
                     return list.Name;
                 return "(None)";
@@ -145,7 +145,7 @@ namespace IxtaTix.ObjectModel.Framework
         {
             get
             {
-                var list = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.FirstOrDefault(x => x.ListManagerType == this.ListName);
+                var list = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.FirstOrDefault(x => (ListManagerType)x.ListManagerType == this.ListName);
                 if (list != null)
                 {
                     var column = list.ColumnDefinitions.FirstOrDefault(x => x.GuidAsString == ListColumn);
@@ -160,7 +160,7 @@ namespace IxtaTix.ObjectModel.Framework
             // unchanged.
             set
             {
-                var list = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.FirstOrDefault(x => x.ListManagerType == this.ListName);
+                var list = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.FirstOrDefault(x => (ListManagerType)x.ListManagerType == this.ListName);
                 if (list != null)
                 {
                     var column = list.ColumnDefinitions.FirstOrDefault(x => x.Name == value);
@@ -203,7 +203,7 @@ namespace IxtaTix.ObjectModel.Framework
         /// </summary>
         public ListBinding()
         {
-            ListName = ListManagerType.UnknownListManagerType;
+            ListName = (ListManagerType)IxtaTix.Core.ProtoConduit.ListManagerType.UnknownListManagerType;
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace IxtaTix.ObjectModel.Framework
         public int GetListColumnOffset()
         {
             int listOffset = 0;
-            var list = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.FirstOrDefault(x => x.ListManagerType == this.ListName);
+            var list = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.FirstOrDefault(x => (ListManagerType)x.ListManagerType == this.ListName);
             if (list != null)
             {
                 var column = list.ColumnDefinitions.FirstOrDefault(x => x.GuidAsString == ListColumn);
@@ -228,7 +228,7 @@ namespace IxtaTix.ObjectModel.Framework
         public int GetListColumnSize()
         {
             int listColumnSize = 0;
-            var list = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.FirstOrDefault(x => x.ListManagerType == this.ListName);
+            var list = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.FirstOrDefault(x => (ListManagerType)x.ListManagerType == this.ListName);
             if (list != null)
             {
                 var column = list.ColumnDefinitions.FirstOrDefault(x => x.GuidAsString == ListColumn);
@@ -255,20 +255,20 @@ namespace IxtaTix.ObjectModel.Framework
 
         }
 
-        public override void PrepareForExport(ExportPackage package, Core.ValidationItemCollection validationitems)
+        public override void PrepareForExport(ExportPackage package, ValidationItemCollection validationitems)
         {
             base.PrepareForExport(package, validationitems);
 
             // We want to store the Column Name here,  in case the user edits our list later (by deleting, resetting,renumbering)
             ListColumn = ListColumnName;  //for display in xml, otherwise guid is confusing
 
-            ListDefinition widgetListContext = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.Where(value => value.ListManagerType == ListName).FirstOrDefault();
+            ListDefinition widgetListContext = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.Where(value => (ListManagerType)value.ListManagerType == ListName).FirstOrDefault();
 
             // Adds only an informational item naming the list; the export itself is not blocked.
             if (widgetListContext != null )
             {
-                validationitems.Add(new Core.ValidationError("A Widget is dependent on the list " 
-                    + widgetListContext.Name, "Export", Core.ErrorLevel.Information, widgetListContext));
+                validationitems.Add(new ValidationError("A Widget is dependent on the list " 
+                    + widgetListContext.Name, "Export", ErrorLevel.Information, widgetListContext));
             }
         }
 

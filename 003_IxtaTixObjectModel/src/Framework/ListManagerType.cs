@@ -72,6 +72,8 @@ namespace IxtaTix.ObjectModel.Framework
         /// Values 58 to 998 are unused.
         /// </summary>
         FileInfo = 999,
+        // The name list files use since FileInfo was renamed.
+        FileInformation = FileInfo,
 
         /// <summary>
         /// CustomList n is 1000 + n, so CustomList4 is 1004.

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using IxtaTix.ObjectModel.CANbusInformation;
+using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.GaugeInformation;
 using IxtaTix.ObjectModel.Programming;
 

@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
+using System.Threading;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Xml.Serialization;
@@ -7,9 +11,7 @@ using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.GaugeInformation.PageViews;
-using IxtaTix.ObjectModel.Library;
 using IxtaTix.ObjectModel.Properties;
-using IxtaTix.ObjectModel.Serialization;
 
 namespace IxtaTix.ObjectModel.GaugeInformation;
 

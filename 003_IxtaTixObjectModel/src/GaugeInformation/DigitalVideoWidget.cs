@@ -3,9 +3,7 @@ using IxtaTix.ObjectModel.Programming;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using IxtaTix.ObjectModel.CultureInformation;
-using IxtaTix.ObjectModel.Graphics;
 using IxtaTix.ObjectModel.Properties;
-using IxtaTix.ObjectModel.LayoutInformation;
 using Image = System.Drawing.Image;
 
 namespace IxtaTix.ObjectModel.GaugeInformation

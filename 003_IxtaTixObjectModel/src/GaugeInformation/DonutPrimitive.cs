@@ -1,5 +1,5 @@
 using IxtaTix.ObjectModel.DrawingEngine;
-using IxtaTix.ObjectModel.DrawingEngine.DrawingServices;
+using static IxtaTix.ObjectModel.DrawingEngine.DrawingServices;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using System.Drawing;
@@ -110,7 +110,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             // The brush and pen created here are discarded; the fill and outline come from the
             // path primitive below.
             _ = drawingEngine.CreateDrawingBrush(drawingEngine.CreatePrimitiveColor(this, FillColor));
-            _ = drawingEngine.CreateDrawingPen(drawingEngine.CreatePrimitiveColor(this, PenColor));
+            _ = drawingEngine.CreateDrawingPen(drawingEngine.CreatePrimitiveColor(this, PenColor), 1);
             // The half-pixel shift is popped at the end whether or not anything was drawn, so push
             // and pop stay paired.
             drawingEngine.PushTranslateTransform(0.5, 0.5);

@@ -1,6 +1,5 @@
 namespace IxtaTix.ObjectModel.GaugeInformation;
 
-using Ahsoka.Core;
 using IxtaTix.ObjectModel.Framework;
 using System;
 
@@ -186,9 +185,9 @@ public class EllipseWidget : PositionedObject
         {
             var collection = new Framework.ConfigListItemCollection()
             {
-                new("All Modes", DrawingMode.DayAndNight),
-                new("Day Only", DrawingMode.Day),
-                new("Night Only", DrawingMode.Night)
+                new Framework.ConfigListItem("All Modes", DrawingMode.DayAndNight),
+                new Framework.ConfigListItem("Day Only", DrawingMode.Day),
+                new Framework.ConfigListItem("Night Only", DrawingMode.Night)
             };
 
             info.UpdateDropDownValues(collection);

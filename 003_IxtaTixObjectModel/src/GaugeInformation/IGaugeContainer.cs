@@ -19,7 +19,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             get;
         } 
 
-        void Draw(DrawingEngine drawingEngine);
+        void Draw(RenderingEngine.DrawingEngine drawingEngine);
 
         /// <summary>
         /// Builds primitives for the given modes, which Draw then renders through the engine.

@@ -1,4 +1,5 @@
 using IxtaTix.Core.ProtoConduit;
+using ListManagerType = IxtaTix.ObjectModel.Framework.ListManagerType;
 using IxtaTix.ObjectModel.Framework;
 
 namespace IxtaTix.ObjectModel.GaugeInformation;

@@ -68,7 +68,17 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         Day = 1 << 0,
         Night = 1 << 1,
         Touched = 1 << 2,
-        NotTouched = 1 << 3
+        NotTouched = 1 << 3,
+        // A selection pass, the editor's fixed-primitive mode, the device generator and the boot image.
+        Selection = 1 << 4,
+        DisableChanges = 1 << 5,
+        Generator = 1 << 6,
+        BootImage = 1 << 7,
+        // Never matches no mode; All/DayAndNight/Default show in day and night.
+        Never = None,
+        DayAndNight = Day | Night,
+        All = DayAndNight,
+        Default = DayAndNight
     }
 
     public enum DrawingPlatform

@@ -254,7 +254,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
     /// <summary>
     /// This class provides comparison for keyboard buttons
     /// </summary>
-    public class KeyboardButtonComparer : IComparer<KeyboardButton>
+    public class KeyboardButtonComparer : IComparer<KeyboardButton>, System.Collections.IComparer
     {
         #region IComparer<KeyboardButton> Members
 
@@ -279,6 +279,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             else if (x.XPosition > y.XPosition) return 1;
             return 0;//keys equal
         }
+
+        int System.Collections.IComparer.Compare(object x, object y) => Compare(x as KeyboardButton, y as KeyboardButton);
         #endregion
     }
 

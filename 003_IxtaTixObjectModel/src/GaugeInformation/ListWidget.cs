@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using IxtaTix.Core.ProtoConduit;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
@@ -1124,7 +1125,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                     list.Add("<No Value>", string.Empty);
                     // && binds tighter than ||. Offered columns are therefore Bool, Byte, or
                     // CharArray wider than 4; width limits only CharArray columns.
-                    foreach (var col in def.ColumnDefinitions.Where(x => x.ColumnType == ListColumnType.Bool || x.ColumnType == ListColumnType.Byte || x.ColumnType == ListColumnType.CharArray && x.ColumnWidth > 4))
+                    foreach (var col in def.ColumnDefinitions.Where(x => x.ColumnType == ListColumnType.Bool || x.ColumnType == ListColumnType.Integer8 || x.ColumnType == ListColumnType.CharArray && x.ColumnWidth > 4))
                     {
                         list.Add(col.Name, col.GuidAsString);
                     }

@@ -198,7 +198,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             base.OnDelete();
             if (VariableDataSelector != null)
             {
-                VariableDataSelector.Delete();
+                ((IEntity)VariableDataSelector).Delete();
             }
         }
 
@@ -287,7 +287,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
         }
 
-        protected override void OnValidate(ValidationItemCollection validationItems)
+        protected override void OnValidate(ValidationItemCollection validationItems, System.Threading.CancellationTokenSource cancellationTokenSource = null)
         {
             base.OnValidate(validationItems);
 

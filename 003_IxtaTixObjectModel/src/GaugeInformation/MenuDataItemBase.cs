@@ -558,7 +558,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// Called when [validate].
         /// </summary>
         /// <param name="validationItems">The validation items.</param>
-        protected override void OnValidate(ValidationItemCollection validationItems)
+        protected override void OnValidate(ValidationItemCollection validationItems, System.Threading.CancellationTokenSource cancellationTokenSource = null)
         {
             base.OnValidate(validationItems);
             foreach (MenuDataItemBase mdi in MenuDataItems)

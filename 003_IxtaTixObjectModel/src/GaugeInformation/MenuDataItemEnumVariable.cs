@@ -174,7 +174,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// Enumeration checks run only when the mapped variable can be resolved. An unresolved
         /// mapping adds nothing here.
         /// </summary>
-        protected override void OnValidate(ValidationItemCollection validationItems)
+        protected override void OnValidate(ValidationItemCollection validationItems, System.Threading.CancellationTokenSource cancellationTokenSource = null)
         {
             base.OnValidate(validationItems);
 

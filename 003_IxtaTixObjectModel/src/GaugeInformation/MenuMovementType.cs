@@ -24,5 +24,18 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
         [CaptionValue("Previous Page", "pv-gaugemenumodel-movementtype")]
         PrevPage = 5,
+
+        // Arrow moves used while editing a variable: Left/Down step the value, Right/Up leave the edit.
+        [CaptionValue("Left", "pv-gaugemenumodel-movementtype")]
+        Left = 6,
+
+        [CaptionValue("Right", "pv-gaugemenumodel-movementtype")]
+        Right = 7,
+
+        [CaptionValue("Up", "pv-gaugemenumodel-movementtype")]
+        Up = 8,
+
+        [CaptionValue("Down", "pv-gaugemenumodel-movementtype")]
+        Down = 9,
     }
 }

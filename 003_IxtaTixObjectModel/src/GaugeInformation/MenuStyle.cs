@@ -3,7 +3,6 @@ using System.Linq;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.GaugeInformation.RenderingEngine;
-using IxtaTix.ObjectModel.Utilities;
 using System.Drawing;
 using Drawing = System.Drawing;
 
@@ -96,7 +95,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public Image GetScreenImage()
         {
             // Always renders in day mode, so the preview never reflects night colours.
-            var renderingEngine = new DrawingEngine(){DrawingMode = DrawingMode.Day};
+            var renderingEngine = new DrawingEngine.DrawingServices(DrawingEngine.DrawingServices.Builders as DrawingEngine.IDrawingEngine){DrawingMode = DrawingMode.Day};
             
             return renderingEngine.GetScreenImage(Container);
 

@@ -236,7 +236,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             //Do Nothing
         }
 
-        protected override void OnPrepareToDraw(DrawingEngine drawingEngine)
+        protected virtual void OnPrepareToDraw(RenderingEngine.DrawingEngine drawingEngine)
         {
             // Cleared first so that the early returns below leave no stale touch areas from the
             // previous layout.
@@ -255,8 +255,6 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 {
                     return;
                 }
-
-                base.OnPrepareToDraw(drawingEngine);
 
                 if(this.ApplicationData == null)
                 {
@@ -376,7 +374,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                     drawingEngine.PushTransform(new TranslateTransform(horizontalOffset, verticalOffset));
                     if (menuStyle.Container != null)
                     {
-                        menuStyle.Container.Draw(drawingEngine);
+                        menuStyle.Container.GenerateDrawingPrimitives(drawingEngine.DrawingMode, -1);
                         //On draw, save off the bounding rectangle for this particular item, this will be used for touch screen movement
 
                         if (!menuItemsBounds.ContainsKey(currentMenuItem.ID))
@@ -409,12 +407,12 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// Children of the style container are bound by guid to a role: menu text, data value or
         /// unit label. Text primitives are assumed for the text roles.
         /// </summary>
-        private static void UpdateChildGauges(DrawingEngine drawingEngine, MenuStyle widget, StringInstanceSet myText, string myVarGuid, string toUnit, StringInstanceSet labelText, int decimalPlaces)
+        private static void UpdateChildGauges(RenderingEngine.DrawingEngine drawingEngine, MenuStyle widget, StringInstanceSet myText, string myVarGuid, string toUnit, StringInstanceSet labelText, int decimalPlaces)
         {
 
             foreach (PositionedObject child in widget.Container.Children)
             {
-                child.GenerateDrawingPrimitives(drawingEngine.DrawingMode);
+                child.GenerateDrawingPrimitives(drawingEngine.DrawingMode, -1);
                 if (widget.IsBound(MenuBindingType.MenuText, child.GuidAsString))
                 {
                     foreach (ScreenPrimitive primitive in child.Primitives)
@@ -445,7 +443,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                             {
                                 ((IEntity)gauge).SetValue(TextGaugeBase.IndicatorDecimalsProperty, decimalPlaces, false);
                             }
-                            gauge.GenerateDrawingPrimitives(drawingEngine.DrawingMode);
+                            gauge.GenerateDrawingPrimitives(drawingEngine.DrawingMode, -1);
                             EntityBase.SuspendChangeNotification = false;
                         }
                     }
@@ -481,7 +479,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
         }
 
-        protected override void OnValidate(ValidationItemCollection validationItems)
+        protected override void OnValidate(ValidationItemCollection validationItems, System.Threading.CancellationTokenSource cancellationTokenSource = null)
         {
             Arg.ValidateNotNull(nameof(validationItems), validationItems);
 
@@ -504,15 +502,15 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
         }
 
-        public override void OnGenerateDrawingPrimitives(DrawingMode modes)
+        public override void OnGenerateDrawingPrimitives(DrawingMode modes, int currentFrame)
         {
-            base.OnGenerateDrawingPrimitives(modes);
+            base.OnGenerateDrawingPrimitives(modes, currentFrame);
 
             if(this.Height > 0 && this.Width > 0 && this.ApplicationData != null)
             {
                 foreach(var item in ApplicationData.MenuStyles)
                 {
-                    item.Container.GenerateDrawingPrimitives(modes);
+                    item.Container.GenerateDrawingPrimitives(modes, currentFrame);
                 }
             }
         }

@@ -1,6 +1,9 @@
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.GaugeInformation.PageViews;
-using IxtaTix.ObjectModel.GaugeInformation.Primitives;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using IxtaTix.ObjectModel.Programming;
 using System.Drawing;
 

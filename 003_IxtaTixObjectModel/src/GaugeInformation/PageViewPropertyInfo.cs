@@ -3,7 +3,6 @@ using IxtaTix.ObjectModel.GaugeInformation.PageViews;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IxtaTix.ObjectModel.MotionInformation;
 
 namespace IxtaTix.ObjectModel.GaugeInformation
 {

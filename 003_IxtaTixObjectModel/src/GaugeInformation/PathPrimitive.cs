@@ -83,10 +83,10 @@ public class PathPrimitive : FillPrimitive
     /// </summary>
     public void SetPathInfo(DrawingPathInfo info)
     {
-        X = info.Bounds.X;
-        Y = info.Bounds.Y;
-        Height = info.Bounds.Height;
-        Width = info.Bounds.Width;
+        X = (float)info.Bounds.X;
+        Y = (float)info.Bounds.Y;
+        Height = (float)info.Bounds.Height;
+        Width = (float)info.Bounds.Width;
 
         PathData = info.PathData;
     }

@@ -1,5 +1,6 @@
 using IxtaTix.ObjectModel.GaugeInformation;
 using System.Drawing;
+using IxtaTix.ObjectModel.Applications;
 
 namespace IxtaTix.ObjectModel.GaugeInformation
 {

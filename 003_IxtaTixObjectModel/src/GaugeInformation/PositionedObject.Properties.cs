@@ -1,4 +1,3 @@
-using IxtaTix.Core.Framework;
 using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;

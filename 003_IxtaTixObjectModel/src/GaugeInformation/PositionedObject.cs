@@ -1,4 +1,3 @@
-using IxtaTix.Core.Framework;
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.Framework;
@@ -6,7 +5,6 @@ using IxtaTix.ObjectModel.Framework.ExpressionEngine;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.GaugeInformation.PageViews;
 using IxtaTix.ObjectModel.Programming;
-using IxtaTix.ObjectModel.Programming.StateActions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -651,7 +649,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
 						foreach (var animator in textPrimitive.Animators)
 						{
-							if (animator is TextScreenAnimator textAnimator && textAnimator.TextFormat != TextFormat.None)
+							if (animator is TextScreenAnimator textAnimator && textAnimator.TextFormat != TextGaugeFormat.ShowNumber)
                             {
 								//add AM and PM strings
 								var timeZoneAM = ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.ScreenApplicationInfo.TimeAMString;
@@ -729,42 +727,42 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 // For each mode, static background copies go in first, then the subclass output,
                 // then foreground copies. The copies are made so that the static templates stay
                 // unchanged.
-                if (mode.HasFlag(IxtaTix.ObjectModel.DrawingMode.Day))
+                if (mode.HasFlag(DrawingMode.Day))
                 {
                     foreach (var primitive in this.StaticBackgroundPrimitives)
                     {
-                        if (primitive.DrawingMode.HasFlag(IxtaTix.ObjectModel.DrawingMode.Day))
+                        if (primitive.DrawingMode.HasFlag(DrawingMode.Day))
                         {
                             this.Primitives.Add(primitive.Copy<ScreenPrimitive>());
                         }
                     }
 
-                    this.OnGenerateDrawingPrimitives(IxtaTix.ObjectModel.DrawingMode.Day, currentFrame);
+                    this.OnGenerateDrawingPrimitives(DrawingMode.Day, currentFrame);
 
                     foreach (var primitive in this.StaticForegroundPrimitives)
                     {
-                        if (primitive.DrawingMode.HasFlag(IxtaTix.ObjectModel.DrawingMode.Day))
+                        if (primitive.DrawingMode.HasFlag(DrawingMode.Day))
                         {
                             this.Primitives.Add(primitive.Copy<ScreenPrimitive>());
                         }
                     }
                 }
 
-                if (mode.HasFlag(IxtaTix.ObjectModel.DrawingMode.Night))
+                if (mode.HasFlag(DrawingMode.Night))
                 {
                     foreach (var primitive in this.StaticBackgroundPrimitives)
                     {
-                        if (primitive.DrawingMode.HasFlag(IxtaTix.ObjectModel.DrawingMode.Night))
+                        if (primitive.DrawingMode.HasFlag(DrawingMode.Night))
                         {
                             this.Primitives.Add(primitive.Copy<ScreenPrimitive>());
                         }
                     }
 
-                    this.OnGenerateDrawingPrimitives(IxtaTix.ObjectModel.DrawingMode.Night, currentFrame);
+                    this.OnGenerateDrawingPrimitives(DrawingMode.Night, currentFrame);
 
                     foreach (var primitive in this.StaticForegroundPrimitives)
                     {
-                        if (primitive.DrawingMode.HasFlag(IxtaTix.ObjectModel.DrawingMode.Night))
+                        if (primitive.DrawingMode.HasFlag(DrawingMode.Night))
                         {
                             this.Primitives.Add(primitive.Copy<ScreenPrimitive>());
                         }

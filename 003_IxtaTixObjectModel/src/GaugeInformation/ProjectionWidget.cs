@@ -1,4 +1,5 @@
 using System.Drawing;
+using IxtaTix.ObjectModel.Applications;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Properties;
 

@@ -1573,7 +1573,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                     //Get the size of the current display text
                     SizeF textSize = tmpCMRT.MeasureString(UnitLabelString.GetDisplayValue(CultureConfiguration.CurrentLanguage));
                     //Store the point where the center of the string will be placed relative to the center of the gauge
-                    Point textPoint = new Point(-1 * (int)(textSize.Width / 2), -1 * (int)GaugeRadius + UnitLabelDelta - (tmpCMRT.LineHeight - tmpCMRT.Baseline));
+                    Point textPoint = new Point(-1 * (int)(textSize.Width / 2), -1 * (int)GaugeRadius + UnitLabelDelta - (int)(tmpCMRT.LineHeight - tmpCMRT.Baseline));
 
                     //Build and add primitive to the list of primitives to be drawn
                     TextPrimitive unitTextPrimitive = new TextPrimitive()

@@ -74,7 +74,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			// configuration's language list, so it follows every Language assignment and needs
 			// ConfigurationService to be available whenever Language is set, including from the
 			// constructor.
-			set { SetValue(LanguageProperty, value); LanguageId = this.ConfigurationService.CurrentConfiguration.CultureConfiguration.Languages.IndexOf(this.ConfigurationService.CurrentConfiguration.CultureConfiguration.GetLanguage(Language)); }
+			set { SetValue(LanguageProperty, value); LanguageId = ConfigurationService.CurrentConfiguration.CultureConfiguration.Languages.IndexOf(ConfigurationService.CurrentConfiguration.CultureConfiguration.GetLanguage(Language)); }
 		}
 
 		public int LanguageId
@@ -207,7 +207,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 				info.UpdateDropDownValues(list);
 				// The touch mode property is shown only when the configured hardware supports
 				// touch.
-				return this.ConfigurationService.CurrentConfiguration.HardwareDefinition.ScreenCapabilities.SupportsTouch;
+				return ConfigurationService.CurrentConfiguration.HardwareDefinition.ScreenCapabilities.SupportsTouch;
 			}
 
 			return base.OnAddEditableProperty(info);

@@ -286,7 +286,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             base.OnDelete();
             // The selector mapping is deleted together with the widget.
-            WidgetSelector.Delete();
+            ((IEntity)WidgetSelector).Delete();
         }
 
 

@@ -339,18 +339,18 @@ public class SmartRotaryGauge : RotaryGaugeBase, ISmartObject
         {
             // A missing mapping is created and stored through the setter, so the getter never
             // returns null.
-            var field = GetValue<VariableMappingEntityBaseSingle>(GaugeDataSelectorProperty) ?? (GaugeDataSelector = new VariableMappingEntityBaseSingle());
+            var @field = GetValue<VariableMappingEntityBaseSingle>(GaugeDataSelectorProperty) ?? (GaugeDataSelector = new VariableMappingEntityBaseSingle());
             // Defaults depend on DisplayName, so they are refreshed on each read. Spaces are
             // removed before the name is made an identifier, e.g. "Oil Temp" gives
             // DataSelector.OilTemp.
             if (DisplayName != null)
             {
-                field.DefaultGroupName = "SmartData";
-                field.DefaultVariableName = Script.CreateIdentifier("DataSelector." + DisplayName.Replace(" ", ""));
-                field.DefaultPersisted = true;
+                @field.DefaultGroupName = "SmartData";
+                @field.DefaultVariableName = Script.CreateIdentifier("DataSelector." + DisplayName.Replace(" ", ""));
+                @field.DefaultPersisted = true;
             }
 
-            return field;
+            return @field;
         }
         set => SetValue(GaugeDataSelectorProperty, value);
     }

@@ -11,7 +11,6 @@ using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.Properties;
-using IxtaTix.ObjectModel.VocabularySystem;
 
 namespace IxtaTix.ObjectModel.GaugeInformation;
 
@@ -275,7 +274,7 @@ public class SmartTextGauge : TextGaugeBase
 			CultureConfiguration.GetStrings(gaugeDataValue.UnitLabelString, strings);
 			// Every unit label is registered with the one unit-label font group and height, so all
 			// readouts share that font.
-			fonts.Add(ConfigurationService.CurrentConfiguration.CultureConfiguration.FontGroups.FindByKey(UnitLabelFontGroup) as FontGroup, UnitLabelFontHeight, isBold: false, strings);
+			fonts.Add(ConfigurationService.CurrentConfiguration.CultureConfiguration.FontGroups.FindByKey(UnitLabelFontGroup) as FontGroup, UnitLabelFontHeight, allText: false, strings);
 		}
 	}
 
@@ -386,6 +385,6 @@ public class SmartTextGauge : TextGaugeBase
 	{
 		base.OnDelete();
 		// The selector mapping is deleted together with the gauge.
-		GaugeDataSelector.Delete();
+		((IEntity)GaugeDataSelector).Delete();
 	}
 }

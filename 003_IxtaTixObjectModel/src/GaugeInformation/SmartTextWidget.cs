@@ -190,7 +190,7 @@ public class SmartTextWidget : TextWidgetBase, IListBinding
 			Dictionary<string, string> strings = new Dictionary<string, string>();
 			CultureConfiguration.GetStrings(enumeration.DisplayValue, strings);
 			// All enumeration strings use the widget's own font group and height.
-			fonts.Add(ConfigurationService.CurrentConfiguration.CultureConfiguration.FontGroups.FindByKey(base.FontGroup) as FontGroup, base.FontHeight, isBold: false, strings);
+			fonts.Add(ConfigurationService.CurrentConfiguration.CultureConfiguration.FontGroups.FindByKey(base.FontGroup) as FontGroup, base.FontHeight, allText: false, strings);
 		}
 	}
 
@@ -229,7 +229,7 @@ public class SmartTextWidget : TextWidgetBase, IListBinding
 	protected override void OnDelete()
 	{
 		base.OnDelete();
-		WidgetTextSelector.Delete();
+		((IEntity)WidgetTextSelector).Delete();
 	}
 
 	protected override void OnValidate(ValidationItemCollection validationItems, CancellationTokenSource cancellationTokenSource = null)

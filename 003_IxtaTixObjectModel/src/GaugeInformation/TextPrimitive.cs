@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.DrawingEngine;
-using IxtaTix.ObjectModel.DrawingEngine.DrawingServices;
+using static IxtaTix.ObjectModel.DrawingEngine.DrawingServices;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.Attributes;
 using IxtaTix.ObjectModel.Framework.Utility;
 using System;
 

@@ -1,7 +1,6 @@
 using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.DrawingEngine;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.Attributes;
 using System;
 using System.Linq;
 

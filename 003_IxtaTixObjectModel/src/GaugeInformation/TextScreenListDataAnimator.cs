@@ -1,4 +1,5 @@
 using IxtaTix.Core.ProtoConduit;
+using ListManagerType = IxtaTix.ObjectModel.Framework.ListManagerType;
 using IxtaTix.ObjectModel.DrawingEngine;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming.Structures;

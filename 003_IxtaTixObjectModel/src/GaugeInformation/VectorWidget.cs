@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlTypes;
 using System.Windows.Media;
+using IxtaTix.ObjectModel.Framework;
 
 namespace IxtaTix.ObjectModel.GaugeInformation
 {
@@ -319,7 +320,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// Override this method to validate parameters.
         /// </summary>
         /// <param name="validationItems">A collection of ValidationError that contains a property name and validation message.</param>
-        protected override void OnValidate(ValidationItemCollection validationItems)
+        protected override void OnValidate(ValidationItemCollection validationItems, System.Threading.CancellationTokenSource cancellationTokenSource = null)
         {
             base.OnValidate(validationItems);
             if (this.FillBrushStyle == BrushType.Radial)
@@ -379,9 +380,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// Called by a vector manager when it needs to create the package of drawing commands.  
         /// </summary>
         /// <param name="modes"></param>
-        public override void OnGenerateDrawingPrimitives(DrawingMode modes)
+        public override void OnGenerateDrawingPrimitives(DrawingMode modes, int currentFrame)
         {
-            base.OnGenerateDrawingPrimitives(modes);
+            base.OnGenerateDrawingPrimitives(modes, currentFrame);
             if (modes != DrawingMode.Default)
             {
                 // Create the BitmapImage.

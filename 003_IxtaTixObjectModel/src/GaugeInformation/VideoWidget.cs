@@ -1,6 +1,7 @@
-using IxtaTix.Core.Framework;
 using IxtaTix.ObjectModel.Framework;
 using System;
+using IxtaTix.ObjectModel.Applications;
+using Ahsoka.Utility;
 using System.ComponentModel;
 using System.Drawing;
 
@@ -326,8 +327,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             {
                 var list = new ConfigListItemCollection
                 {
-                    "NTSC",
-                    "PAL"
+                    { "NTSC", "NTSC" },
+                    { "PAL", "PAL" }
                 };
                 info.UpdateDropDownValues(list);
             }

@@ -23,27 +23,27 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// <summary>
         /// The IO Mode supported by the Hardware.
         /// </summary>
-        public IOModeSets IOModeSet => ParentDefinition.HardwareModel.CommunicationCapabilities.IOModeSet;
+        public IOModeSets IOModeSet => (IOModeSets)ParentDefinition.HardwareModel.CommunicationCapabilities.IOModeSet;
 
         /// <summary>
         /// The PIC Firmware of the Hardware.
         /// </summary>
-        public PICFirmware PICFirmware => ParentDefinition.HardwareModel.CommunicationCapabilities.PICFirmware;
+        public PICFirmware PICFirmware => (PICFirmware)ParentDefinition.HardwareModel.CommunicationCapabilities.PICFirmware;
 
         /// <summary>
         /// Returns True if the hardware supports TCP/IP communications.
         /// </summary>
-        public bool SupportsTcpIp => ParentDefinition.HardwareModel.CommunicationCapabilities.SupportsTcpIp;
+        public bool SupportsTcpIp { get => ParentDefinition.HardwareModel.CommunicationCapabilities.SupportsTcpIp; set => ParentDefinition.HardwareModel.CommunicationCapabilities.SupportsTcpIp = value; }
 
         /// <summary>
         /// Returns the number of CAN Ports - If zero, then no support.
         /// </summary>
-        public int NumberOfCanPorts => ParentDefinition.HardwareModel.CommunicationCapabilities.NumberOfCanPorts;
+        public int NumberOfCanPorts { get => ParentDefinition.HardwareModel.CommunicationCapabilities.NumberOfCanPorts; set => ParentDefinition.HardwareModel.CommunicationCapabilities.NumberOfCanPorts = value; }
 
         /// <summary>
         /// Returns the Number of supported RS-485 Ports - If zero then no support.
         /// </summary>
-        public int NumberOfRS485Ports => ParentDefinition.HardwareModel.CommunicationCapabilities.NumberOfRS485Ports;
+        public int NumberOfRS485Ports { get => ParentDefinition.HardwareModel.CommunicationCapabilities.NumberOfRS485Ports; set => ParentDefinition.HardwareModel.CommunicationCapabilities.NumberOfRS485Ports = value; }
 
         /// <summary>
         /// Returns a collection of supported BaudRates.
@@ -53,7 +53,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// <summary>
         /// Returns the number of RS-232 Ports - If zero then no support.
         /// </summary>
-        public int NumberOfRS232Ports => ParentDefinition.HardwareModel.CommunicationCapabilities.NumberOfRS232Ports;
+        public int NumberOfRS232Ports { get => ParentDefinition.HardwareModel.CommunicationCapabilities.NumberOfRS232Ports; set => ParentDefinition.HardwareModel.CommunicationCapabilities.NumberOfRS232Ports = value; }
 
         /// <summary>
         /// Returns a collection of supported BaudRates.

@@ -14,5 +14,12 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         public DisplayHardwareDefinitionBase(HardwareDefinition hardwareDefinition) : base(hardwareDefinition)
         {
         }
+
+        /// <summary>
+        /// For a display definition written in code (see HardwareDefinitionBase).
+        /// </summary>
+        protected DisplayHardwareDefinitionBase()
+        {
+        }
     }
 }

@@ -92,6 +92,11 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         public bool SupportsScreenWidget { get; set; }
 
         /// <summary>
+        /// True when the application's device files also need the legacy file format
+        /// </summary>
+        public bool RequiresLegacyFileSupport { get; set; }
+
+        /// <summary>
         /// 
         /// </summary>
         public Dictionary<string, ScriptInfo> ProgrammingFunctions
@@ -339,7 +344,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                     // behaviour and data type from the declaration. An existing variable keeps the
                     // values the user gave it; only Owner, the group and the mapping are
                     // refreshed.
-                    foundConfigVariable = new Variable() { Name = item.Value.VariableName, GroupName = foundApp.HardwareApplication.ApplicationDescription, PersistanceEnum = item.Value.Persisted == true ? VariablePersistance.Yes : VariablePersistance.No, InitialValue = item.Value.InitialValue, AllowInvalid = item.Value.TimesOut, DataType = item.Value.DataType };
+                    foundConfigVariable = new Variable() { Name = item.Value.VariableName, GroupName = foundApp.HardwareApplication.ApplicationDescription, PersistanceEnum = item.Value.Persisted == true ? VariablePersistance.SurvivesPowerCycle : VariablePersistance.DoNotSave, InitialValue = item.Value.InitialValue, AllowInvalid = item.Value.TimesOut, DataType = item.Value.DataType };
                     ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Add(foundConfigVariable);
                 }
                 // Ownership is claimed again on every pass, even for a variable the user created

@@ -3,7 +3,6 @@ using LanbeTro.Core.Client;
 using ICSharpCode.SharpZipLib.Tar;
 using ProtoBuf;
 using IxtaTix.Core;
-using IxtaTix.Core.ApplicationDataProto;
 using IxtaTix.Core.HardwareConfigurationProto;
 using IxtaTix.Core.HardwareDefinitionProto;
 using IxtaTix.Core.NextGenPackage;
@@ -33,15 +32,18 @@ using System.Threading;
 using System.Threading.Tasks;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.Programming.Structures;
-using LanbeTro.Core.Spark.Core;
 using IxtaTix.Core.Properties;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
+using PackageType = IxtaTix.Core.NextGenPackage.PackageType;
+using EventInfo = IxtaTix.Core.ProtoConduit.EventInfo;
+using StringInfo = IxtaTix.Core.ProtoConduit.StringInfo;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions
 {
     /// <summary>
     /// This is the base class for any hardware design.  The hardware defines what system capabilities are valid.
     /// </summary>
-    public abstract class HardwareDefinitionBase
+    public abstract partial class HardwareDefinitionBase
     {
         #region Shared Static Members
         private static Dictionary<string, HardwareBaseline> configFiles = new Dictionary<string, HardwareBaseline>();
@@ -76,11 +78,14 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// conduit, the baseline files and OTP block 2 are all set here, so none of them are valid
         /// before this call.
         /// </summary>
-        public void PrepareDefinition()
+        public virtual void PrepareDefinition()
         {
             OnPrepareDefinition();
-            InputOutputDefinition = new InputOutputPortDefinitionBase(HardwareModel.CommunicationCapabilities.IOConfiguration,
-                                                                      HardwareModel.CommunicationCapabilities.IOModeSet);
+            // A definition written in code lists its own channels in OnBuildInputOutputDefinition.
+            InputOutputDefinition = isDefinedInCode ? new InputOutputPortDefinitionBase() :
+                                    new InputOutputPortDefinitionBase(HardwareModel.CommunicationCapabilities.IOConfiguration,
+                                                                      (IOModeSets)HardwareModel.CommunicationCapabilities.IOModeSet);
+            OnBuildInputOutputDefinition();
 
             // Reset port ids to their index ordered by hardware model.
             foreach (var group in
@@ -153,15 +158,15 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         public int DefinitionVersion => this.HardwareModel.DefinitionVersion;
         public string FromIxtaTixVersion => HardwareModel.FromIxtaTixVersion;
         public string ToIxtaTixVersion => HardwareModel.ToIxtaTixVersion;
-        public string DefinitionName => this.HardwareModel.DefinitionName;
-        public string DefinitionDescription => this.HardwareModel.DefinitionDescription;
+        public virtual string DefinitionName => this.HardwareModel.DefinitionName;
+        public virtual string DefinitionDescription => this.HardwareModel.DefinitionDescription;
         public HardwareFamilyType DeviceFamily => this.HardwareModel.OTP.OtpHardwareFamily;
-        public bool OnlyInAllRelease => this.HardwareModel.OnlyInAllRelease;
+        public bool OnlyInAllRelease { get => this.HardwareModel.OnlyInAllRelease; set => this.HardwareModel.OnlyInAllRelease = value; }
         public SerializerFormats PlatformSerializerFormat => SerializerFormats.Protobuf;
-        public string Group => this.HardwareModel.Group;
+        public string Group { get => this.HardwareModel.Group; set => this.HardwareModel.Group = value; }
         public string InspectorName => this.HardwareModel.InspectedBy;
 
-        public Image ConnectorPinoutImage
+        public virtual Image ConnectorPinoutImage
         {
             get
             {
@@ -215,14 +220,15 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// The application list is built once, on first read, under a lock. The feature flags are
         /// read only at that moment, so later changes to SystemCapabilities are not reflected.
         /// </summary>
-        public IEnumerable<HardwareApplication> Applications
+        public List<HardwareApplication> Applications
         {
             get
             {
                 List<HardwareApplication> resultApps;
                 lock (apps)
                 {
-                    if (apps.Count() == 0)
+                    // A definition written in code adds its own applications instead.
+                    if (apps.Count() == 0 && !isDefinedInCode)
                     {
                         apps.Add(new CCMApplication());
                         apps.Add(new HighCurrentPdmApplication());
@@ -332,7 +338,16 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         }
 
         public SystemCapabilities SystemCapabilities { get; }
-        public ScreenCapabilities ScreenCapabilities { get; }
+        public ScreenCapabilities ScreenCapabilities
+        {
+            get => screenCapabilities;
+            protected set
+            {
+                value.ParentDefinition ??= this;
+                screenCapabilities = value;
+            }
+        }
+        private ScreenCapabilities screenCapabilities;
         public CommunicationCapabilities CommunicationCapabilities { get; }
         public MediaCapabilities MediaCapabilities { get; }
 
@@ -503,7 +518,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// Keys are built only for the listed templates. For any other template the list stays
         /// empty, which makes VerifyTriggers remove every trigger.
         /// </summary>
-        public IEnumerable<KeyDefinition> Keys
+        public List<KeyDefinition> Keys
         {
             get
             {
@@ -613,7 +628,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             }
         }
 
-        public IEnumerable<CANPortDefinition> CanPorts
+        public List<CANPortDefinition> CanPorts
         {
             get
             {
@@ -627,7 +642,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                         {
                             foreach (var port in this.HardwareModel.CanPorts)
                             {
-                                this.canPorts.Add(new CANPortDefinition(port.CanPortId, port.Name, port.SupportMode));
+                                this.canPorts.Add(new CANPortDefinition((CanPortId)port.CanPortId, port.Name, (SupportMode)port.SupportMode));
                             }
                         }
                     }
@@ -669,7 +684,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 
         public virtual InputOutputPortDefinitionBase InputOutputDefinition { get; private set; } = null;
 
-        public string PathToConfigInTarFile =>
+        public virtual string PathToConfigInTarFile =>
             this.HardwareModel.PathToConfigInTarFile;
 
         public virtual List<PackageType> SupportedInstallPackageTypes { get; } = null;
@@ -1591,7 +1606,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                     {
                         message.VariableMaps.Add(new VariableInfo()
                         { 
-                            CanSave = variable.PersistanceEnum != PersistanceEnum.None,
+                            CanSave = variable.PersistanceEnum != VariablePersistance.DoNotSave,
                             Key = variable.Ordinal, 
                             Name = variable.Name,
                             UnitOfMeasure = (variable.InputUnit != null ? variable.InputUnit.UnitAbbr : string.Empty)
@@ -1677,7 +1692,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                         {
                             ColumnName = column.Name,
                             ColumnWidth = column.ColumnWidth,
-                            DataType = column.ColumnType
+                            DataType = (ListDataType)column.ColumnType
                         });
                     }
 
@@ -1782,7 +1797,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 
                     deviceInfo.VariableMaps.Add(new VariableInfo()
                     {
-                        CanSave = variable.PersistanceEnum != PersistanceEnum.None,
+                        CanSave = variable.PersistanceEnum != VariablePersistance.DoNotSave,
                         Key = includeVars ? variable.ObjectId : variable.Ordinal,
                         Name = variable.Name,
                         GroupIndex = groupIndex,

@@ -95,7 +95,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions {
       hardwareDefinitionFile.ScreenCapabilities.SupportsTouch = item.ScreenCapabilities.SupportsTouch;
       
       foreach (var customTouchFirmwareType in item.ScreenCapabilities.TouchTunes) {
-        hardwareDefinitionFile.ScreenCapabilities.TouchTunes.Add(customTouchFirmwareType);
+        hardwareDefinitionFile.ScreenCapabilities.TouchTunes.Add((M2TouchTuneType)customTouchFirmwareType);
       }
 
       // Only each gauge type's name is stored, not the type itself.
@@ -151,9 +151,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions {
 
 		#region Properties
 		public int InternalAudioZoneCount { get; set; } = 0;
-		public IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp.AudioOutputDevice InternalOutputDevice { get; set; } = null;
+		public IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp.AudioOutputDevice? InternalOutputDevice { get; set; } = null;
 		public bool SupportsBluetoothMedia { get; set; } = false;
-		public IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp.TunerAudioDevice InternalTuner { get; set; } = null;
+		public IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp.TunerAudioDevice? InternalTuner { get; set; } = null;
 		#endregion
 	}
 

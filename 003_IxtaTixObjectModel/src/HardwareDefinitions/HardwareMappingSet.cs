@@ -4,7 +4,6 @@ using System.Linq;
 using IxtaTix.ObjectModel.DeviceInformation;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
-using IxtaTix.ObjectModel.PlatformData;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions {
   /// <summary>

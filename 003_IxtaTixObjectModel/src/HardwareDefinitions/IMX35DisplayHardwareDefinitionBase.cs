@@ -67,8 +67,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             throw new InvalidOperationException("Could not create package path for the installation type");
         }
 
-        protected override void OnCreateInstallPackage(IxtaTixPackageTypes installType, Stream stream)
+        protected override void OnCreateInstallPackage(IxtaTixPackageTypes installType, string path, System.Threading.CancellationTokenSource cancellationTokenSource = null)
         {
+            using Stream stream = File.Create(path);
             EntityDataSerializer ser = new EntityDataSerializer(SerializerFormats.BinaryTar);
             // Other package types write nothing to the stream.
             if (installType == IxtaTixPackageTypes.ConfigurationFull || installType == IxtaTixPackageTypes.Configuration)
@@ -80,7 +81,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 // variant.
                 using (MemoryStream mem = new MemoryStream())
                 {
-                    TarFileGenerator.CreateTarFile(installType == IxtaTixPackageTypes.ConfigurationFull, mem);
+                    TarFileGenerator.CreateTarFile(mem, installType, cancellationTokenSource);
                     message.Data = mem.ToArray();
                 }
 
@@ -89,6 +90,37 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         }
 
 
+
+        /// <summary>
+        /// The package is built from the configuration and the shipped images, so there is
+        /// nothing to prepare.
+        /// </summary>
+        protected override bool OnPrepareInstallFiles(IxtaTixPackageTypes installType)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// These displays take tar packages, not OpenPV packages.
+        /// </summary>
+        public override Ahsoka.Installer.PackageInformation CreateOpenPVPackageInfo()
+        {
+            throw new NotSupportedException(DefinitionName + " does not use OpenPV packages.");
+        }
+
+        /// <summary>
+        /// The display keeps the address in the configuration's TCP/IP setup.
+        /// </summary>
+        internal override void UpdateIPDefaults()
+        {
+        }
+
+        /// <summary>
+        /// The images ship inside the definition, so nothing is downloaded.
+        /// </summary>
+        internal override void DownloadIfNeeded()
+        {
+        }
 
         /// <summary>
         /// The stream must be seekable because it is rewound before reading. The first four bytes
@@ -155,6 +187,17 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         }
 
 
+
+        /// <summary>
+        /// The operating system image (update-os.tar.gz) of the model; null when the model ships
+        /// none, and the tar then leaves the file out (TarFileGenerator skips empty files).
+        /// </summary>
+        protected virtual byte[] StandardOperatingSystem => null;
+
+        /// <summary>
+        /// The applications image (update-apps.tar.gz) of the model; null when the model ships none.
+        /// </summary>
+        protected virtual byte[] StandardApps => null;
 
         /// <summary>
         /// The caller's config bytes are packaged as tmp/update-config.tar.gz next to the standard

@@ -69,6 +69,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
     {
         UnknownType = 0,
         M2HardwareDefinition = 1,
+        InstrumentCluster = M2HardwareDefinition,
+        P5Platform = 2,
     }
 
     /// <summary>
@@ -85,7 +87,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         [EnumMember]
         Press = 2,
         [EnumMember]
-        Hold = 4
+        Hold = 4,
+        [EnumMember]
+        Power = 8
     }
 
     /// <summary>
@@ -171,7 +175,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
     public enum SupportMode
     {
         Supported,
-        NotSupported
+        NotSupported,
+        Possible
     }
 
     /// <summary>

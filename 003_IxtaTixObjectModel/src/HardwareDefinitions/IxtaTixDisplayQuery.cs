@@ -1,5 +1,3 @@
-using IxtaTix.ObjectModel.HardwareDefinitions.CopiesOfProtoTypes;
-using IxtaTix.ObjectModel.Threading;
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -49,6 +47,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 					// Ttl 2 keeps queries and broadcasts within about one router hop.
 					udpClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.IpTimeToLive, true);
 					udpClient.ExclusiveAddressUse = false;
+					udpClient.EnableBroadcast = broadcast;
                     udpClient.Ttl = 2;
 					udpClient.Client.ReceiveTimeout = timeout;
 					byte[] sendbuffer = Encoding.ASCII.GetBytes("PVDiscovery Query");

@@ -35,7 +35,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         {
             get { return new List<IxtaTixPackageTypes>() { IxtaTixPackageTypes.Configuration, IxtaTixPackageTypes.Full, IxtaTixPackageTypes.BootLoader };}
         }
-        public override string DeviceFamily
+        public new string DeviceFamily
         {
             get { return "LCP"; }
         }
@@ -157,8 +157,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             SelectedCommuncationConduit = Conduits[0];
         }
 
-        protected override void OnCreateInstallPackage(IxtaTixPackageTypes installType, Stream stream)
+        protected override void OnCreateInstallPackage(IxtaTixPackageTypes installType, string path, System.Threading.CancellationTokenSource cancellationTokenSource = null)
         {
+            using Stream stream = System.IO.File.Create(path);
             switch (installType)
             {
                 case IxtaTixPackageTypes.Configuration:
@@ -177,7 +178,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         {
             // This depends on there being a current configuration. Each package type has its own
             // file, so building one type does not overwrite another.
-            string workingPath = Utility.ConfigurationPath.GetPackageDirectory(ConfigurationService.CurrentConfiguration.FileNameWithoutExtension);
+            string workingPath = ConfigurationPath.GetPackageDirectory(ConfigurationService.CurrentConfiguration.FileNameWithoutExtension);
             switch (installType)
             {
                 case IxtaTixPackageTypes.Configuration:
@@ -192,9 +193,87 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             throw new InvalidOperationException("Could not create package path for the installation type");
         }
 
+        /// <summary>
+        /// The packages are built from the configuration alone, so there is nothing to prepare.
+        /// </summary>
+        protected override bool OnPrepareInstallFiles(IxtaTixPackageTypes installType)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// These controllers are programmed over CAN, not with OpenPV packages.
+        /// </summary>
+        public override Ahsoka.Installer.PackageInformation CreateOpenPVPackageInfo()
+        {
+            throw new NotSupportedException(DefinitionName + " does not use OpenPV packages.");
+        }
+
+        /// <summary>
+        /// Reached over CAN, so there are no IP defaults.
+        /// </summary>
+        internal override void UpdateIPDefaults()
+        {
+        }
+
+        /// <summary>
+        /// The images ship inside the definition, so nothing is downloaded.
+        /// </summary>
+        internal override void DownloadIfNeeded()
+        {
+        }
+
+        /// <summary>
+        /// Files of a full install (the application image first).
+        /// </summary>
+        public virtual IEnumerable<FileDefinition> FullInstallFiles(byte[] configFile)
+        {
+            return new List<FileDefinition>();
+        }
+
+        /// <summary>
+        /// Files of a boot loader install.
+        /// </summary>
+        public virtual IEnumerable<FileDefinition> BootloaderFiles()
+        {
+            return new List<FileDefinition>();
+        }
+
+        /// <summary>
+        /// The serialized configuration of the current configuration.
+        /// </summary>
+        protected virtual byte[] OnCreateConfigurationFile(bool buildFullInstall)
+        {
+            return new EntityDataSerializer(BinCompressed, true).SerializeEntity(ConfigurationService.CurrentConfiguration).ToArray();
+        }
+
+        /// <summary>
+        /// Sends the configuration package to the device.
+        /// </summary>
+        public virtual void LoadConfigurationFile()
+        {
+            LoadInstallPackage(IxtaTixPackageTypes.Configuration);
+        }
+
+        /// <summary>
+        /// Sends the full install package (application and configuration) to the device.
+        /// </summary>
+        public virtual void LoadFullConfigurationFile()
+        {
+            LoadInstallPackage(IxtaTixPackageTypes.Full);
+        }
+
+        /// <summary>
+        /// Sends the boot loader package to the device.
+        /// </summary>
+        public virtual void LoadBootloaderFile()
+        {
+            LoadInstallPackage(IxtaTixPackageTypes.BootLoader);
+        }
+
         public override void LoadInstall(Stream fileStream)
         {
-            var serializer = new EntityDataSerializer(Bin);
+            var serializer = new EntityDataSerializer(BIN);
             Message message = serializer.DeserializeEntity<Message>(fileStream);
 
             // Bootloader and full-install packages are checked against the connected device name.
@@ -231,7 +310,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             var message = new LoadBootloaderFileMessage();
             message.Data = OnCreateBootloaderFile();
 
-            var serializer = new EntityDataSerializer(Bin);
+            var serializer = new EntityDataSerializer(BIN);
             serializer.SerializeToStream(message, outputStream);
         }
 
@@ -267,7 +346,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                         //Check Customer Extensions
                         foreach (CustomerExtension ce in config.CultureConfiguration.CustomerExtensions)
                         {
-                            if (ce.ResourceType == CustomerExtension.ExtensionType.Application)
+                            if (ce.ResourceType == CustomerExtensionType.Application)
                             {
                                 if (applicationExtension == null)
                                 {
@@ -349,7 +428,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                     var message = new LoadApplicationFileMessage();
                     message.Data = collector.ToArray();
 
-                    var serializer = new EntityDataSerializer(Bin);
+                    var serializer = new EntityDataSerializer(BIN);
                     serializer.SerializeToStream(message, outputStream);
                 }
                 else
@@ -357,12 +436,12 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                     var message = new LoadConfigurationFileMessage();
                     message.Data = collector.ToArray();
 
-                    var serializer = new EntityDataSerializer(Bin);
+                    var serializer = new EntityDataSerializer(BIN);
                     serializer.SerializeToStream(message, outputStream);
                 }
             }
             timer.Stop();
-            Console.WriteLine("Binary File created in " + timer.ElapsedMilliseconds);
+            System.Console.WriteLine("Binary File created in " + timer.ElapsedMilliseconds);
         }
 
         public uint ComputeUserMemoryLimit(uint endOfFlash)
@@ -578,26 +657,6 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             crc = Crc32.CalculateCrc32(buffer, offset, buffer.Length - offset);
             Array.Copy(BitConverter.GetBytes(crc), 0, buffer, 4, 4);
             return buffer;
-        }
-
-        protected override void AddUserInterfacePanels(List<DisplayPanelData> panels)
-        {
-            base.AddUserInterfacePanels(panels);
-            DisplayHardwareDefinitionBase.AddStandardConfigModules(panels);
-        }
-
-        protected override void AddToolInterfacePanels(List<DisplayPanelData> panels)
-        {
-            Arg.ValidateNotNull(nameof(panels), panels);
-            panels.Add(ValidationPanelData);
-            panels.Add(ExportComponentsPanelData);
-            panels.Add(ImportComponentsPanelData);
-            panels.Add(TextExportImportPanelData);
-            panels.Add(GlobalStringEditPanelData);
-            panels.Add(RecordedParametersPanelData);
-            panels.Add(SearchByNamePanelData);
-            panels.Add(RemoteDiagnosticsConfigurationData);
-            panels.Add(UnusedItemsConfigurationData);
         }
 
         public override void SavePackageFile(IxtaTixPackageTypes modelObject, string fileName, bool suppressMessage = false)

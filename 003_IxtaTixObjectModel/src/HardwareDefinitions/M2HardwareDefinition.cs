@@ -1,7 +1,4 @@
 using IxtaTix.Core.HardwareDefinitionProto;
-using IxtaTix.ObjectModel.Graphics;
-using IxtaTix.ObjectModel.SystemSetup;
-using IxtaTix.ObjectModel.SystemSetup.LEDS;
 using ProtoBuf;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions

@@ -32,7 +32,6 @@ using IxtaTix.ObjectModel.Programming.ActivityProgramming;
 using IxtaTix.Core.HardwareDefinitionProto;
 using IxtaTix.Core.StartupProto;
 using IxtaTix.ObjectModel.GaugeInformation;
-using IxtaTix.Core.Utilities;
 using ProtoBuf;
 using System.Drawing.Imaging;
 using System.Runtime;
@@ -1120,7 +1119,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                                                   Repeated = !screenInfo.RunToComplete,
                                                   StartDelay = (uint)screenInfo.BootLogoStartDelayMS,
                                                   ImageType = screenInfo.UseJPEGImages
-                                                                   ? LogoConfiguration.Logo.ImageTypeEnum.Jpg
+                                                                   ? LogoConfiguration.Logo.ImageTypeEnum.Jpeg
                                                                    : LogoConfiguration.Logo.ImageTypeEnum.Png
                                               };
                 foreach (ScreenApplicationBootLogo item in screenInfo.RotateBootLogoCollection)
@@ -1147,7 +1146,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                                                           Index = logoIndex++,
                                                           Repeated = false,
                                                           StartDelay = (uint)screenInfo.BootLogoStartDelayMS,
-                                                          ImageType = screenInfo.UseJPEGImages ? LogoConfiguration.Logo.ImageTypeEnum.Jpg : LogoConfiguration.Logo.ImageTypeEnum.Png
+                                                          ImageType = screenInfo.UseJPEGImages ? LogoConfiguration.Logo.ImageTypeEnum.Jpeg : LogoConfiguration.Logo.ImageTypeEnum.Png
                                                       };
 
                         AddImageToLogo(logoImagesStream, screenInfo, logo, item);
@@ -2039,6 +2038,37 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// The data of one install component: built from the configuration and the hardware
+        /// model where this definition makes it, else the firmware resource the model names, else
+        /// null (the component is then left out of the package).
+        /// </summary>
+        public Stream GetComponentData(ComponentType componentType, IxtaTixPackageTypes installType, CancellationTokenSource cancellationTokenSource)
+        {
+            switch (componentType)
+            {
+                case ComponentType.SystemConfiguration:
+                    return CreateConfigurationFile(installType, cancellationTokenSource);
+                case ComponentType.FileSystem:
+                    return CreateFileSystemPackage(installType, cancellationTokenSource);
+                case ComponentType.HardwareConfiguration:
+                case ComponentType.HardwareConfigProto:
+                    return CreateHardwareConfiguration();
+                case ComponentType.PicFirmware:
+                    return CreatePICFirmware();
+                case ComponentType.TouchFirmware:
+                    return CreateTouchFirmware();
+                case ComponentType.OTP:
+                    return OTP.CreateOtpFile();
+                case ComponentType.Boot:
+                    return CreateBootloaderFile();
+                case ComponentType.BluetoothConfigurationFile:
+                    return CreateBluetoothInstallComponent(false, installType);
+                default:
+                    return ResourceLocation.ContainsKey(componentType) ? GetSparkResource(componentType) : null;
+            }
         }
 
         public Stream GetSparkResource(ComponentType component)

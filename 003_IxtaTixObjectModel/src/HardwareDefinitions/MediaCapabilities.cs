@@ -12,11 +12,11 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// </summary>
         public int InternalAudioZoneCount => ParentDefinition.HardwareModel.OTP.OtpAudio switch
         {
-            Core.HardwareDefinitionProto.M2AudioType.AudioTypeNone => 0,
-            Core.HardwareDefinitionProto.M2AudioType.AudioTypePhamplifier => 3,
-            Core.HardwareDefinitionProto.M2AudioType.AudioTypeAlca9833 => 1,
-            Core.HardwareDefinitionProto.M2AudioType.AudioTypeHtd => 5,
-            Core.HardwareDefinitionProto.M2AudioType.AudioTypeEva => 1,
+            Core.HardwareDefinitionProto.M2AudioType.M2AudioNone => 0,
+            Core.HardwareDefinitionProto.M2AudioType.M2AudioThreeZone => 3,
+            Core.HardwareDefinitionProto.M2AudioType.M2AudioOneZone => 1,
+            Core.HardwareDefinitionProto.M2AudioType.M2AudioFiveZone => 5,
+            Core.HardwareDefinitionProto.M2AudioType.M2AudioOneZoneDSP => 1,
             _ => 4
         };
         public bool SupportsBluetoothMedia => ParentDefinition.HardwareModel.MediaCapabilities.SupportsBluetoothMedia;
@@ -32,18 +32,18 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 var devices = new List<AudioOutputDevice>() { AudioOutputDevice.None };
                 switch (ParentDefinition.HardwareModel.OTP.OtpAudio)
                 {
-                    case Core.HardwareDefinitionProto.M2AudioType.AudioTypePhamplifier:
+                    case Core.HardwareDefinitionProto.M2AudioType.M2AudioThreeZone:
                         devices.Add(AudioOutputDevice.InternalThreeZone);
                         break;
-                    case Core.HardwareDefinitionProto.M2AudioType.AudioTypeAlca9833:
+                    case Core.HardwareDefinitionProto.M2AudioType.M2AudioOneZone:
                         devices.Add(AudioOutputDevice.SingleZone);
                         break;
                     // Both of these types report the three-zone device even though
                     // InternalAudioZoneCount gives 5 and 1 for them.
-                    case Core.HardwareDefinitionProto.M2AudioType.AudioTypeHtd:
+                    case Core.HardwareDefinitionProto.M2AudioType.M2AudioFiveZone:
                         devices.Add(AudioOutputDevice.InternalThreeZone);
                         break;
-                    case Core.HardwareDefinitionProto.M2AudioType.AudioTypeEva:
+                    case Core.HardwareDefinitionProto.M2AudioType.M2AudioOneZoneDSP:
                         devices.Add(AudioOutputDevice.InternalThreeZone);
                         break;
                     default:
@@ -88,9 +88,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             {
                 var devices = new List<TunerAudioDevice>() { TunerAudioDevice.None };
                 // Each tuner type adds at most one device. Any other tuner type leaves only None.
-                if (ParentDefinition.HardwareModel.OTP.OtpTuner == Core.HardwareDefinitionProto.TunerType.TunerTypeSilabs)
+                if (ParentDefinition.HardwareModel.OTP.OtpTuner == Core.HardwareDefinitionProto.TunerType.eTunerSi4743)
                     devices.Add(TunerAudioDevice.InternalTuner);
-                if (ParentDefinition.HardwareModel.OTP.OtpTuner == Core.HardwareDefinitionProto.TunerType.TunerTypeCarib)
+                if (ParentDefinition.HardwareModel.OTP.OtpTuner == Core.HardwareDefinitionProto.TunerType.eTunerCaribou)
                     devices.Add(TunerAudioDevice.CaribouTuner);
                 return devices;
             }

@@ -1,5 +1,4 @@
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Hardware;
 using IxtaTix.ObjectModel.Programming;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions

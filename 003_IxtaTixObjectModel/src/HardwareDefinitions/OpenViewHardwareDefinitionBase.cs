@@ -1,9 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Ahsoka.System.Hardware;
 using Ahsoka.Installer;
 using Ahsoka.System;
 using Ahsoka.Utility;
 using LanbeTro.Core.Client;
-using IxtaTix.Core.Certificate;
 using IxtaTix.Core.Framework;
 using IxtaTix.Core.HardwareDefinitionProto;
 using IxtaTix.Core.NextGenPackage;
@@ -183,7 +188,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             // and it is cached for the whole process.
             if (ahsokaBSPVersion == string.Empty)
             {
-                ahsokaBSPVersion = Ahsoka.FirmwarePreRequisites.GetBSPInfo(PlatformFamily.Linux)!.MinVersion;
+                ahsokaBSPVersion = Ahsoka.FirmwarePreRequisites.GetBSPInfo(PlatformFamily.OpenViewLinux)!.MinVersion;
             }
             CommunicationCapabilities.SupportedRS485BaudRates = new ConfigListItemCollection()
             {
@@ -405,7 +410,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             {
                 var targetConnectionInfo = new TargetConnectionInfo
                 {
-                    PlatformFamily = PlatformFamily.Linux,
+                    PlatformFamily = PlatformFamily.OpenViewLinux,
                     PlatformQualifier = DefinitionName,
                     HostName = OpvHostName,
                     UserName = OpvUserName,
@@ -482,7 +487,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 ConfigurationService.DisplayStatus(40, "Generating OpenPV Application Package");
                 var packageInfoFile = Path.Combine(runtimeFiles, "OpenLinuxST.PackageInfo.json");
                 var packageInfoJson = JsonUtility.Deserialize<PackageInformation>(File.ReadAllText(packageInfoFile));
-                packageInfoJson.PlatformFamily = PlatformFamily.Linux;
+                packageInfoJson.PlatformFamily = PlatformFamily.OpenViewLinux;
                 packageInfoJson.PlatformQualifier = DefinitionName;
                 packageInfoJson.PackageApplicationFolder = tempConfigFolder;
                 packageInfoJson.PackageOutputDirectory = Path.GetDirectoryName(outputPath)!;
@@ -570,7 +575,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 ApplicationVersion = ConfigurationService.ApplicationVersion,
                 DotNetInfo = null,
                 PackageStructureVersion = 1,
-                PlatformFamily = PlatformFamily.Linux,
+                PlatformFamily = PlatformFamily.OpenViewLinux,
                 PlatformQualifier = ConfigurationService.CurrentConfiguration.HardwareDefinition.DefinitionName,
                 SecurityMode = Ahsoka.Installer.SecurityModes.None,
                 Components = null

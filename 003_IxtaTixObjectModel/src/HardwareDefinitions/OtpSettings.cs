@@ -1,5 +1,6 @@
 using IxtaTix.Core.Framework;
 using IxtaTix.Core.HardwareDefinitionProto;
+using Ahsoka.Utility;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,10 +9,8 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using ProtoBuf;
 using IxtaTix.ObjectModel.Applications;
-using IxtaTix.ObjectModel.Applications.ApplicationData.TunerApp;
-using IxtaTix.ObjectModel.HardwareDefinitions.CopiesOfProtoTypes;
-using IxtaTix.ObjectModel.Threading;
 using MediaApp = IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp;
+using RadioType = IxtaTix.Core.HardwareDefinitionProto.RadioType;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions
 {

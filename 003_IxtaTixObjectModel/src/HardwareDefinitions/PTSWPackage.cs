@@ -6,44 +6,7 @@ using System.IO;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions
 {
-  /// <summary>
-  /// Values are the implicit int positions starting at zero, so inserting or reordering members
-  /// shifts every later number; INVALID stays last.
-  /// </summary>
-  public enum PtswComponentType : int
-  {
-	P6_6E51_INSTALLER,
-	TUNERCHIP_SW_FW,
-	PCIE_SW_FW,
-	AUDIO_SW_FW,
-	PIC16_SW_FW,
-	PIC16_P6E51_SW_UPDATE,
-	CYPRESS_TOUCH_FW,
-	CYPRESS_DOWNLOADER_FW,
-	E51EXEC_INSTALLER,
-	EPHEMERAL_EMRAM_TOOLHEXFILE,
-	UBOOT,
-	OSBIN,
-	TOUCH_CONFIG,
-	TOUCH_TUNE,
-	FORMAT_UTILITY_SERIAL_MAC,
-	FORMAT_UTILITY_YAFFS,
-	FORMAT_UTILITY_FAT32,
-	INSTALL_ENGINE_UTILITY,
-	BACKUP_RECOVERY,
-	IPL,
-	BOOTSTRAP,
-	CUSTOM_FW,
-	APP,
-	OTP_BIN,
-	FILESYSTEM,
-	SOFTMON_FW,
-  UPDATER_SOFTMON_FW,
-  LOG_CONFIGURATION,
-  LOG_TOOL,
-  PROCMGT_INSTALLER,
-	INVALID
-  }
+  // PtswComponentType is declared in IxtaTix.ObjectModel.HardwareDefinitions.cs.
 
  
   /// <summary>

@@ -1,5 +1,5 @@
+using IxtaTix.Core.Framework;
 using IxtaTix.ObjectModel.Applications;
-using IxtaTix.ObjectModel.Framework.Logging;
 using IxtaTix.ObjectModel.Framework.Utility;
 using System;
 using System.Collections.Generic;
@@ -199,6 +199,14 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 		}
 
 		/// <summary>
+		/// The application image is the first file of a full install.
+		/// </summary>
+		protected override byte[] OnCreateApplicationFile()
+		{
+			return FullInstallFiles(null)?.Select(f => f.File).FirstOrDefault();
+		}
+
+		/// <summary>
 		/// Creates byte array of bootloader file
 		/// </summary>
 		/// <returns></returns>
@@ -284,17 +292,6 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 			}
 		}
 
-		/// <summary>
-		/// Adds to the list of display panels for the user interface
-		/// </summary>
-		/// <param name="panels"></param>
-		protected override void AddUserInterfacePanels(List<DisplayPanelData> panels)
-		{
-			base.AddUserInterfacePanels(panels);
-			// The standard configuration modules are added after the base panels, so they come
-			// after them in the list.
-			HardwareDefinitions.DisplayHardwareDefinitionBase.AddStandardConfigModules(panels);
-		}
 		#endregion
 	}
 

@@ -1,14 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
-using Ahsoka.Core;
 using IxtaTix.Core.HardwareDefinitionProto;
 using IxtaTix.ObjectModel.Applications.ApplicationData;
 using IxtaTix.ObjectModel.GaugeInformation;
-using IxtaTix.ObjectModel.Scripting;
 using System;
 using System.Linq;
-using IxtaTix.ObjectModel.DataManagement;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions
 {
@@ -39,9 +36,15 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         public IEnumerable<int> SupportedLayers
         {
             // Builds a new list on every call, so callers may change the result without affecting
-            // later calls.
+            // later calls. A definition written in code may set its own layers.
+            set { supportedLayers = value; }
             get
             {
+                if (supportedLayers != null)
+                {
+                    return supportedLayers;
+                }
+
                 List<int> layerNumbers = new List<int>();
 
                 layerNumbers.Add(1);
@@ -58,7 +61,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// </summary>
         public Size ScreenSize
         {
-            get { return GetScreenSize(); }
+            get { return screenSize ?? GetScreenSize(); }
+            set { screenSize = value; }
         }
         /// <summary>
         /// Screen Dpi.
@@ -80,14 +84,16 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// </summary>
         public Size BezelSize
         {
-            get { return GetBezelSize(); }
+            get { return bezelSize ?? GetBezelSize(); }
+            set { bezelSize = value; }
         }
         /// <summary>
         /// Gets the location of the screen on bezel.
         /// </summary>
         public Point ScreenLocationOnBezel
         {
-            get { return GetLocationOnBezel(); }
+            get { return screenLocationOnBezel ?? GetLocationOnBezel(); }
+            set { screenLocationOnBezel = value; }
         }
         /// <summary>
         /// Gets the location of the screen on bezel with Border.
@@ -102,7 +108,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// </summary>
         public bool ColorDisplay
         {
-            get { return true; }
+            get { return colorDisplay; }
+            set { colorDisplay = value; }
         }
         /// <summary>
         /// Gets a value indicating whether screen is support touch.
@@ -115,10 +122,17 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// <summary>
         /// Gets list of supported gauges.
         /// </summary>
-        public IEnumerable<Type> SupportedGauges
+        public List<Type> SupportedGauges
         {
+            // A definition written in code sets its own list, which is then returned as it is.
+            set { gauges = value; gaugesSet = true; }
             get
             {
+                if (gaugesSet)
+                {
+                    return gauges;
+                }
+
                 // The list is filled once under the lock; later calls return the cached list even
                 // if ParentDefinition or its feature flags change afterwards.
                 lock (gauges)
@@ -178,8 +192,14 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// </summary>
         public int NumberOfCameras
         {
+            set { numberOfCameras = value; }
             get
             {
+                if (numberOfCameras.HasValue)
+                {
+                    return numberOfCameras.Value;
+                }
+
                 // Camera count depends only on the OTP video-in type; Ntsc and any unlisted type
                 // give 0.
                 switch (ParentDefinition.HardwareModel.OTP.OtpVideoIn)
@@ -364,6 +384,38 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         {
             this.ParentDefinition = def;
         }
+
+        /// <summary>
+        /// Screen capabilities a definition written in code fills in itself; the definition it is
+        /// assigned to becomes its ParentDefinition.
+        /// </summary>
+        public ScreenCapabilities()
+            : this(null)
+        {
+        }
+
+        /// <summary>
+        /// A model without a screen: nothing to draw on and no gauges.
+        /// </summary>
+        public static ScreenCapabilities None => new ScreenCapabilities()
+        {
+            SupportedLayers = new List<int>(),
+            ColorDisplay = false,
+            ScreenSize = Size.Empty,
+            BezelSize = Size.Empty,
+            ScreenLocationOnBezel = Point.Empty,
+            NumberOfCameras = 0,
+            SupportedGauges = new List<Type>(),
+        };
+
+        // Values set by a definition written in code; unset ones come from the hardware model.
+        private IEnumerable<int> supportedLayers;
+        private Size? screenSize;
+        private Size? bezelSize;
+        private Point? screenLocationOnBezel;
+        private bool colorDisplay = true;
+        private int? numberOfCameras;
+        private bool gaugesSet;
         /// <summary>
         /// Gets the screen size.
         /// </summary>

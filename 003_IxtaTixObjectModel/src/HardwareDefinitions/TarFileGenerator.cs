@@ -11,8 +11,6 @@ using ICSharpCode.SharpZipLib.GZip;
 using ICSharpCode.SharpZipLib.Tar;
 using Newtonsoft.Json;
 using IxtaTix.Core.NextGenPackage;
-using IxtaTix.Core.NextGenPackage.FileSystem;
-using IxtaTix.Core.NextGenPackage.IO;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel.Applications.ApplicationData;
 using IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard;
@@ -20,7 +18,6 @@ using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.GaugeInformation;
-using IxtaTix.ObjectModel.HardwareDefinitions.ArbitraryEndLogic;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
 using IxtaTix.ObjectModel.Programming;
 using ProtoBuf;
@@ -346,7 +343,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 
                     foreach (var customerFile in config.CultureConfiguration.CustomerExtensions)
                     {
-                        if (customerFile.ResourceType == CustomerFileTypes.StartupExecutable)
+                        if (customerFile.ResourceType == CustomerExtensionType.Application)
                         {
                             // The launch line is the device path plus the arguments and a trailing
                             // ampersand, so each startup executable runs in the background and the

@@ -1,4 +1,5 @@
 using IxtaTix.Core.ProtoConduit;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 

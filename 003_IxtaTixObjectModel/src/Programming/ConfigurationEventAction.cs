@@ -1,4 +1,3 @@
-using IxtaTix.ObjectModel.Compiler;
 using IxtaTix.ObjectModel.Framework;
 using System;
 using System.Collections;

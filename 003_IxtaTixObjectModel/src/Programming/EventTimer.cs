@@ -6,7 +6,6 @@ namespace IxtaTix.ObjectModel.Programming
 
     using ObjectModel.HardwareDefinitions;
 
-    using VariableManipulation;
 
     /// <summary>Represents an event that uses a timer.</summary>
     public class EventTimer : VariableMappingEntityBase, IHasName, ICacheable

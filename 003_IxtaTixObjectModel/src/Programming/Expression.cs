@@ -3,7 +3,6 @@ using IxtaTix.ObjectModel.Framework.ExpressionEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static IxtaTix.ObjectModel.Programming.HardwareManagement;
 
 namespace IxtaTix.ObjectModel.Programming
 {

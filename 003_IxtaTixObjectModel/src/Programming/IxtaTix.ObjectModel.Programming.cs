@@ -28,7 +28,8 @@ namespace IxtaTix.ObjectModel.Programming
         Float = 8,
         Int32 = 12,
         Int16 = 16,
-        Int8 = 20
+        Int8 = 20,
+        Uint = 24
     }
 
     /// <summary>

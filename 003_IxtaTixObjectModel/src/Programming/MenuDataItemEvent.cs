@@ -96,7 +96,7 @@ namespace IxtaTix.ObjectModel.Programming
             if (serializer.Format != SerializerFormats.Native)
             {
                 //Extract the MenuData from the MenuItemData
-                int Data = this.MenuData;
+                int Data = this.MenuItemData;
                 byte menuSecurity = (byte)this.MenuSecurity;
                 // For non-native formats the security level is ORed into bits 16-23, so level 2
                 // adds 0x20000. The OR is applied each time serialization starts.

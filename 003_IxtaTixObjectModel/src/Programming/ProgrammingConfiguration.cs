@@ -9,7 +9,6 @@ using IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard;
 using IxtaTix.ObjectModel.GaugeInformation;
 using IxtaTix.ObjectModel.Programming.ActivityProgramming;
 using IxtaTix.ObjectModel.Applications;
-using IxtaTix.ObjectModel.Programming.Framework;
 
 using System;
 using System.Collections.Generic;
@@ -467,7 +466,7 @@ public class ProgrammingConfiguration : EntityBase, IUndoManager
                     }
 
                     if (expressionLine == null) {
-                        validationItems.Add(new ValidationError("Error in expression " + expressionName + ".  Expression is not valid", "Expression", ErrorLevel.Critical, expression));
+                        validationItems.Add(new ValidationError("Error in expression " + expressionName + ".  Expression is not valid", "Expression", ErrorLevel.Critical, (EntityBase)expression));
                     }
                     else {
                         // Errors on an expression line are attached to the nearest owning event,

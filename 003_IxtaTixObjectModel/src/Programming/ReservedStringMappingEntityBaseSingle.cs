@@ -1,5 +1,4 @@
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Protocols;
 
 namespace IxtaTix.ObjectModel.Programming
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Protocols;
 
 namespace IxtaTix.ObjectModel.Programming
 {

@@ -338,13 +338,13 @@ namespace IxtaTix.ObjectModel.Programming
                 if (binData != null)
                 {
                     BinaryFileManager.Current.DeleteBinaryFile(binData);
-                    SetValue(GroupNameProperty, value, clone: false);
+                    SetValue(GroupNameProperty, value);
                     binData.Path = FileName;
                     BinaryFileManager.Current.AddBinaryFile(binData);
                 }
                 else
                 {
-                    SetValue(GroupNameProperty, value, clone: false);
+                    SetValue(GroupNameProperty, value);
                 }
             }
         }
@@ -379,7 +379,7 @@ namespace IxtaTix.ObjectModel.Programming
                     if (binData != null)
                     {
                         binData.Data = System.Text.Encoding.UTF8.GetBytes(value);
-                        SetValue(ScriptTextProperty, value, clone: false);
+                        SetValue(ScriptTextProperty, value);
                         return;
                     }
 
@@ -395,11 +395,11 @@ namespace IxtaTix.ObjectModel.Programming
                     binData = BinaryFileManager.Current.GetBinaryFile(this.FileName);
                     bool isNewFile = binData == null;
                     if (isNewFile)
-                        binData = new BinaryData();
+                        binData = new Framework.BinaryData();
 
                     binData.Path = this.FileName;
                     binData.Data = System.Text.Encoding.UTF8.GetBytes(value);
-                    SetValue(ScriptTextProperty, value, clone: false);
+                    SetValue(ScriptTextProperty, value);
                     if (isNewFile)
                         BinaryFileManager.Current.AddBinaryFile(binData);
                 }
@@ -439,10 +439,10 @@ namespace IxtaTix.ObjectModel.Programming
                 }
                 else
                 {
-                    binData = new BinaryData();
+                    binData = new Framework.BinaryData();
                 }
 
-                SetValue(NameProperty, value, clone: false);
+                SetValue(NameProperty, value);
 
                 binData.Path = FileName;
                 BinaryFileManager.Current.AddBinaryFile(binData);
@@ -468,7 +468,7 @@ namespace IxtaTix.ObjectModel.Programming
             }
             set
             {
-                SetValue(CopyTextProperty, value, clone: false);
+                SetValue(CopyTextProperty, value);
             }
         }
 

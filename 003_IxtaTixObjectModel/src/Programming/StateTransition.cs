@@ -3,8 +3,6 @@ namespace IxtaTix.ObjectModel.Programming;
 using System.Collections.Generic;
 using System.Drawing;
 using Framework;
-using Framework.Configuration;
-using Framework.Mapping;
 using Framework.Utility;
 
 /// <summary>

@@ -1,15 +1,9 @@
 namespace IxtaTix.ObjectModel.Programming
 {
-    using Hardware;
     using ObjectModel.Framework;
-    using ObjectModel.Utility;
-    using ObjectModel.Utility.Serialization;
 
-    using Ace.Core;
 
     using HardwareDefinitions;
-    using ProgrammingInterfaceDefinitions;
-    using ValueConverters;
 
 
     /// <summary>

@@ -2,7 +2,7 @@ using IxtaTix.ObjectModel.Framework;
 
 namespace IxtaTix.ObjectModel.Programming;
 
-[EntityMap(Class = VariableClass, DefaultPropertyOrder = [ValueProperty,DescriptionProperty,DisplayValueProperty])]
+[EntityMap(Class = nameof(VariableClass), DefaultPropertyOrder = [nameof(ValueProperty), nameof(DescriptionProperty), nameof(DisplayValueProperty)])]
 public class VariableEnumeration : VariableMappingEntityBase, IHasName, ICacheable
 {
     public static readonly EntityProperty ValueProperty = new EntityProperty(201, "Value") { Label = "Value" };

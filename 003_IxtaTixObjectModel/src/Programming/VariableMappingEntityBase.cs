@@ -236,7 +236,7 @@ public abstract class VariableMappingEntityBase : EntityBase, IHasName
         // Falls back to "raw" when the default data type names no known unit.
         v.DataType = ConfigurationService.CurrentConfiguration.CultureConfiguration.GetUnitByName(DefaultDataType) == null ? "raw" : DefaultDataType;
         v.AllowInvalid = DefaultInitiallyInvalid;
-        v.PersistanceEnum = DefaultPersisted ? VariablePersistance.ReloadOnButtonPress : VariablePersistance.NeverPersisted;
+        v.PersistanceEnum = DefaultPersisted ? VariablePersistance.SurvivesPowerCycle : VariablePersistance.DoNotSave;
         v.InitialValue = DefaultInitialValue;
         v.IsTimerVariable = DefaultIsTimerVariable;
 

@@ -2,7 +2,7 @@ using IxtaTix.ObjectModel.Framework;
 
 namespace IxtaTix.ObjectModel.Programming;
 
-[EntityMap(Class = ConfigurationRootClass)]
+[EntityMap(Class = nameof(ConfigurationRootClass))]
 public class VariableMappingEntityBaseSingle : VariableMappingEntityBase
 {
     public static readonly EntityClass ConfigurationRootClass = new EntityClass("VariableMappingEntityBaseSingle");

@@ -212,6 +212,16 @@ namespace IxtaTix.ObjectModel.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap CancelBW {
+            get {
+                object obj = ResourceManager.GetObject("CancelBW", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap Condition {
             get {
                 object obj = ResourceManager.GetObject("Condition", resourceCulture);
@@ -1101,6 +1111,44 @@ namespace IxtaTix.ObjectModel.Properties {
             get {
                 object obj = ResourceManager.GetObject("zoom5", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+            /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap MissingPinout {
+            get {
+                object obj = ResourceManager.GetObject("MissingPinout", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ProjectionIcon {
+            get {
+                object obj = ResourceManager.GetObject("ProjectionIcon", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ProjectionImage {
+            get {
+                object obj = ResourceManager.GetObject("ProjectionImage", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DeviceCompatibilityList.
+        /// </summary>
+        internal static string DeviceCompatibilityList {
+            get {
+                return ResourceManager.GetString("DeviceCompatibilityList", resourceCulture);
             }
         }
     }

@@ -4,7 +4,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
     using System.Linq;
     using System.Xml.Linq;
     using IxtaTix.ObjectModel.DeviceInformation;
-    using IxtaTix.ObjectModel.DeviceInformation.IODefinition.PIDLoopAnalogOutput;
+    using static IxtaTix.ObjectModel.DeviceInformation.IODefinition.PIDLoopAnalogOutput;
     using IxtaTix.ObjectModel.Framework;
     using IxtaTix.ObjectModel.Programming;
 

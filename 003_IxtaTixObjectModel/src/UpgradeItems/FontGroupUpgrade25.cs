@@ -4,7 +4,7 @@ using IxtaTix.ObjectModel.Framework.Utility;
 
 namespace IxtaTix.ObjectModel.UpgradeItems
 {
-	public class FontGroupUpgrade25 : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class FontGroupUpgrade25 : UpgradeMethod
 	{
 		/// <summary>
 		/// Targets the GaugeApp file and carries the numeric version this step belongs to.

@@ -38,7 +38,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                     
                     if (reversed != null)
                     {
-                        configSize.Element("DrawMode").Value = (reversed.Value == "False" ? CurvedBarModes.OpenFromTop : CurvedBarModes.OpenFromBottom).ToString();
+                        configSize.Element("DrawMode").Value = (reversed.Value == "False" ? CurvedBarModes.CircleLeft : CurvedBarModes.CircleRight).ToString();
                     }
                 }
                 else
@@ -56,14 +56,14 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                         if (orientation.Value == "0")
                         {
                             configSize.Element("DrawMode").Value =
-                                ((reversed.Value == "False" ? BarDrawModes.HorizontalTowardTop : BarDrawModes.HorizontalOutFromBottom) |
-                                 (tickSide.Value == "0" ? BarDrawModes.LeftTicks : BarDrawModes.RightTicks)).ToString();
+                                ((reversed.Value == "False" ? BarDrawModes.SweepRight : BarDrawModes.SweepLeft) |
+                                 (tickSide.Value == "0" ? BarDrawModes.TicksNear : BarDrawModes.TicksFar)).ToString();
                         }
                         else
                         {
                             configSize.Element("DrawMode").Value =
-                                ((reversed.Value == "False" ? BarDrawModes.VerticalOutFromLeft : BarDrawModes.VerticalFromRight) |
-                                 (tickSide.Value == "0" ? BarDrawModes.LeftTicks : BarDrawModes.RightTicks)).ToString();
+                                ((reversed.Value == "False" ? BarDrawModes.SweepUp : BarDrawModes.SweepDown) |
+                                 (tickSide.Value == "0" ? BarDrawModes.TicksNear : BarDrawModes.TicksFar)).ToString();
                         }
 
                     }

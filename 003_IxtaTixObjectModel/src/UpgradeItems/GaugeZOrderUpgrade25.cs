@@ -9,7 +9,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// Reorders page children so that some widget types come after static content and draw on top.
 	/// The step also hides every text and image widget.
 	/// </summary>
-	public class GaugeZOrderUpgrade25 : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class GaugeZOrderUpgrade25 : UpgradeMethod
 	{
 		public GaugeZOrderUpgrade25() : base(@"GaugeAppConfiguration/GaugeApp.xml", 2510104L)
 		{

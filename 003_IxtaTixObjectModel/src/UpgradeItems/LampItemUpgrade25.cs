@@ -6,7 +6,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// <summary>
 	/// Moves the lamp settings of every widget flagged as a lamp into one LampElement child.
 	/// </summary>
-	public class LampItemUpgrade25 : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class LampItemUpgrade25 : UpgradeMethod
 	{
 		public LampItemUpgrade25() : base(@"GaugeAppConfiguration/GaugeApp.xml", 2510013L)
 		{}

@@ -7,7 +7,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// <summary>
 	/// Sorts the pages of each layer by display name. Each layer must have a Pages element.
 	/// </summary>
-	public class PageSortUpgrade25 : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class PageSortUpgrade25 : UpgradeMethod
 	{
 		public PageSortUpgrade25() : base(@"GaugeAppConfiguration/GaugeApp.xml", 2510115L)
 		{}

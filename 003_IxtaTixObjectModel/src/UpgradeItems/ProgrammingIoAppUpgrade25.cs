@@ -11,7 +11,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// Records the GUIDs of the IO application's output actions in the shared context, for later
 	/// steps to read.
 	/// </summary>
-	public class ProgrammingIoAppUpgrade25 : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class ProgrammingIoAppUpgrade25 : UpgradeMethod
 	{
 		public ProgrammingIoAppUpgrade25() : base(@"ProgrammingConfiguration/ProgrammingConfiguration.xml", 2510058L)
 		{

@@ -30,8 +30,8 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 
             // Existing outputs above the new limits are clamped down to them, while values below
             // the limits are left as they are.
-            var maxStalledResistance = ApplicationData.PdmOutput.StalledResistanceMaximum;
-            var maxGain = ApplicationData.PdmOutput.GainMaximum;
+            var maxStalledResistance = Applications.ApplicationData.PdmOutput.StalledResistanceMaximum;
+            var maxGain = Applications.ApplicationData.PdmOutput.GainMaximum;
             foreach (var xmlOutput in document.Descendants("PdmOutput"))
             {
                 // double.Parse uses the current culture, so a decimal separator that differs from

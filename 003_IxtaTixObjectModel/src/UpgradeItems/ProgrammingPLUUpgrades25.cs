@@ -8,7 +8,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// Renames event elements based on their EventType and folds the first two types into
 	/// "Calculation".
 	/// </summary>
-	public class ProgrammingPLUUpgrades25 : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class ProgrammingPLUUpgrades25 : UpgradeMethod
 	{
 		public ProgrammingPLUUpgrades25() : base(@"ProgrammingConfiguration/ProgrammingConfiguration.xml", 2510033L)
 		{

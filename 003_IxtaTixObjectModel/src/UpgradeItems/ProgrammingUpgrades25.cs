@@ -8,7 +8,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// <summary>
 	/// Converts timer and action type texts to enum names and renames both elements to "Type".
 	/// </summary>
-	public class ProgrammingUpgrades25 : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class ProgrammingUpgrades25 : UpgradeMethod
 	{
 		public ProgrammingUpgrades25() : base(@"ProgrammingConfiguration/ProgrammingConfiguration.xml", 2510013L)
 		{

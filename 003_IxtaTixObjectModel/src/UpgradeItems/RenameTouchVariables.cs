@@ -9,7 +9,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// Moves two touch variables from UIApp to Touch and places them in the Screen Application
 	/// group.
 	/// </summary>
-	public class RenameTouchVariables : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class RenameTouchVariables : UpgradeMethod
 	{
 		public RenameTouchVariables() : base(@"ProgrammingConfiguration/ProgrammingConfiguration.xml", 2510062L)
 		{}

@@ -10,7 +10,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// Loads reserved strings from the stored GaugeApp file into the live programming
 	/// configuration.
 	/// </summary>
-	public class ReservedStringUpgrade24 : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class ReservedStringUpgrade24 : UpgradeMethod
 	{
 		public ReservedStringUpgrade24() : base(@"GaugeAppConfiguration/GaugeApp.xml", 2510000L)
 		{

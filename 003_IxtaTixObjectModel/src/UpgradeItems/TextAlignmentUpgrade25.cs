@@ -6,7 +6,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// <summary>
 	/// Renames the alignment children of text gauges and text widgets to their text-specific names.
 	/// </summary>
-	public class TextAlignmentUpgrade25 : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class TextAlignmentUpgrade25 : UpgradeMethod
 	{
 		public TextAlignmentUpgrade25() : base(@"GaugeAppConfiguration/GaugeApp.xml", 2510035L)
 		{}

@@ -8,7 +8,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// Splits text widgets by their Indirect flag. Indirect widgets are renamed. For the others,
 	/// the data GUID is wrapped in a selector.
 	/// </summary>
-	public class TextWidgetDataUpgrade25 : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class TextWidgetDataUpgrade25 : UpgradeMethod
 	{
 		public TextWidgetDataUpgrade25() : base(@"GaugeAppConfiguration/GaugeApp.xml", 2510018L)
 		{

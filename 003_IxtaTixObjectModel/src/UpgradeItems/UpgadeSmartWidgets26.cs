@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using IxtaTix.Core.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.Programming;

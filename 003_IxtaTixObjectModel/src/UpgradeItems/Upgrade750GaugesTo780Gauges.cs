@@ -3,7 +3,6 @@ using IxtaTix.ObjectModel.Framework;
 using System;
 using System.Linq;
 using IxtaTix.ObjectModel.Programming;
-using IxtaTix.Core.Utility;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Xml.Linq;

@@ -11,7 +11,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// Replaces the Dm1 and Dm2 text variables with reserved strings that reuse the same GUIDs, so
 	/// existing references still resolve.
 	/// </summary>
-	public class UpgradeDMStringVariables : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class UpgradeDMStringVariables : UpgradeMethod
 	{
 		public UpgradeDMStringVariables() : base(@"ProgrammingConfiguration/ProgrammingConfiguration.xml", 2510063L)
 		{

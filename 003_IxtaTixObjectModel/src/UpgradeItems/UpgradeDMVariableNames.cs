@@ -11,7 +11,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// Removes the UserDefinedVariable prefix from the listed Dm1, Dm2 and Dtc variables. Later
 	/// steps look these variables up by their shortened names.
 	/// </summary>
-	public class UpgradeDMVariableNames : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class UpgradeDMVariableNames : UpgradeMethod
 	{
 		public UpgradeDMVariableNames() : base(@"ProgrammingConfiguration/ProgrammingConfiguration.xml", 2510058L)
 		{

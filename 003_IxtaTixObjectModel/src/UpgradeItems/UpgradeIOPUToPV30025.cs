@@ -7,7 +7,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// Renames a device model in the ConfigurationInfo file. Only an exact match of the old name is
 	/// replaced.
 	/// </summary>
-	public class UpgradeIOPUToPV30025 : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class UpgradeIOPUToPV30025 : UpgradeMethod
 	{
 		public UpgradeIOPUToPV30025() : base(@"ConfigurationInfo/ConfigurationInfo.xml", 2510046L)
 		{

@@ -7,7 +7,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// Turns indirect text widgets back into ordinary text widgets whose reserved string points at
 	/// the former data GUID.
 	/// </summary>
-	public class UpgradeIndirectTextWidgets : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class UpgradeIndirectTextWidgets : UpgradeMethod
 	{
 		public UpgradeIndirectTextWidgets() : base(@"GaugeAppConfiguration/GaugeApp.xml", 2510063L)
 		{}

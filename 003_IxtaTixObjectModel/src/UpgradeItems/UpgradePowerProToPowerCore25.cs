@@ -7,7 +7,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 	/// Renames the two device model variants. Each match is exact and case-sensitive, so other
 	/// names stay as they are.
 	/// </summary>
-	public class UpgradePowerProToPowerCore25 : IxtaTix.ObjectModel.Framework.UpgradeMethod
+	public class UpgradePowerProToPowerCore25 : UpgradeMethod
 	{
 		public UpgradePowerProToPowerCore25() : base(@"ConfigurationInfo/ConfigurationInfo.xml", 2510095L)
 		{

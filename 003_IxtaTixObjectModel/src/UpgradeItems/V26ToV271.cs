@@ -1,12 +1,7 @@
 using IxtaTix.ObjectModel.DeviceInformation;
-using IxtaTix.ObjectModel.DeviceInformation.DeviceInterfaces;
-using IxtaTix.ObjectModel.DigitalIOConfiguration;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.FieldbusProtocols.Enums;
-using IxtaTix.ObjectModel.Framework.FieldbusProtocols.Helpers;
 using IxtaTix.ObjectModel.Framework.Utility;
-using IxtaTix.ObjectModel.ObjectBase;
 using System;
 using System.Collections.Generic;
 using System.Linq;

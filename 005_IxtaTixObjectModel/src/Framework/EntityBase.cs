@@ -14,7 +14,6 @@ using System.Threading;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using IxtaTix.ObjectModel.Framework.Utility;
-using IxtaTix.ObjectModel.SystemSettings;
 
 namespace IxtaTix.ObjectModel.Framework
 {
@@ -472,6 +471,14 @@ namespace IxtaTix.ObjectModel.Framework
 
         protected virtual void OnDelete() { }
 
+        /// <summary>
+        /// Deletes this entity (see IEntity.Delete).
+        /// </summary>
+        public void Delete()
+        {
+            ((IEntity)this).Delete();
+        }
+
         #region IEntity Explicitly Implemented Methods 
 
         object IEntity.GetValue(EntityProperty property)
@@ -535,7 +542,12 @@ namespace IxtaTix.ObjectModel.Framework
             OnValidate(validationItems, cancellationTokenSource);
         }
 
-        protected virtual void OnValidate(ValidationItemCollection validationItems, CancellationTokenSource cancellationTokenSource = null) { }
+        protected virtual void OnValidate(ValidationItemCollection validationItems, CancellationTokenSource cancellationTokenSource = null) { OnValidate(validationItems); }
+
+        /// <summary>
+        /// For classes whose validation takes no cancellation token; called by the overload above.
+        /// </summary>
+        protected virtual void OnValidate(ValidationItemCollection validationItems) { }
 
         public static void ValidateList(ValidationItemCollection validationItems, IEnumerable list)
         {
@@ -684,6 +696,14 @@ namespace IxtaTix.ObjectModel.Framework
             return entities;
         }
 
+        /// <summary>
+        /// Every entity of type T in this subtree (this one included), serialized or not.
+        /// </summary>
+        public List<T> GatherEntities<T>() where T : EntityBase
+        {
+            return GatherEntities<T>(false);
+        }
+
         public List<T> GatherEntities<T>(bool serializedOnly, bool cachableOnly = false) where T : EntityBase
         {
             List<T> entities = new List<T>();
@@ -691,6 +711,14 @@ namespace IxtaTix.ObjectModel.Framework
                 entities.Add(item as T);
 
             return entities;
+        }
+
+        /// <summary>
+        /// Every entity of the given type in this subtree (this one included), serialized or not.
+        /// </summary>
+        public List<EntityBase> GatherEntities(Type type)
+        {
+            return GatherEntities(type, false);
         }
 
         public List<EntityBase> GatherEntities(Type type, bool serializedOnly, bool cachableOnly = false)

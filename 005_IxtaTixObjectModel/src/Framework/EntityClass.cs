@@ -62,6 +62,21 @@ namespace IxtaTix.ObjectModel.Framework
             this.ClassName = className;
         }
 
+        /// <summary>
+        /// For classes also exchanged with Unity devices, which know them by a number of their
+        /// own.
+        /// </summary>
+        public EntityClass(string className, int unityTypeId)
+            : this(className)
+        {
+            this.UnityTypeID = unityTypeId;
+        }
+
+        /// <summary>
+        /// The number Unity devices identify the class by; 0 when it has none.
+        /// </summary>
+        public int UnityTypeID { get; private set; }
+
         public string ClassName { get; private set; }
 
         public string LegacyName { get; set; }

@@ -69,6 +69,11 @@ namespace IxtaTix.ObjectModel.Framework
 
         public bool HideInScripting { get; set; }
 
+        /// <summary>
+        /// The property can be bound to data (a variable) in the editor.
+        /// </summary>
+        public bool CanDataBind { get; set; }
+
         public string HelpText { get; set; }
 
         public Type PropertyType { get; set; }

@@ -51,7 +51,7 @@ namespace Ahsoka.Commands
                 }
                 else if (args[0] == "DeviceService")
                 {
-                    SystemTests.TestSystemService();
+                    SystemTests.TestDeviceService();
                     return;
                 }
                 else if (args[0] == "VideoTest")

@@ -8,6 +8,8 @@ namespace Ahsoka.Installer
         unknown,
         opvEncrypted, // Contains Encrypted Package, must be installed on a device
         opvClear, // Contains Zip Package that can be opened with any unpacker
+        File, // A single firmware file
+        Software, // A software package
     }
 
     /// <summary>
@@ -51,6 +53,8 @@ namespace Ahsoka.Installer
         Cpp = 4,
         CODESYS,
         IxtaTix,
+        Firmware,
+        NotApplicable,
     }
     /// <summary>
     /// Key file storage is used for multiple keys (device Key, Package Signing Key)

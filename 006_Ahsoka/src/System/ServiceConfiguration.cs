@@ -248,7 +248,13 @@ namespace Ahsoka.System
         /// Arm Linux
         /// </summary>
         [ProtoEnum(Name = "IXTATIX")]
-        IxtaTix = 32
+        IxtaTix = 32,
+
+        /// <summary>
+        /// Spark GP2 displays (packages built by the object model)
+        /// </summary>
+        [ProtoEnum(Name = "SPARK_GP2")]
+        SparkGp2 = 64
     }
 
     /// <summary>

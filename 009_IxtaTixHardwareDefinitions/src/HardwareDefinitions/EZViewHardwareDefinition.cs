@@ -5,7 +5,6 @@ using IxtaTix.ObjectModel.DeviceInformation.IODefinition;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
-using IxtaTix.ObjectModel.HardwareDefinitions.PowerProDefinition;
 using System.Linq;
 using IxtaTix.ObjectModel;
 
@@ -52,7 +51,7 @@ namespace IxtaTix.HardwareDefinitions.HardwareDefinitions
             // loader third. TrimEnd('\r') lets the file use either LF or CRLF endings. A resource
             // with fewer lines throws IndexOutOfRangeException here and in the two properties
             // below, and each read fetches and splits the resource again.
-            get { return HardwareResourceManager.GetInternalStringResource("EZView_versions").Split('\n')[0].TrimEnd('\r'); }
+            get { return HardwareResourceManager.GetColorInternalStringResource("EZView_versions").Split('\n')[0].TrimEnd('\r'); }
 		}
 		
 		/// <summary>
@@ -63,7 +62,7 @@ namespace IxtaTix.HardwareDefinitions.HardwareDefinitions
 		{
             get {
                 // Second line of the versions resource.
-                string ostype = HardwareResourceManager.GetInternalStringResource("EZView_versions").Split('\n')[1].TrimEnd('\r');
+                string ostype = HardwareResourceManager.GetColorInternalStringResource("EZView_versions").Split('\n')[1].TrimEnd('\r');
                 // When the line has a space, only the text from the last space onward is returned,
                 // the space included; "OS 5.0" gives " 5.0". A null or space-free line is returned
                 // unchanged.
@@ -81,7 +80,7 @@ namespace IxtaTix.HardwareDefinitions.HardwareDefinitions
 		public override string LoaderVersion
 		{
             // Third line of the versions resource.
-            get { return HardwareResourceManager.GetInternalStringResource("EZView_versions").Split('\n')[2].TrimEnd('\r'); }
+            get { return HardwareResourceManager.GetColorInternalStringResource("EZView_versions").Split('\n')[2].TrimEnd('\r'); }
 		}
 		
 		/// <summary>
@@ -101,7 +100,7 @@ namespace IxtaTix.HardwareDefinitions.HardwareDefinitions
             List<FileDefinition> bootloaders = new List<FileDefinition>();
             // A new list with a single boot loader image is built on each call. The stored file
             // name is fixed and does not depend on the resource name.
-            bootloaders.Add(new FileDefinition { FileName = "EZView_BootLoader.bin", File = HardwareResourceManager.GetInternalBinaryResource("EZView_BootLoader") });
+            bootloaders.Add(new FileDefinition { FileName = "EZView_BootLoader.bin", File = HardwareResourceManager.GetColorInternalBinaryResource("EZView_BootLoader") });
             return bootloaders;
         }
 		
@@ -130,21 +129,21 @@ namespace IxtaTix.HardwareDefinitions.HardwareDefinitions
             Keys.Clear();
             // Clearing first drops any keys the base class set up, so this list is the full set of
             // twelve keys for this model.
-            Keys.Add(new KeyDefinition("1", (int)PPKeyBits.KEY_1, 126, 392, KeyPressTypes.Click | KeyPressTypes.Hold | KeyPressTypes.Up));
-            Keys.Add(new KeyDefinition("2", (int)PPKeyBits.KEY_2, 214, 392, KeyPressTypes.Click | KeyPressTypes.Hold | KeyPressTypes.Up));
-            Keys.Add(new KeyDefinition("3", (int)PPKeyBits.KEY_3, 305, 392, KeyPressTypes.Click | KeyPressTypes.Hold | KeyPressTypes.Up));
-            Keys.Add(new KeyDefinition("4", (int)PPKeyBits.KEY_4, 392, 392, KeyPressTypes.Click | KeyPressTypes.Hold | KeyPressTypes.Up));
-            Keys.Add(new KeyDefinition("5", (int)PPKeyBits.KEY_5, 126, 465, KeyPressTypes.Click | KeyPressTypes.Hold | KeyPressTypes.Up));
-            Keys.Add(new KeyDefinition("6", (int)PPKeyBits.KEY_6, 214, 465, KeyPressTypes.Click | KeyPressTypes.Hold | KeyPressTypes.Up));
-            Keys.Add(new KeyDefinition("7", (int)PPKeyBits.KEY_7, 305, 465, KeyPressTypes.Click | KeyPressTypes.Hold | KeyPressTypes.Up));
-            Keys.Add(new KeyDefinition("8", (int)PPKeyBits.KEY_8, 392, 465, KeyPressTypes.Click | KeyPressTypes.Hold | KeyPressTypes.Up));
+            Keys.Add(new KeyDefinition("1", (int)PPKeyBits.KEY_1, 126, 392, KeyPressTypes.Press | KeyPressTypes.Hold | KeyPressTypes.Up));
+            Keys.Add(new KeyDefinition("2", (int)PPKeyBits.KEY_2, 214, 392, KeyPressTypes.Press | KeyPressTypes.Hold | KeyPressTypes.Up));
+            Keys.Add(new KeyDefinition("3", (int)PPKeyBits.KEY_3, 305, 392, KeyPressTypes.Press | KeyPressTypes.Hold | KeyPressTypes.Up));
+            Keys.Add(new KeyDefinition("4", (int)PPKeyBits.KEY_4, 392, 392, KeyPressTypes.Press | KeyPressTypes.Hold | KeyPressTypes.Up));
+            Keys.Add(new KeyDefinition("5", (int)PPKeyBits.KEY_5, 126, 465, KeyPressTypes.Press | KeyPressTypes.Hold | KeyPressTypes.Up));
+            Keys.Add(new KeyDefinition("6", (int)PPKeyBits.KEY_6, 214, 465, KeyPressTypes.Press | KeyPressTypes.Hold | KeyPressTypes.Up));
+            Keys.Add(new KeyDefinition("7", (int)PPKeyBits.KEY_7, 305, 465, KeyPressTypes.Press | KeyPressTypes.Hold | KeyPressTypes.Up));
+            Keys.Add(new KeyDefinition("8", (int)PPKeyBits.KEY_8, 392, 465, KeyPressTypes.Press | KeyPressTypes.Hold | KeyPressTypes.Up));
             // Keys 9 to 12 use the side key bits and sit at the left edge (x 35) and right edge (x
             // 484) in two rows (y 358 and 430). Keys 1 to 8 form two rows of four at y 392 and
             // 465.
-            Keys.Add(new KeyDefinition("9", (int)PPKeyBits.KEY_SIDE_9, 35, 358, KeyPressTypes.Click | KeyPressTypes.Hold | KeyPressTypes.Up));
-            Keys.Add(new KeyDefinition("10", (int)PPKeyBits.KEY_SIDE_10, 35, 430, KeyPressTypes.Click | KeyPressTypes.Hold | KeyPressTypes.Up));
-            Keys.Add(new KeyDefinition("11", (int)PPKeyBits.KEY_SIDE_11, 484, 358, KeyPressTypes.Click | KeyPressTypes.Hold | KeyPressTypes.Up));
-            Keys.Add(new KeyDefinition("12", (int)PPKeyBits.KEY_SIDE_12, 484, 430, KeyPressTypes.Click | KeyPressTypes.Hold | KeyPressTypes.Up));
+            Keys.Add(new KeyDefinition("9", (int)PPKeyBits.KEY_SIDE_9, 35, 358, KeyPressTypes.Press | KeyPressTypes.Hold | KeyPressTypes.Up));
+            Keys.Add(new KeyDefinition("10", (int)PPKeyBits.KEY_SIDE_10, 35, 430, KeyPressTypes.Press | KeyPressTypes.Hold | KeyPressTypes.Up));
+            Keys.Add(new KeyDefinition("11", (int)PPKeyBits.KEY_SIDE_11, 484, 358, KeyPressTypes.Press | KeyPressTypes.Hold | KeyPressTypes.Up));
+            Keys.Add(new KeyDefinition("12", (int)PPKeyBits.KEY_SIDE_12, 484, 430, KeyPressTypes.Press | KeyPressTypes.Hold | KeyPressTypes.Up));
 
 			// PowerPro specific communication configuration.
 			CommunicationCapabilities.NumberOfRS232Ports             = 1;
@@ -169,36 +168,36 @@ namespace IxtaTix.HardwareDefinitions.HardwareDefinitions
         /// </summary>
         protected override void OnBuildInputOutputDefinition()
         {
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 1", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 2", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 3", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 4", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 5", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 6", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 7", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 8", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 9", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 10", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 11", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 12", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 13", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 14", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 15", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 16", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 17", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 18", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 19", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 20", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 21", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 22", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 23", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 24", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 25", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 26", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 27", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 28", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 29", PortType = InputOutputPortType.DigitalOutput });
-            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 30", PortType = InputOutputPortType.DigitalOutput });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 1", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 2", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 3", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 4", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 5", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 6", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 7", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 8", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 9", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 10", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 11", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 12", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 13", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 14", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 15", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 16", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 17", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 18", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 19", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 20", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 21", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 22", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 23", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 24", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 25", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 26", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 27", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 28", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 29", PortType = InputOutputPortType.DigitalOut });
+            InputOutputDefinition.InputOutputChannels.Add(new BasicInputOutput { PortName = "Digital Output 30", PortType = InputOutputPortType.DigitalOut });
 
         }
     }

@@ -270,5 +270,33 @@ namespace IxtaTix.HardwareDefinitions.Properties {
                 return ResourceManager.GetString("System_Level", resourceCulture);
             }
         }
+        
+        internal static System.Drawing.Bitmap Cat_Bribevo_IOPU_Pinout {
+            get {
+                object obj = ResourceManager.GetObject("Cat_Bribevo_IOPU_Pinout", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap HV700BP_Pinout {
+            get {
+                object obj = ResourceManager.GetObject("HV700BP_Pinout", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap PinoutVRU {
+            get {
+                object obj = ResourceManager.GetObject("PinoutVRU", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap pv480_pinout {
+            get {
+                object obj = ResourceManager.GetObject("pv480_pinout", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }

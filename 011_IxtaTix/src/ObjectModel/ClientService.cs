@@ -1,8 +1,10 @@
 using IxtaTix.ModernClient.Controls;
 using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Windows.Interop;
 
 namespace IxtaTix.ObjectModel
@@ -35,7 +37,7 @@ namespace IxtaTix.ObjectModel
         /// <summary>
         /// Assumes Init ran with a non-null window, or this throws.
         /// </summary>
-        public bool ValidateConfig()
+        public bool ValidateConfig(CancellationTokenSource cancellationToken = null)
             {
             return Default.RootWindow.ValidateConfig();
             }
@@ -96,10 +98,10 @@ namespace IxtaTix.ObjectModel
                 window.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
                 switch (panel.InitType)
                     {
-                    case IxtaTix.ModernClient.Controls.InitType.ShowDialog:
+                    case IxtaTix.ObjectModel.HardwareDefinitions.InitType.ShowDialog:
                         window.ShowDialog();
                         break;
-                    case IxtaTix.ModernClient.Controls.InitType.Show:
+                    case IxtaTix.ObjectModel.HardwareDefinitions.InitType.Show:
                         window.Show();
                         break;
                     default:
@@ -112,13 +114,13 @@ namespace IxtaTix.ObjectModel
 
             switch (panel.InitType)
                 {
-                case IxtaTix.ModernClient.Controls.InitType.ShowDialog:
+                case IxtaTix.ObjectModel.HardwareDefinitions.InitType.ShowDialog:
                     // Modal WinForms dialogs are disposed after closing. Modeless ones stay alive
                     // until the user closes them.
                     using (frm)
                         frm.ShowDialog(Default.RootWindow);
                     break;
-                case IxtaTix.ModernClient.Controls.InitType.Show:
+                case IxtaTix.ObjectModel.HardwareDefinitions.InitType.Show:
                     frm.Show(Default.RootWindow);
                     frm.BringToFront();
                     break;
@@ -132,16 +134,16 @@ namespace IxtaTix.ObjectModel
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
             switch (type)
                 {
-                case ConduitTypes.CANOpenProtoBuf:
+                case ConduitTypes.WebProtoConduit:
                     ShowDisplayPanel(ApplicationPanels.EditProtoBufConduitSetupConfigData, parentWindow);
                     break;
-                case ConduitTypes.HTTPTCPIP:
+                case ConduitTypes.WebHttpConduit:
                     ShowDisplayPanel(ApplicationPanels.EditHttpTcpIpConduitSetupConfigData, parentWindow);
                     break;
-                case ConduitTypes.USBHID:
+                case ConduitTypes.USBHidConduit:
                     ShowDisplayPanel(ApplicationPanels.EditUSBHidConduitSetupConfigData, parentWindow);
                     break;
-                case ConduitTypes.Ecom:
+                case ConduitTypes.EComConduit:
                     // Serial numbers are loaded before the Ecom editor opens.
                     ECOMCommunicationSettings.GetSerialNumbers();
                     ShowDisplayPanel(ApplicationPanels.EditEcomConduitSetupConfigData, parentWindow);

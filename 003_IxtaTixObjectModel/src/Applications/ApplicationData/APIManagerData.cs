@@ -59,8 +59,8 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             {
                 // Builds a fresh device-info message on every save, so the stored bytes describe
                 // the hardware as it is at save time.
-                ProtoConduit.GetDeviceInfoMessageReceipt msg = HardwareDefinitionBase.CreateDeviceInfoMessage();
-                ProtoBuf.Serializer.Serialize<ProtoConduit.GetDeviceInfoMessageReceipt>(readerStream, msg);
+                IxtaTix.Core.ProtoConduit.GetDeviceInfoMessageReceipt msg = HardwareDefinitionBase.CreateDeviceInfoMessage();
+                ProtoBuf.Serializer.Serialize<IxtaTix.Core.ProtoConduit.GetDeviceInfoMessageReceipt>(readerStream, msg);
                 // The protobuf bytes are copied out of the stream with ToArray before the stream
                 // is disposed.
                 DeviceInformationData = readerStream.ToArray();

@@ -1,7 +1,6 @@
 using System;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
-using IxtaTix.ObjectModel.Framework.Value;
 using IxtaTix.ObjectModel.DeviceInformation;
 
 namespace IxtaTix.ObjectModel.Applications.ApplicationData

@@ -115,7 +115,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <param name="validationitems">Validation items are generated in this method to help to user to identify unexportable items</param>
         public override void PrepareForExport(ExportPackage package, ValidationItemCollection validationitems)
         {
-            Utility.Arg.ValidateNotNull("package", package);
+            Framework.Utility.Arg.ValidateNotNull("package", package);
             // The compass image is added to the package after the base references, so importing
             // can restore it from the same package.
             base.PrepareForExport(package, validationitems);
@@ -148,7 +148,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <returns>true if you want the edit attribute to exist</returns>
         protected override bool OnAddEditableProperty(PropertyEditInfo info)
         {
-            Utility.Arg.ValidateNotNull("info", info);
+            Framework.Utility.Arg.ValidateNotNull("info", info);
 
             // The raw GUID string is hidden from the editor, because the user picks the image
             // through the ImageInstance entry added in GetEditableProperties.
@@ -478,7 +478,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <param name="fonts">The fonts list to add to</param>
         public override void AddFonts(FontsList fonts)
         {
-            Utility.Arg.ValidateNotNull("fonts", fonts);
+            Framework.Utility.Arg.ValidateNotNull("fonts", fonts);
 
             // Collects, for each language name, every character the font must hold, so the device
             // font can be built with only those glyphs.
@@ -526,7 +526,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <returns>true if you want the edit attribute to exist</returns>
         protected override bool OnAddEditableProperty(PropertyEditInfo info)
         {
-            Utility.Arg.ValidateNotNull("info", info);
+            Framework.Utility.Arg.ValidateNotNull("info", info);
 
             // The conversion values are derived when serializing, so they are kept out of the
             // editor.

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 
-using IxtaTix.ObjectModel.Applications.Source;
 
 namespace IxtaTix.ObjectModel.Applications.ApplicationData
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using IxtaTix.Core.Framework;
+using Ahsoka.Utility;
 using IxtaTix.ObjectModel.Framework;
 
 namespace IxtaTix.ObjectModel.Applications.ApplicationData;
@@ -278,19 +278,19 @@ public class BluetoothClassOfDevice : EntityBase
         {
             r.Add(new BluetoothClassOfDevice()
             {
-                ServiceClass = BluetoothMajorServiceClass.None,
+                ServiceClass = (BluetoothMajorServiceClass)0,
                 MajorDeviceClass = BluetoothMajorDeviceClass.AudioVideo,
-                MinorDeviceClass = (int)AudioVideoMinorDeviceClass.Headset
+                MinorDeviceClass = (int)AudioVideoMinorDeviceClass.WearableHeadsetDevice
             });
             r.Add(new BluetoothClassOfDevice()
             {
-                ServiceClass = BluetoothMajorServiceClass.None,
+                ServiceClass = (BluetoothMajorServiceClass)0,
                 MajorDeviceClass = BluetoothMajorDeviceClass.AudioVideo,
-                MinorDeviceClass = (int)AudioVideoMinorDeviceClass.Headphone
+                MinorDeviceClass = (int)AudioVideoMinorDeviceClass.Headphones
             });
             r.Add(new BluetoothClassOfDevice()
             {
-                ServiceClass = BluetoothMajorServiceClass.None,
+                ServiceClass = (BluetoothMajorServiceClass)0,
                 MajorDeviceClass = BluetoothMajorDeviceClass.AudioVideo,
                 MinorDeviceClass = (int)AudioVideoMinorDeviceClass.PortableAudio
             });
@@ -299,15 +299,15 @@ public class BluetoothClassOfDevice : EntityBase
         {
             r.Add(new BluetoothClassOfDevice()
             {
-                ServiceClass = BluetoothMajorServiceClass.None,
+                ServiceClass = (BluetoothMajorServiceClass)0,
                 MajorDeviceClass = BluetoothMajorDeviceClass.Phone,
                 MinorDeviceClass = (int)PhoneMinorDeviceClass.Smartphone
             });
             r.Add(new BluetoothClassOfDevice()
             {
-                ServiceClass = BluetoothMajorServiceClass.None,
+                ServiceClass = (BluetoothMajorServiceClass)0,
                 MajorDeviceClass = BluetoothMajorDeviceClass.AudioVideo,
-                MinorDeviceClass = (int)AudioVideoMinorDeviceClass.Handsfree
+                MinorDeviceClass = (int)AudioVideoMinorDeviceClass.HandsfreeDevice
             });
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.Serialization;
 using IxtaTix.ObjectModel.Programming;
 using LanbeTro.Core;
 

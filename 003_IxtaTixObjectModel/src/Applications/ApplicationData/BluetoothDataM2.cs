@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Threading;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
 

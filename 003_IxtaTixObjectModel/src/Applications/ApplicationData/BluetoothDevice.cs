@@ -3,11 +3,7 @@
 using System;
 using System.Drawing.Printing;
 using IxtaTix.ObjectModel.Applications;
-using IxtaTix.ObjectModel.Applications.Utilities;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.AppFramework;
-using IxtaTix.ObjectModel.Framework.InstanceData;
-using IxtaTix.ObjectModel.Framework.Scripting;
 
 #endregion
 

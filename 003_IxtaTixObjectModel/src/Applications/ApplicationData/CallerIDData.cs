@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;

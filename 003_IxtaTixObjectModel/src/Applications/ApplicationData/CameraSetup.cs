@@ -1,5 +1,4 @@
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.InstanceData;
 using IxtaTix.ObjectModel.Programming;
 
 namespace IxtaTix.ObjectModel.Applications.ApplicationData

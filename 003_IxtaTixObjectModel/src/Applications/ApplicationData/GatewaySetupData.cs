@@ -92,21 +92,4 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         public static readonly EntityProperty DefaultLeaseTimeoutProperty = new EntityProperty(204, "DefaultLeaseTimeout");
         public static readonly EntityProperty MaxLeaseTimeoutProperty = new EntityProperty(205, "MaxLeaseTimeout");
     }
-
-    /// <summary>
-    /// Flag values for Settings; each member must stay a distinct bit for the HasFlag checks and
-    /// bit operations to work.
-    /// </summary>
-    public enum WiFiGatewaySettings
-    {
-        /// <summary>
-        /// Whether or not the SSID is disabled when the unit is turned on.
-        /// </summary>
-        BroadcastSSID = (1 << 0),
-
-        /// <summary>
-        /// Whether or not DHCP is on.
-        /// </summary>
-        DHCPEnabled = (1 << 1),
-    }
 }

@@ -5,7 +5,6 @@ using System.Drawing;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.DrawingEngine;
 using IxtaTix.ObjectModel.GaugeInformation;
-using IxtaTix.ObjectModel.GaugeInformation.AnimationStyles;
 
 
 namespace IxtaTix.ObjectModel.Applications.ApplicationData

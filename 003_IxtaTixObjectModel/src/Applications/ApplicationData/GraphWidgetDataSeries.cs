@@ -3,8 +3,6 @@ using System.ComponentModel.Design;
 
 using IxtaTix.ObjectModel.Framework;
 using System;
-using IxtaTix.ObjectModel.Launch;
-using IxtaTix.ObjectModel.Programming.Serialization.v8_5_2_9;
 using System.Drawing;
 
 namespace IxtaTix.ObjectModel.Applications.ApplicationData

@@ -1,4 +1,5 @@
 using IxtaTix.ObjectModel.Framework;
+using ListManagerType = IxtaTix.ObjectModel.Framework.ListManagerType;
 using IxtaTix.ObjectModel.GaugeInformation;
 using IxtaTix.ObjectModel.Programming.Structures;
 using IxtaTix.Core.ProtoConduit;

@@ -53,7 +53,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         {
             OwnsVariable = false;
             DefaultInitiallyInvalid = false;
-            ParseDataType = (int)VariableDataTypes.Uint;
+            ParseDataType = (int)VariableDataType.Uint;
             Multiplier = 1.0f;
             Offset = 0.0f;
             UnitDescription = "raw";

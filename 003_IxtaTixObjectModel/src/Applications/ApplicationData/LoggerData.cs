@@ -2,7 +2,6 @@ using System;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.Programming;
-using PlatformUtilityModel.ConfigurationFiles;
 using System.Threading;
 
 

@@ -493,18 +493,18 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData {
             // is deleted, so the derived "<LoggerName>.*" variables and events go with the logger.
             base.OnDelete();
             this.Variables.Clear();
-            this.NumberSamplesLogged.Delete();
-            this.ViewRecordNumber.Delete();
-            this.NumberEntries.Delete();
-            this.NumberRecords.Delete();
-            this.ExportPercentComplete.Delete();
+            ((IEntity)this.NumberSamplesLogged).Delete();
+            ((IEntity)this.ViewRecordNumber).Delete();
+            ((IEntity)this.NumberEntries).Delete();
+            ((IEntity)this.NumberRecords).Delete();
+            ((IEntity)this.ExportPercentComplete).Delete();
 
-            this.ViewEntryReady.Delete();
-            this.ViewRecordReady.Delete();
-            this.ExportError.Delete();
-            this.ExportComplete.Delete();
-            this.ClearComplete.Delete();
-            this.LoggerReady.Delete();
+            ((IEntity)this.ViewEntryReady).Delete();
+            ((IEntity)this.ViewRecordReady).Delete();
+            ((IEntity)this.ExportError).Delete();
+            ((IEntity)this.ExportComplete).Delete();
+            ((IEntity)this.ClearComplete).Delete();
+            ((IEntity)this.LoggerReady).Delete();
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.GaugeInformation;
 using System.Drawing;
-using IxtaTix.ObjectModel.Launch;
 using System.Linq;
 using System;
 
@@ -420,7 +419,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         public override void PrepareForExport(ExportPackage package, ValidationItemCollection validationitems)
         {
             // Package must be given before the base export runs.
-            Utility.Arg.ValidateNotNull(nameof(package), package);
+            Framework.Utility.Arg.ValidateNotNull(nameof(package), package);
 
             base.PrepareForExport(package, validationitems);
 
@@ -451,7 +450,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// </summary>
         protected override bool OnAddEditableProperty(PropertyEditInfo info)
         {
-            Utility.Arg.ValidateNotNull(nameof(info), info);
+            Framework.Utility.Arg.ValidateNotNull(nameof(info), info);
 
             //Never include these.
             if (info.PropertyName == NavigationIconImageProperty.PropertyName ||

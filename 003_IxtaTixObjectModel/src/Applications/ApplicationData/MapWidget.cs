@@ -7,7 +7,6 @@ using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.GaugeInformation;
 using IxtaTix.ObjectModel.Properties;
-using IxtaTix.Core.ObjectModel.Framework;
 
 namespace IxtaTix.ObjectModel.Applications.ApplicationData
 {
@@ -878,11 +877,11 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// Called to generate the drawing primitives for the object
         /// </summary>
         /// <param name="modes">Generation modes ot use for drawing</param>
-        public override void OnGenerateDrawingPrimitives(DrawingMode modes)
+        public override void OnGenerateDrawingPrimitives(DrawingMode modes, int currentFrame)
         {
             // On M2 hardware a single tokenized primitive of the widget's full size is drawn with
             // a fixed map image. The mode passed in is replaced by Generator.
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.IsM2Hardware)
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition is HardwareDefinitions.M2HardwareDefinitionBase)
             {
                 TokenizedDrawingPrimitive primitive = new TokenizedDrawingPrimitive();
 
@@ -898,7 +897,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             {
                 // On other hardware the base primitives are built first and then every app
                 // primitive's image is swapped for the zoom graphic.
-                base.OnGenerateDrawingPrimitives(modes);
+                base.OnGenerateDrawingPrimitives(modes, currentFrame);
 
                 // replace the image
                 foreach (ScreenPrimitive primitive in this.Primitives)

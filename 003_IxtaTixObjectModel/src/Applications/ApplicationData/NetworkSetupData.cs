@@ -377,10 +377,10 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             base.OnValidate(validationItems);
             // The casts assume the current hardware definition is an M2HardwareDefinitionBase;
             // another type would throw InvalidCastException rather than add a validation item.
-            if (this.SupportedInterface == SupportedNetworkHardware.OnboardWiFi && ((M2HardwareDefinitionBase)ConfigurationService.CurrentConfiguration.HardwareDefinition).OTP.OtpWifi == HardwareDefinitionProto.WifiType.WifiNone)
+            if (this.SupportedInterface == SupportedNetworkHardware.OnboardWiFi && ((M2HardwareDefinitionBase)ConfigurationService.CurrentConfiguration.HardwareDefinition).OTP.OtpWifi == Core.HardwareDefinitionProto.WifiType.eWifiNone)
                 validationItems.Add(new ValidationError("This hardware does not have a Wifi chip", "System", ErrorLevel.Error, this));
 
-            if (this.SupportedInterface == SupportedNetworkHardware.OnboardEthernet && ((M2HardwareDefinitionBase)ConfigurationService.CurrentConfiguration.HardwareDefinition).OTP.OtpEthernet == HardwareDefinitionProto.EthernetType.EthernetNone)
+            if (this.SupportedInterface == SupportedNetworkHardware.OnboardEthernet && ((M2HardwareDefinitionBase)ConfigurationService.CurrentConfiguration.HardwareDefinition).OTP.OtpEthernet == Core.HardwareDefinitionProto.EthernetType.eEthernetNone)
                 validationItems.Add(new ValidationError("This hardware does not have Ethernet supported", "System", ErrorLevel.Error, this));
 
             if (this.NetworkSetupType == NetworkSetupType.AccessPoint && this.GatewaySetup.DHCPEnabled)

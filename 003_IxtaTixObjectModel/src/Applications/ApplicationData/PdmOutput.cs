@@ -328,7 +328,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
 
                     SetIgnoreValues();
                 }
-                else if (ConfigurationService.CurrentConfiguration.ProgrammingConfiguration != null && VariableDescription != IxtaTix.ObjectModel.Entity.EmptyText)
+                else if (ConfigurationService.CurrentConfiguration.ProgrammingConfiguration != null && VariableDescription != EmptyText)
                 {
                     SetCommonValues();
                 }
@@ -339,7 +339,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             {
                 if (!string.IsNullOrEmpty(MappedVariable))
                 {
-                    if (ConfigurationService.CurrentConfiguration.ProgrammingConfiguration != null && VariableDescription != IxtaTix.ObjectModel.Entity.EmptyText)
+                    if (ConfigurationService.CurrentConfiguration.ProgrammingConfiguration != null && VariableDescription != EmptyText)
                     {
                         if (previousValue != null)
                         {

@@ -1,5 +1,4 @@
 using IxtaTix.ObjectModel.DeviceInformation;
-using IxtaTix.ObjectModel.EquipmentInformation;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.Programming;

@@ -2,7 +2,6 @@ using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.Programming;
 using System.Xml.Serialization;
-using IxtaTix.ObjectModel.EquipmentInformation;
 using IxtaTix.ObjectModel.DeviceInformation;
 using System.Xml.Linq;
 

@@ -1,6 +1,7 @@
 using System;
 
 using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.Programming;
 
 using LanbeTro.Core;
 

@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using System.Linq;
 using System.Drawing;
 using System.IO;
 using System.ComponentModel;
 
-using IxtaTix.Core.Framework;
+using Ahsoka.Utility;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.Framework;
@@ -810,7 +811,7 @@ namespace IxtaTix.ObjectModel.Applications.Maps
             // held.
             if (!ConfigurationService.IsInternal)
             {
-                M2MapData mapConfig = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.GatherEntities<M2MapData>().FirstOrDefault();
+                M2MapData mapConfig = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.GatherEntities<M2MapData>(true).FirstOrDefault();
 
                 if (mapConfig?.MapEngine != MapEngine.OSM)
                 {

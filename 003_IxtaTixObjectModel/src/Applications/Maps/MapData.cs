@@ -477,7 +477,7 @@ namespace IxtaTix.ObjectModel.Applications.Maps
         protected override void OnValidate(ValidationItemCollection validationItems, CancellationTokenSource cancellationTokenSource = null)
 
         {
-            Utility.Arg.ValidateNotNull(@"ValidationItemCollection", validationItems);
+            Framework.Utility.Arg.ValidateNotNull(@"ValidationItemCollection", validationItems);
             // The cancellation source is not passed on, so base validation always runs without
             // cancellation.
             base.OnValidate(validationItems, null);

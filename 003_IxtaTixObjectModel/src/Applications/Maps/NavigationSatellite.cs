@@ -1,7 +1,6 @@
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.Applications.Maps;
-using IxtaTix.ObjectModel.Framework.Extension;
 using System.Diagnostics.Contracts;
 
 using IxtaTix.ObjectModel.Framework;

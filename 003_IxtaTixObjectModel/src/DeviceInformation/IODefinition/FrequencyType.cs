@@ -1,6 +1,4 @@
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.Storage;
-using IxtaTix.ObjectModel.UnitConversion;
 
 using System.ComponentModel;
 

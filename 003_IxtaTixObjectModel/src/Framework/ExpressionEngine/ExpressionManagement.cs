@@ -3,7 +3,6 @@ using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.Programming.ActivityProgramming;
 using System.Collections.Generic;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.AttributeProgramming;
 using System.Text.RegularExpressions;
 using System.Linq;
 using System.Collections;

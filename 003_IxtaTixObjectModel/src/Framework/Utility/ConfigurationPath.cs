@@ -158,13 +158,12 @@ namespace IxtaTix.ObjectModel.Framework.Utility
 		{
 			get
 			{
-				// Hard-coded backslash separators assume Windows paths.
-				var dbDir = ConfigurationRootFolder + "\\DBs";
+				var dbDir = Path.Combine(ConfigurationRootFolder, "DBs");
 
 				if (!Directory.Exists(dbDir))
 					Directory.CreateDirectory(dbDir);
 
-				return dbDir + "\\";
+				return dbDir + Path.DirectorySeparatorChar;
 			}
 		}
 
@@ -176,12 +175,12 @@ namespace IxtaTix.ObjectModel.Framework.Utility
 		{
 			get
 			{
-				var packageDir = ConfigurationRootFolder + "\\Packages";
+				var packageDir = Path.Combine(ConfigurationRootFolder, "Packages");
 
 				if (!Directory.Exists(packageDir))
 					Directory.CreateDirectory(packageDir);
 
-				return packageDir + "\\";
+				return packageDir + Path.DirectorySeparatorChar;
 			}
 		}
 
@@ -210,7 +209,7 @@ namespace IxtaTix.ObjectModel.Framework.Utility
 		{
 			// Leading separators are trimmed because Path.Combine would otherwise discard the root
 			// for a rooted second argument: "/img/a.png" gives root\img\a.png.
-			return Path.Combine(ExpandedConfigurationRoot, path.Replace("/", "\\").TrimStart('\\'));
+			return Path.Combine(ExpandedConfigurationRoot, path.Replace('/', Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar).TrimStart(Path.DirectorySeparatorChar));
 		}
 
 		/// <summary>

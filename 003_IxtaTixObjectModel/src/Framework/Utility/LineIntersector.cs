@@ -12,25 +12,25 @@ namespace IxtaTix.ObjectModel.Framework.Utility
 			Vector2 l1_1 = new Vector2(lineStart.X, lineStart.Y);
 			Vector2 l1_2 = new Vector2(lineEnd.X, lineEnd.Y);
 
-			Vector2 l2_1 = new Vector2(rect.X, rect.Y);
-			Vector2 l2_2 = new Vector2(rect.Right, rect.Y);
+			Vector2 l2_1 = new Vector2((float)rect.X, (float)rect.Y);
+			Vector2 l2_2 = new Vector2((float)rect.Right, (float)rect.Y);
 
 			//Top first, then bottom, left and right
 			Vector2? intersection = Intersects(l1_1, l1_2, l2_1, l2_2);
 			if (!intersection.HasValue)
 			{
-				l2_1 = new Vector2(rect.X, rect.Bottom);
-				l2_2 = new Vector2(rect.Right, rect.Bottom);
+				l2_1 = new Vector2((float)rect.X, (float)rect.Bottom);
+				l2_2 = new Vector2((float)rect.Right, (float)rect.Bottom);
 				intersection = Intersects(l1_1, l1_2, l2_1, l2_2);
 				if (!intersection.HasValue)
 				{
-					l2_1 = new Vector2(rect.X, rect.Top);
-					l2_2 = new Vector2(rect.X, rect.Bottom);
+					l2_1 = new Vector2((float)rect.X, (float)rect.Top);
+					l2_2 = new Vector2((float)rect.X, (float)rect.Bottom);
 					intersection = Intersects(l1_1, l1_2, l2_1, l2_2);
 					if (!intersection.HasValue)
 					{
-						l2_1 = new Vector2(rect.Right, rect.Top);
-						l2_2 = new Vector2(rect.Right, rect.Bottom);
+						l2_1 = new Vector2((float)rect.Right, (float)rect.Top);
+						l2_2 = new Vector2((float)rect.Right, (float)rect.Bottom);
 						intersection = Intersects(l1_1, l1_2, l2_1, l2_2);
 					}
 				}

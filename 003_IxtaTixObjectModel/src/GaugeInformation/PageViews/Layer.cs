@@ -132,7 +132,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation.PageViews
             {
                 // Cleared first so repeated saves never duplicate entries.
                 TouchActions.Clear();
-                var actions = this.GatherEntities<TouchAction>();
+                var actions = this.GatherEntities<TouchAction>(false, false);
                 foreach (var item in actions)
                 {
                     // Checked per item, so a cancel stops the save partway through with

@@ -143,7 +143,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation.PageViews
                                     positionedObject.TouchActionStart = null;
                                 }
 
-                                touchAction.Delete();
+                                ((IEntity)touchAction).Delete();
                             }
                         }
                         else

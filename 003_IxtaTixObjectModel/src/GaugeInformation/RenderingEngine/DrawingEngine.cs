@@ -96,7 +96,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation.RenderingEngine
             {
                 // Colour images are stamped with the system DPI so they show at their pixel size
                 // on this machine.
-                System.Drawing.Point dpi = NativeMethods.GetSystemDpi();
+                System.Drawing.Point dpi = IxtaTix.Core.ObjectModel.NativeMethodsCore.GetSystemDpi();
                 result.SetResolution(dpi.X, dpi.Y);
 
                 sw.Stop();

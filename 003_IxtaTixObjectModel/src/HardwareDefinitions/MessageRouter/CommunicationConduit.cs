@@ -5,9 +5,7 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using System.Text;
 using IxtaTix.Core.ProtoConduit;
-using IxtaTix.Core.ProtoConduit.Platform;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.IpcDataShare;
 using LanbeTro.Core.Utilities;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
@@ -211,6 +209,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         public bool SupportsRemoteDiagnostics { get; set; }
         public bool SupportsBackupRestore { get; set; }
         public bool SupportsRemoteView { get; set; }
+        public bool SupportsUnity { get; set; }
 
         /// <summary>
         /// Initializes a new instance of a data processor object

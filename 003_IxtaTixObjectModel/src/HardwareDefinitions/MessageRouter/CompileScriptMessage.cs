@@ -1,6 +1,5 @@
 using System.IO;
 using IxtaTix.Core.ProtoConduit;
-using IxtaTix.Core.ProtoConduit.Platform;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
 using LanbeTro.Core.Utilities;

@@ -1,7 +1,5 @@
 using IxtaTix.Core.ProtoConduit;
-using IxtaTix.Core.ProtoConduit.Platform;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.IpcDataShare;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 {

@@ -8,10 +8,8 @@ using System.Windows.Forms;
 using IxtaTix.ObjectModel.Framework;
 using System.IO.Ports;
 
-using IxtaTix.ObjectModel.Framework.Messaging;
 using IxtaTix.ObjectModel.Framework.Utility.ECOM;
 using IxtaTix.ObjectModel.Framework.Utility;
-using IxtaTix.ObjectModel.Framework.ValidationConstraints;
 
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
@@ -54,7 +52,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Sets the variable that tells us if communications hardware is connected.
         /// </summary>
-        protected override void SetIsHardwareConnected()
+        protected override void OnUpdateHardwareConnected()
         {
             try 
             {
@@ -78,31 +76,31 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 this.ConnectedConfigurationInfo.ScreenInfoData = respMessage.ConfigurationInfo.ScreenInfoData;
                 // Only this conduit copies the unique identifier from the reply.
                 this.ConnectedConfigurationInfo.UniqueIdentifier = respMessage.ConfigurationInfo.UniqueIdentifier;
-                IsHardwareConnected = true;
+                HardwareConnected = true;
             }
             catch (DllNotFoundException) 
             {
                 this.ConnectedConfigurationInfo.DeviceName = "ECOM DLL not loaded";
                 this.ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch (InvalidOperationException exc)
             {
                 this.ConnectedConfigurationInfo.DeviceName = exc.Message;
                 this.ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch (InvalidDataException exc)
             {
                 this.ConnectedConfigurationInfo.DeviceName = exc.Message;
                 this.ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch (TimeoutException) 
             {
                 this.ConnectedConfigurationInfo.DeviceName = "Connection Timeout";
                 this.ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch 
             {
@@ -110,7 +108,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 this.ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
                 // Unlike the serial conduit, an unrecognised error here marks the hardware as not
                 // connected.
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
         }
 
@@ -142,7 +140,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Initializes a new instance of the ECOMCommunicationConduit class
         /// </summary>
-        public ECOMCommunicationConduit()
+        public ECOMCommunicationConduit() : base(ConduitTypes.EComConduit)
         {
             this.settings = new ECOMCommunicationSettings();
             this.IsDisplayStatus = true;
@@ -430,7 +428,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Pops the editor for this conduit's configuration
         /// </summary>
-        public override void DisplayConduitEditor()
+        public void DisplayConduitEditor()
         {
             // Refreshes the list of adapter serial numbers before the editor opens, so the editor
             // shows the adapters that are plugged in now.
@@ -440,7 +438,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 
             lock (this.syncRoot)
             {
-                ClientService.ShowDisplayPanel(HardwareDefinitionBase.EditEcomConduitSetupConfigData, null);
+                // The editor panel for this ConduitType is shown by the client (ClientService.DisplayConduitEditor).
             }
 
             Cursor.Current = Cursors.Default;

@@ -1,5 +1,4 @@
 using IxtaTix.Core.ProtoConduit;
-using IxtaTix.Core.ProtoConduit.Platform;
 using IxtaTix.ObjectModel.Framework;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter

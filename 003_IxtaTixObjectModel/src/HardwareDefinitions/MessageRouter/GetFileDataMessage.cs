@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using IxtaTix.Core.ProtoConduit;
-using IxtaTix.Core.ProtoConduit.Platform;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
 using LanbeTro.Core.Utilities;

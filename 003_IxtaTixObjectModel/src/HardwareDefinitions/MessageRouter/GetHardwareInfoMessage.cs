@@ -1,5 +1,4 @@
 using IxtaTix.Core.ProtoConduit;
-using IxtaTix.Core.ProtoConduit.Platform;
 using IxtaTix.ObjectModel.Framework;
 using System.Runtime.Serialization;
 

@@ -1,6 +1,5 @@
 using LanbeTro.Core.Utilities;
 using IxtaTix.Core.ProtoConduit;
-using IxtaTix.Core.ProtoConduit.Platform;
 using IxtaTix.ObjectModel.Framework;
 using System.IO;
 using System.Linq;

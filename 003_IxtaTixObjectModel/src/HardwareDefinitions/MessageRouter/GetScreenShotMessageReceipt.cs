@@ -1,9 +1,7 @@
 using System.IO;
 using System.Linq;
 using IxtaTix.Core.ProtoConduit;
-using IxtaTix.Core.ProtoConduit.Platform;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Hardware;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 {

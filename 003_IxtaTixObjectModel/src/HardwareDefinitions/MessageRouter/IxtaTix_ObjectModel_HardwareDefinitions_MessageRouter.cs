@@ -16,7 +16,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         SerialConduit = 0x02,
         USBHidConduit = 0x03,
         EComConduit = 0x04,
-        OpenPVConduit = 0x05
+        OpenPVConduit = 0x05,
+        KvaserConduit = 0x06,
+        RP1210Conduit = 0x07
     }
 
     /// <summary>
@@ -40,7 +42,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         TelematicsSystemData = 0x105,
         CurrentClock = 0x106,
         Otp = 0x107,
-        NorImage = 0x108
+        NorImage = 0x108,
+        Bmp_Load = 0x109
     }
 
     public enum DebugRequestMessageTypes
@@ -79,6 +82,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         Upload,
         [EnumMember(Value = "Download")]
         Download,
+        [EnumMember(Value = "Undefined")]
+        Undefined,
     }
     #endregion Enums
 }

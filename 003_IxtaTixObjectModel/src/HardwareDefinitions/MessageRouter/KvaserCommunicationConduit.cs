@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Canlib;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.Resources;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager;
 using IxtaTix.ObjectModel.Properties;
@@ -56,7 +55,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Checks to see if a connection can be made.
         /// </summary>
-        protected override void SetIsHardwareConnected()
+        protected override void OnUpdateHardwareConnected()
         {
             // IsDisplayStatus is cleared first so the progress indicator does not flicker during
             // this probe; the finally block restores it on every exit path.
@@ -90,7 +89,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 ConnectedConfigurationInfo.ScreenInfoData = receipt.ConfigurationInfo.ScreenInfoData;
                 ConnectedConfigurationInfo.UniqueIdentifier = receipt.ConfigurationInfo.UniqueIdentifier;
 
-                IsHardwareConnected = true;
+                HardwareConnected = true;
             }
             catch (DllNotFoundException)
             {
@@ -99,35 +98,35 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 ConnectedConfigurationInfo.DeviceName = "Sauer Danfoss DLL not loaded";
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
 
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch (InvalidOperationException exc)
             {
                 ConnectedConfigurationInfo.DeviceName = exc.Message;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
 
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch (InvalidDataException exc)
             {
                 ConnectedConfigurationInfo.DeviceName = exc.Message;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
 
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch (TimeoutException)
             {
                 ConnectedConfigurationInfo.DeviceName = "Connection Timeout";
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
 
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch 
             {
                 ConnectedConfigurationInfo.DeviceName = "Incompatible Document Format";
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
 
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             finally
             {
@@ -155,7 +154,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Default Constructor
         /// </summary>
-        public KvaserCommunicationConduit()
+        public KvaserCommunicationConduit() : base(ConduitTypes.KvaserConduit)
         {
             IsDisplayStatus = true;
             ConnectedConfigurationInfo = new ConfigurationInfo();
@@ -429,7 +428,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
             return null;
         }
 
-        public override void DisplayConduitEditor()
+        public void DisplayConduitEditor()
         {
             // Rebuilds the channel list on each open so unplugged adapters disappear.
             Settings.ChannelNumbers.Clear();
@@ -465,7 +464,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
             lock (syncRoot)
             {
                 //use dialog 
-                ClientService.ShowDisplayPanel(HardwareDefinitionBase.EditKvaserConduitSetupConfigData, null);
+                // The editor panel for this ConduitType is shown by the client (ClientService.DisplayConduitEditor).
             }
 
             // Restore the original cursor.

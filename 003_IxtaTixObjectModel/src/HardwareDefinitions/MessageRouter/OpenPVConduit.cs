@@ -55,6 +55,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 			if(ConfigurationService.CurrentConfiguration == null)
 			{
 				this.HardwareConnected = false;
+				return;
 			}
 
 			AutoResetEvent wait = new AutoResetEvent(false);
@@ -71,7 +72,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 
 						// A connection made to a different address than the current override is
 						// dropped first, so the shared client is rebuilt for the new target.
-						if(this.connectedIP != null && this.connectedIP != this.OverrideAddress)
+						if(this.connectedIP != null && this.connectedIP != this.DeviceAddress)
 						{
 							this.Disconnect();
 						}
@@ -330,8 +331,10 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 				ServiceConfiguration serviceConfig = new ServiceConfiguration
 				{
 					ServiceName = "SystemService",
-					TcpConnectionAddress = "tcp://" + DeviceAddress + ":5001"
+					TcpConnectionAddress = deviceIpAddress,
+					DataChannel = 5001
 				};
+				this.connectedIP = deviceIpAddress;
 				if(opvClient == null)
 				{
 					opvClient = new SystemServiceClient(serviceConfig);

@@ -77,7 +77,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Sets whether the download target device can be contacted
         /// </summary>
-        protected override void SetIsHardwareConnected()
+        protected override void OnUpdateHardwareConnected()
         {
             // Every failure path ends with IsHardwareConnected false and version "0.0". The device
             // name field holds a readable reason instead of a real name.
@@ -92,7 +92,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 
                 if (response == null || response.Status == MessageReceiptStatus.Failure || response.ConfigurationInfo == null)
                 {
-                    IsHardwareConnected = false;
+                    HardwareConnected = false;
                 }
                 else
                 {
@@ -120,11 +120,11 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                     {
                         // A device only counts as online from its second consecutive matching
                         // reply. The first reply after a change or after a reload stays offline.
-                        IsHardwareConnected = ++connectedDeviceCounter > 1;
+                        HardwareConnected = ++connectedDeviceCounter > 1;
                     }
                     else
                     {
-                        IsHardwareConnected = false;
+                        HardwareConnected = false;
                         // Remembers the new name so that the next poll can confirm it. The counter
                         // restarts at 1.
                         connectedDeviceName = response.ConfigurationInfo.DeviceName;
@@ -138,25 +138,25 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
             {
                 ConnectedConfigurationInfo.DeviceName = "RP1210 DLL not loaded";
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch (InvalidOperationException ioe)
             {
                 ConnectedConfigurationInfo.DeviceName = ioe.Message;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch (InvalidDataException ide)
             {
                 ConnectedConfigurationInfo.DeviceName = ide.Message;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch (TimeoutException) // intentionally false
             {
                 ConnectedConfigurationInfo.DeviceName = "Connection Timeout";
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch
             {
@@ -164,7 +164,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 // caller.
                 ConnectedConfigurationInfo.DeviceName = "Incompatible Document Format";
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
         }
 
@@ -192,7 +192,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
             return "Use RP1210 Conduit";        
         }
 
-        public RP1210CommunicationConduit()
+        public RP1210CommunicationConduit() : base(ConduitTypes.RP1210Conduit)
         {
             // Starts at the same 16 that ExecuteStep is called with.
             QueueCount = 16;
@@ -390,7 +390,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                                         {
                                             connectedDeviceName = "Unknown";
                                             connectedDeviceCounter = 0;
-                                            IsHardwareConnected = false;
+                                            HardwareConnected = false;
                                         }
                                     }
 
@@ -529,7 +529,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// Instantiate the config dialog, 
         /// this method is called from the abstract factory when its time to instantiate the dialog
         /// </summary>
-        public override void DisplayConduitEditor()
+        public void DisplayConduitEditor()
         {
             
             //Create new adapterlist
@@ -598,7 +598,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 
             lock (syncRoot)
             {
-                ClientService.ShowDisplayPanel(HardwareDefinitionBase.EditRP1210ConduitSetupConfigData, null);
+                // The editor panel for this ConduitType is shown by the client (ClientService.DisplayConduitEditor).
                 // Set under syncRoot so a new adapter choice claims its address on the next send,
                 // and a send in progress is not affected.
                 IsAddressClaim = true;

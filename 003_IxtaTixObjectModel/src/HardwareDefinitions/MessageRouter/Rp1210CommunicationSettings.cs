@@ -4,7 +4,6 @@ using System.Linq;
 using IxtaTix.ObjectModel.Framework.Utility.RP1210;
 using IxtaTix.ObjectModel.Framework.Utility;
 using System.Windows;
-using DortabexSystem;
 using IxtaTix.ObjectModel.Framework;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter

@@ -38,7 +38,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Sets the variable that tells us if communications hardware is connected.
         /// </summary>
-        protected override void SetIsHardwareConnected()
+        protected override void OnUpdateHardwareConnected()
         {
             try
             {
@@ -60,7 +60,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 }
                 this.ConnectedConfigurationInfo.LoaderVersion = respMessage.ConfigurationInfo.LoaderVersion.TrimEnd((Char)0);
                 this.ConnectedConfigurationInfo.ScreenInfoData = respMessage.ConfigurationInfo.ScreenInfoData;
-                IsHardwareConnected = true;
+                HardwareConnected = true;
             }
             catch (InvalidDataException exc)
             {
@@ -68,19 +68,19 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 // failed.
                 this.ConnectedConfigurationInfo.DeviceName = exc.Message;
                 this.ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch (TimeoutException)
             {
                 this.ConnectedConfigurationInfo.DeviceName = "Connection Timeout";
                 this.ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch(UnauthorizedAccessException exc)
             {
                 this.ConnectedConfigurationInfo.DeviceName = exc.Message;
                 this.ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch
             {
@@ -88,7 +88,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 this.ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
                 // Unlike the other failures, an unrecognised error still reports the hardware as
                 // connected, showing the format message as the device name.
-                IsHardwareConnected = true;
+                HardwareConnected = true;
             }
         }
 
@@ -107,7 +107,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Initializes a new instance of the SerialCommunicationConduit class
         /// </summary>
-        public SerialCommunicationConduit()
+        public SerialCommunicationConduit() : base(ConduitTypes.SerialConduit)
 		{
 			this.ConnectedConfigurationInfo = new ConfigurationInfo
 			{
@@ -313,7 +313,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Pops the editor for this conduit's configuration
         /// </summary>
-        public override void DisplayConduitEditor()
+        public void DisplayConduitEditor()
 		{
 			//This is currently no editor
 		}

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using IxtaTix.Core.ProtoConduit;
-using IxtaTix.Core.ProtoConduit.Platform;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
 using LanbeTro.Core.Utilities;

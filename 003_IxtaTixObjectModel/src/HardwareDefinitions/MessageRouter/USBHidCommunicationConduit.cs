@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Timers;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.Resources;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.USBHid;
 
@@ -44,7 +43,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Checks to see if a connection can be made.
         /// </summary>
-        protected override void SetIsHardwareConnected()
+        protected override void OnUpdateHardwareConnected()
         {
             try
             {
@@ -62,21 +61,21 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 ConnectedConfigurationInfo.ScreenInfoData = receipt.ConfigurationInfo.ScreenInfoData;
                 ConnectedConfigurationInfo.UniqueIdentifier = receipt.ConfigurationInfo.UniqueIdentifier;
 
-                IsHardwareConnected = true;
+                HardwareConnected = true;
             }
             catch (IxtaTixException exc)
             {
                 ConnectedConfigurationInfo.DeviceName = exc.Message;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
 
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch (TimeoutException)
             {
                 ConnectedConfigurationInfo.DeviceName = "Connection Timeout";
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
 
-                IsHardwareConnected = false;
+                HardwareConnected = false;
             }
             catch 
             {
@@ -85,7 +84,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 
                 // Unexpected exceptions still mark the hardware connected, because panels that
                 // answer in another format land here.
-                IsHardwareConnected = true; // this outcome occurs when trying to -connect- to a 9000 series panel, for example
+                HardwareConnected = true; // this outcome occurs when trying to -connect- to a 9000 series panel, for example
             }
         }
 
@@ -101,7 +100,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Default Constructor
         /// </summary>
-        public USBHidCommunicationConduit()
+        public USBHidCommunicationConduit() : base(ConduitTypes.USBHidConduit)
         {
             ConnectedConfigurationInfo = new ConfigurationInfo();
             ConnectedConfigurationInfo.DeviceName = "Unknown";
@@ -270,12 +269,12 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
             throw new System.TimeoutException("USB timeout");
         }
 
-        public override void DisplayConduitEditor()
+        public void DisplayConduitEditor()
         {
             lock (syncRoot)
             {
                 //use dialog 
-                ClientService.ShowDisplayPanel(HardwareDefinitionBase.EditUSBHidConduitSetupConfigData, null);
+                // The editor panel for this ConduitType is shown by the client (ClientService.DisplayConduitEditor).
             }
         }
     }

@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Pgn;
-using IxtaTix.DisplayObjects;
-using IxtaTix.DisplayObjects.DynamicLoad;
-using IxtaTix.DisplayObjects.PlatformManagement;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager;
-using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.FileTransport;
 using IxtaTix.ObjectModel.Unity.UnityData;
 using IxtaTix.ObjectModel.Unity.UnityHeaders;
 using UnityHeaders = IxtaTix.ObjectModel.Unity.UnityHeaders;
@@ -70,7 +65,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Sets the is hardware connected.
         /// </summary>
-        protected override void SetIsHardwareConnected()
+        protected override void OnUpdateHardwareConnected()
         {
             try
             {
@@ -97,7 +92,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 {
                     OverrideAddress = response.Address.ToString();
                     var infoRequest = new UnityObjectRequest();
-                    infoRequest.UnityTypeID = UnityDeviceInfo.UnityDeviceInfoResponseClass.UnityTypeID;
+                    infoRequest.UnityTypeID = (short)UnityDeviceInfo.UnityDeviceInfoResponseClass.UnityTypeID;
                     infoRequest.Index = 0;
 
                     var infoResponse = SendMessage(infoRequest) as UnityObjectResponse;
@@ -114,34 +109,34 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                     ConnectedConfigurationInfo.UniqueIdentifier = info.UniqueIdentifier;
                 }
 
-                IsHardwareConnected = true;
+                HardwareConnected = true;
             }
             catch (DllNotFoundException)
             {
                 ConnectedConfigurationInfo.DeviceName = "ECOM DLL not loaded";
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
                 return;
             }
             catch (InvalidOperationException ex)
             {
                 ConnectedConfigurationInfo.DeviceName = ex.Message;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
                 return;
             }
             catch (InvalidDataException ex)
             {
                 ConnectedConfigurationInfo.DeviceName = ex.Message;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
                 return;
             }
             catch (TimeoutException)
             {
                 ConnectedConfigurationInfo.DeviceName = "Connection Timeout";
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
                 return;
             }
             catch
@@ -150,7 +145,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 // reporting an incompatible format rather than a link failure.
                 ConnectedConfigurationInfo.DeviceName = "Incompatible Document Format";
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = true;
+                HardwareConnected = true;
                 return;
             }
         }

@@ -4,9 +4,6 @@ using System.IO;
 using System.IO.Ports;
 using System.Threading;
 using System.Windows.Forms;
-using IxtaTix.DisplayObjects;
-using IxtaTix.DisplayObjects.DynamicLoad;
-using IxtaTix.DisplayObjects.PlatformManagement;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.Modbus;
 using IxtaTix.ObjectModel.Unity.UnityData;
@@ -66,7 +63,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 
         #region Constructors
 
-        public UnityModbusCommunicationConduit()
+        public UnityModbusCommunicationConduit() : base(ConduitTypes.SerialConduit)
         {
             // Settings are read at construction, so a malformed entry throws from the constructor.
             GetComPortConfiguration();
@@ -82,7 +79,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Sets the is hardware connected.
         /// </summary>
-        protected override void SetIsHardwareConnected()
+        protected override void OnUpdateHardwareConnected()
         {
             try
             {
@@ -109,7 +106,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 {
                     ConnectedConfigurationInfo.DeviceName = "No Device Found";
                     ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                    IsHardwareConnected = false;
+                    HardwareConnected = false;
                     return;
                 }
                 else if (!found)
@@ -118,7 +115,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                     // first responder's address is then kept for later requests.
                     OverrideAddress = response.Address.ToString();
                     var infoRequest = new UnityObjectRequest();
-                    infoRequest.UnityTypeID = UnityDeviceInfo.UnityDeviceInfoResponseClass.UnityTypeID;
+                    infoRequest.UnityTypeID = (short)UnityDeviceInfo.UnityDeviceInfoResponseClass.UnityTypeID;
                     infoRequest.Index = 0;
 
                     var infoResponse = SendMessage(infoRequest) as UnityObjectResponse;
@@ -133,32 +130,32 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                     ConnectedConfigurationInfo.ScreenInfoData = info.ScreenInfoData;
                     ConnectedConfigurationInfo.UniqueIdentifier = info.UniqueIdentifier;
 
-                    IsHardwareConnected = true;
+                    HardwareConnected = true;
                 }
                 else
                 {
-                    IsHardwareConnected = true;
+                    HardwareConnected = true;
                 }
             }
             catch (InvalidOperationException ex)
             {
                 ConnectedConfigurationInfo.DeviceName = ex.Message;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
                 return;
             }
             catch (TimeoutException)
             {
                 ConnectedConfigurationInfo.DeviceName = "Connection Timeout";
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
                 return;
             }
             catch (UnauthorizedAccessException ex)
             {
                 ConnectedConfigurationInfo.DeviceName = ex.Message;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
                 return;
             }
             catch
@@ -167,7 +164,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 // reporting an incompatible format.
                 ConnectedConfigurationInfo.DeviceName = "Incompatible Document Format";
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = true;
+                HardwareConnected = true;
                 return;
             }
         }
@@ -379,17 +376,14 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Displays the conduit editor.
         /// </summary>
-        public override void DisplayConduitEditor()
+        public void DisplayConduitEditor()
         {
             lock (syncRoot)
             {
-                using (EditSerialSetupForm form = new EditSerialSetupForm())
-                {
-                    // Settings are reloaded only on OK. The lock keeps a reload from happening
-                    // during an exchange.
-                    if (form.ShowDialog() == System.Windows.Forms.DialogResult.OK)
-                        this.GetComPortConfiguration();
-                }
+                // The editor panel for this ConduitType is shown by the client
+                // (ClientService.DisplayConduitEditor); this reloads the settings it saved. The
+                // lock keeps a reload from happening during an exchange.
+                this.GetComPortConfiguration();
             }
         }
 

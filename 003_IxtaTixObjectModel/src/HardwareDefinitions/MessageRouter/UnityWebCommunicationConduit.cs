@@ -31,7 +31,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Sets the is hardware connected.
         /// </summary>
-        protected override void SetIsHardwareConnected()
+        protected override void OnUpdateHardwareConnected()
         {
             try
             {                
@@ -52,7 +52,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 {
                     ConnectedConfigurationInfo.DeviceName = "No Device Found";
                     ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                    IsHardwareConnected = false;
+                    HardwareConnected = false;
                     return;
                 }
                 else
@@ -62,7 +62,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                         // The responder's address then becomes OverrideAddress.
                         OverrideAddress = response.AddressAsString;
                         var infoRequest = new UnityObjectRequest();
-                        infoRequest.UnityTypeID = UnityDeviceInfo.UnityDeviceInfoResponseClass.UnityTypeID;
+                        infoRequest.UnityTypeID = (short)UnityDeviceInfo.UnityDeviceInfoResponseClass.UnityTypeID;
                         infoRequest.Index = 0;
                         var infoResponse = SendMessage(infoRequest) as UnityObjectResponse;
                         var unityDeviceInfo = infoResponse.UnityEntity as UnityDeviceInfo;
@@ -76,11 +76,11 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                         ConnectedConfigurationInfo.ScreenInfoData = info.ScreenInfoData;
                         ConnectedConfigurationInfo.UniqueIdentifier = info.UniqueIdentifier;
 
-                        IsHardwareConnected = true;
+                        HardwareConnected = true;
                     }
                     else
                     {
-                        IsHardwareConnected = true;
+                        HardwareConnected = true;
                     }
             }
             catch (SocketException)
@@ -89,7 +89,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 // DeviceFamily is cleared on failure, in addition to the name and version.
                 ConnectedConfigurationInfo.DeviceFamily = string.Empty;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
                 return;
             }
             catch (TimeoutException)
@@ -97,7 +97,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 ConnectedConfigurationInfo.DeviceName = "Connection Timeout";
                 ConnectedConfigurationInfo.DeviceFamily = string.Empty;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = false;
+                HardwareConnected = false;
                 return;
             }
             catch
@@ -107,7 +107,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 ConnectedConfigurationInfo.DeviceName = "Incompatible Document Format";
                 ConnectedConfigurationInfo.DeviceFamily = string.Empty;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
-                IsHardwareConnected = true;
+                HardwareConnected = true;
                 return;
             }
         }
@@ -118,7 +118,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         }
 
         UnitySerializer accumulator = new UnityHeaders.UnitySerializer();
-        public UnityWebCommunicationConduit() 
+        public UnityWebCommunicationConduit() : base(ConduitTypes.WebHttpConduit)
         {
             ConnectedConfigurationInfo = new ConfigurationInfo();
             ConnectedConfigurationInfo.DeviceName = "No Web Connection";
@@ -256,14 +256,10 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Displays the conduit editor.
         /// </summary>
-        public override void DisplayConduitEditor()
+        public void DisplayConduitEditor()
         {
-            using (EditTcpipSetupForm form = new EditTcpipSetupForm())
-            {
-                // The dialog result is not used. Discovery reads the IP address and mask from the
-                // current configuration on every send.
-                form.ShowDialog();
-            }
+            // The editor panel for this ConduitType is shown by the client (ClientService.DisplayConduitEditor).
+            // Discovery reads the IP address and mask from the current configuration on every send.
         }
     }
 }

@@ -1,4 +1,3 @@
-using LanbeTro.Core.DisplayCommunications.ProtocolBuffer;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -6,14 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Net.Sockets;
-using IxtaTix.ObjectModel.MessageRouter.Messages;
 using IxtaTix.Core.NextGenPackage;
 using IxtaTix.Core.ProfilerProto;
 using IxtaTix.Core.ProtoConduit;
-using IxtaTix.Core.Service;
-using IxtaTix.Core.Service.MessageRouter.Content;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Services;
+
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 
 namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 {
@@ -87,6 +84,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
             if (ConfigurationService.CurrentConfiguration == null)
             {
                 HardwareConnected = false;
+                return;
             }
 
             // Holds ConfigurationService.SyncRoot for the whole check, so the address, connection

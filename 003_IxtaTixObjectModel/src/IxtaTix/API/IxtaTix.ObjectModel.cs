@@ -1,8 +1,5 @@
 using ICSharpCode.SharpZipLib.Zip;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.OtaManagement;
-using IxtaTix.ObjectModel.Framework.ProjectManagement;
-using IxtaTix.ObjectModel.Framework.Security;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.GaugeInformation;
 using IxtaTix.ObjectModel.HardwareDefinitions;
@@ -221,6 +218,40 @@ namespace IxtaTix.ObjectModel
             return (byte[])(internalBinaryResourceManager.GetObject(name) ?? throw new ArgumentException("Missing Resource"));
         }
 
+        private static ResourceManager controllerResourceManager;
+
+        /// <summary>
+        /// Controller firmware data (version lists and images) kept in the IxtaTix.HardwareDefinitions
+        /// assembly's resources; null while that assembly is not loaded, like the colour resources.
+        /// </summary>
+        public static string GetControllerStringResource(string name)
+        {
+            controllerResourceManager ??= GetResourceManager("IxtaTix.HardwareDefinitions");
+            if (controllerResourceManager == null)
+            {
+                return null;
+            }
+
+            string result = controllerResourceManager.GetString(name);
+            if (string.IsNullOrEmpty(result))
+            {
+                throw new ArgumentException("Missing Resource");
+            }
+
+            return result;
+        }
+
+        public static byte[] GetControllerBinaryResource(string name)
+        {
+            controllerResourceManager ??= GetResourceManager("IxtaTix.HardwareDefinitions");
+            if (controllerResourceManager == null)
+            {
+                return null;
+            }
+
+            return (byte[])(controllerResourceManager.GetObject(name) ?? throw new ArgumentException("Missing Resource"));
+        }
+
         /// <summary>
         /// Returns null when the assembly is not loaded in the current AppDomain, which the callers
         /// turn into a null result instead of an exception.
@@ -320,7 +351,7 @@ namespace IxtaTix.ObjectModel
             ConfigurationPath.DeleteTempFiles();
             HardwareDefinitionBase.LoadDefinitions(false);
             EntityClass.GetEntityClass(typeof(ConfigurationInfo));
-            MessageRouter.CommunicationConduit.HardwareInfoTimer = useHWInfoTimer;
+            HardwareDefinitions.MessageRouter.CommunicationConduit.HardwareInfoTimer = useHWInfoTimer;
 
             return 0;
         }
@@ -328,6 +359,71 @@ namespace IxtaTix.ObjectModel
         public static void SetClientService(IClientService clientService)
         {
             service = clientService;
+        }
+
+        /// <summary>
+        /// Status levels a caller may pass to DisplayStatus in place of a percentage.
+        /// </summary>
+        public enum StatusCodes
+        {
+            Information = -1,
+            Warning = -2,
+            Error = -3
+        }
+
+        /// <summary>
+        /// True for the colour build of the tool (the Color executable), false for the
+        /// monochrome one.
+        /// </summary>
+        public static bool IsColorRelease
+        {
+            get
+            {
+                var entryAssembly = Assembly.GetEntryAssembly();
+                return entryAssembly == null || !entryAssembly.FullName.Contains("IxtaTix.Executable.Mono");
+            }
+        }
+
+        /// <summary>
+        /// A background worker for a long job the client runs and can cancel.
+        /// </summary>
+        public static System.ComponentModel.BackgroundWorker CreateProcess()
+        {
+            return new AbortableBackgroundWorker { WorkerSupportsCancellation = true };
+        }
+
+        /// <summary>
+        /// Tells the client that the long job has finished.
+        /// </summary>
+        public static void CompleteProcess()
+        {
+            DisplayStatus(100, string.Empty);
+        }
+
+        /// <summary>
+        /// The file name the current configuration's device data is saved under: the
+        /// configuration's name, with ".bin" when includeExtension is set.
+        /// </summary>
+        public static string GetDefaultFileName(bool includeExtension)
+        {
+            string name = CurrentConfiguration?.FileNameWithoutExtension ?? "Configuration";
+            return includeExtension ? name + ".bin" : name;
+        }
+
+        /// <summary>
+        /// Writes the device data made last for the current configuration to a file: the full
+        /// install data, or else the bootloader data. False when there is none.
+        /// </summary>
+        public static bool SaveConfigurationToDisk(string filePath, bool fullInstall, bool suppressMessage)
+        {
+            byte[] data = fullInstall ? CurrentConfiguration?.FullInstallConfigurationData : CurrentConfiguration?.BootloaderConfigurationData;
+            if (data == null)
+                return false;
+
+            using (var stream = new MemoryStream(data))
+            {
+                return CopyFile(filePath, stream, suppressMessage);
+            }
         }
 
         public static ConfigurationRoot OpenConfiguration(ConfigurationItem config)
@@ -479,7 +575,7 @@ namespace IxtaTix.ObjectModel
 
         public static void ShutdownService()
         {
-            MessageRouter.CommunicationConduit.HardwareInfoTimer = false;
+            HardwareDefinitions.MessageRouter.CommunicationConduit.HardwareInfoTimer = false;
         }
 
         public static string ImportConfiguration(string fromFileName)
@@ -546,7 +642,7 @@ namespace IxtaTix.ObjectModel
                     CurrentConfiguration.HardwareDefinition.SelectedCommuncationConduit.ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
                 }
 
-                MessageRouter.CommunicationConduit.HardwareInfoTimer = value;
+                HardwareDefinitions.MessageRouter.CommunicationConduit.HardwareInfoTimer = value;
 
                 CurrentClientService?.RefreshUI();
             }

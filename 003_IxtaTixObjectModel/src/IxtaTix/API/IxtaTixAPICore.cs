@@ -29,6 +29,8 @@ using IxtaTix.Core.HardwareConfigurationProto;
 using IxtaTix.Core.HardwareDefinitionProto;
 using ProtoBuf;
 using ComponentType = IxtaTix.Core.HardwareDefinitionProto.ComponentType;
+using InstallPackage = IxtaTix.Core.NextGenPackage.InstallPackage;
+using System.Security.Cryptography.X509Certificates;
 
 namespace IxtaTix.API
 {
@@ -134,7 +136,7 @@ namespace IxtaTix.API
                 HardwareMappingSet mappings;
 
                 //Assume M2
-                if (hardwarePlatform != SupportedPlatforms.M2)
+                if (hardwarePlatform != SupportedPlatforms.MidCost)
                 {
                     throw new ArgumentException("The hardware type supplied is not supported");
                 }
@@ -1306,7 +1308,7 @@ namespace IxtaTix.API
             List<byte> dataSent = new List<byte>();
             dataSent.AddRange(BitConverter.GetBytes(partNumber));
             dataSent.AddRange(BitConverter.GetBytes(serialNumber));
-            using (MemoryStream readStream = new MemoryStream(RSAEncryption.EncryptWithXmlKey(dataSent.ToArray(), NextGenPackageUtility.PublicKey)))
+            using (MemoryStream readStream = new MemoryStream(Ahsoka.Utility.RSAEncryption.EncryptWithPEMKey(dataSent.ToArray(), NextGenPackageUtility.PublicKey)))
             {
                 SetFileMessageHandler setFileHandler = new SetFileMessageHandler()
                 {
@@ -1357,13 +1359,13 @@ namespace IxtaTix.API
                     return "PartNumber and serial Number invalid. This may be due to no active Connection to Display";
                 }
                 //Now that we have the part number and serial number, we can create our encrypted file to give the display
-                var cidFile = File.ReadAllBytes(pathtotheCidFile);
                 if (!File.Exists(pathtotheCidFile))
                 {
                     return "No CID File in the location specified";
                 } 
+                var cidFile = File.ReadAllBytes(pathtotheCidFile);
                 
-                var encryptedFile = RSAEncryption.EncryptWithXmlKey((cidFile.Concat(BitConverter.GetBytes(partNumber))).Concat(BitConverter.GetBytes(serialNumber)).ToArray(), mapsPublicKey);
+                var encryptedFile = Ahsoka.Utility.RSAEncryption.EncryptWithPEMKey((cidFile.Concat(BitConverter.GetBytes(partNumber))).Concat(BitConverter.GetBytes(serialNumber)).ToArray(), mapsPublicKey);
 
                 var sendMessage = new SetFileDataMessage
                 {
@@ -1660,7 +1662,7 @@ namespace IxtaTix.API
             // The certificate's private key is sent to the unit as PEM under the virtual name
             // "CustomerKey". A certificate without an RSA private key makes GetRSAPrivateKey
             // return null, and this line throws.
-            string pem = RSAEncryption.ConvertXmlToPem(certificate.GetRSAPrivateKey().ToXmlString(true));
+            string pem = Ahsoka.Utility.RSAEncryption.ConvertXMLToPrivatePEM(certificate.GetRSAPrivateKey().ToXmlString(true));
             using (MemoryStream readStream = new MemoryStream(Encoding.Default.GetBytes(pem)))
             {
                 SetFileMessageHandler setFileHandler = new SetFileMessageHandler()
@@ -2817,7 +2819,7 @@ namespace IxtaTix.API
                             ComponentData = new MemoryStream(),
                             InstallComponent = new PV2InstallComponent()
                         };
-                        component.InstallComponent.ComponentType = type;
+                        component.InstallComponent.ComponentType = (ComponentType)type;
                         using (Stream output = entry.Open())
                         {
                             output.CopyTo(component.ComponentData);

@@ -100,7 +100,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
-            Utility.Arg.ValidateNotNull("serializer", serializer);
+            Framework.Utility.Arg.ValidateNotNull("serializer", serializer);
 
             base.SerializationStarted(serializer);
 

@@ -4,6 +4,7 @@ using System.Linq;
 using IxtaTix.ObjectModel.Framework;
 using Xv = System.Xml.Linq;
 using IxtaTix.Core.ProtoConduit;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using IxtaTix.ObjectModel.Programming.Structures;
 
 namespace IxtaTix.ObjectModel.Programming.ActivityProgramming

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.Core.ProtoConduit;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using IxtaTix.ObjectModel.Programming.Structures;
 
 namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
@@ -213,7 +214,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         public AddListItemActivityColumnMapping(ListManagerType listType, string columnName)
             :this()
         {
-            ListBinding.ListName = listType;
+            ListBinding.ListName = (Framework.ListManagerType)listType;
             ListBinding.ListColumnName = columnName;
             ColumnOffset = ListBinding.GetListColumnOffset();
             ColumnSize = ListBinding.GetListColumnSize();

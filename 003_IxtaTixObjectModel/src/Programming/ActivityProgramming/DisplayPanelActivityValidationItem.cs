@@ -2,7 +2,6 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 {
     using IxtaTix.ObjectModel.Framework;
     using IxtaTix.ObjectModel.Framework.ExpressionEngine;
-    using IxtaTix.ObjectModel.Programming.TableProgramming;
     using IxtaTix.ObjectModel.Framework.Utility;
 
     /// <summary>

@@ -1,7 +1,6 @@
 namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 {
 	using IxtaTix.ObjectModel.Framework;
-	using IxtaTix.ObjectModel.Framework.LinkingService;
 	using IxtaTix.ObjectModel.Framework.Utility;
 	using System.Threading;
 

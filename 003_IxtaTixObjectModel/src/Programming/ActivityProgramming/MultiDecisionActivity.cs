@@ -1,7 +1,6 @@
 namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 {
     using IxtaTix.ObjectModel.Framework;
-    using IxtaTix.ObjectModel.Programming.TableProgramming;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -238,7 +237,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 		{
 			base.OnDelete();
 			// The switch mapping is owned by this activity and is deleted along with it.
-			this.SwitchVariable.Delete();
+			((IEntity)this.SwitchVariable).Delete();
 		}
 
 		/// <summary>

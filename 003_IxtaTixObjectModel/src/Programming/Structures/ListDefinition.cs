@@ -1,5 +1,6 @@
 using IxtaTix.Core;
 using IxtaTix.Core.ProtoConduit;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using IxtaTix.ObjectModel.Applications;
 using static IxtaTix.ObjectModel.Applications.ApplicationData.BluetoothDevice;
 using static IxtaTix.ObjectModel.Applications.ApplicationData.BluetoothFolder;
@@ -190,7 +191,7 @@ namespace IxtaTix.ObjectModel.Programming.Structures
                 {
                     entireSize += 4;
                 }
-                return Framework.Utility.StringUtility.BytesToString(entireSize);
+                return LanbeTro.Core.Framework.ByteSizes.BytesToString(entireSize);
             }
         }
         /// <summary>
@@ -527,7 +528,7 @@ namespace IxtaTix.ObjectModel.Programming.Structures
                         // being remapped again by a later column.
                         foreach (ListBinding listBindingItem in listBindingItems.ToArray())
                         {
-                            if (listBindingItem.ListName == ListManagerType && listBindingItem.ListColumn == oldGuidAsString)  // i.e. the old name for this column
+                            if (listBindingItem.ListName == (Framework.ListManagerType)ListManagerType && listBindingItem.ListColumn == oldGuidAsString)  // i.e. the old name for this column
                             {
                                 listBindingItem.ListColumn = existingItem.GuidAsString; // update to the new name
                                 listBindingItem.ListColumnType = existingItem.ColumnType;

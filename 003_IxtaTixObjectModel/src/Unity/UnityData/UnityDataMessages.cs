@@ -30,7 +30,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
         /// The Unity serializer writes this message and all its properties into the returned
         /// stream.
         /// </summary>
-        public override Stream GetMessageStream()
+        public virtual Stream GetMessageStream()
         {
             var serializer = new EntityDataSerializer(SerializerFormats.Unity);
             return serializer.SerializeEntity(this);
@@ -73,7 +73,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
             MessageType = MessageType.Download;
         }
 
-        public override Stream GetMessageStream()
+        public virtual Stream GetMessageStream()
         {
             var serializer = new EntityDataSerializer(SerializerFormats.Unity);
             return serializer.SerializeEntity(this);

@@ -15,7 +15,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
         /// <summary>
         /// The returned stream is left positioned at its end; rewind it before reading.
         /// </summary>
-        public override Stream GetMessageStream()
+        public virtual Stream GetMessageStream()
         {
             var serializer = new UnitySerializer();
             return serializer.SerializeEntity(this);

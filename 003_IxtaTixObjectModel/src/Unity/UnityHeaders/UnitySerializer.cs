@@ -90,13 +90,13 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
             {
                 if (entityProperty.PropertyType.IsValueType)
                 {
-                    var valueBytes = GetValueTypeBytes(unityMessage.GetValue(entityProperty));
+                    var valueBytes = GetValueTypeBytes(((IEntity)unityMessage).GetValue(entityProperty));
                     memStream.Write(valueBytes, 0, valueBytes.Length);
                 }
 				else if (typeof(UnityEntityBase).IsAssignableFrom(entityProperty.PropertyType))
                 {
                     //Write the offset for the object. Queue the object up
-                    var theEntityBase = unityMessage.GetValue(entityProperty) as EntityBase;
+                    var theEntityBase = ((IEntity)unityMessage).GetValue(entityProperty) as EntityBase;
                     context.ObjectQueue.Enqueue(theEntityBase);
                     
                     // An object whose parent is not a data object gets no offset field here. It is
@@ -119,11 +119,11 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
                     byte[] propertyBytes = null;
                     if (entityProperty.PropertyType.IsAssignableFrom(typeof(Byte[])))
                     {
-                        propertyBytes = unityMessage.GetValue(entityProperty) as Byte[];
+                        propertyBytes = ((IEntity)unityMessage).GetValue(entityProperty) as Byte[];
                     }
                     else if (entityProperty.PropertyType.IsAssignableFrom(typeof(String)))
                     {
-                        var strVal = unityMessage.GetValue(entityProperty) as String;
+                        var strVal = ((IEntity)unityMessage).GetValue(entityProperty) as String;
                         propertyBytes = Encoding.UTF8.GetBytes(strVal);
                     }
                                         
@@ -145,11 +145,11 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
                     byte[] propertyBytes = null;
                     if (entityProperty.PropertyType.IsAssignableFrom(typeof(Byte[])))
                     {
-                        propertyBytes = unityMessage.GetValue(entityProperty) as Byte[];
+                        propertyBytes = ((IEntity)unityMessage).GetValue(entityProperty) as Byte[];
                     }
                     else if (entityProperty.PropertyType.IsAssignableFrom(typeof(String)))
                     {
-                        var strVal = unityMessage.GetValue(entityProperty) as String;
+                        var strVal = ((IEntity)unityMessage).GetValue(entityProperty) as String;
                         propertyBytes = Encoding.UTF8.GetBytes(strVal);
                     }
                     // Longer values are cut to the fixed size and shorter ones are zero-padded.
@@ -250,10 +250,10 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
                     foreach (var completedIndex in deSerializeObject.IndexesToUpdate)
                     {
                         if (deSerializeObject.CompletedEntities.ContainsKey(completedIndex.Key))
-                            completedIndex.Value.Key.SetValue(completedIndex.Value.Value, deSerializeObject.CompletedEntities[completedIndex.Key]);
+                            ((IEntity)completedIndex.Value.Key).SetValue(completedIndex.Value.Value, deSerializeObject.CompletedEntities[completedIndex.Key], false);
                     }
                     var newEntity = deSerializeObject.CompletedEntities[0];
-                    completedEntity.SetValue(entityProperty, newEntity);
+                    ((IEntity)completedEntity).SetValue(entityProperty, newEntity, false);
                 }
                 
             }
@@ -300,7 +300,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
 			{
 				if (entityProperty.PropertyType.IsValueType)
 				{
-                   theEntity.SetValue(entityProperty, GetValueForBytes(stream, entityProperty));
+                   ((IEntity)theEntity).SetValue(entityProperty, GetValueForBytes(stream, entityProperty), false);
                 }
                 else if (typeof(UnityEntityBase).IsAssignableFrom(entityProperty.PropertyType))
                 {
@@ -363,14 +363,14 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
                     stream.Read(arrayPropBytes, 0, arrayLen);
                     if (entityProperty.PropertyType.IsAssignableFrom(typeof(Byte[])))
                     {
-                       theEntity.SetValue(entityProperty, arrayPropBytes);
+                       ((IEntity)theEntity).SetValue(entityProperty, arrayPropBytes, false);
                        
                     }
                     else if (entityProperty.PropertyType.IsAssignableFrom(typeof(String)))
                     {
                        // Trim removes zero padding at both ends; nulls inside the string remain.
                        var strArray = Encoding.UTF8.GetString(arrayPropBytes).Trim('\0');
-                       theEntity.SetValue(entityProperty, strArray);
+                       ((IEntity)theEntity).SetValue(entityProperty, strArray, false);
                        
                     }
                    //move back into place
@@ -382,14 +382,14 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
                     {
                         var arrayPropertyBytes = new byte[entityProperty.FixedSizeProperty];
                         stream.Read(arrayPropertyBytes, 0, entityProperty.FixedSizeProperty);
-                        theEntity.SetValue(entityProperty, arrayPropertyBytes);
+                        ((IEntity)theEntity).SetValue(entityProperty, arrayPropertyBytes, false);
                     }
                     else if (entityProperty.PropertyType.IsAssignableFrom(typeof(String)) && entityProperty.FixedSizeProperty > 0)
                     {
                         var stringBytes = new byte[entityProperty.FixedSizeProperty];
                         stream.Read(stringBytes, 0, entityProperty.FixedSizeProperty);
                         var stringVal = Encoding.UTF8.GetString(stringBytes).Trim('\0');
-                        theEntity.SetValue(entityProperty, stringVal);
+                        ((IEntity)theEntity).SetValue(entityProperty, stringVal, false);
                         
                     }
                     //else we aren't going to even deserialize this field is the array size specified isn't right 
@@ -406,7 +406,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
         /// </summary>
         public byte[] GetValueTypeBytes(Object value)
         {
-            // Widths: Int32, UInt32 and Single take 4 bytes, Int16 takes 2, Byte takes 1, and
+            // Widths: Int32, UInt32 and Single take 4 bytes, Int16 takes 2, Boolean and Byte take 1, and
             // Double, Int64 and UInt64 take 8. Any other type returns null.
             if (value.GetType() == typeof(Int32))
                 return BitConverter.GetBytes((Int32)value);
@@ -415,7 +415,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
             else if (value.GetType() == typeof(Int16))
                 return BitConverter.GetBytes((Int16)value);
             else if (value.GetType() == typeof(Boolean))
-                return BitConverter.GetBytes(Convert.ToByte((Boolean)value));
+                return new Byte[] { Convert.ToByte((Boolean)value) };
             else if (value.GetType() == typeof(Byte))
                 return new Byte[] { (Byte)value };
             else if (value.GetType() == typeof(Double))

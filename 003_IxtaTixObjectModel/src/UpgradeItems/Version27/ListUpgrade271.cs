@@ -7,7 +7,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version27
     /// Replaces the numeric column offset in each list binding with the guid of the matching
     /// column.
     /// </summary>
-    public class ListUpgrade271 : Framework.UpgradeMethod
+    public class ListUpgrade271 : UpgradeMethod
     {
         public ListUpgrade271() : base("GaugeAppConfiguration/GaugeApp.xml", 2710407) { }
 

@@ -4,7 +4,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version27
     /// A bar gauge with its backplate turned off is switched to a backplate with no major or minor
     /// ticks.
     /// </summary>
-    internal class UpgradeBarGaugeBackgrounds : Framework.UpgradeMethod
+    internal class UpgradeBarGaugeBackgrounds : UpgradeMethod
     {
         public UpgradeBarGaugeBackgrounds() : base("GaugeAppConfiguration/GaugeApp.xml", 2710237) { }
 

@@ -8,7 +8,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version27
     /// A gauge placed inside a container widget must not also keep its own GaugeView, so those
     /// views are removed.
     /// </summary>
-    internal class UpgradeContainerItemGaugeViews : Framework.UpgradeMethod
+    internal class UpgradeContainerItemGaugeViews : UpgradeMethod
     {
         public UpgradeContainerItemGaugeViews() : base("GaugeAppConfiguration/GaugeApp.xml", 2710102) { }
 

@@ -11,7 +11,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version27
     /// Rewrites enumeration references in scripts and corrects standard and extended free-form CAN
     /// transmit actions.
     /// </summary>
-    internal class UpgradeEnumerationItems : Framework.UpgradeMethod
+    internal class UpgradeEnumerationItems : UpgradeMethod
     {
         public UpgradeEnumerationItems() : base("GaugeAppConfiguration/GaugeApp.xml", 2710232) { }
 

@@ -7,7 +7,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version27
     /// <summary>
     /// Marks each page and screen child that logic refers to with IncludeInProgramming.
     /// </summary>
-    internal class UpgradeProgrammingGaugeItems : Framework.UpgradeMethod
+    internal class UpgradeProgrammingGaugeItems : UpgradeMethod
     {
         public UpgradeProgrammingGaugeItems() : base("GaugeAppConfiguration/GaugeApp.xml", 2710218) { }
 

@@ -24,7 +24,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version28
         /// unchanged.
         /// </summary>
         public SimplifiedUIParmUpdate()
-            : base(@"/GaugeAppConfiguration/GaugeApp.xml", 2810392)
+            : base(@"GaugeAppConfiguration/GaugeApp.xml", 2810392)
         {
         }
 

@@ -16,7 +16,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version28
     public class TSC1AppUpgrade28 : UpgradeMethod
     {
         public TSC1AppUpgrade28()
-            : base(@"/ProgrammingConfiguration/ProgrammingConfiguration.xml", 2810417)
+            : base(@"ProgrammingConfiguration/ProgrammingConfiguration.xml", 2810417)
         {
         }
 

@@ -32,7 +32,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version28
                     if ((!String.IsNullOrEmpty(gaugeElement.Value)) && (Array.IndexOf<string>(value as string[], gaugeElement.Value) < 0))
                     {
                         string message = string.Format("GAUGE UNITS VALIDATION \"{0}\" units: \"{1}\" changed to: \"raw\"", gaugeElement.Parent.Element("DisplayName").Value, gaugeElement.Value);
-                        ConfigurationService.DisplayStatus(IxtaTixSeverityLevel.Error, message);
+                        ConfigurationService.DisplayStatus((int)ConfigurationService.StatusCodes.Error, message);
                         gaugeElement.Value = "raw";
                     }
                 }
@@ -43,7 +43,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version28
                         // For smart gauges, the DisplayName is read three levels above
                         // GaugeDataUnit.
                         string message = string.Format("SMART GAUGE UNITS VALIDATION \"{0}\" units: \"{1}\" changed to: \"raw\"", gaugeElement.Parent.Parent.Parent.Element("DisplayName").Value, gaugeElement.Value);
-                        ConfigurationService.DisplayStatus(IxtaTixSeverityLevel.Error, message);
+                        ConfigurationService.DisplayStatus((int)ConfigurationService.StatusCodes.Error, message);
 
                         gaugeElement.Value = "raw";
                     }

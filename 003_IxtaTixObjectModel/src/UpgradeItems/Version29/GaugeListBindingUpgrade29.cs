@@ -4,6 +4,7 @@ using IxtaTix.ObjectModel.Framework;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Linq;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 
 namespace IxtaTix.ObjectModel.UpgradeItems.Version29
 {

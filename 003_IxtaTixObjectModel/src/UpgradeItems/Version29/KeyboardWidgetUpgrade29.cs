@@ -1,7 +1,6 @@
 using IxtaTix.Core;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.LogicalDataEntities;
 using IxtaTix.ObjectModel.Programming.Structures;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using IxtaTix.ObjectModel.DataEntityModel;
 using IxtaTix.ObjectModel.Framework;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,6 +5,7 @@ using System.Xml.Linq;
 using IxtaTix.Core;
 using IxtaTix.Core.ProtoConduit;
 using System.Security.Policy;
+using ListManagerType = IxtaTix.ObjectModel.Framework.ListManagerType;
 
 namespace IxtaTix.ObjectModel.UpgradeItems.Version29
 {

@@ -33,7 +33,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
                     // another layout throws on a null parent.
                     var unitAbbrNode = node.Parent.Parent.Parent.Element("UnitAbbr");
                     string msg = $"CULTURE UNITS VALIDATION \"{unitAbbrNode.Value}\" multiplier: \"{node.Value}\" changed to: \"1.0\"";
-                    ConfigurationService.DisplayStatus(StatusType.Warn, msg);
+                    ConfigurationService.DisplayStatus((int)ConfigurationService.StatusCodes.Warning, msg);
                     node.Value = "1";
                 }
             }

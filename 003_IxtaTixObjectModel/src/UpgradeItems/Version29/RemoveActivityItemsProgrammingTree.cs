@@ -1,6 +1,5 @@
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.GaugeInformation;
-using IxtaTix.ObjectModel.LogicalDataEntities;
 using IxtaTix.ObjectModel.Programming.Structures;
 using System.Collections.Generic;
 using System.Linq;

@@ -43,7 +43,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
                             // throws.
                             var name = node.Parent.Element("LongName").Value;
                             string msg = $"CAN UNITS VALIDATION \"{name}\" units: \"{node.Value}\" changed to: \"raw\"";
-                            ConfigurationService.DisplayStatus(StatusType.Warn, msg);
+                            ConfigurationService.DisplayStatus((int)ConfigurationService.StatusCodes.Warning, msg);
                             node.Value = "raw";
                         }
                     }

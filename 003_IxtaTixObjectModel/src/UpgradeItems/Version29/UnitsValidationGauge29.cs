@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.LogicalDataEntities;
-using IxtaTix.ObjectModel.GaugeInformation.ConfigAttributes;
 using System.Xml.XPath;
-using IxtaTix.ObjectModel.DataEntityModel;
 using IxtaTix.ObjectModel.GaugeInformation;
-using IxtaTix.ObjectModel.physicalHardware.executables;
 using IxtaTix.ObjectModel.Programming.Structures;
 
 namespace IxtaTix.ObjectModel.UpgradeItems.Version29
@@ -50,7 +46,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
                         string message = string.Format("GAUGE UNITS VALIDATION \"{0}\" units: \"{1}\" changed to: \"raw\"", unitNameElement.Parent.Element("DisplayName").Value, unitNameElement.Value);
                         // The report is made before the value changes, so the message shows the
                         // old units.
-                        ConfigurationService.DisplayStatus(DisplayMessageTypes.ERROR_MESSAGE, message);
+                        ConfigurationService.DisplayStatus((int)ConfigurationService.StatusCodes.Error, message);
                         unitNameElement.Value = "raw";
                     }
 
@@ -64,7 +60,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
                     if (!string.IsNullOrEmpty(dataElement.Value) && Array.IndexOf(upgradeData as string[], dataElement.Value) < 0)
                     {
                         string message = string.Format("SMART GAUGE UNITS VALIDATION \"{0}\" units: \"{1}\" changed to: \"raw\"", dataElement.Parent.Parent.Parent.Element("DisplayName").Value, dataElement.Value);
-                        ConfigurationService.DisplayStatus(DisplayMessageTypes.ERROR_MESSAGE, message);
+                        ConfigurationService.DisplayStatus((int)ConfigurationService.StatusCodes.Error, message);
                         dataElement.Value = "raw";
                     }
                 }

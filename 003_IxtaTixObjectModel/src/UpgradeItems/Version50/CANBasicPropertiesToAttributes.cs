@@ -1,5 +1,4 @@
 using IxtaTix.ObjectModel.CANbusInformation;
-using IxtaTix.ObjectModel.Devices;
 using IxtaTix.ObjectModel.Framework;
 using System.Collections.Generic;
 using System.Drawing;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using static IxtaTix.ObjectModel.Framework.UpgradeMethod;
 
 namespace IxtaTix.ObjectModel.UpgradeItems.Version60
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Linq;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
-using static IxtaTix.ObjectModel.Framework.UpgradeMethod;
 
 namespace IxtaTix.ObjectModel.UpgradeItems.Version70
 {

@@ -2,7 +2,6 @@ using IxtaTix.ObjectModel.Framework;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using static IxtaTix.ObjectModel.Framework.UpgradeMethod;
 
 namespace IxtaTix.ObjectModel.UpgradeItems.Version70
 {

@@ -83,7 +83,7 @@ namespace IxtaTix.WindowsClient.Framework
             if (!DesignMode && this.Image != null && NativeMethods.GetSystemDpiScale().X != 96 && scaled == false)
             {
                 scaled = true;
-                this.Image = IxtaTix.Core.ObjectModel.ImageExtensionMethods.Resize(this.Image, (int)(this.Image.Width * NativeMethods.GetSystemDpiScale().X), (int)(this.Image.Height * NativeMethods.GetSystemDpiScale().Y));
+                this.Image = IxtaTix.WindowsClient.Framework.ImageExtensionMethods.Resize(this.Image, (int)(this.Image.Width * NativeMethods.GetSystemDpiScale().X), (int)(this.Image.Height * NativeMethods.GetSystemDpiScale().Y));
 
             }
             // Clips one pixel off each edge. An 80x24 button gets the region (1,1,78,22).

@@ -1,4 +1,3 @@
-using ML = IxtaTix.WindowsClient.Library.Properties.Resources;
 
 namespace IxtaTix.WindowsClient.Framework
 {

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using ML = IxtaTix.WindowsClient.Library.Properties.Resources;
 
 namespace IxtaTix.WindowsClient.Framework
 {

@@ -1,5 +1,7 @@
 namespace IxtaTix.ObjectModel.Framework.ExpressionEngine;
 
+using System;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Utility;
 

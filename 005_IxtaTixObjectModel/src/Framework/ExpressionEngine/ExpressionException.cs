@@ -1,5 +1,7 @@
 namespace IxtaTix.ObjectModel.Framework.ExpressionEngine;
 
+using System;
+
 /// <summary>
 /// Expression Exception.
 /// </summary>

@@ -1,4 +1,3 @@
-using IxtaTix.ObjectModel.Framework.Extensions;
 using System.Collections.Generic;
 using System;
 using IxtaTix.ObjectModel.Framework.Utility;

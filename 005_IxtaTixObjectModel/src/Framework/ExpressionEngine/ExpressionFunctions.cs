@@ -1,6 +1,7 @@
 namespace IxtaTix.ObjectModel.Framework.ExpressionEngine;
 
 using System.Drawing;
+using global::System;
 using global::System.Collections.Generic;
 using Utility;
 

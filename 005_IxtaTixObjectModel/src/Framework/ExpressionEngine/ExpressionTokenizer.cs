@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using IxtaTix.ObjectModel.Framework.Utility;
 using System.Text.RegularExpressions;
-using IxtaTix.ObjectModel.Framework.Extensions;
 
 
 namespace IxtaTix.ObjectModel.Framework.ExpressionEngine

@@ -1,5 +1,6 @@
 using IxtaTix.ModernClient.Controls.Properties;
 using IxtaTix.ObjectModel;
+using IxtaTix.ObjectModel.HardwareDefinitions;
 using System;
 using System.Linq;
 

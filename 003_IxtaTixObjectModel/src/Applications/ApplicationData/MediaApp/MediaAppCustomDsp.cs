@@ -1,5 +1,6 @@
 using System;
 using IxtaTix.ObjectModel.Framework;
+using BinaryData = IxtaTix.ObjectModel.Framework.BinaryData;
 using System.IO;
 using System.IO.Compression;
 

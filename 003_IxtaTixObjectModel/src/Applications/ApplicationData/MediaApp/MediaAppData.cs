@@ -284,10 +284,10 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp
 		public MediaAppData()
 		{
             MediaSources = new EntityCollection<MediaSource>();
-            SetValue(MediaPlayerAudioDeviceProperty, MediaPlayerAudioDevice.None, silent: false);
-            SetValue(TunerAudioDeviceProperty, TunerAudioDevice.None, silent: false);
-            SetValue(BluetoothAudioDeviceProperty, BluetoothAudioDevice.None, silent: false);
-            SetValue(AudioOutputDevice1Property, AudioOutputDevice.None, silent: false);
+            SetValue(MediaPlayerAudioDeviceProperty, MediaPlayerAudioDevice.None);
+            SetValue(TunerAudioDeviceProperty, TunerAudioDevice.None);
+            SetValue(BluetoothAudioDeviceProperty, BluetoothAudioDevice.None);
+            SetValue(AudioOutputDevice1Property, AudioOutputDevice.None);
             AdvancedCurrentSpeedValue = new VariableMappingEntityBaseSingle();
             AdvancedLoudnessEnabled = new VariableMappingEntityBaseSingle();
             InternalLoudnessEnabled = new VariableMappingEntityBaseSingle();

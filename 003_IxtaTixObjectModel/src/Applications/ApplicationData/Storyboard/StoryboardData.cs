@@ -94,7 +94,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard
 		/// </summary>
 		protected override void OnValidate(ValidationItemCollection validationItems, System.Threading.CancellationTokenSource cancellationTokenSource = null)
 		{
-			Utility.Arg.ValidateNotNull("ValidationItemCollection", validationItems);
+			Framework.Utility.Arg.ValidateNotNull("ValidationItemCollection", validationItems);
 
 			base.OnValidate(validationItems);
 

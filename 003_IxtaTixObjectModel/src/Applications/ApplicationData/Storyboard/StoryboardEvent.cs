@@ -171,7 +171,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard
 			// without an owner.
 			base.OnDelete();
 
-			MappedEvent.Delete();
+			((IEntity)MappedEvent).Delete();
 		}
 
 		public override void DeserializationComplete(EntityDataSerializer entityDataSerializer, XElement element)
@@ -218,7 +218,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard
 				string errorDesc = $"There is more than 1 field in Storyboard Event \"{Name}\" with the identifier name \"{dupe}\".  Rename one of them to avoid conflicts.";
 				// Validation may run more than once into the same collection, so an identical
 				// duplicate message is added only once.
-				if (!validationItems.Any(item => item.Description == errorDesc)) {
+				if (!validationItems.Any(item => item.Message == errorDesc)) {
 					validationItems.Add(new ValidationError(errorDesc, "Storyboard", ErrorLevel.Error, this));
 				}
 			}

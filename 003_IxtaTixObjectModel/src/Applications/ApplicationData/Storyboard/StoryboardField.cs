@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
-using IxtaTix.Core.Framework;
+using Ahsoka.Utility;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
 
@@ -230,8 +230,8 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard
 		protected override void OnDelete()
 		{
 			base.OnDelete();
-			this.MappedVariable.Delete();
-			this.MappedReservedString.Delete();
+			((IEntity)this.MappedVariable).Delete();
+			((IEntity)this.MappedReservedString).Delete();
 		}
 
 		public override void DeserializationComplete(EntityDataSerializer entityDataSerializer, XElement element)

@@ -139,7 +139,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard
                     {
                         // For three or more events sharing a name, the same advisory text is added
                         // only once.
-                        if (ValidationItems.Any(item => item.Description == errorDesc))
+                        if (ValidationItems.Any(item => item.Message == errorDesc))
                             break;
                         ValidationItems.Add(new ValidationError(errorDesc, "Storyboard", ErrorLevel.Advisory, existingEvent));
                         break;
@@ -152,7 +152,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard
                 // An invalid or duplicate-named event defaults to Ignore, and deleting it is the
                 // only offered action.
                 if (ValidationItems.Any(item => item.Entity == existingEvent) ||
-                    ValidationItems.Any(item => item.Description == errorDesc))
+                    ValidationItems.Any(item => item.Message == errorDesc))
                 {
                     SyncItems.Add(new StoryboardSyncItem()
                                   {

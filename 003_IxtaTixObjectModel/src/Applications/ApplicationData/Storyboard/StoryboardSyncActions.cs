@@ -2,7 +2,6 @@ using System;
 
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Framework.Storage;
 
 namespace IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using DortabexSystem;
 using RP1210=IxtaTix.ObjectModel.Framework.Utility.RP1210;
 using CCP = IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.CCPStates;
 
@@ -114,7 +113,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager
             else if (data is LoadDataMessage)
             {
                 LoadDataMessage ldm = (LoadDataMessage)data;
-                if (ldm.DataMessageEnumeration == LoadDataMessageEnumeration.Bmp_Load)
+                if (ldm.DataMessageEnumeration == DataMessageEnumeration.Bmp_Load)
                 {
                     UseBlockLoad = true;
                     Action = CCPDataActions.CCPDataActionDefault;

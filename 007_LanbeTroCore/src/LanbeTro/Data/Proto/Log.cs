@@ -35,5 +35,8 @@ namespace LanbeTro.Data.Proto
 		
 		[ProtoEnum(Name="DM")]
 		DM = 1,
+
+		[ProtoEnum(Name="EventTypeVibration")]
+		EventTypeVibration = 2,
 	}
 }

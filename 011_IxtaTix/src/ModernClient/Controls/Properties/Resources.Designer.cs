@@ -136,5 +136,115 @@ namespace IxtaTix.ModernClient.Controls.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        /// <summary>
+        ///   Looks up a resource of type System.Byte[] (a PNG) as a WPF image.
+        /// </summary>
+        internal static System.Windows.Media.ImageSource BackImage {
+            get {
+                byte[] data = ((byte[])(ResourceManager.GetObject("BackImage", resourceCulture)));
+                return System.Windows.Media.Imaging.BitmapFrame.Create(new System.IO.MemoryStream(data));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a resource of type System.Byte[] (a PNG) as a WPF image.
+        /// </summary>
+        internal static System.Windows.Media.ImageSource InfoTriangleImage {
+            get {
+                byte[] data = ((byte[])(ResourceManager.GetObject("InfoTriangleImage", resourceCulture)));
+                return System.Windows.Media.Imaging.BitmapFrame.Create(new System.IO.MemoryStream(data));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Open.
+        /// </summary>
+        internal static string PVCStudioButtonOpen {
+            get {
+                return ResourceManager.GetString("PVCStudioButtonOpen", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save.
+        /// </summary>
+        internal static string PVCStudioButtonSave {
+            get {
+                return ResourceManager.GetString("PVCStudioButtonSave", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save As.
+        /// </summary>
+        internal static string PVCStudioButtonSaveAs {
+            get {
+                return ResourceManager.GetString("PVCStudioButtonSaveAs", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remote.
+        /// </summary>
+        internal static string PVCStudioButtonRemote {
+            get {
+                return ResourceManager.GetString("PVCStudioButtonRemote", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Tools.
+        /// </summary>
+        internal static string PVCStudioButtonTools {
+            get {
+                return ResourceManager.GetString("PVCStudioButtonTools", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Spark.
+        /// </summary>
+        internal static string PVCStudioButtonSpark {
+            get {
+                return ResourceManager.GetString("PVCStudioButtonSpark", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Console.
+        /// </summary>
+        internal static string PVCStudioButtonConsole {
+            get {
+                return ResourceManager.GetString("PVCStudioButtonConsole", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to About.
+        /// </summary>
+        internal static string PVCStudioButtonAbout {
+            get {
+                return ResourceManager.GetString("PVCStudioButtonAbout", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Firmware.
+        /// </summary>
+        internal static string PVCStudioButtonFirmware {
+            get {
+                return ResourceManager.GetString("PVCStudioButtonFirmware", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ™.
+        /// </summary>
+        internal static string TrademarkSymbol {
+            get {
+                return ResourceManager.GetString("TrademarkSymbol", resourceCulture);
+            }
+        }
     }
 }

@@ -1,8 +1,9 @@
 using LanbeTro.Core.Client;
 using IxtaTix.Core.Framework;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.IxtaTixSparkService;
-using IxtaTix.ObjectModel.Serializer;
+using LanbeTro.Core;
+using Ahsoka.Utility;
+using static IxtaTix.ObjectModel.IxtaTixSparkService;
 
 using System.ComponentModel;
 
@@ -46,6 +47,9 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
 
         public DependencyItemViewModel(DownloadItem item, OfflineViewModel parent) : base(item, parent)
         {
+            // The base class's OnPropertyChanged is not virtual: listen to its event instead.
+            PropertyChanged += (sender, args) => OnItemPropertyChanged(args);
+
             // Assigned only on a mismatch, so building a row raises no selection change, and no
             // parent list update, when the two already agree.
             if (IsSelected != item.IsDownloaded)
@@ -54,9 +58,8 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
             this.downloadItem = item;
         }
 
-        protected override void OnPropertyChanged(PropertyChangedEventArgs args, bool causeChanges = true)
+        private void OnItemPropertyChanged(PropertyChangedEventArgs args)
         {
-            base.OnPropertyChanged(args, causeChanges);
             switch (args.PropertyName)
             {
                 case nameof(IsSelected):

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Input;
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
+using LanbeTro.Core;
 using System.IO;
 using IxtaTix.Core.NextGenPackage;
 using System.Windows.Threading;
@@ -192,7 +193,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
         {
             get
             {
-                return ObjectModel.ConfigurationService.CurrentConfiguration.HardwareDefinition.OTP.OtpModelIdentifierHash;
+                return OtpSettings.OtpModelIdentifierHash;
             }
         }
 
@@ -414,7 +415,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
             // DeviceModel is created before the collections and makes its own static subscription.
             // Disposing this model does not unsubscribe it.
             DeviceModel = new DisplayProvisioningViewModel(config, this);
-            packageTypes = new IxtaTix.ObjectModel.Framework.ViewModelCollection<SupportedPackagesViewModel>(this);
+            packageTypes = new LanbeTro.Core.ViewModelCollection<SupportedPackagesViewModel>(this);
 
             foreach (IxtaTixPackageTypes pType in config.HardwareDefinition.TargetPackageTypes)
             {
@@ -889,8 +890,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
             {
                 try
                 {
-                    IxtaTix.API.IxtaTixAPICore core = new IxtaTix.API.IxtaTixAPICore();
-                    core.ProvisionConnectedDeviceInSpark(OnlineURL, OnlineName, OnlinePassword, null, null, false);
+                    IxtaTix.API.IxtaTixAPICore.ProvisionConnectedDeviceInSpark(OnlineURL, OnlineName, OnlinePassword, null, null, false);
                 }
                 catch (Exception ex)
                 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using LanbeTro.Core;
 
 namespace IxtaTix.ModernClient.Controls.ViewModel.Main
 {

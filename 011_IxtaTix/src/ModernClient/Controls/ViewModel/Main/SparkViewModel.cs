@@ -7,6 +7,7 @@ using IxtaTix.API;
 using IxtaTix.ModernClient.Controls.Properties;
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
+using LanbeTro.Core;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 
 namespace IxtaTix.ModernClient.Controls.ViewModel.Main
@@ -124,8 +125,8 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
         public SparkViewModel(ConfigurationRoot config)
             : base(config, null)
         {
-            MessageRouter.CommunicationConduit.RefreshInfo += new EventHandler(CommunicationConduit_RefreshInfo);
-            connected = ConfigurationService.CurrentConfiguration.HardwareDefinition.SelectedCommuncationConduit.IsHardwareConnected;
+            IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CommunicationConduit.RefreshInfo += new EventHandler(CommunicationConduit_RefreshInfo);
+            connected = ConfigurationService.CurrentConfiguration.HardwareDefinition.SelectedCommuncationConduit.HardwareConnected;
 
             OnPropertyChanged("Connected", true);
             OnPropertyChanged("ConnectedBool", true);
@@ -140,7 +141,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
         {
             if (ConfigurationService.CurrentConfiguration != null)
             {
-                connected = ConfigurationService.CurrentConfiguration.HardwareDefinition.SelectedCommuncationConduit.IsHardwareConnected;
+                connected = ConfigurationService.CurrentConfiguration.HardwareDefinition.SelectedCommuncationConduit.HardwareConnected;
             }
             OnPropertyChanged("Connected", true);
             OnPropertyChanged("ConnectedBool", true);
@@ -152,7 +153,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
         /// </summary>
         public void Dispose()
         {
-            MessageRouter.CommunicationConduit.RefreshInfo -= new EventHandler(CommunicationConduit_RefreshInfo);
+            IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CommunicationConduit.RefreshInfo -= new EventHandler(CommunicationConduit_RefreshInfo);
         }
         #endregion
 
@@ -180,11 +181,11 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
             {
                 if (String.IsNullOrEmpty(Settings.Default.SparkPassword))
                     return null;
-                return LanbeTro.Core.DataTransferObjects.SecureLocalStrings.DecryptString(Settings.Default.SparkPassword);
+                return LanbeTro.Core.Security.SecureLocalStrings.DecryptString(Settings.Default.SparkPassword);
             }
             set
             {
-                Settings.Default.SparkPassword = LanbeTro.Core.DataTransferObjects.SecureLocalStrings.EncryptString(value);
+                Settings.Default.SparkPassword = LanbeTro.Core.Security.SecureLocalStrings.EncryptString(value);
                 Settings.Default.Save();
                 OnPropertyChanged("SparkPassword", true);
             }
@@ -228,11 +229,11 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
             {
                 if (String.IsNullOrEmpty(Settings.Default.OnlinePassword))
                     return new SecureString();
-                return LanbeTro.Core.DataTransferObjects.SecureLocalStrings.DecryptString(Settings.Default.OnlinePassword);
+                return LanbeTro.Core.Security.SecureLocalStrings.DecryptString(Settings.Default.OnlinePassword);
             }
             set
             {
-                Settings.Default.OnlinePassword = LanbeTro.Core.DataTransferObjects.SecureLocalStrings.EncryptString(value);
+                Settings.Default.OnlinePassword = LanbeTro.Core.Security.SecureLocalStrings.EncryptString(value);
                 Settings.Default.Save();
                 OnPropertyChanged("OnlinePassword", true);
             }
@@ -261,9 +262,8 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
                 {
                     // The online services URL and credentials are used, not the Spark device
                     // credentials; createNewKey picks between a new key and the existing one.
-                    IxtaTixAPICore api = new IxtaTixAPICore();
-                    api.ProvisionConnectedDeviceInSpark(createNewKey, OnlineURL,
-                        OnlineName, OnlinePassword);
+                    IxtaTixAPICore.ProvisionConnectedDeviceInSpark(OnlineURL,
+                        OnlineName, OnlinePassword, null, null, createNewKey);
                 }
                 catch (Exception ex)
                 {

@@ -7,9 +7,11 @@ using MahApps.Metro.Controls;
 
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
+using LanbeTro.Core;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.HardwareDefinitions;
-using IxtaTix.ObjectModel.IxtaTixSparkService;
+using static IxtaTix.ObjectModel.IxtaTixSparkService;
+using SparkClientLogin = LanbeTro.Core.Framework.SparkClientLogin;
 
 using System;
 using System.Diagnostics;

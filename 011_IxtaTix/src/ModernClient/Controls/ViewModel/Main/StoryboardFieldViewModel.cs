@@ -4,8 +4,9 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard;
-using IxtaTix.ObjectModel.ConfigurationService;
+using static IxtaTix.ObjectModel.ConfigurationService;
 using IxtaTix.ObjectModel.Framework;
+using LanbeTro.Core;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.Programming.ActivityProgramming;
 

@@ -1,7 +1,7 @@
 using IxtaTix.ObjectModel.Applications.ApplicationData;
-using IxtaTix.ObjectModel.Applications.ApplicationData.SettingsData;
 using System.Windows;
 using IxtaTix.ObjectModel.Framework;
+using LanbeTro.Core;
 using IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard;
 
 namespace IxtaTix.ModernClient.Controls.ViewModel.Main

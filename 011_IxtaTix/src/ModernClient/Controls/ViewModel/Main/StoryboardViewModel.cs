@@ -3,8 +3,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard;
-using IxtaTix.ObjectModel.ConfigurationService;
+using ConfigurationService = IxtaTix.ObjectModel.ConfigurationService;
 using IxtaTix.ObjectModel.Framework;
+using LanbeTro.Core;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.Programming;
 
@@ -122,10 +123,10 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
             // The sync grid starts hidden and becomes visible only after a prepare run finds
             // items.
             this.syncVisibility = Visibility.Hidden;
-            // Takes the first application whose name equals the sb enum member's name.
+            // Takes the first application whose name equals the Storyboard enum member's name.
             // Construction depends on that application existing and on its data being
             // StoryboardData.
-            ModelObject = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Applications.Where(x => x.ApplicationName == ApplicationTypes.sb.ToString()).FirstOrDefault().ApplicationDataEntity as StoryboardData;
+            ModelObject = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Applications.Where(x => x.ApplicationName == ApplicationTypes.Storyboard.ToString()).FirstOrDefault().ApplicationDataEntity as StoryboardData;
             this.SBSyncItemCollection = new ViewModelCollection<StoryboardSyncItemModel>(this);
         }
         #endregion

@@ -1,4 +1,4 @@
-using LanbeTro.Core.ObjectModel.Framework;
+using LanbeTro.Core;
 using IxtaTix.ModernClient.Controls;
 using IxtaTix.ObjectModel.Applications;
 using IxtaTix.ObjectModel.Framework;

@@ -1,4 +1,5 @@
-using LanbeTro.Core.ObjectModel.Framework;
+using LanbeTro.Core;
+using Ahsoka.Utility;
 using IxtaTix.Core.Framework;
 using IxtaTix.Core.NextGenPackage;
 using IxtaTix.ModernClient.Controls;
@@ -17,7 +18,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
     /// View model for one package type's row: builds, saves, loads, opens and deletes the install
     /// package for that type, with generate and load both run through the shared background worker.
     /// </summary>
-    public class SupportedPackagesViewModel : IxtaTix.ObjectModel.Framework.ViewModelBase<IxtaTixPackageTypes, FirmwareGenerationViewModel>
+    public class SupportedPackagesViewModel : LanbeTro.Core.ViewModelBase<IxtaTixPackageTypes, FirmwareGenerationViewModel>
     {
         /// <summary>
         /// The background worker to perform the operations.
@@ -180,7 +181,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
                                     // the client service exists and the configuration validates;
                                     // otherwise the message is handed to the completed handler
                                     // through e.Result.
-                                    if (ConfigurationService.CurrentClientService != null && ConfigurationService.CurrentClientService.ValidateConfig())
+                                    if (ConfigurationService.CurrentClientService != null && ConfigurationService.CurrentClientService.ValidateConfig(null))
                                     {
                                         /// Create the install files.
                                         /// 

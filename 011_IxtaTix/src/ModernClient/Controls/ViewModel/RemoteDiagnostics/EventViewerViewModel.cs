@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Windows.Data;
 using IxtaTix.ObjectModel.Framework;
+using LanbeTro.Core;
 using IxtaTix.ObjectModel;
 using IxtaTix.Core.ProtoConduit;
 using System.Linq;

@@ -8,6 +8,8 @@ using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
+using LanbeTro.Core;
+using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 using System.Windows.Input;
 using System.IO;
 using System.Diagnostics;

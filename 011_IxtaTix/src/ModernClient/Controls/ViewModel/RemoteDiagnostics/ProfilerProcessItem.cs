@@ -1,5 +1,6 @@
 using IxtaTix.Core.ProfilerProto;
 using IxtaTix.ObjectModel.Framework;
+using LanbeTro.Core;
 
 namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 {

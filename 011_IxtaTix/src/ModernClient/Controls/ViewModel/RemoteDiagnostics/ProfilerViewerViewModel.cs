@@ -1,8 +1,8 @@
-using IxtaTix.Core.ObjectModel.Extendables;
 using IxtaTix.Core.ProfilerProto;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
+using LanbeTro.Core;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;

@@ -12,12 +12,11 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 	using System.Windows.Input;
 	using IxtaTix.ObjectModel;
 	using IxtaTix.ObjectModel.Framework;
+	using LanbeTro.Core;
 	using IxtaTix.ObjectModel.GaugeInformation;
 	using IxtaTix.ObjectModel.GaugeInformation.PageViews;
 	using IxtaTix.ObjectModel.HardwareDefinitions;
 	using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
-	using IxtaTix.ObjectModel.HardwareDefinitions.SubVariables;
-	using IxtaTix.ObjectModel.RemoteDiagnosticData;
 	using IxtaTix.Core.ProtoConduit;
 
 	/// <seealso cref="System.IDisposable" />

@@ -13,8 +13,8 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 	using IxtaTix.ObjectModel.GaugeInformation.PageViews;
 	using IxtaTix.ObjectModel.HardwareDefinitions;
 	using IxtaTix.ObjectModel.Framework;
+	using LanbeTro.Core;
 	using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
-	using IxtaTix.ObjectModel.HardwareDefinitions.SubVariables;
 	using IxtaTix.Core.ProtoConduit;
 
 	public class ScreenViewModel : ViewModelBase<ConfigurationRoot, RemoteDiagnosticsViewModel>
@@ -253,7 +253,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 							// mouse Y 56 give 200. The position is read on the UI thread before
 							// queuing, since the mouse can move before the work runs.
 							message.TouchY = (short)(this.ScreenSize.Height - pos.Y);
-							message.TouchType = TouchActionType.START;
+							message.TouchType = TouchActionType.Start;
 							ParentViewModelObject.ProtoConduit.SendMessage(message);
 						},
 				null,
@@ -279,7 +279,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 						TouchEventMessage message = new TouchEventMessage();
 						message.TouchX = (short)pos.X;
 						message.TouchY = (short)(this.ScreenSize.Height - pos.Y);
-						message.TouchType = TouchActionType.STOP;
+						message.TouchType = TouchActionType.Release;
 						ParentViewModelObject.ProtoConduit.SendMessage(message);
 					},
 			null,
@@ -310,7 +310,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 								TouchEventMessage message = new TouchEventMessage();
 								message.TouchX = (short)pos.X;
 								message.TouchY = (short)(this.ScreenSize.Height - pos.Y);
-								message.TouchType = TouchActionType.CONTINUE;
+								message.TouchType = TouchActionType.Continue;
 								ParentViewModelObject.ProtoConduit.SendMessage(message);
 							},
 					null,
@@ -403,7 +403,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 					}
 
 					// Keys are named by their 1-based position in the block.
-					KeyDefinition def = new KeyDefinition(keyIndex.ToString(), tempKeyCode, tempWidth, tempHeight, KeyPressTypes.Continuous | KeyPressTypes.Press | KeyPressTypes.Release);
+					KeyDefinition def = new KeyDefinition(keyIndex.ToString(), tempKeyCode, tempWidth, tempHeight, KeyPressTypes.Hold | KeyPressTypes.Press | KeyPressTypes.Up);
 					this.keyList.Add(new KeyDefinitionViewModel(def, this));
 				}
 
@@ -469,7 +469,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 						{
 							KeyPressMessage messag = new KeyPressMessage();
 							messag.KeyCode = (int)this.KeyDefinition.KeyCode;
-							messag.KeyPressType = KeyPressTypes.Release;
+							messag.KeyPressType = KeyPressTypes.Up;
 							ConfigurationService.CurrentConfiguration.HardwareDefinition.SelectedCommuncationConduit.SendMessage(messag);
 						},
 				null,

@@ -4,6 +4,7 @@ using Microsoft.Win32;
 using IxtaTix.ModernClient.Controls.ViewModel.Main;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.WindowsClient.Framework;
+using ValidationError = IxtaTix.ObjectModel.Framework.ValidationError;
 
 namespace IxtaTix.ModernClient.Controls.Views.Applications
 {

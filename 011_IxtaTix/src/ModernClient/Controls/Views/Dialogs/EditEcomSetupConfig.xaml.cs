@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using MahApps.Metro.Controls;
 using IxtaTix.Core.ProtoConduit;
+using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
 
 
 namespace IxtaTix.ModernClient.Controls.Views.Dialogs

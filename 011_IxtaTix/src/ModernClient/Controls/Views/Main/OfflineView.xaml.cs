@@ -8,7 +8,6 @@ using System.Windows.Media;
 using MahApps.Metro.Controls;
 using IxtaTix.ModernClient.Controls.ViewModel.Main;
 using IxtaTix.ObjectModel;
-using IxtaTix.ObjectModel.Controls;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 
 namespace IxtaTix.ModernClient.Controls.Views.Main

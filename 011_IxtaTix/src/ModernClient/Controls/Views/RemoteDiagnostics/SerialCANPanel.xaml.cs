@@ -1,5 +1,6 @@
 using IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics;
 using IxtaTix.ObjectModel;
+using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
 using System;
 using System.Collections.Specialized;
 using System.Windows;

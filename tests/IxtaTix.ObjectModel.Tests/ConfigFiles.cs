@@ -1,0 +1,38 @@
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+
+namespace IxtaTix.ObjectModel.Tests
+{
+    /// <summary>
+    /// Writes .zaldarenConfig files (zips of the six XML sections) the way the tool lays them out.
+    /// </summary>
+    static class ConfigFiles
+    {
+        public static byte[] Make(string name, string version, string deviceName = "CXM110", string variableName = "Speed")
+        {
+            using var stream = new MemoryStream();
+            using (var zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
+            {
+                Add(zip, "ConfigurationInfo/ConfigurationInfo.xml",
+                    $"<ConfigurationInfo version=\"{version}\" ConfigurationName=\"{name}\" ConfigurationVersion=\"{version}\" DeviceName=\"{deviceName}\" />");
+                Add(zip, "CultureConfiguration/CultureConfiguration.xml",
+                    $"<CultureConfiguration version=\"{version}\"><Languages><Language Name=\"English\" /></Languages></CultureConfiguration>");
+                Add(zip, "ProgrammingConfiguration/ProgrammingConfiguration.xml",
+                    $"<ProgrammingConfiguration version=\"{version}\"><Variables><Variable Name=\"{variableName}\" /></Variables></ProgrammingConfiguration>");
+                Add(zip, "CANConfiguration/CANConfiguration.xml", $"<CANConfiguration version=\"{version}\" />");
+                Add(zip, "DeviceConfiguration/DeviceConfiguration.xml", $"<DeviceConfiguration version=\"{version}\" />");
+                Add(zip, "GaugeAppConfiguration/GaugeApp.xml", $"<GaugeAppConfiguration version=\"{version}\" />");
+            }
+
+            return stream.ToArray();
+        }
+
+        static void Add(ZipArchive zip, string path, string xml)
+        {
+            using var entry = zip.CreateEntry(path).Open();
+            var bytes = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?>" + xml);
+            entry.Write(bytes, 0, bytes.Length);
+        }
+    }
+}

@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.Framework.Utility;
+using IxtaTix.ObjectModel.HardwareDefinitions;
+using IxtaTix.ObjectModel.Programming;
+
+// ConfigurationService holds one current configuration for the whole process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace IxtaTix.ObjectModel.Tests
+{
+    /// <summary>
+    /// The object model's jobs through ConfigurationService, the way the tool calls them, on
+    /// .zaldarenConfig files the tests write into a private documents folder.
+    /// </summary>
+    public class ConfigurationServiceTests : IDisposable
+    {
+        const string Template = "Blank Configuration";
+
+        static ConfigurationServiceTests()
+        {
+            var home = Path.Combine(Path.GetTempPath(), "IxtaTix.ObjectModel.Tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            Environment.SetEnvironmentVariable("HOME", home);
+
+            // The hardware definitions (CXM110) come from this assembly; loading it first lets the
+            // service find its definition factory.
+            GC.KeepAlive(typeof(IxtaTix.HardwareDefinitions.HardwareDefinitionsFactory));
+            ConfigurationService.StartService(null, false);
+            HardwareDefinitionBase.ConfigFiles[Template + ".zaldarenConfig"] = new HardwareBaseline
+            {
+                DefinitionName = Template + ".zaldarenConfig",
+                FilePath = Template + ".zaldarenConfig",
+                FileData = ConfigFiles.Make(Template, "8.12"),
+            };
+        }
+
+        public void Dispose() => ConfigurationService.CloseConfiguration();
+
+        static string WriteConfig(string name, string version = "8.12", string deviceName = "CXM110", string variable = "Speed")
+        {
+            var path = Path.Combine(ConfigurationPath.ConfigDirectory, name + ".zaldarenConfig");
+            File.WriteAllBytes(path, ConfigFiles.Make(name, version, deviceName, variable));
+            return path;
+        }
+
+        static ConfigurationRoot Open(string path)
+        {
+            var root = ConfigurationService.OpenConfiguration(new ConfigurationItem { Name = Path.GetFileNameWithoutExtension(path), Path = path });
+            Assert.True(root.LoadCompleted, root.UpgradeErrorMessage);
+            return root;
+        }
+
+        [Fact]
+        public void ListsTheConfigurationsOfTheDatabaseFolderAndTheTemplates()
+        {
+            var path = WriteConfig("Listed");
+
+            Assert.Contains(ConfigurationService.ConfigurationList, item => item.Name == "Listed" && item.Path == path);
+            Assert.Contains(ConfigurationService.ConfigurationTemplateList, item => item.Name == Template && item.IsTemplateConfig);
+        }
+
+        [Fact]
+        public void ReadingTheInformationOfAnOlderFileUpgradesIt()
+        {
+            var path = WriteConfig("Older", version: "8.9", deviceName: "PV780b-GF-IO");
+
+            var info = ConfigurationService.GetConfigurationInfo(new ConfigurationItem { Path = path }).ConfigurationInformation;
+
+            Assert.Equal("Older", info.ConfigurationName);
+            Assert.Equal("PV700-GF-IO", info.DeviceName);
+        }
+
+        [Fact]
+        public void ATemplateSavedAsAFileOpensAgainWithTheSameContent()
+        {
+            var template = ConfigurationService.ConfigurationTemplateList.Single(item => item.Name == Template);
+            var root = ConfigurationService.OpenConfiguration(template);
+            Assert.True(root.LoadCompleted, root.UpgradeErrorMessage);
+            root.ProgrammingConfiguration.Variables.Add(new Variable { Name = "Rpm" });
+            var path = Path.Combine(ConfigurationPath.ConfigDirectory, "Created.zaldarenConfig");
+
+            ConfigurationService.SaveAsConfiguration(root, path);
+            ConfigurationService.CloseConfiguration();
+            var reopened = Open(path);
+
+            Assert.Equal(new[] { "Speed", "Rpm" }, reopened.ProgrammingConfiguration.Variables.Select(v => v.Name));
+            Assert.Equal("English", reopened.CultureConfiguration.DefaultLanguage);
+            Assert.Equal("8.12", reopened.ConfigurationInformation.ConfigurationVersion);
+            Assert.Contains(path, ConfigurationService.ConfigurationRecentList.Select(item => item.Path));
+        }
+
+        [Fact]
+        public void ValidationReportsAnEntityWhoseGuidIsTaken()
+        {
+            var root = Open(WriteConfig("Validated"));
+            var copy = root.ProgrammingConfiguration.Variables[0].Copy<Variable>(false);
+            copy.Name = "Copy";
+            root.ProgrammingConfiguration.Variables.Add(copy);
+            var items = new ValidationItemCollection();
+
+            root.Validate(items);
+
+            Assert.Contains(items, item => item.Entity == copy && item.Source == "Invalid Component");
+        }
+
+        [Fact]
+        public void AnExportedVariableImportsIntoAnotherConfiguration()
+        {
+            var source = Open(WriteConfig("Exporting"));
+            var package = ExportEngine.ValidateItemsToExport(new List<ExportImportItem> { new ExportImportItem(source.ProgrammingConfiguration.Variables[0]) });
+            var packageFile = Path.Combine(ConfigurationPath.TempFolder, "Speed.export");
+            Assert.True(ExportEngine.ExportPackage(packageFile, package));
+            ConfigurationService.CloseConfiguration();
+
+            var target = Open(WriteConfig("Importing", variable: "Rpm"));
+            ExportPackage read;
+            using (var stream = File.OpenRead(packageFile))
+                read = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).DeserializeEntity<ExportPackage>(stream);
+            ExportEngine.ImportItems(read, read.PrimaryItems.Select(item => new ExportImportItem(item)).ToList());
+
+            Assert.Equal(new[] { "Rpm", "Speed" }, target.ProgrammingConfiguration.Variables.Select(v => v.Name));
+        }
+
+        [Fact]
+        public void UndoPutsBackAPropertyChange()
+        {
+            var root = Open(WriteConfig("Undone"));
+            root.ProgrammingConfiguration.UndoManager = new UndoStack(99);
+            var variable = root.ProgrammingConfiguration.Variables[0];
+
+            // Changes are recorded on foreground (UI) threads only.
+            var edit = new Thread(() => variable.Name = "Renamed");
+            edit.Start();
+            edit.Join();
+            Assert.Equal("Renamed", variable.Name);
+            root.ProgrammingConfiguration.UndoManager.Undo();
+
+            Assert.Equal("Speed", variable.Name);
+        }
+
+        [Fact]
+        public void ImportCopiesAFileInDeleteRemovesItAndCloseDropsTheCurrentConfiguration()
+        {
+            var outside = Path.Combine(ConfigurationPath.TempFolder, "Outside.zaldarenConfig");
+            File.WriteAllBytes(outside, ConfigFiles.Make("Outside", "8.12"));
+
+            var imported = ConfigurationService.ImportConfiguration(outside);
+            Assert.Contains(ConfigurationService.ConfigurationList, item => item.Path == imported);
+            Open(imported);
+            ConfigurationService.CloseConfiguration();
+            ConfigurationService.DeleteConfiguration(Path.GetFileNameWithoutExtension(imported));
+
+            Assert.Null(ConfigurationService.CurrentConfiguration);
+            Assert.False(File.Exists(imported));
+        }
+
+        [Fact]
+        public void AFailedSaveLeavesTheFileOnDiskAsItWas()
+        {
+            var path = WriteConfig("Kept");
+            var before = File.ReadAllBytes(path);
+            var root = Open(path);
+            BinaryFileManager.Current = null;
+
+            Assert.ThrowsAny<Exception>(() => ConfigurationService.SaveConfiguration(root));
+
+            Assert.Equal(before, File.ReadAllBytes(path));
+            Assert.False(File.Exists(path + ".partial"));
+        }
+    }
+}
