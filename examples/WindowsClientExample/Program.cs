@@ -1,19 +1,52 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.Programming;
 using IxtaTix.WindowsClient.Framework;
 using MindFusion.Diagramming;
 
 namespace WindowsClientExample
 {
+    /// <summary>The example's diagram owner: a list of states (the object model's own state machines need a loaded configuration).</summary>
+    class ExampleMachine : EntityBase, IHasDiagram
+    {
+        public List<ExampleState> States { get; } = new List<ExampleState>();
+        public object Diagram { get; set; }
+        public IList DiagramNodeEntities { get { return States; } }
+        public UndoStack UndoManager { get; } = new UndoStack(20);
+    }
+
+    class ExampleState : EntityBase, IDiagramShapeEntity
+    {
+        public string Name { get; set; }
+        public PointF Location { get; set; }
+        public string ComponentType { get { return "State"; } }
+        public List<ExampleTransition> Transitions { get; } = new List<ExampleTransition>();
+        public IList AllTransitions { get { return Transitions; } }
+        public void RemoveTransition(object data) { Transitions.Remove(data as ExampleTransition); }
+    }
+
+    class ExampleTransition : EntityBase, IHasName, IDiagramTransitionEntity
+    {
+        public string Name { get; set; }
+        public string Destination { get; set; }
+        public PointF ControlPoint1 { get; set; }
+        public PointF ControlPoint2 { get; set; }
+        public PointF ControlPoint3 { get; set; }
+        public PointF ControlPoint4 { get; set; }
+        public int OriginAnchor { get; set; }
+        public int DestinationAnchor { get; set; }
+        public string ComponentType { get { return "Transition"; } }
+    }
+
     /// <summary>A state palette tool: each click on the canvas adds a state to the machine.</summary>
     class StateComponent : ShapeDiagramComponent
     {
-        private readonly StateMachine machine;
+        private readonly ExampleMachine machine;
 
-        public StateComponent(IDiagramView view, StateMachine machine) : base(view)
+        public StateComponent(IDiagramView view, ExampleMachine machine) : base(view)
         {
             this.machine = machine;
             CommonName = "State";
@@ -25,18 +58,21 @@ namespace WindowsClientExample
 
         protected override IDiagramShapeEntity CreateEntity(IHasDiagram diagramOwner)
         {
-            State state = new State { Name = "State " + (machine.States.Count + 1) };
+            ExampleState state = new ExampleState { Name = "State " + (machine.States.Count + 1) };
             machine.States.Add(state);
             return state;
         }
 
         public override bool DeleteItem(DiagramItem item)
         {
-            State state = item.Tag as State;
+            ExampleState state = item.Tag as ExampleState;
             if (state != null)
             {
-                ((IEntity)state).Delete();
                 machine.States.Remove(state);
+                foreach (ExampleState other in machine.States)
+                {
+                    other.Transitions.RemoveAll(t => t.Destination == state.GuidAsString);
+                }
             }
             return true;
         }
@@ -45,9 +81,9 @@ namespace WindowsClientExample
     /// <summary>A transition palette tool: a link drawn between two states becomes a transition.</summary>
     class TransitionComponent : LinkDiagramComponent
     {
-        private readonly StateMachine machine;
+        private readonly ExampleMachine machine;
 
-        public TransitionComponent(IDiagramView view, StateMachine machine) : base(view)
+        public TransitionComponent(IDiagramView view, ExampleMachine machine) : base(view)
         {
             this.machine = machine;
             CommonName = "Transition";
@@ -57,14 +93,14 @@ namespace WindowsClientExample
 
         protected override IDiagramTransitionEntity CreateTransition(IDiagramShapeEntity origin, IDiagramShapeEntity destination)
         {
-            StateTransition transition = new StateTransition { ToStateGuid = destination.GuidAsString, Name = "Next" };
-            ((State)origin).StateTransitions.Add(transition);
+            ExampleTransition transition = new ExampleTransition { Destination = destination.GuidAsString, Name = "Next" };
+            ((ExampleState)origin).Transitions.Add(transition);
             return transition;
         }
 
         public override bool DeleteItem(DiagramItem item)
         {
-            foreach (State state in machine.States)
+            foreach (ExampleState state in machine.States)
             {
                 state.RemoveTransition(item.Tag);
             }
@@ -100,12 +136,12 @@ namespace WindowsClientExample
             Controls.Add(controls);
 
             // A two-state machine: Idle -> Running.
-            StateMachine machine = new StateMachine();
-            State idle = new State { Name = "Idle", Location = new PointF(15, 10) };
-            State running = new State { Name = "Running", Location = new PointF(75, 40) };
+            ExampleMachine machine = new ExampleMachine();
+            ExampleState idle = new ExampleState { Name = "Idle", Location = new PointF(15, 10) };
+            ExampleState running = new ExampleState { Name = "Running", Location = new PointF(75, 40) };
             machine.States.Add(idle);
             machine.States.Add(running);
-            idle.StateTransitions.Add(new StateTransition { ToStateGuid = running.GuidAsString, Name = "Start" });
+            idle.Transitions.Add(new ExampleTransition { Destination = running.GuidAsString, Name = "Start" });
 
             designer.Initialize(new StateComponent(designer, machine), new TransitionComponent(designer, machine));
             designer.CreateDiagram(machine);
