@@ -200,7 +200,12 @@ namespace VRUStringEditor
             }
         }
 
-        public void FindAllReferences(IxtaTix.ObjectModel.Framework.EntityBase searchItem)
+        public void FindAllReferences(IxtaTix.ObjectModel.Framework.EntityBase searchItem, bool doClear = true)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void FindAllReferences(List<IxtaTix.ObjectModel.Framework.EntityBase> searchItems, bool doClear = true)
         {
             throw new NotImplementedException();
         }
@@ -308,7 +313,7 @@ namespace VRUStringEditor
 
         public IntPtr Handle
         {
-            get { throw new NotImplementedException(); }
+            get { return new System.Windows.Interop.WindowInteropHelper(this).Handle; }
         }
         #endregion
     }

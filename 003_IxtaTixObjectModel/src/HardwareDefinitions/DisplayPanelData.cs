@@ -21,6 +21,11 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         public string Group { get; set; } = null;
 
         /// <summary>
+        /// The order of the panel among those the Find All References view lists
+        /// </summary>
+        public int FindAllReferencesPriority { get; set; }
+
+        /// <summary>
         /// Free-text description; no summary here, and null by default like Title and Group.
         /// </summary>
         public string Description { get; set; } = null;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using IxtaTix.ObjectModel.DeviceInformation;
 using IxtaTix.ObjectModel.Framework;
@@ -14,6 +15,15 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
     public abstract partial class HardwareDefinitionBase
     {
         private readonly bool isDefinedInCode;
+
+        /// <summary>
+        /// The device configuration file of the current configuration, for definitions that build one
+        /// (the VRU string editor's Generate).
+        /// </summary>
+        public virtual byte[] CreateConfigurationFile(bool buildFullInstall)
+        {
+            throw new NotSupportedException($"{DefinitionName} builds no single configuration file.");
+        }
 
         /// <summary>
         /// Starts a definition written in code from an empty hardware model.

@@ -242,6 +242,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// <summary>
         /// The serialized configuration of the current configuration.
         /// </summary>
+        public override byte[] CreateConfigurationFile(bool buildFullInstall) => OnCreateConfigurationFile(buildFullInstall);
+
         protected virtual byte[] OnCreateConfigurationFile(bool buildFullInstall)
         {
             return new EntityDataSerializer(BinCompressed, true).SerializeEntity(ConfigurationService.CurrentConfiguration).ToArray();

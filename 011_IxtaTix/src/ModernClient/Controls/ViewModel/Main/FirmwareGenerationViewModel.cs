@@ -193,7 +193,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
         {
             get
             {
-                return OtpSettings.OtpModelIdentifierHash;
+                return IxtaTix.ObjectModel.HardwareDefinitions.OtpSettings.OtpModelIdentifierHash;
             }
         }
 

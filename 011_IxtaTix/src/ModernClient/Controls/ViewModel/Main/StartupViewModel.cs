@@ -229,13 +229,13 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
                     {
                         // check for new release version
                         var subscribedReleases = SparkAccountClient.SharedSparkClient.GetSubscribedReleases();
-                        var firstRelease = subscribedReleases?.FirstOrDefault(x => x.ChannelName == ObjectModel.IxtaTixSparkService.ChannelName);
+                        var firstRelease = subscribedReleases?.FirstOrDefault(x => x.ChannelName == ObjectModel.IxtaTixSparkService.Channel.ReleaseChannelName);
                         // If the account has no subscription for this channel, one is added from
                         // the available releases and the list is read again.
                         if (firstRelease == null)
                         {
                             var availableReleases = SparkAccountClient.SharedSparkClient.GetAvailableReleases();
-                            var releaseInfo = availableReleases?.FirstOrDefault(x => x.ChannelID == ObjectModel.IxtaTixSparkService.ChannelId);
+                            var releaseInfo = availableReleases?.FirstOrDefault(x => x.ChannelID == ObjectModel.IxtaTixSparkService.Channel.Id);
 
                             if (releaseInfo != null)
                             {

@@ -203,11 +203,11 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
         {
             get
             {
-                // Double gives "d" and String gives "s". Every other type falls back to "i",
+                // Float32 gives "d" and String gives "s". Every other type falls back to "i",
                 // including any enum member added later.
                 switch (this.FieldType)
                 {
-                    case StoryboardFieldType.Double:
+                    case StoryboardFieldType.Float32:
                         return "d";
                     case StoryboardFieldType.String:
                         return "s";

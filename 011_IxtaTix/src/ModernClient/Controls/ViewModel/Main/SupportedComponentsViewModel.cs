@@ -22,7 +22,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
 			get
 			{
 				// A component loads in production exactly when it has no disabled entry.
-				return data.DisabledProductionComponents.Count(x => x.ComponentType == this.type) == 0;
+				return data.DisabledProductionComponents.Count(x => (int)x.ComponentType == (int)this.type) == 0;
 			}
 			set
 			{
@@ -30,22 +30,22 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
 				{
 					/// Remove the disabled entry for the component.
 					/// 
-					var item = data.DisabledProductionComponents.FirstOrDefault(x => x.ComponentType == this.type);
+					var item = data.DisabledProductionComponents.FirstOrDefault(x => (int)x.ComponentType == (int)this.type);
 					// Removes every disabled entry for this type, so duplicates in the list cannot
 					// leave the component disabled.
 					while (item != null)
 					{
 						data.DisabledProductionComponents.Remove(item);
-						item = data.DisabledProductionComponents.FirstOrDefault(x => x.ComponentType == this.type);
+						item = data.DisabledProductionComponents.FirstOrDefault(x => (int)x.ComponentType == (int)this.type);
 					}
 				}
 				else
 				{
 					/// Add the disabled entry for the component.
 					/// 
-					if (data.DisabledProductionComponents.Count(x => x.ComponentType == this.type) == 0)
+					if (data.DisabledProductionComponents.Count(x => (int)x.ComponentType == (int)this.type) == 0)
 					{
-						data.DisabledProductionComponents.Add(new DisabledInstallItem() { ComponentType = this.type });
+						data.DisabledProductionComponents.Add(new DisabledInstallItem() { ComponentType = (IxtaTix.Core.NextGenPackage.PVComponentType)this.type });
 					}
 				}
 				this.OnPropertyChanged("LoadValue", true);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
@@ -162,17 +163,18 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
     }
 
     /// <summary>One named device value (a string or a variable) as text.</summary>
-    public class DeviceValueItem : ViewModelBase<object, object>
+    public class DeviceValueItem : INotifyPropertyChanged
     {
         private string value = string.Empty;
         private string status = string.Empty;
 
         public DeviceValueItem(int key, string name)
-            : base(null, null)
         {
             Key = key;
             Name = name ?? string.Empty;
         }
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public int Key { get; }
 
@@ -184,7 +186,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
             set
             {
                 this.value = value;
-                OnPropertyChanged("Value", false);
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Value"));
             }
         }
 
@@ -194,7 +196,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
             set
             {
                 status = value;
-                OnPropertyChanged("Status", false);
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Status"));
             }
         }
     }

@@ -449,7 +449,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
                         {
                             ParentViewModelObject.ProtoConduit.SendProtoMessage(setDataHandler);
                         }
-                    });
+                    }, null, null);
                 });
             }
         }
@@ -472,7 +472,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
                         setDataHandler.SendMessage.UpdateType = ListUpdateType.Delete;
 
                         ParentViewModelObject.ProtoConduit.SendProtoMessage(setDataHandler);
-                    });
+                    }, null, null);
                 });
             }
         }
@@ -606,7 +606,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
                         {
                             EditingVisible = Visibility.Hidden;
                         });
-                    });
+                    }, null);
                 });
             }
         }
@@ -684,7 +684,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 
                         setDataHandler.SendMessage.ListData = buffer.ToArray();
                         ParentViewModelObject.ProtoConduit.SendProtoMessage(setDataHandler);
-                    });
+                    }, null, null);
                     
                 });
             }

@@ -203,7 +203,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 								try
 								{
 									LoadDataMessage msg = new LoadDataMessage();
-									msg.DataMessageEnumeration = DataMessageEnumeration.SAVE_WHOLE_LOAD_AREA;
+									msg.DataMessageEnumeration = DataMessageEnumeration.RebootDisplay;
 									msg.WaitTime = 4000;
 									msg.CanCancel = false;
 									// The payload is an 8-byte zero long.

@@ -161,7 +161,7 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
                 return;
             }
 
-            if (SelectedItem.IsTemplateConfig && IxtaTixSparkService.TemplateConfigNeedsDownload(SelectedItem))
+            if (SelectedItem.IsTemplateConfig && IxtaTixSparkService.TemplateNeedsDownload(SelectedItem.Name))
             {
                 this.StatusText.Content = "";
                 // Showing the overlay also disables the tabs and buttons through UIEnabled, which
@@ -174,7 +174,7 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
                     var success = true;
                     // The check is repeated on the worker so no download runs if the template no
                     // longer needs one by the time the work starts.
-                    if (SelectedItem.IsTemplateConfig && IxtaTixSparkService.TemplateConfigNeedsDownload(SelectedItem))
+                    if (SelectedItem.IsTemplateConfig && IxtaTixSparkService.TemplateNeedsDownload(SelectedItem.Name))
                     {
                         // if this is a template config AND it needs a download, do so
                         success &= IxtaTixSparkService.DownloadTemplateConfig(SelectedItem);
