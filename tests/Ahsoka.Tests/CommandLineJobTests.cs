@@ -10,17 +10,7 @@ namespace Ahsoka.Tests;
 /// </summary>
 public class CommandLineJobTests
 {
-    static readonly string root = Path.Combine(Path.GetTempPath(), "ahsoka-tests-" + Guid.NewGuid().ToString("N"));
-
-    static CommandLineJobTests()
-    {
-        // The desktop platform's hardware definition, found beside the test binaries as the SDK's
-        // PlatformSupport folder; its root path keeps the factory/installer folders in a temp dir.
-        var hardware = Path.Combine(AppContext.BaseDirectory, "PlatformSupport", "Ubuntu64_TargetSupport", "Hardware");
-        Directory.CreateDirectory(hardware);
-        File.WriteAllText(Path.Combine(hardware, "Ubuntu64.HardwareConfiguration.json"),
-            $"{{ \"factoryInfo\": {{ \"platformFamily\": \"Ubuntu64\", \"platformQualifier\": \"Desktop\", \"rootPath\": \"{Path.Combine(root, "target")}\" }} }}");
-    }
+    static readonly string root = Target.Root;
 
     static string Run(params string[] args)
     {
@@ -41,7 +31,7 @@ public class CommandLineJobTests
     }
 
     /// <summary>A C++ application folder and a PackageInfo written before version 3.4.</summary>
-    static string MakeApplication(string name)
+    internal static string MakeApplication(string name)
     {
         var folder = Path.Combine(root, name);
         Directory.CreateDirectory(Path.Combine(folder, "app"));

@@ -36,7 +36,7 @@ namespace Ahsoka.Commands
         static void ReturnToInstaller(string connectionInfoFile)
         {
             var tgtConnectionInfo = JsonUtility.Deserialize<TargetConnectionInfo>(File.ReadAllText(connectionInfoFile));
-            IProgress<string> progress = new Progress<string>(Console.WriteLine);
+            IProgress<string> progress = new LocalProgress<string>(Console.WriteLine);
 
             // Connects to SystemService on data channel 5001; unlike LoadApplication, no default
             // host is used when HostName is null.
@@ -52,6 +52,8 @@ namespace Ahsoka.Commands
             CancellationTokenSource cts = new CancellationTokenSource();
             var rttool = RemoteTargetToolFactory.GetToolsForPlatform(tgtConnectionInfo.PlatformFamily);
             GetHardwareInformationReply hwInfo = rttool.ReturnToInstaller(tgtConnectionInfo, service, cts, progress);
+            // The client's socket threads would keep the process alive after the reply.
+            AhsokaRuntime.Default.StopEndPoints(service);
 
             // A null reply or a reply without IsInstaller both count as failure and exit with code
             // 1.

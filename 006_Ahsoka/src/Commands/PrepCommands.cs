@@ -24,7 +24,7 @@ namespace Ahsoka.Commands
         {
             // Passing Console.WriteLine as a method group sends each progress string straight to
             // the console.
-            IProgress<string> progress = new Progress<string>(Console.WriteLine);
+            IProgress<string> progress = new LocalProgress<string>(Console.WriteLine);
 
             var tgtConnectionInfo = JsonUtility.Deserialize<TargetConnectionInfo>(File.ReadAllText(connectionInfoFile));
             var sparkConnectionInfo = JsonUtility.Deserialize<SparkConnectionInfo>(File.ReadAllText(sparkConnectionInfoFile));
@@ -45,7 +45,7 @@ namespace Ahsoka.Commands
                            "            [SparkConnectionInfoFile] - Spark Connection Info File (JSON)")]
         static void Prep(string connectionInfoFile, string sparkConnectionInfoFile)
         {
-            IProgress<string> progress = new Progress<string>(Console.WriteLine);
+            IProgress<string> progress = new LocalProgress<string>(Console.WriteLine);
 
             var tgtConnectionInfo = JsonUtility.Deserialize<TargetConnectionInfo>(File.ReadAllText(connectionInfoFile));
             var sparkConnectionInfo = JsonUtility.Deserialize<SparkConnectionInfo>(File.ReadAllText(sparkConnectionInfoFile));
