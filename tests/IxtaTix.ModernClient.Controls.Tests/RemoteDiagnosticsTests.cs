@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Threading;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics;
 using IxtaTix.ObjectModel;
@@ -12,14 +14,14 @@ using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
 using IxtaTix.StandInDisplay;
 
-// ConfigurationService holds one configuration and the stand-in display listens on 127.0.0.1:1999.
+// ConfigurationService holds one configuration and the tabs share the one TCP conduit.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace IxtaTix.ModernClient.Controls.Tests
 {
     /// <summary>
     /// The remote-diagnostics tabs (strings, variables, files, Serial/CAN) over the TCP conduit against
-    /// the stand-in display on 127.0.0.1, in a configuration opened as the tool opens its templates.
+    /// the stand-in display on 127.0.0.1 and a free port, in a configuration opened as the tool opens its templates.
     /// </summary>
     public class RemoteDiagnosticsTests : IDisposable
     {
@@ -52,7 +54,11 @@ namespace IxtaTix.ModernClient.Controls.Tests
             // The tabs need only the device's definition and its selected conduit.
             Assert.NotNull(root.HardwareDefinition);
 
-            display = new StandInDisplay.StandInDisplay().Start();
+            // No discovery or HTTP; protobuf on a free port, which the conduit's ProtoApi is given
+            // (the product's port stays 1999), so other test runs on 1999 do not collide.
+            display = new StandInDisplay.StandInDisplay(null, -1, 0, -1).Start();
+            typeof(WebProtoBufferConduit).GetField("protoApi", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(conduit, new ProtoApi { Port = display.TcpPort, StatusProvider = conduit, DeviceAddressProvider = conduit });
             display.State.Strings[3] = "hello";
             display.State.Variables[7] = 1.5;
 
@@ -113,6 +119,30 @@ namespace IxtaTix.ModernClient.Controls.Tests
             Assert.True(files.Delete("main.lua"));
             Assert.False(display.State.Files.ContainsKey((FileLocation.ScriptFolder, "main.lua")));
             Assert.Empty(files.Files);
+        }
+
+        [Fact]
+        public void ListRowsAreShownAndAnAddedRowIsWrittenToTheDisplay()
+        {
+            var list = new DisplayList { RowSize = 12 };
+            list.Columns.Add(new ColumnInfo { ColumnName = "Id", DataType = ListDataType.ListInt });
+            list.Columns.Add(new ColumnInfo { ColumnName = "Name", ColumnWidth = 8, DataType = ListDataType.ListString });
+            list.Rows.Add(BitConverter.GetBytes(5).Concat(Encoding.UTF8.GetBytes("home\0\0\0\0")).ToArray());
+            display.State.Lists[ListManagerType.WayPoints] = list;
+            remote.WorkQueue = new ObjectModel.Framework.BackgroundWorkQueue();
+
+            var lists = new ListViewerViewModel(remote) { SelectedListType = ListManagerType.WayPoints, IsConnected = true, IsVisible = true };
+            var shown = SpinWait.SpinUntil(() => lists.ListData.Count == 1 && "home".Equals(lists.ListData[0].Properties[1]), 5000);
+            lists.IsVisible = false;
+            Assert.True(shown);
+            Assert.Equal(5, lists.ListData[0].Properties[0]);
+
+            lists.AddItem.Execute(null);
+            lists.EditValue.Properties[0] = 6;
+            lists.EditValue.Properties[1] = "work";
+            lists.UpdateValue.Execute(null);
+            Assert.True(SpinWait.SpinUntil(() => list.Rows.Count == 2, 5000));
+            Assert.Equal(BitConverter.GetBytes(6).Concat(Encoding.UTF8.GetBytes("work\0\0\0\0")), list.Rows[1]);
         }
 
         [Fact]

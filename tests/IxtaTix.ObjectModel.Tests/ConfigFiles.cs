@@ -21,12 +21,17 @@ namespace IxtaTix.ObjectModel.Tests
                 Add(zip, "ProgrammingConfiguration/ProgrammingConfiguration.xml",
                     $"<ProgrammingConfiguration version=\"{version}\"><Variables><Variable Name=\"{variableName}\" /></Variables></ProgrammingConfiguration>");
                 Add(zip, "CANConfiguration/CANConfiguration.xml", $"<CANConfiguration version=\"{version}\" />");
-                Add(zip, "DeviceConfiguration/DeviceConfiguration.xml", $"<DeviceConfiguration version=\"{version}\" />");
-                Add(zip, "GaugeAppConfiguration/GaugeApp.xml", $"<GaugeAppConfiguration version=\"{version}\" />");
+                Add(zip, "DeviceConfiguration/DeviceConfiguration.xml",
+                    $"<DeviceConfiguration version=\"{version}\"><DevicePortInformation {Id()}><InputOutputDefinition {Id()} /></DevicePortInformation></DeviceConfiguration>");
+                Add(zip, "GaugeAppConfiguration/GaugeApp.xml",
+                    $"<GaugeAppConfiguration version=\"{version}\"><PageViewConfiguration {Id()} /><ScreenApplicationInfo {Id()}><DeviceBootImage /><DeviceBootImage1 /><DeviceBootImage2 /><DeviceBootImage3 /><DeviceBootImage4 /></ScreenApplicationInfo></GaugeAppConfiguration>");
             }
 
             return stream.ToArray();
         }
+
+        /// <summary>The Guid attribute every entity element carries.</summary>
+        static string Id() => $"Guid=\"{System.Guid.NewGuid()}\"";
 
         static void Add(ZipArchive zip, string path, string xml)
         {

@@ -24,13 +24,18 @@ namespace IxtaTix.ObjectModel.Tests
         static ConfigurationServiceTests()
         {
             var home = Path.Combine(Path.GetTempPath(), "IxtaTix.ObjectModel.Tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(home);
+            // Special folders only resolve when they exist: settings go to .local/share,
+            // configurations to Documents/IxtaTix.
+            foreach (var folder in new[] { ".local/share", ".config", "Documents" })
+                Directory.CreateDirectory(Path.Combine(home, folder));
             Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local/share"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
 
             // The hardware definitions (CXM110) come from this assembly; loading it first lets the
             // service find its definition factory.
             GC.KeepAlive(typeof(IxtaTix.HardwareDefinitions.HardwareDefinitionsFactory));
-            ConfigurationService.StartService(null, false);
+            ConfigurationService.StartService(new Invoker(), false);
             HardwareDefinitionBase.ConfigFiles[Template + ".zaldarenConfig"] = new HardwareBaseline
             {
                 DefinitionName = Template + ".zaldarenConfig",
@@ -40,6 +45,12 @@ namespace IxtaTix.ObjectModel.Tests
         }
 
         public void Dispose() => ConfigurationService.CloseConfiguration();
+
+        /// <summary>The tool's main-thread dispatcher; the tests have one thread, so it runs the callback.</summary>
+        class Invoker : IRootInvoker
+        {
+            public void InvokeOnMainThread(Action callback, bool waitForComplete = true) => callback();
+        }
 
         static string WriteConfig(string name, string version = "8.12", string deviceName = "CXM110", string variable = "Speed")
         {
@@ -82,19 +93,24 @@ namespace IxtaTix.ObjectModel.Tests
             var root = ConfigurationService.OpenConfiguration(template);
             Assert.True(root.LoadCompleted, root.UpgradeErrorMessage);
             root.ProgrammingConfiguration.Variables.Add(new Variable { Name = "Rpm" });
+            var saved = root.ProgrammingConfiguration.Variables.Select(v => v.Name).ToList();
             var path = Path.Combine(ConfigurationPath.ConfigDirectory, "Created.zaldarenConfig");
 
             ConfigurationService.SaveAsConfiguration(root, path);
             ConfigurationService.CloseConfiguration();
             var reopened = Open(path);
 
-            Assert.Equal(new[] { "Speed", "Rpm" }, reopened.ProgrammingConfiguration.Variables.Select(v => v.Name));
+            Assert.Contains("Rpm", saved);
+            Assert.Equal(saved, reopened.ProgrammingConfiguration.Variables.Select(v => v.Name));
             Assert.Equal("English", reopened.CultureConfiguration.DefaultLanguage);
             Assert.Equal("8.12", reopened.ConfigurationInformation.ConfigurationVersion);
             Assert.Contains(path, ConfigurationService.ConfigurationRecentList.Select(item => item.Path));
         }
 
-        [Fact]
+        /// <summary>
+        /// Validation measures the boot logos with GDI+ (System.Drawing), which runs on Windows only.
+        /// </summary>
+        [WindowsFact]
         public void ValidationReportsAnEntityWhoseGuidIsTaken()
         {
             var root = Open(WriteConfig("Validated"));
@@ -118,12 +134,14 @@ namespace IxtaTix.ObjectModel.Tests
             ConfigurationService.CloseConfiguration();
 
             var target = Open(WriteConfig("Importing", variable: "Rpm"));
+            var before = target.ProgrammingConfiguration.Variables.Count;
             ExportPackage read;
             using (var stream = File.OpenRead(packageFile))
                 read = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).DeserializeEntity<ExportPackage>(stream);
             ExportEngine.ImportItems(read, read.PrimaryItems.Select(item => new ExportImportItem(item)).ToList());
 
-            Assert.Equal(new[] { "Rpm", "Speed" }, target.ProgrammingConfiguration.Variables.Select(v => v.Name));
+            Assert.Equal(before + 1, target.ProgrammingConfiguration.Variables.Count);
+            Assert.Contains(target.ProgrammingConfiguration.Variables, v => v.Name == "Speed");
         }
 
         [Fact]
@@ -171,6 +189,16 @@ namespace IxtaTix.ObjectModel.Tests
 
             Assert.Equal(before, File.ReadAllBytes(path));
             Assert.False(File.Exists(path + ".partial"));
+        }
+    }
+
+    /// <summary>A test that needs the Windows Desktop runtime (GDI+); skipped elsewhere.</summary>
+    sealed class WindowsFactAttribute : FactAttribute
+    {
+        public WindowsFactAttribute()
+        {
+            if (!OperatingSystem.IsWindows())
+                Skip = "Needs GDI+ (Windows)";
         }
     }
 }

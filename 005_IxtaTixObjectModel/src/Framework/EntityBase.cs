@@ -542,12 +542,7 @@ namespace IxtaTix.ObjectModel.Framework
             OnValidate(validationItems, cancellationTokenSource);
         }
 
-        protected virtual void OnValidate(ValidationItemCollection validationItems, CancellationTokenSource cancellationTokenSource = null) { OnValidate(validationItems); }
-
-        /// <summary>
-        /// For classes whose validation takes no cancellation token; called by the overload above.
-        /// </summary>
-        protected virtual void OnValidate(ValidationItemCollection validationItems) { }
+        protected virtual void OnValidate(ValidationItemCollection validationItems, CancellationTokenSource cancellationTokenSource = null) { }
 
         public static void ValidateList(ValidationItemCollection validationItems, IEnumerable list)
         {

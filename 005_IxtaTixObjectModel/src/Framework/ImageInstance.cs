@@ -24,7 +24,13 @@ namespace IxtaTix.ObjectModel.Framework
         public static readonly EntityProperty BitDepthProperty = new EntityProperty(106, "BitDepth", SerializerFormats.ConfigToolFormat);
         public static readonly EntityProperty OptimizeImageForDisplayProperty = new EntityProperty(107, "OptimizeImageForDisplay", SerializerFormats.ConfigToolFormat);
 
-        private static readonly Lazy<ImageInstance> empty = new Lazy<ImageInstance>(() => new ImageInstance { Guid = Guid.Empty, ImageTitle = string.Empty });
+        /// <summary>
+        /// A 1x1 transparent PNG: Empty still has an image, so code drawing or measuring "no
+        /// image" gets a blank one.
+        /// </summary>
+        private const string BlankPng = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=";
+
+        private static readonly Lazy<ImageInstance> empty = new Lazy<ImageInstance>(() => new ImageInstance(Convert.FromBase64String(BlankPng), string.Empty, "32", Color.Empty) { Guid = Guid.Empty, Width = 1, Height = 1 });
 
         private Image image;
 
@@ -54,7 +60,7 @@ namespace IxtaTix.ObjectModel.Framework
         }
 
         /// <summary>
-        /// The image that stands for "no image"; its GUID is empty.
+        /// The image that stands for "no image" (blank, 1x1); its GUID is empty.
         /// </summary>
         public static ImageInstance Empty
         {

@@ -8,7 +8,7 @@ namespace IxtaTix.API
     {
         #region service
 
-        public override void StartUpService()
+        public override void StartUpService(IRootInvoker invoker, bool checkHardware = false)
         {
             // Must run first so bundled third-party assemblies can be resolved before definitions
             // or base startup load them.
@@ -16,7 +16,7 @@ namespace IxtaTix.API
             // Hardware definitions load before shared startup, which may rely on them.
             HardwareDefinitionBase.LoadDefinitions();
 
-            base.StartUpService();
+            base.StartUpService(invoker, checkHardware);
         }
 
         #endregion service

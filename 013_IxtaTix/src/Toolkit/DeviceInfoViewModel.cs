@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
 
 namespace IxtaTix.Toolkit

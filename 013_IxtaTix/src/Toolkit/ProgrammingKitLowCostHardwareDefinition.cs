@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using IxtaTix.ObjectModel.HardwareDefinitions;
-using IxtaTix.ObjectModel.HardwareDefinitions.ApplicationObjects;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
 using IxtaTix.ObjectModel;
 
@@ -16,7 +15,7 @@ namespace IxtaTix.Toolkit
             get { return SupportedPlatforms.ProgrammingKitLowCost.ToString(); }
         }
 		
-		public override String DeviceFamily
+		public new String DeviceFamily
         {
             get { return SupportedPlatforms.ProgrammingKitLowCost.ToString(); }
         }

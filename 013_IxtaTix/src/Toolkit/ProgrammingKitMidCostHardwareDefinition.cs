@@ -26,7 +26,7 @@ namespace IxtaTix.Toolkit
 			get { return SupportedPlatforms.ProgrammingKitMidCost.ToString(); }
         }
 		
-		public override string DeviceFamily
+		public new string DeviceFamily
         {
             get { return GetHardwareFamily(); }
         }

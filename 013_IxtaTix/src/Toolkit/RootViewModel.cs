@@ -8,13 +8,11 @@ using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using IxtaTix.ObjectModel.Packet;
 using System.Windows;
 using Microsoft.Win32;
-using IxtaTix.ModernClient.Controls.Enums;
 using IxtaTix.Core.NextGenPackage;
 using IxtaTix.ObjectModel.HardwareDefinitions;
-using IxtaTix.ObjectModel.HardwareDefinitions.Messages;
+using LanbeTro.Core;
 using IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics;
 
 using MessageBox = System.Windows.MessageBox;
@@ -290,7 +288,7 @@ namespace IxtaTix.Toolkit
             {
                 DefaultRootViewModel.RemoteDiagnosticsViewModel.ScreenViewModel.RebuildScreenCapabilities(deviceInfoViewModel.ConfigurationInfo);
 
-                ConnectedDetails = (string)SelectedDeviceInfo.ConfigurationInfo.GetValue(ConfigurationInfo.FullDescriptionProperty);
+                ConnectedDetails = SelectedDeviceInfo.ConfigurationInfo.FullDescription;
                 ConnectedTitle = "Selected: " + SelectedDeviceInfo.ConfigurationInfo.DeviceName;
             }
             else
@@ -369,7 +367,7 @@ namespace IxtaTix.Toolkit
                 if (ConfigurationService.CurrentConfiguration.ConfigurationInformation.TcpipSetupData.ConfigUseDiscovery)
                 {
                     worker.ReportProgress(-1, "Searching for Devices On Local Network");
-                    displaysFound =  IxtaTixDisplayQuery.FindLocalDisplaysWithDiscovery();
+                    displaysFound =  IxtaTixDisplayQuery.FindLocalDisplaysWithDiscovery(false, true);
                 }
 
                 //If discovery found nothing, search the AutoIP network
@@ -379,7 +377,7 @@ namespace IxtaTix.Toolkit
                     // found nothing. With discovery off, both searches are skipped and the list
                     // stays empty.
                     worker.ReportProgress(-1, "Searching for Devices On AutoIP Network");
-                    displaysFound = IxtaTixDisplayQuery.FindLocalDisplaysWithDiscovery(true);
+                    displaysFound = IxtaTixDisplayQuery.FindLocalDisplaysWithDiscovery(true, false);
                 }
 
                 worker.ReportProgress(-1, "Fetching info on " + displaysFound.Count.ToString() + " devices");

@@ -1,3 +1,4 @@
+using System.Threading;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
 
@@ -26,7 +27,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// Runs the base validation first and then each device's own checks, all adding to the same
         /// collection. An empty list adds nothing at this step.
         /// </summary>
-        protected override void OnValidate(ValidationItemCollection validationItems)
+        protected override void OnValidate(ValidationItemCollection validationItems, CancellationTokenSource cancellationTokenSource = null)
         {
             base.OnValidate(validationItems);
 

@@ -1,3 +1,4 @@
+using System.Threading;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.Applications;
@@ -51,7 +52,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// Throws when the collection is null. Each problem is added as a separate high-level
         /// error, so one device can report several.
         /// </summary>
-        protected override void OnValidate(ValidationItemCollection validationItems)
+        protected override void OnValidate(ValidationItemCollection validationItems, CancellationTokenSource cancellationTokenSource = null)
         {
             Arg.ValidateNotNull("validationItems", validationItems);
 

@@ -352,7 +352,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         {
             //output
             MessageReceipt msgReceipt;
-            var deserializer = new EntityDataSerializer(SerializerFormats.Binary);
+            var deserializer = new EntityDataSerializer(SerializerFormats.BinaryFormat);
             // Only the first received buffer is deserialized; an empty ReceiveMessages throws
             // ArgumentOutOfRangeException.
             msgReceipt = deserializer.DeserializeEntity<MessageReceipt>(context.ReceiveMessages[0]);
@@ -368,7 +368,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         protected virtual void PrepareData(Message message, out IEntitySerializer serializer, out MemoryStream dataToTransmit)
         {
             //serialize
-            serializer = new EntityDataSerializer(SerializerFormats.Binary);
+            serializer = new EntityDataSerializer(SerializerFormats.BinaryFormat);
             dataToTransmit = serializer.SerializeEntity(message);
         }
 

@@ -45,7 +45,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// </summary>
         Queue<EFFMessage> receiveQueue;
         /// <summary>
-        /// Cleared at the start of each send. While true, the receive thread stops reading the
+        /// Cleared before each receive thread starts and set when its send ends, which ends the
+        /// thread (Thread.Abort is not supported). While true, the thread stops reading the
         /// adapter and ignores read exceptions.
         /// </summary>
         private bool disconnecting;
@@ -342,6 +343,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                                 //construct receive thread, wait for it to start
                                 mreThreadStart = new ManualResetEvent(false);
                                 mreReceive = new ManualResetEvent(false);
+                                disconnecting = false;
                                 receiveThread = new Thread(ReceiveThread);
                                 receiveThread.Start();
                                 mreThreadStart.WaitOne();
@@ -351,8 +353,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                                 //  (2) Loop until completed
                                 //      (a) Execute one network step, forwarded to HostGroup, returns false on complete or abort
                                 //create context from stream
-                                IEntitySerializer serializer = new EntityDataSerializer(SerializerFormats.XML);
-                                // The whole request is serialized to XML. The state machine
+                                IEntitySerializer serializer = new EntityDataSerializer(SerializerFormats.Protobuf);
+                                // The whole request is serialized as the ECOM conduit does. The state machine
                                 // streams those bytes to the device, and the device's reply is
                                 // written into ReceiveMessages[0].
                                 MemoryStream messageStream = serializer.SerializeEntity(message);
@@ -377,7 +379,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                                     }
 
                                     //deserialize the result
-                                    IEntitySerializer se = new EntityDataSerializer(SerializerFormats.XML);
+                                    IEntitySerializer se = new EntityDataSerializer(SerializerFormats.Protobuf);
                                     MessageReceipt receipt = se.DeserializeEntity<MessageReceipt>(context.ReceiveMessages[0]);
                                
                                     
@@ -441,7 +443,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                             {
                                 // Stops the receive loop before the adapter is disposed in the
                                 // outer finally, so no read runs on a disposed handle.
-                                receiveThread.Abort();
+                                disconnecting = true;
+                                receiveThread.Join();
                                 mreReceive.Dispose();
                                 mreThreadStart.Dispose();
                             }
@@ -655,7 +658,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 //6 byte header, 9 byte CAN frame data
                 byte[] buffer;
                 EFFMessage effMessage;
-                while (true)
+                while (!disconnecting)
                 {
                     lock (syncIO)
                     {

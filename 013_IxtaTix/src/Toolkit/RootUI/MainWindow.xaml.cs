@@ -1,5 +1,6 @@
 using MahApps.Metro.Controls;
 using IxtaTix.ObjectModel;
+using MessageRouter = IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
 using IxtaTix.Toolkit.Properties;
 using IxtaTix.Toolkit.ToolPanels;

@@ -5,9 +5,6 @@ using System.Windows.Threading;
 
 using IxtaTix.Core;
 using IxtaTix.Toolkit;
-using IxtaTix.Toolkit.Application;
-using IxtaTix.Toolkit.ApplicationEngine;
-using IxtaTix.Toolkit.Navigation;
 
 using ObjectModel = IxtaTix.ObjectModel;
 

@@ -1,7 +1,5 @@
 using IxtaTix.ObjectModel;
-using IxtaTix.ObjectModel.Configuration;
 using IxtaTix.ObjectModel.HardwareDefinitions;
-using IxtaTix.ObjectModel.HardwareDefinitions.BDSCore;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
 using IxtaTix.Toolkit.Properties;
 using System;

@@ -1,4 +1,5 @@
 using LanbeTro.Core.Client;
+using IxtaTix.ObjectModel;
 using IxtaTix.Core.Framework;
 using IxtaTix.ObjectModel.Framework;
 using LanbeTro.Core;
@@ -13,11 +14,11 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
     /// Selectable row for one download item. Its selection is kept in step with whether the item is
     /// already downloaded.
     /// </summary>
-    public class DependencyItemViewModel : SelectionItemViewModelBase<DownloadItem, OfflineViewModel>
+    public class DependencyItemViewModel : SelectionItemViewModelBase<IxtaTixContainerItem, OfflineViewModel>
     {
-        public DownloadItem downloadItem;
+        public IxtaTixContainerItem downloadItem;
 
-        public SparkDependencyReleaseType ReleaseType => ModelObject.ReleaseType;
+        public string ReleaseType => ModelObject.ChannelName;
 
         public bool IsDownloaded
         {
@@ -38,14 +39,14 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
         {
             get
             {
-                if (string.IsNullOrEmpty(ModelObject.Filter))
-                    return ReleaseType.GetDescription();
+                if (string.IsNullOrEmpty(ModelObject.FileFilter))
+                    return ModelObject.Description;
 
-                return $"{ModelObject.Filter} - {ReleaseType.GetDescription()}";
+                return $"{ModelObject.FileFilter} - {ReleaseType}";
             }
         }
 
-        public DependencyItemViewModel(DownloadItem item, OfflineViewModel parent) : base(item, parent)
+        public DependencyItemViewModel(IxtaTixContainerItem item, OfflineViewModel parent) : base(item, parent)
         {
             // The base class's OnPropertyChanged is not virtual: listen to its event instead.
             PropertyChanged += (sender, args) => OnItemPropertyChanged(args);

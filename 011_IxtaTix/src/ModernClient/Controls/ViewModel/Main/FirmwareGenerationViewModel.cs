@@ -985,7 +985,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
                             rootFolder = System.IO.Path.GetDirectoryName(InstallPackagePath);
                             string[] jsonFile = HardwareDefinitionBase.BuildReleaseJSON(InstallPackagePath);
 
-                            ObjectModel.IxtaTixSparkService.UploadSparkPackage(ParentViewModelObject.DeviceModel.OnlineURL, ParentViewModelObject.DeviceModel.OnlineName, ParentViewModelObject.DeviceModel.OnlinePassword, rootFolder, jsonFile, progress);
+                            ObjectModel.IxtaTixSparkService.UploadSparkPackage(ParentViewModelObject.DeviceModel.OnlineURL, ParentViewModelObject.DeviceModel.OnlineName, ParentViewModelObject.DeviceModel.OnlinePassword, rootFolder);
 
                         }).ContinueWith((t) =>
                         {

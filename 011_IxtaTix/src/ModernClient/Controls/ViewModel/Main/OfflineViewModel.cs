@@ -115,7 +115,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
 			Firmware.Clear();
 
 			var list = IxtaTixSparkService.GetFirmwareList();
-			foreach (DownloadItem item in list)
+			foreach (IxtaTixContainerItem item in list)
 			{
 				firmware.Add(new DependencyItemViewModel(item, this));
 			}
@@ -126,7 +126,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
 			Templates.Clear();
 
 			var list = IxtaTixSparkService.GetTemplateList();
-			foreach (DownloadItem item in list)
+			foreach (IxtaTixContainerItem item in list)
 			{
 				templates.Add(new DependencyItemViewModel(item, this));
 			}
@@ -134,11 +134,11 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
 
 		internal void UpdateDependenciesList(DependencyItemViewModel divm)
 		{
-			var item = Dependencies.FirstOrDefault(x => x.ModelObject.ReleaseType == divm.ModelObject.ReleaseType
-			&& x.ModelObject.Filter == divm.ModelObject.Filter);
+			var item = Dependencies.FirstOrDefault(x => x.ModelObject.ChannelName == divm.ModelObject.ChannelName
+			&& x.ModelObject.FileFilter == divm.ModelObject.FileFilter);
 
 			// An item is kept in the download list only while it is selected and not yet
-			// downloaded; matches use release type and filter, so no pair appears twice.
+			// downloaded; matches use channel and file filter, so no pair appears twice.
 			if (divm.IsSelected && !divm.IsDownloaded)
 			{
 				if (item == null)
@@ -206,14 +206,14 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
 						UIEnabled = false;
 
 						StatusText = "Downloading...";
-						var progressInfo = new Progress<ProgressStatusInfo>(progress =>
+						var progressInfo = new Progress<IxtaTix.Core.ProtoConduit.ProgressStatusInfo>(progress =>
 						{
 							StatusText = progress.Description;
 						});
 
 						await Task.Run(() =>
 						{
-							var success = IxtaTixSparkService.DownloadSelectedDependencies(SparkService.BinariesDirectory,
+							var success = IxtaTixSparkService.DownloadSelectedDependencies(
 							Dependencies.Select(x => x.ModelObject).ToList(), progressInfo);
 
 							foreach (var item in Dependencies)
@@ -256,7 +256,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
 				{
 					try
 					{
-						string binDir = SparkService.BinariesDirectory;
+						string binDir = IxtaTixSparkService.BinariesDirectory;
 						if (Directory.Exists(binDir))
 						{
 							if (MessageBox.Show("Remove local dependencies?", "Questionable", MessageBoxButton.YesNo) != MessageBoxResult.Yes)

@@ -128,7 +128,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
             CheckExistingLogin();
             // CodeBase is a URI, so it is unescaped to turn "%20" back into spaces before the
             // Binaries folder is resolved next to the assembly.
-            SparkService.BinariesDirectory = System.IO.Path.Combine(new System.IO.FileInfo(Uri.UnescapeDataString(new UriBuilder(Assembly.GetExecutingAssembly().GetName().CodeBase).Path)).Directory.FullName, "Binaries");
+            ObjectModel.IxtaTixSparkService.BinariesDirectory = System.IO.Path.Combine(new System.IO.FileInfo(Uri.UnescapeDataString(new UriBuilder(Assembly.GetExecutingAssembly().GetName().CodeBase).Path)).Directory.FullName, "Binaries");
         }
 
         public Task<bool> WaitForStartComplete()
@@ -219,7 +219,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
             // returned.
             NewReleaseAvailable =  await Task.Run(() =>
             {
-                ObjectModel.IxtaTixSparkService.LoadDependenciesLookup();
+                ObjectModel.IxtaTixSparkService.InitDependencies(GetThisRelease(out _, GetVersion()));
 
 
                 var newReleaseFound = false;

@@ -1,0 +1,132 @@
+/* Stand-in for a CAN controller programmed over CCP, behind the ECOM, RP1210 and Kvaser
+   stand-ins (no controller or adapter exists here). It answers each command frame (PGN 0xFFF1)
+   with a command return frame on PGN 0xFFF0: 0xFF, 0 (OK), the echoed command counter, then five
+   data bytes. From its own state it keeps the bytes a PrepareTransfer/Transfer sequence delivers
+   (per transfer action) and what Program commands write to memory, and uploads the reply set for
+   the last transfer's action. It accepts any unlock key. ccp_set_answering(0) makes it silent,
+   ccp_set_adapter(0) unplugs the adapter. */
+#include <pthread.h>
+#include <stdlib.h>
+#include <string.h>
+#include "ccp_controller.h"
+
+#define REPLY_ID 0x0CFFF0F9u
+#define ACTIONS 16
+#define MEMORY_LIMIT (16u << 20)
+
+typedef struct { uint8_t *data; int len, cap; } buffer;
+
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+static int answering = 1, adapter = 1;
+static buffer received[ACTIONS], replies[ACTIONS], memory;
+static int action, expected, upload_action = -1, upload_pos;
+static uint32_t mta;
+
+static void put(buffer *b, int at, const uint8_t *src, int n)
+{
+    if (at + n > b->cap) { b->cap = (at + n) * 2; b->data = realloc(b->data, b->cap); }
+    memcpy(b->data + at, src, n);
+    if (at + n > b->len) b->len = at + n;
+}
+
+static int copy_out(const buffer *b, uint8_t *out, int cap)
+{
+    if (out && b->len) memcpy(out, b->data, b->len < cap ? b->len : cap);
+    return b->len;
+}
+
+static int clip(int n) { return n > 5 ? 5 : n; }
+
+static void transfer(const uint8_t *src, int n)
+{
+    buffer *b = &received[action];
+    if (b->len + n > expected) n = expected - b->len;
+    if (n > 0) put(b, b->len, src, n);
+}
+
+static void program(const uint8_t *src, int n)
+{
+    if (mta + n <= MEMORY_LIMIT) put(&memory, (int)mta, src, n);
+    mta += n;
+}
+
+static void upload(uint8_t *out, int n)
+{
+    const buffer *b = upload_action < 0 ? NULL : &replies[upload_action];
+    for (int i = 0; i < n; i++, upload_pos++)
+        out[i] = b && upload_pos < b->len ? b->data[upload_pos] : 0;
+}
+
+int ccp_frame(uint32_t id, const uint8_t d[8], uint32_t *reply_id, uint8_t r[8])
+{
+    if (((id >> 8) & 0xFFFF) != 0xFFF1) return 0;
+    pthread_mutex_lock(&lock);
+    int answer = answering;
+    if (answer)
+    {
+        memset(r, 0, 8);
+        r[0] = 0xFF;
+        r[2] = d[1];
+        *reply_id = REPLY_ID;
+        switch (d[0])
+        {
+        case 0x01: case 0x07: case 0x13: break;              /* connect, disconnect, unlock */
+        case 0x12: r[3] = 1; r[4] = 0x12; r[5] = 0x34; r[6] = 0x56; r[7] = 0x78; break; /* seed */
+        case 0x21:                                           /* prepare transfer: action, length */
+            action = (d[2] | d[3] << 8) % ACTIONS;
+            expected = d[4] | d[5] << 8 | d[6] << 16 | d[7] << 24;
+            received[action].len = 0;
+            break;
+        case 0x23: transfer(d + 2, 6); break;               /* transfer 6 bytes */
+        case 0x03:                                           /* last bytes; an empty one ends */
+            if (d[2]) transfer(d + 3, clip(d[2]));
+            else { upload_action = action; upload_pos = 0; }
+            break;
+        case 0x04: upload(r + 3, clip(d[2])); break;         /* upload the reply */
+        case 0x02: mta = (uint32_t)d[4] << 24 | d[5] << 16 | d[6] << 8 | d[7]; break;
+        case 0x10: memory.len = 0; break;                    /* clear memory for programming */
+        case 0x22: program(d + 2, 6); break;
+        case 0x18: program(d + 3, clip(d[2])); break;
+        default: r[1] = 0x30; break;                         /* unknown command */
+        }
+    }
+    pthread_mutex_unlock(&lock);
+    return answer;
+}
+
+int ccp_adapter_present(void) { return adapter; }
+
+void ccp_set_answering(int on) { answering = on; }
+
+void ccp_set_adapter(int present) { adapter = present; }
+
+/* The bytes uploaded after a transfer with this action (a serialized receipt). */
+void ccp_set_reply(int reply_action, const uint8_t *data, int len)
+{
+    pthread_mutex_lock(&lock);
+    replies[reply_action % ACTIONS].len = 0;
+    put(&replies[reply_action % ACTIONS], 0, data, len);
+    pthread_mutex_unlock(&lock);
+}
+
+/* What the last transfer with this action delivered; returns its length. */
+int ccp_received(int transfer_action, uint8_t *out, int cap)
+{
+    return copy_out(&received[transfer_action % ACTIONS], out, cap);
+}
+
+/* The programmed memory from address 0; returns its length. */
+int ccp_memory(uint8_t *out, int cap)
+{
+    return copy_out(&memory, out, cap);
+}
+
+void ccp_reset(void)
+{
+    pthread_mutex_lock(&lock);
+    for (int i = 0; i < ACTIONS; i++) received[i].len = replies[i].len = 0;
+    memory.len = 0;
+    answering = adapter = 1;
+    upload_action = -1;
+    pthread_mutex_unlock(&lock);
+}

@@ -1,0 +1,60 @@
+using System.Linq;
+using System.Text;
+using IxtaTix.ObjectModel.Applications;
+using IxtaTix.ObjectModel.Programming;
+
+namespace IxtaTix.ObjectModel.Apps.Tests
+{
+    public class ApplicationTests
+    {
+        [Fact]
+        public void VerifyAttachesAnApplicationWithItsActionsAndVariables()
+        {
+            var root = Configs.Open("CXM110");
+            var programming = root.ProgrammingConfiguration;
+            var dm = root.HardwareDefinition.Applications.OfType<LCPDMApplication>().First();
+            programming.Applications.Remove(programming.Applications.Single(a => a.ApplicationName == dm.ApplicationName));
+            programming.Variables.Remove(programming.Variables.Single(v => v.Name == "Dm1.SPN"));
+
+            var attached = dm.Verify(root);
+
+            Assert.Contains(attached, programming.Applications);
+            Assert.Same(dm, attached.HardwareApplication);
+            Assert.Contains(attached.AppActions, a => a.ActionName == "DM1AcknowledgeAll");
+            Assert.Contains(programming.Variables, v => v.Name == "Dm1.SPN");
+        }
+
+        [Fact]
+        public void TheSaveActionOffersThePersistentVariablesAndTheScriptFileNamesThem()
+        {
+            var root = Configs.Open("CXM110");
+            var programming = root.ProgrammingConfiguration;
+            var rpm = new Variable { Name = "Rpm", PersistanceEnum = VariablePersistance.SurvivesPowerCycle };
+            programming.Variables.Add(rpm);
+            programming.Variables.Add(new Variable { Name = "Temp", PersistanceEnum = VariablePersistance.DoNotSave });
+            var save = programming.Applications.Single(a => a.ApplicationName == "NVMgr").AppActions.Single(a => a.ActionName == "Save");
+
+            var choices = save.CreateActionDataList().Select(c => c.DisplayValue).ToList();
+
+            Assert.Contains("Rpm", choices);
+            Assert.DoesNotContain("Temp", choices);
+
+            programming.Scripts.Add(new Script { Name = "Main", ScriptText = "void OnKey()\r\n{\r\n  nvSave(PersistentVariableIDs.Rpm); // keep it\r\n}" });
+            var file = Encoding.UTF8.GetString(Script.GenerateScriptFile(root, false));
+
+            Assert.Contains(Script.ScriptStartTag + "Main", file);
+            Assert.Contains("nvSave(PersistentVariableIDs.Rpm);", file);
+            Assert.DoesNotContain("keep it", file);
+            // The NVMgr object the script uses is declared with the variable as a member.
+            Assert.Matches(@"class _PersistentVariableIDs\r\n\{  uint Rpm;", file);
+        }
+
+        [Fact]
+        public void StoryboardIsOfferedOnlyInAnAllInstallationWithoutTheFeature()
+        {
+            Configs.Start();
+            // No Spark account has signed in, so the SupportsStoryboard feature is not granted.
+            Assert.True(new StoryboardApplication().OnlyInAllInstallation);
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System.Linq;
+using IxtaTix.ObjectModel.Framework.ExpressionEngine;
+using IxtaTix.ObjectModel.Programming;
+using IxtaTix.ObjectModel.Programming.ActivityProgramming;
+
+namespace IxtaTix.ObjectModel.Apps.Tests
+{
+    public class ProgrammingTests
+    {
+        [Fact]
+        public void ALoadedVariableIsFoundEvaluatedAndWrittenAsRpn()
+        {
+            var programming = Configs.Open("CXM110").ProgrammingConfiguration;
+            var speed = programming.Variables.Single(v => v.Name == "Speed");
+            var expression = new Expression { UIExpression = "Speed * 2 + 1" };
+
+            Assert.Same(speed, programming.FindVariable(speed.GuidAsString));
+            Assert.Equal(speed.GuidAsString + " * 2 + 1", expression.Equation);
+            Assert.Equal(7, ExpressionManagement.EvaluateExpression(expression));
+            Assert.Equal($"V{speed.ObjectId}i2*i1+\0", ExpressionManagement.GetRPNString(expression));
+        }
+
+        [Fact]
+        public void AFlowSetsAVariableAndItsDecisionTakesTheTrueBranch()
+        {
+            var programming = Configs.Open("CXM110").ProgrammingConfiguration;
+            var speed = programming.Variables.Single(v => v.Name == "Speed");
+            var flow = new SequentialActivity { Name = "Flow" };
+            programming.Activities.Add(flow);
+            var start = new StartActivity();
+            var set = new SetVariableActivity();
+            var decide = new DecisionActivity();
+            var high = new StopActivity();
+            var low = new StopActivity();
+            foreach (var activity in new Activity[] { start, set, decide, high, low })
+                flow.Children.Add(activity);
+            start.DefaultOutput = new FlowTransition { Destination = set.GuidAsString };
+            var item = new SetVariableActivityItem { MappedVariable = speed.GuidAsString };
+            set.MappedVariables.Add(item);
+            item.Expression.UIExpression = "Speed * 2 + 1";
+            set.DefaultOutput = new FlowTransition { Destination = decide.GuidAsString };
+            decide.Expression.UIExpression = "Speed > 5";
+            decide.TruthOutput = new FlowTransition { Destination = high.GuidAsString };
+            decide.DefaultOutput = new FlowTransition { Destination = low.GuidAsString };
+
+            var reached = flow.ExecuteToNextNode(new SequentialActivityContext { RootActivity = flow });
+
+            Assert.Equal(7, speed.InitialValue);
+            Assert.Same(high, reached);
+        }
+    }
+}
