@@ -26,6 +26,21 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         }
 
         /// <summary>
+        /// The hardware family of each registered definition, by definition name and by family name
+        /// (the name or family a connected device reports).
+        /// </summary>
+        public virtual Dictionary<string, string> GetSupportedHardwareList()
+        {
+            var list = new Dictionary<string, string>();
+            foreach (HardwareDefinitionBase definition in Definitions.Values)
+            {
+                list.TryAdd(definition.DefinitionName, definition.DeviceFamily.ToString());
+                list.TryAdd(definition.DeviceFamily.ToString(), definition.DeviceFamily.ToString());
+            }
+            return list;
+        }
+
+        /// <summary>
         /// Starts a definition written in code from an empty hardware model.
         /// </summary>
         protected HardwareDefinitionBase()

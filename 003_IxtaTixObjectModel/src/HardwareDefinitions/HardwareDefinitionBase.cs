@@ -227,8 +227,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 List<HardwareApplication> resultApps;
                 lock (apps)
                 {
-                    // A definition written in code adds its own applications instead.
-                    if (apps.Count() == 0 && !isDefinedInCode)
+                    // The LowCost and no-display families add their own applications instead.
+                    if (apps.Count() == 0 && !(this is LowCostHardwareDefinitionBase || this is NoDisplayHardwareDefinitionBase))
                     {
                         apps.Add(new CCMApplication());
                         apps.Add(new HighCurrentPdmApplication());

@@ -209,7 +209,15 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         [EnumMember]
         MidCost = 0,
         [EnumMember]
-        LowCost = 1
+        LowCost = 1,
+        [EnumMember]
+        BDSMonochrome = 2,
+        [EnumMember]
+        BDSMonochrome10 = 3,
+        [EnumMember]
+        ProgrammingKitLowCost = 4,
+        [EnumMember]
+        ProgrammingKitMidCost = 5
     }
     public enum SerialCommunicationStandard
     {

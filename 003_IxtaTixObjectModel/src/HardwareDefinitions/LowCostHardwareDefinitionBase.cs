@@ -64,19 +64,23 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             Keys.Clear();
 
 
-            Applications.Add(new CCMApplication());
-            Applications.Add(new NVMgrApplication());
-            Applications.Add(new IOApplication());
-            Applications.Add(new CANProMgrApplication());
-            Applications.Add(new KeysApplication());
-            Applications.Add(new J1939Application());
-            Applications.Add(new MhrsApplication());
-            Applications.Add(new UIApplication());
-            Applications.Add(new LCPSystemApplication());
-            Applications.Add(new LCPDMApplication());
-            Applications.Add(new ScreenApplication());
-            Applications.Add(new MenuApplication());
-            Applications.Add(new ModbusApplication());
+            // PowerPro definitions list their applications in their constructor.
+            if (Applications.Count == 0)
+            {
+                Applications.Add(new CCMApplication());
+                Applications.Add(new NVMgrApplication());
+                Applications.Add(new IOApplication());
+                Applications.Add(new CANProMgrApplication());
+                Applications.Add(new KeysApplication());
+                Applications.Add(new J1939Application());
+                Applications.Add(new MhrsApplication());
+                Applications.Add(new UIApplication());
+                Applications.Add(new LCPSystemApplication());
+                Applications.Add(new LCPDMApplication());
+                Applications.Add(new ScreenApplication());
+                Applications.Add(new MenuApplication());
+                Applications.Add(new ModbusApplication());
+            }
 
             ScreenCapabilities = new ScreenCapabilities();
             // The screen is monochrome at 320x240, and only layers 1 and 7 can be used.

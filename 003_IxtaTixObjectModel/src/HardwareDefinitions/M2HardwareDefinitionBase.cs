@@ -190,6 +190,15 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             };
         }
 
+        /// <summary>
+        /// A definition written in code, with no resource locations.
+        /// </summary>
+        protected M2HardwareDefinitionBase()
+        {
+            HardwareApplication.AddM2HardwareList(DefinitionName);
+            ResourceLocation = new Dictionary<ComponentType, string>();
+        }
+
         #endregion
 
         #region Overrides of MessageRouter

@@ -416,8 +416,8 @@ namespace IxtaTix.ObjectModel.Programming.Structures
         /// <summary>
         /// Rebuilds the columns of a built-in list from the record layout of its entity class, with
         /// a leading RowID column, and moves list bindings that pointed at a replaced column's GUID
-        /// over to the column now at that position. The type must be a key of ListTypes, or the
-        /// lookup throws KeyNotFound.
+        /// over to the column now at that position. A type that is not a key of ListTypes is left
+        /// as it is.
         /// </summary>
         public void UpdateRowDefinitions(SerializerFormats currentFormat, List<ListBinding> listBindingItems)
         {
@@ -428,7 +428,11 @@ namespace IxtaTix.ObjectModel.Programming.Structures
             // The Format depends on where it goes.  For Custom List, it gets changed to Clear when writing to XML or JSON
             // For other lists, it gets changed to export.
 
-            EntityClass listManagerDefinition = ListTypes[ListManagerType];
+            // A list type with no record layout in ListTypes keeps its columns.
+            if (!ListTypes.TryGetValue(ListManagerType, out EntityClass listManagerDefinition))
+            {
+                return;
+            }
             // Only properties visible in currentFormat become columns, so the same list type can
             // give a different column set for a different platform format.
             List<EntityProperty> finalPropertyList = listManagerDefinition.GetEntityProperties(currentFormat).Values.ToList();
