@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ahsoka-Utility-Tests")]
 [assembly: InternalsVisibleTo("Ahsoka.Services.v1-Tests")]
 [assembly: InternalsVisibleTo("Ahsoka.Tests")]
+[assembly: InternalsVisibleTo("Spark.Jobs.Tests")]
 
 namespace Ahsoka;
 

@@ -29,6 +29,7 @@ namespace LanbeTro.Core.Utilities
             {
                 ReleaseID = Guid.NewGuid(),
                 ReleaseName = releaseName,
+                ChannelName = releaseName,
                 ContainerName = releaseName,
                 ContainerVersion = version,
                 Contents = new ReleaseFileCollection()

@@ -70,7 +70,7 @@ namespace Ahsoka.Services.Spark
         private void HandleSubscribeToAppChange(AhsokaServiceRequest messageHeader)
         {
             var subscription = GetSparkSubscription();
-            var deviceKey = SystemInfo.HardwareInfo.GetDeviceSigningKey();
+            var deviceKey = SystemInfo.HardwareInfo.GetDeviceSigningKey(false);
             Console.WriteLine("Getting Auth Token");
             var authorization = GetDeviceAuthorizationToken(subscription.SubscriptionUrl,
                 Guid.Parse(subscription.DeviceId), deviceKey);
@@ -100,7 +100,7 @@ namespace Ahsoka.Services.Spark
             try
             {
                 var subscription = GetSparkSubscription();
-                var deviceKey = SystemInfo.HardwareInfo.GetDeviceSigningKey();
+                var deviceKey = SystemInfo.HardwareInfo.GetDeviceSigningKey(false);
                 Console.WriteLine("Getting Auth Token");
                 var authorization = GetDeviceAuthorizationToken(subscription.SubscriptionUrl,
                     Guid.Parse(subscription.DeviceId), deviceKey);
@@ -198,7 +198,7 @@ namespace Ahsoka.Services.Spark
                     subscription = GetSparkSubscription();
                 }
 
-                var deviceKey = SystemInfo.HardwareInfo.GetDeviceSigningKey();
+                var deviceKey = SystemInfo.HardwareInfo.GetDeviceSigningKey(false);
                 AhsokaLogging.LogMessage(AhsokaVerbosity.Medium, "Getting Auth Token");
                 var authorization = GetDeviceAuthorizationToken(subscription.SubscriptionUrl,
                     Guid.Parse(subscription.DeviceId), deviceKey);

@@ -1,0 +1,171 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using Ahsoka.ServiceFramework;
+using Ahsoka.Services.Spark;
+using Ahsoka.System;
+using Ahsoka.System.Hardware;
+using Ahsoka.Utility;
+using LanbeTro.Core.Client;
+using LanbeTro.Core.DataTransferObjects;
+using LanbeTro.Core.Framework;
+using LanbeTro.Core.Security;
+
+namespace Spark.Jobs.Tests
+{
+    /// <summary>
+    /// Ahsoka's Spark jobs against the Spark stand-in: its command line (run as its own process, as scripts do) and its
+    /// SparkService (started by `StartServices` on 127.0.0.1:5002, the port the provisioning command connects to).
+    /// The desktop target (Ubuntu64) keeps its root in a temp folder, with a device id and signing key of this run.
+    /// </summary>
+    public class AhsokaSparkJobsTests
+    {
+        const string User = "dev@example.com";
+        static readonly string Root = Directory.CreateTempSubdirectory("ahsoka-spark-").FullName;
+        static readonly Guid DeviceId = Guid.NewGuid();
+
+        static AhsokaSparkJobsTests()
+        {
+            var hardware = Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "PlatformSupport", "Ubuntu64_TargetSupport", "Hardware")).FullName;
+            File.WriteAllText(Path.Combine(hardware, "Ubuntu64.HardwareConfiguration.json"), $$"""
+                { "factoryInfo": { "platformFamily": "Ubuntu64", "platformQualifier": "Desktop", "deviceId": "{{DeviceId}}", "rootPath": "{{Path.Combine(Root, "target")}}" } }
+                """);
+        }
+
+        static (int Code, string Output) Run(params string[] args) => Finish(Start(args), 120);
+
+        static Process Start(params string[] args)
+        {
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Ahsoka.CommandLine.dll"));
+            args.ToList().ForEach(start.ArgumentList.Add);
+            return Process.Start(start);
+        }
+
+        static (int Code, string Output) Finish(Process process, int seconds)
+        {
+            var output = process.StandardOutput.ReadToEndAsync();
+            var error = process.StandardError.ReadToEndAsync();
+            if (!process.WaitForExit(seconds * 1000))
+                process.Kill(true);
+            process.WaitForExit();
+            return (process.ExitCode, output.Result + error.Result);
+        }
+
+        static string Write(string folder, string name, string text)
+        {
+            var path = Path.Combine(Directory.CreateDirectory(folder).FullName, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        /// <summary>Signs in with the team client and makes the team (Spark project) the jobs use.</summary>
+        static TeamDTO Team(SparkStandIn spark)
+        {
+            var client = SparkTeamClient.SharedSparkClient;
+            client.LoginToSpark(spark.Host, SparkEndPointType.Spark, SecurityGroopType.Account, User, "secret".ToSecureString());
+            return client.CreateTeam("Displays");
+        }
+
+        static string ConnectionFile(SparkStandIn spark, string folder) =>
+            Write(folder, "spark.json", $$"""{ "url": "{{spark.Host}}", "login": "{{User}}", "password": "secret" }""");
+
+        [Fact]
+        public void CommandLine_CreatesAManifest_UploadsTheRelease_AndDownloadsItByteForByte()
+        {
+            using var spark = new SparkStandIn(User + ":secret");
+            Team(spark);
+            var folder = Path.Combine(Root, "release");
+            var package = RandomNumberGenerator.GetBytes(200_000);
+            File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(folder, "bin")).FullName, "App.opv"), package);
+            Write(folder, "notes.txt", "first release");
+            var connection = ConnectionFile(spark, Path.Combine(Root, "cl"));
+
+            var manifest = Run("CreateSparkManifest", folder, "Dash", "1.0.0");
+            Assert.True(manifest.Code == 0, manifest.Output);
+            Assert.True(File.Exists(Path.Combine(folder, "Dash.release.json")));
+            var upload = Run("UploadToSparkWithInfo", connection, folder);
+            Assert.True(upload.Code == 0, upload.Output);
+            upload = Run("UploadToSpark", folder, spark.Host, User, "secret", "1.1.0");
+            Assert.True(upload.Code == 0, upload.Output);
+
+            var down = Path.Combine(Root, "down");
+            var download = Run("DownloadFromSpark", connection, down, "Dash", "1.1.0");
+            Assert.True(download.Code == 0, download.Output);
+            Assert.Equal(package, File.ReadAllBytes(Path.Combine(down, "bin", "App.opv")));
+            Assert.Equal("first release", File.ReadAllText(Path.Combine(down, "notes.txt")));
+            Assert.NotEqual(0, Run("DownloadFromSpark", connection, Path.Combine(Root, "none"), "Dash", "9.9.9").Code);
+        }
+
+        [Fact]
+        public void SparkService_IsProvisionedWithoutLicence_ListsAndDownloadsReleases_AndPreProvisioningIsRefused()
+        {
+            using var spark = new SparkStandIn(User + ":secret");
+            var team = Team(spark);
+            var folder = Path.Combine(Root, "app");
+            var package = RandomNumberGenerator.GetBytes(100_000);
+            File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(folder).FullName, "App.opv"), package);
+            Assert.Equal(0, Run("CreateSparkManifest", folder, "Dash", "2.0.0").Code);
+            var connection = ConnectionFile(spark, Path.Combine(Root, "svc"));
+            Assert.Equal(0, Run("UploadToSparkWithInfo", connection, folder).Code);
+
+            // The device's signing key pair, stored encrypted with its device id as factory preparation leaves it.
+            using var key = RSA.Create(2048);
+            foreach (var (file, pem) in new[] { (FactoryPaths.HardwareDeviceSigningPublicKeyPEMFile, key.ExportRSAPublicKeyPem()), (FactoryPaths.HardwareDeviceSigningKeyPEMFile, key.ExportRSAPrivateKeyPem()) })
+            {
+                var path = SystemInfo.HardwareInfo.TargetPathInfo.GetFactoryPath(file);
+                Write(Path.GetDirectoryName(path), Path.GetFileName(path), pem);
+                File.WriteAllBytes(path, AesEncryption.EncryptFile(path, DeviceId).ToArray());
+            }
+
+            var configuration = Write(Path.Combine(Root, "svc"), "Configuration.json",
+                """{ "services": [ { "serviceName": "SparkService", "tcpListenAddress": "127.0.0.1", "tcpConnectionAddress": "127.0.0.1", "dataChannel": 5002 } ] }""");
+            var services = Start("StartServices", configuration);
+            var service = new SparkServiceClient(new ServiceConfiguration { ServiceName = "SparkService", DataChannel = 5002, TcpListenAddress = "127.0.0.1", TcpConnectionAddress = "127.0.0.1", Behaviors = EndPointBehaviors.NoBehavior });
+            try
+            {
+                SparkSubscriptionInfo subscription = null;
+                for (int i = 0; i < 30 && subscription == null && !services.HasExited; i++)
+                    subscription = service.GetSparkSubscription(2000);
+                if (subscription == null)
+                    Assert.Fail(Finish(services, 0).Output);
+                Assert.Equal(DeviceId.ToString(), subscription.DeviceId);
+
+                // ProvisionDisplay subscribes the display to the project's channel; the licence is refused: exit code 1.
+                var target = Write(Path.Combine(Root, "svc"), "target.json", """{ "hostName": "127.0.0.1", "platformFamily": "Ubuntu64", "platformQualifier": "Desktop" }""");
+                var request = Write(Path.Combine(Root, "svc"), "provisioning.json", $$"""
+                    { "packageName": "Dash", "applicationId": "{{team.TeamID}}", "licenses": [ { "licenseId": "vision-1", "licenseName": "Vision" } ] }
+                    """);
+                var provision = Run("ProvisionDisplay", target, connection, request);
+                Assert.True(provision.Code == 1, provision.Output);
+                Assert.Contains("Display Provisioning failed.", provision.Output);
+                Assert.Contains($"PUT /V1/Teams/{team.TeamID}/Devices/{DeviceId}/Licenses -> 400", spark.Log);
+                Assert.Equal($"Displays ({team.TeamID})", service.GetSparkSubscription(2000).ChannelName);
+
+                // PreProvisonDisplays: the licence request for each listed device is refused.
+                var devices = Write(Path.Combine(Root, "svc"), "devices.csv", $"Ubuntu64,PN-1,SN-1,{Guid.NewGuid()}\n");
+                var pre = Run("PreProvisonDisplays", devices, connection, request);
+                Assert.True(pre.Code != 0 && pre.Output.Contains("no licence can be issued"), pre.Output);
+
+                // Once Spark knows the display (its public key, in the project's development group), the service lists and downloads.
+                SparkTeamClient.SharedSparkClient.ProvisionDevice(new DeviceDTO { DeviceID = DeviceId, UseDeviceIDForLookup = true, SerialNumber = "SN-0", GroopID = team.DevelopmentDeviceGroup, Key = subscription.DeviceKey });
+                var releases = service.GetAvailableReleases();
+                Assert.True(releases.Result == MessageReplyStatus.Success, releases.ResultText);
+                var release = releases.Releases.Single();
+                Assert.Equal(("Dash", "2.0.0"), (release.ReleaseName, release.ContainerVersion));
+                var local = Path.Combine(Root, "svc", "download.opv");
+                var done = service.DownloadApplication(new SparkReleaseDownloadRequest { ReleaseId = release.ReleaseId, PathToFile = local, TimeoutInSeconds = 60 });
+                Assert.True(done.Status == MessageReplyStatus.Success, done.ResultText);
+                Assert.Equal(package, File.ReadAllBytes(local));
+            }
+            finally
+            {
+                AhsokaRuntime.Default.StopAllEndPoints(true, false);
+                if (!services.HasExited)
+                    services.Kill(true);
+            }
+        }
+    }
+}
