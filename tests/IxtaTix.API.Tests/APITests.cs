@@ -8,12 +8,18 @@ namespace IxtaTix.API.Tests
     /// definition and the TCP conduit, and read the information of the stand-in display on
     /// 127.0.0.1 (protobuf on 1999).
     /// </summary>
+    [Collection("display")]
     public class APITests
     {
-        static APITests()
+        static string home;
+
+        static APITests() => Home();
+
+        internal static void Home()
         {
+            if (home != null) return;
             // The object model keeps its folders and settings under the user's home.
-            var home = Path.Combine(Path.GetTempPath(), "IxtaTix.API.Tests-" + Guid.NewGuid().ToString("N"));
+            home = Path.Combine(Path.GetTempPath(), "IxtaTix.API.Tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(home, ".local", "share"));
             Environment.SetEnvironmentVariable("HOME", home);
         }
