@@ -16,7 +16,7 @@ namespace IxtaTix.API.Tests
     [Collection("display")]
     public class JobTests
     {
-        static IxtaTixAPI Start()
+        internal static IxtaTixAPI Start()
         {
             APITests.Home();
             GC.KeepAlive(typeof(APIExample.ExampleDefinitions));
