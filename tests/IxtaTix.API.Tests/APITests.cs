@@ -21,6 +21,7 @@ namespace IxtaTix.API.Tests
             // The object model keeps its folders and settings under the user's home.
             home = Path.Combine(Path.GetTempPath(), "IxtaTix.API.Tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(home, ".local", "share"));
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
         }
 

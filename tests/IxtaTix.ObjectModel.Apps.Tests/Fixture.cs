@@ -26,6 +26,7 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             // The settings (user.config) and documents folders exist in a real home.
             Directory.CreateDirectory(Path.Combine(home, ".local", "share"));
             Directory.CreateDirectory(Path.Combine(home, ".config"));
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
             GC.KeepAlive(typeof(IxtaTix.HardwareDefinitions.HardwareDefinitionsFactory));
             ConfigurationService.StartService(new Invoker(), false);

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Text;
+using System.IO;
 using System.Linq;
 using System.Numerics;
 
@@ -12,12 +14,13 @@ namespace IxtaTix.ObjectModel.DrawingEngine
     /// <summary>
     /// A managed IDrawingEngine that draws the screen primitives into its own ARGB pixel buffer
     /// (Pixels, GetPixel), so a screen preview can be built without WPF or GDI+. Only
-    /// GenerateScreenImage (the Bitmap copy) and DrawImage (reading a Bitmap) need GDI+.
+    /// GenerateScreenImage (the Bitmap copy), DrawImage (reading a Bitmap) and the font builders
+    /// need GDI+.
     /// Screen coordinates are bottom-up, so row 0 of the buffer is the top of the screen and
     /// y = 0 lands on the bottom row. Paths are lists of polygon figures; their PathData is this
     /// engine's own encoding (per figure: a closed flag, a point count and x, y floats).
-    /// Gradient and radial fills are drawn in their start colour. Text, glyph, font, needle and
-    /// tick-mark building need the font renderer and are not supported here.
+    /// Gradient and radial fills are drawn in their start colour. Fonts, character maps and glyphs
+    /// are built with GDI+; text, needle and tick-mark building are not supported here.
     /// </summary>
     public class RasterDrawingEngine : IDrawingEngine
     {
@@ -357,11 +360,67 @@ namespace IxtaTix.ObjectModel.DrawingEngine
             return new string(chars);
         }
 
-        public CharacterMap CreateCharacterMap(ApplicationFont appFont, int fontSize) => throw new NotSupportedException("Character maps need the font renderer.");
+        /// <summary>
+        /// The map's metrics at fontSize pixels from the face's design units: the baseline sits an
+        /// ascent below the top and a line is the face's line spacing.
+        /// </summary>
+        public CharacterMap CreateCharacterMap(ApplicationFont appFont, int fontSize)
+        {
+            var family = Family(appFont.Typeface);
+            var style = GlyphStyle(family);
+            float em = family.GetEmHeight(style);
+            return new CharacterMap(appFont.Typeface, fontSize, (int)Math.Ceiling(fontSize * family.GetCellAscent(style) / em),
+                (int)Math.Ceiling(fontSize * family.GetLineSpacing(style) / em), 0);
+        }
 
-        public DrawingFont CreateDrawingFont(string path) => throw new NotSupportedException("Fonts need the font renderer.");
+        /// <summary>The font file in a GDI+ collection (its families live as long as it).</summary>
+        public DrawingFont CreateDrawingFont(string path)
+        {
+            var fonts = new PrivateFontCollection();
+            fonts.AddFontFile(path);
+            return new DrawingFont(fonts);
+        }
 
-        public CharacterMapGlyph CreateGlyph(string item, DrawingFont font, CharacterMap map) => throw new NotSupportedException("Glyphs need the font renderer.");
+        /// <summary>
+        /// The glyph as a PNG of white text on transparent, one advance wide and one line high
+        /// (aliased on monochrome screens), the way the device draws it.
+        /// </summary>
+        public CharacterMapGlyph CreateGlyph(string item, DrawingFont font, CharacterMap map)
+        {
+            var family = Family(font);
+            using var gdiFont = new Font(family, map.CharacterHeight, GlyphStyle(family), GraphicsUnit.Pixel);
+            using var format = new StringFormat(StringFormat.GenericTypographic);
+            format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
+            float advance;
+            using (var pixel = new Bitmap(1, 1))
+            using (var measure = Graphics.FromImage(pixel))
+            {
+                advance = measure.MeasureString(item, gdiFont, PointF.Empty, format).Width;
+            }
+            var glyph = new CharacterMapGlyph { CharacterValue = item, CharacterOffset = advance, GlyphWidth = Math.Max(1, (int)Math.Ceiling(advance)), GlyphHeight = Math.Max(1, map.LineHeight) };
+            using var bitmap = new Bitmap((int)glyph.GlyphWidth, (int)glyph.GlyphHeight, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            using (var graphics = Graphics.FromImage(bitmap))
+            {
+                graphics.TextRenderingHint = ConfigurationService.CurrentConfiguration?.HardwareDefinition?.ScreenCapabilities?.ColorDisplay == false ? TextRenderingHint.SingleBitPerPixelGridFit : TextRenderingHint.AntiAlias;
+                graphics.DrawString(item, gdiFont, Brushes.White, 0, 0, format);
+            }
+            using var png = new MemoryStream();
+            bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            glyph.CharacterData = png.ToArray();
+            return glyph;
+        }
+
+        private static FontFamily Family(DrawingFont font)
+        {
+            var family = ((PrivateFontCollection)font.NativeFont).Families[0];
+            // libgdiplus cannot measure or draw the families of a private collection ("Font '?'
+            // cannot be found"): off Windows the installed family of that name draws the glyphs.
+            return OperatingSystem.IsWindows() ? family : new FontFamily(family.Name);
+        }
+
+        /// <summary>Regular where the face has it, else its first style (as ApplicationFont.GetFontForSize).</summary>
+        private static FontStyle GlyphStyle(FontFamily family)
+            => new[] { FontStyle.Regular, FontStyle.Bold, FontStyle.Italic, FontStyle.Bold | FontStyle.Italic }.FirstOrDefault(family.IsStyleAvailable);
 
         public DrawingPath CreateStringPath(CharacterMapRenderTransform map, GraphemeLine text, DrawingPoint point) => throw new NotSupportedException("Text paths need the font renderer.");
 

@@ -352,6 +352,7 @@ namespace IxtaTix.ObjectModel
             HardwareDefinitionBase.LoadDefinitions(false);
             EntityClass.GetEntityClass(typeof(ConfigurationInfo));
             HardwareDefinitions.MessageRouter.CommunicationConduit.HardwareInfoTimer = useHWInfoTimer;
+            DrawingEngine.DrawingServices.Init(new DrawingEngine.RasterDrawingEngine());
 
             return 0;
         }
