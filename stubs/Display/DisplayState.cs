@@ -51,7 +51,14 @@ namespace IxtaTix.StandInDisplay
         /// <summary>Events, key presses and touches received, in order.</summary>
         public ConcurrentQueue<SendEventMessage> Events { get; } = new ConcurrentQueue<SendEventMessage>();
 
+        /// <summary>Boots counted: reboot events and the shell's "reboot".</summary>
         public int RebootCount { get; set; }
+
+        /// <summary>The unit's file systems (/tmp, /fs/etfs) as a folder: FTP uploads are stored here (a new temporary folder when not set).</summary>
+        public string FileSystemRoot { get; set; }
+
+        /// <summary>Password of the unit's root account (FTP and telnet).</summary>
+        public string RootPassword { get; set; } = "DEVICE_PASSWORD";
 
         /// <summary>Largest block the display sends or takes in block mode.</summary>
         public uint MaxDataBlockSize { get; set; } = 65536;

@@ -4,7 +4,8 @@
 //  - the protobuf protocol over TCP, frames [int16 type][int32 length][protobuf body], with the
 //    IxtaTix.Core.ProtoConduit message classes: device info, variables, strings, lists, events
 //    (keys, touches, reboot), file list, files (whole or in blocks, with abort) and installs;
-//  - HTTP POST /ProcessMessage.htm: records the body and answers with DisplayState.HttpReceipt.
+//  - HTTP POST /ProcessMessage.htm: records the body and answers with DisplayState.HttpReceipt;
+//  - FTP and a telnet shell (ports 21 and 23 on the unit, off unless given): see DeviceShell.cs.
 // It is not the device firmware: it keeps no configuration and runs no screens.
 using System;
 using System.Collections.Generic;
@@ -20,7 +21,7 @@ using ProtoBuf;
 
 namespace IxtaTix.StandInDisplay
 {
-    public class StandInDisplay : IDisposable
+    public partial class StandInDisplay : IDisposable
     {
         readonly CancellationTokenSource stop = new CancellationTokenSource();
         readonly List<Task> tasks = new List<Task>();
@@ -38,8 +39,10 @@ namespace IxtaTix.StandInDisplay
         /// A port of 0 picks a free one (read it back after Start); a negative port leaves that
         /// service off.
         /// </summary>
-        public StandInDisplay(DisplayState state = null, int discoveryPort = 1999, int tcpPort = 1999, int httpPort = 0)
+        public StandInDisplay(DisplayState state = null, int discoveryPort = 1999, int tcpPort = 1999, int httpPort = 0, int ftpPort = -1, int telnetPort = -1)
         {
+            FtpPort = ftpPort;
+            TelnetPort = telnetPort;
             State = state ?? new DisplayState();
             Address = IPAddress.Loopback;
             DiscoveryPort = discoveryPort;
@@ -76,6 +79,7 @@ namespace IxtaTix.StandInDisplay
                 http.Start();
                 tasks.Add(Task.Run(HttpLoop));
             }
+            StartShell();
             return this;
         }
 
@@ -85,6 +89,7 @@ namespace IxtaTix.StandInDisplay
             udp?.Dispose();
             tcp?.Stop();
             http?.Close();
+            StopShell();
             try { Task.WaitAll(tasks.ToArray(), 2000); } catch { }
         }
 
@@ -116,6 +121,7 @@ namespace IxtaTix.StandInDisplay
 
         void Serve(TcpClient client)
         {
+            lock (connections) connections.Add(client);
             using (client)
             using (var stream = client.GetStream())
             {
@@ -128,6 +134,7 @@ namespace IxtaTix.StandInDisplay
                 }
                 catch (IOException) { }
                 catch (ObjectDisposedException) { }
+                finally { lock (connections) connections.Remove(client); }
             }
         }
 

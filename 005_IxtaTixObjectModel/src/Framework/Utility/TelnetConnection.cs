@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -19,13 +20,18 @@ namespace IxtaTix.ObjectModel.Framework.Utility
             this.tcpSocket = new TcpClient(hostname, port);
         }
 
+        /// <summary>
+        /// False once the host has closed the connection (readable with nothing to read), so a
+        /// dropped session ends the waits.
+        /// </summary>
         public bool IsConnected
         {
-            get { return this.tcpSocket != null && this.tcpSocket.Connected; }
+            get { return this.tcpSocket != null && this.tcpSocket.Connected && !(this.tcpSocket.Client.Poll(0, SelectMode.SelectRead) && this.tcpSocket.Available == 0); }
         }
 
         /// <summary>
-        /// Answers the login and password prompts and returns everything the host sent.
+        /// Answers the login and password prompts and returns everything the host sent; throws
+        /// when the host closed the connection instead.
         /// </summary>
         public string Login(string username, string password, int loginTimeoutMs)
         {
@@ -41,6 +47,8 @@ namespace IxtaTix.ObjectModel.Framework.Utility
                 text += this.Read(timer, loginTimeoutMs, 100);
             }
 
+            if (!this.IsConnected)
+                throw new IOException("The host closed the connection during login: " + text);
             return text;
         }
 
