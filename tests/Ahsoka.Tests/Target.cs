@@ -50,7 +50,8 @@ static class Target
         return process;
     }
 
-    static readonly Dictionary<Process, global::System.Text.StringBuilder> outputs = new();
+    // tests of several classes start processes at once
+    static readonly global::System.Collections.Concurrent.ConcurrentDictionary<Process, global::System.Text.StringBuilder> outputs = new();
 
     /// <summary>Waits for the process to end (killing it after the timeout) and returns its exit code and output.</summary>
     public static (int Code, string Output) Finish(Process process, int seconds = 120)
