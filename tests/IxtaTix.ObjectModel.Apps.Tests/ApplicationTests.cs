@@ -56,5 +56,22 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             // No Spark account has signed in, so the SupportsStoryboard feature is not granted.
             Assert.True(new StoryboardApplication().OnlyInAllInstallation);
         }
+
+        [Fact]
+        public void MoreDataLoggersThanTheHardwareAllowsFailValidation()
+        {
+            var root = Configs.Open("LoaderVG");
+            int limit = root.HardwareDefinition.SystemCapabilities.DataLoggerInstanceLimit;
+            var loggers = new Applications.ApplicationData.LoggerData();
+            for (int i = 0; i <= limit; i++)
+                loggers.Instances.Add(new Applications.ApplicationData.LoggerInstance { LoggerName = "L" + i, FileName = "log" + i });
+            var errors = new Framework.ValidationItemCollection();
+            loggers.Validate(errors);
+            Assert.Contains(errors, e => e.Message == $"Only {limit} data loggers are supported on this hardware.");
+            loggers.Instances.RemoveAt(0);
+            errors = new Framework.ValidationItemCollection();
+            loggers.Validate(errors);
+            Assert.DoesNotContain(errors, e => e.Message.Contains("data loggers are supported"));
+        }
     }
 }
