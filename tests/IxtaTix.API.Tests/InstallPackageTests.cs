@@ -8,8 +8,6 @@ using IxtaTix.Core.HardwareDefinitionProto;
 using IxtaTix.Core.NextGenPackage;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel;
-using IxtaTix.ObjectModel.CultureInformation;
-using IxtaTix.ObjectModel.GaugeInformation;
 using StandIn = IxtaTix.StandInDisplay;
 
 namespace IxtaTix.API.Tests
@@ -32,14 +30,7 @@ namespace IxtaTix.API.Tests
             var api = JobTests.Start();
             try
             {
-                // the configuration's default font group has one font
-                var culture = ConfigurationService.CurrentConfiguration.CultureConfiguration;
-                var font = new ApplicationFont { Name = "DejaVu Sans", FontUseResource = true };
-                font.FontData = File.ReadAllBytes("/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf");
-                culture.Fonts.Add(font);
-                var group = new FontGroup { Name = "Default Font Group", IsDefault = true };
-                group.Fonts.Add(new FontGroupFont { Name = font.Name, Language = "English" });
-                culture.FontGroups.Add(group);
+                IxtaTix.Tests.DefaultFontGroup.AddTo(ConfigurationService.CurrentConfiguration.CultureConfiguration);
 
                 var path = api.GenerateInstallPackage(IxtaTixPackageTypes.Full, null);
 

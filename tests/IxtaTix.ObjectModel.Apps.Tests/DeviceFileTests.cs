@@ -9,10 +9,8 @@ using System.Security.Cryptography;
 using System.Text;
 using IxtaTix.Core.NextGenPackage;
 using IxtaTix.ObjectModel.Applications;
-using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.DrawingEngine;
 using IxtaTix.ObjectModel.Framework.Utility;
-using IxtaTix.ObjectModel.GaugeInformation;
 using IxtaTix.ObjectModel.Programming;
 
 namespace IxtaTix.ObjectModel.Apps.Tests
@@ -25,13 +23,7 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             var root = Configs.Open("LoaderVG");
             // the glyph builders StartService sets (another test may have set its own)
             DrawingServices.Init(new RasterDrawingEngine());
-            // the default font group a display template carries
-            var font = new ApplicationFont { Name = "DejaVu Sans", FontUseResource = true };
-            font.FontData = File.ReadAllBytes("/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf");
-            root.CultureConfiguration.Fonts.Add(font);
-            var group = new FontGroup { Name = "Default Font Group", IsDefault = true };
-            group.Fonts.Add(new FontGroupFont { Name = font.Name, Language = "English" });
-            root.CultureConfiguration.FontGroups.Add(group);
+            var font = IxtaTix.Tests.DefaultFontGroup.AddTo(root.CultureConfiguration);
             var programming = root.ProgrammingConfiguration;
             var ccm = root.HardwareDefinition.Applications.OfType<CCMApplication>().Single();
             programming.Applications.Remove(programming.Applications.Single(a => a.ApplicationName == ccm.ApplicationName));
