@@ -696,13 +696,14 @@ namespace SparkServer
             return Fail(404, "unknown container call");
         }
 
-        // Releases keep the ids the server gave them (matched by position) and get the container's name/version when they lack them.
+        // Releases keep the ids the server gave them (matched by position) and get the container's name/version when they lack them;
+        // an id that another container's release holds is not taken (one folder uploaded again under a new version).
         private void FillReleases(ContainerDTO c, ReleaseDTOCollection previous)
         {
             for (int i = 0; i < c.ReleaseItems.Count; i++)
             {
                 var r = c.ReleaseItems[i];
-                if (r.ReleaseID == Guid.Empty)
+                if (r.ReleaseID == Guid.Empty || containers.Values.Any(x => x.Dto.ContainerID != c.ContainerID && x.Dto.ReleaseItems.Any(y => y.ReleaseID == r.ReleaseID)))
                     r.ReleaseID = previous != null && i < previous.Count ? previous[i].ReleaseID : Guid.NewGuid();
                 r.ContainerName ??= c.ContainerName;
                 r.ContainerVersion ??= c.ContainerVersion;

@@ -88,14 +88,19 @@ namespace Spark.Jobs.Tests
             Assert.True(File.Exists(Path.Combine(folder, "Dash.release.json")));
             var upload = Run("UploadToSparkWithInfo", connection, folder);
             Assert.True(upload.Code == 0, upload.Output);
+            // The same folder, one file changed, uploaded again under a new version: each version downloads as itself.
+            Write(folder, "notes.txt", "second release");
             upload = Run("UploadToSpark", folder, spark.Host, User, "secret", "1.1.0");
             Assert.True(upload.Code == 0, upload.Output);
 
-            var down = Path.Combine(Root, "down");
-            var download = Run("DownloadFromSpark", connection, down, "Dash", "1.1.0");
-            Assert.True(download.Code == 0, download.Output);
-            Assert.Equal(package, File.ReadAllBytes(Path.Combine(down, "bin", "App.opv")));
-            Assert.Equal("first release", File.ReadAllText(Path.Combine(down, "notes.txt")));
+            foreach (var (version, notes) in new[] { ("1.0.0", "first release"), ("1.1.0", "second release") })
+            {
+                var down = Path.Combine(Root, "down", version);
+                var download = Run("DownloadFromSpark", connection, down, "Dash", version);
+                Assert.True(download.Code == 0, download.Output);
+                Assert.Equal(package, File.ReadAllBytes(Path.Combine(down, "bin", "App.opv")));
+                Assert.Equal(notes, File.ReadAllText(Path.Combine(down, "notes.txt")));
+            }
             Assert.NotEqual(0, Run("DownloadFromSpark", connection, Path.Combine(Root, "none"), "Dash", "9.9.9").Code);
         }
 
@@ -105,11 +110,13 @@ namespace Spark.Jobs.Tests
             using var spark = new SparkStandIn(User + ":secret");
             var team = Team(spark);
             var folder = Path.Combine(Root, "app");
-            var package = RandomNumberGenerator.GetBytes(100_000);
-            File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(folder).FullName, "App.opv"), package);
+            var packages = new[] { RandomNumberGenerator.GetBytes(100_000), RandomNumberGenerator.GetBytes(100_000) };
+            File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(folder).FullName, "App.opv"), packages[0]);
             Assert.Equal(0, Run("CreateSparkManifest", folder, "Dash", "2.0.0").Code);
             var connection = ConnectionFile(spark, Path.Combine(Root, "svc"));
             Assert.Equal(0, Run("UploadToSparkWithInfo", connection, folder).Code);
+            File.WriteAllBytes(Path.Combine(folder, "App.opv"), packages[1]);
+            Assert.Equal(0, Run("UploadToSparkWithInfo", connection, folder, "2.2.0").Code);
 
             // The device's signing key pair, stored encrypted with its device id as factory preparation leaves it.
             using var key = RSA.Create(2048);
@@ -149,16 +156,18 @@ namespace Spark.Jobs.Tests
                 var pre = Run("PreProvisonDisplays", devices, connection, request);
                 Assert.True(pre.Code != 0 && pre.Output.Contains("no licence can be issued"), pre.Output);
 
-                // Once Spark knows the display (its public key, in the project's development group), the service lists and downloads.
+                // Once Spark knows the display (its public key, in the project's development group), the service lists and downloads each version.
                 SparkTeamClient.SharedSparkClient.ProvisionDevice(new DeviceDTO { DeviceID = DeviceId, UseDeviceIDForLookup = true, SerialNumber = "SN-0", GroopID = team.DevelopmentDeviceGroup, Key = subscription.DeviceKey });
                 var releases = service.GetAvailableReleases();
                 Assert.True(releases.Result == MessageReplyStatus.Success, releases.ResultText);
-                var release = releases.Releases.Single();
-                Assert.Equal(("Dash", "2.0.0"), (release.ReleaseName, release.ContainerVersion));
-                var local = Path.Combine(Root, "svc", "download.opv");
-                var done = service.DownloadApplication(new SparkReleaseDownloadRequest { ReleaseId = release.ReleaseId, PathToFile = local, TimeoutInSeconds = 60 });
-                Assert.True(done.Status == MessageReplyStatus.Success, done.ResultText);
-                Assert.Equal(package, File.ReadAllBytes(local));
+                Assert.Equal(new[] { ("Dash", "2.0.0"), ("Dash", "2.2.0") }, releases.Releases.Select(x => (x.ReleaseName, x.ContainerVersion)).Order());
+                foreach (var (release, package) in releases.Releases.OrderBy(x => x.ContainerVersion).Zip(packages))
+                {
+                    var local = Path.Combine(Root, "svc", release.ContainerVersion + ".opv");
+                    var done = service.DownloadApplication(new SparkReleaseDownloadRequest { ReleaseId = release.ReleaseId, PathToFile = local, TimeoutInSeconds = 60 });
+                    Assert.True(done.Status == MessageReplyStatus.Success, done.ResultText);
+                    Assert.Equal(package, File.ReadAllBytes(local));
+                }
             }
             finally
             {

@@ -20,14 +20,13 @@ namespace LanbeTro.Core.Utilities
 
         /// <summary>
         /// Writes {releaseName}.release.json into the folder, listing every other file in it (relative
-        /// path, size, MD5); returns the manifest path.
+        /// path, size, MD5); returns the manifest path. It names no release id: Spark gives each upload its own.
         /// </summary>
         public string CreateManifest(string workingDirectory, string releaseName, string version)
         {
             var root = Path.GetFullPath(workingDirectory);
             var release = new ReleaseDTO()
             {
-                ReleaseID = Guid.NewGuid(),
                 ReleaseName = releaseName,
                 ChannelName = releaseName,
                 ContainerName = releaseName,
