@@ -772,7 +772,7 @@ namespace IxtaTix.ObjectModel.Programming
 
             System.Diagnostics.Process p = new System.Diagnostics.Process();
             string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
-            p.StartInfo.FileName = System.IO.Path.Combine(path, @"AngelScriptCompiler\ASCompiler.exe");
+            p.StartInfo.FileName = System.IO.Path.Combine(path, "AngelScriptCompiler", "ASCompiler.exe");
             p.StartInfo.Arguments = "\"" + compileLocation + "\"";
 
             p.StartInfo.CreateNoWindow = true;
