@@ -19,7 +19,7 @@ namespace IxtaTix.ObjectModel.Tests
                 Add(zip, "CultureConfiguration/CultureConfiguration.xml",
                     $"<CultureConfiguration version=\"{version}\"><Languages><Language Name=\"English\" /></Languages></CultureConfiguration>");
                 Add(zip, "ProgrammingConfiguration/ProgrammingConfiguration.xml",
-                    $"<ProgrammingConfiguration version=\"{version}\"><Variables><Variable Name=\"{variableName}\" /></Variables></ProgrammingConfiguration>");
+                    $"<ProgrammingConfiguration version=\"{version}\"><Variables><Variable Name=\"{variableName}\" NameIdentifier=\"{variableName}\" /></Variables></ProgrammingConfiguration>");
                 Add(zip, "CANConfiguration/CANConfiguration.xml", $"<CANConfiguration version=\"{version}\" />");
                 Add(zip, "DeviceConfiguration/DeviceConfiguration.xml",
                     $"<DeviceConfiguration version=\"{version}\"><DevicePortInformation {Id()}><InputOutputDefinition {Id()} /></DevicePortInformation></DeviceConfiguration>");

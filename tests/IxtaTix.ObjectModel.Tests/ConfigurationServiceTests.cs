@@ -107,10 +107,7 @@ namespace IxtaTix.ObjectModel.Tests
             Assert.Contains(path, ConfigurationService.ConfigurationRecentList.Select(item => item.Path));
         }
 
-        /// <summary>
-        /// Validation measures the boot logos with GDI+ (System.Drawing), which runs on Windows only.
-        /// </summary>
-        [WindowsFact]
+        [Fact]
         public void ValidationReportsAnEntityWhoseGuidIsTaken()
         {
             var root = Open(WriteConfig("Validated"));
@@ -122,6 +119,35 @@ namespace IxtaTix.ObjectModel.Tests
             root.Validate(items);
 
             Assert.Contains(items, item => item.Entity == copy && item.Source == "Invalid Component");
+        }
+
+        /// <summary>
+        /// Validation compiles the configuration's scripts with the compiler beside the program
+        /// (stubs/AngelScriptCompiler) and puts its errors on the script they are in.
+        /// </summary>
+        [Fact]
+        public void ValidationCompilesTheScriptsAndReportsTheCompilersErrors()
+        {
+            var root = Open(WriteConfig("Scripted"));
+            var script = new Script { Name = "Bump", GroupName = "Ungrouped Scripts" };
+            script.ScriptText = "void Bump()\n{\n    double speed = 0;\n    if (smRead(VariableIDs.Speed, speed))\n        smWrite(VariableIDs.Speed, speed + 1);\n}\n";
+            root.ProgrammingConfiguration.Scripts.Add(script);
+            var items = new ValidationItemCollection();
+
+            root.Validate(items);
+
+            Assert.Contains(items, item => item.Source == "Script Compile" && item.Message == "Compile Successful");
+            Assert.DoesNotContain(items, item => item.Entity == script);
+
+            script.ScriptText = script.ScriptText.Replace("speed + 1", "sped + 1");
+            items = new ValidationItemCollection();
+            root.Validate(items);
+
+            var error = Assert.Single(items, item => item.Entity == script);
+            Assert.Equal("ERR : No matching symbol 'sped'", error.Message);
+            Assert.Equal("Script \"Bump\" - Line 5, Column 36", error.Source);
+            Assert.Equal(ErrorLevel.Error, error.ErrorLevel);
+            Assert.DoesNotContain(items, item => item.Source == "Script Compile");
         }
 
         [Fact]
@@ -189,16 +215,6 @@ namespace IxtaTix.ObjectModel.Tests
 
             Assert.Equal(before, File.ReadAllBytes(path));
             Assert.False(File.Exists(path + ".partial"));
-        }
-    }
-
-    /// <summary>A test that needs the Windows Desktop runtime (GDI+); skipped elsewhere.</summary>
-    sealed class WindowsFactAttribute : FactAttribute
-    {
-        public WindowsFactAttribute()
-        {
-            if (!OperatingSystem.IsWindows())
-                Skip = "Needs GDI+ (Windows)";
         }
     }
 }
