@@ -1,54 +1,21 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
+using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.HardwareDefinitions;
+using IxtaTix.ObjectModel.Programming;
 using IxtaTix.WindowsClient.Framework;
 using MindFusion.Diagramming;
 
 namespace WindowsClientExample
 {
-    /// <summary>The example's diagram owner: a list of states (the object model's own state machines need a loaded configuration).</summary>
-    class ExampleMachine : EntityBase, IHasDiagram
-    {
-        public List<ExampleState> States { get; } = new List<ExampleState>();
-        public object Diagram { get; set; }
-        public IList DiagramNodeEntities { get { return States; } }
-        public UndoStack UndoManager { get; } = new UndoStack(20);
-    }
-
-    class ExampleState : EntityBase, IDiagramShapeEntity
-    {
-        public string Name { get; set; }
-        public PointF Location { get; set; }
-        public string ComponentType { get { return "State"; } }
-        public List<ExampleTransition> Transitions { get; } = new List<ExampleTransition>();
-        public IList AllTransitions { get { return Transitions; } }
-        public void RemoveTransition(object data) { Transitions.Remove(data as ExampleTransition); }
-    }
-
-    class ExampleTransition : EntityBase, IHasName, IDiagramTransitionEntity
-    {
-        public string Name { get; set; }
-        public string Destination { get; set; }
-        public PointF ControlPoint1 { get; set; }
-        public PointF ControlPoint2 { get; set; }
-        public PointF ControlPoint3 { get; set; }
-        public PointF ControlPoint4 { get; set; }
-        public int OriginAnchor { get; set; }
-        public int DestinationAnchor { get; set; }
-        public string ComponentType { get { return "Transition"; } }
-    }
-
-    /// <summary>A state palette tool: each click on the canvas adds a state to the machine.</summary>
+    /// <summary>A state palette tool: each click on the canvas adds a state to the state machine.</summary>
     class StateComponent : ShapeDiagramComponent
     {
-        private readonly ExampleMachine machine;
-
-        public StateComponent(IDiagramView view, ExampleMachine machine) : base(view)
+        public StateComponent(IDiagramView view) : base(view)
         {
-            this.machine = machine;
             CommonName = "State";
             ToolTipText = "Add a state";
             ComponentEditor = typeof(BaseComponentUI);
@@ -58,34 +25,29 @@ namespace WindowsClientExample
 
         protected override IDiagramShapeEntity CreateEntity(IHasDiagram diagramOwner)
         {
-            ExampleState state = new ExampleState { Name = "State " + (machine.States.Count + 1) };
+            StateMachine machine = (StateMachine)diagramOwner;
+            State state = new State { Name = machine.States.CreateUniqueName("State") };
             machine.States.Add(state);
             return state;
         }
 
         public override bool DeleteItem(DiagramItem item)
         {
-            ExampleState state = item.Tag as ExampleState;
+            // Removing a state also removes the transitions into it (State.OnDelete).
+            State state = item.Tag as State;
             if (state != null)
             {
-                machine.States.Remove(state);
-                foreach (ExampleState other in machine.States)
-                {
-                    other.Transitions.RemoveAll(t => t.Destination == state.GuidAsString);
-                }
+                ((StateMachine)state.Parent).States.Remove(state);
             }
             return true;
         }
     }
 
-    /// <summary>A transition palette tool: a link drawn between two states becomes a transition.</summary>
+    /// <summary>A transition palette tool: a link drawn between two states becomes a transition with its own event.</summary>
     class TransitionComponent : LinkDiagramComponent
     {
-        private readonly ExampleMachine machine;
-
-        public TransitionComponent(IDiagramView view, ExampleMachine machine) : base(view)
+        public TransitionComponent(IDiagramView view) : base(view)
         {
-            this.machine = machine;
             CommonName = "Transition";
             ToolTipText = "Draw a transition between two states";
             ComponentEditor = typeof(BaseComponentUI);
@@ -93,16 +55,17 @@ namespace WindowsClientExample
 
         protected override IDiagramTransitionEntity CreateTransition(IDiagramShapeEntity origin, IDiagramShapeEntity destination)
         {
-            ExampleTransition transition = new ExampleTransition { Destination = destination.GuidAsString, Name = "Next" };
-            ((ExampleState)origin).Transitions.Add(transition);
+            StateTransition transition = new StateTransition { ToStateGuid = destination.GuidAsString, OwnsEvent = true };
+            ((State)origin).StateTransitions.Add(transition);
             return transition;
         }
 
         public override bool DeleteItem(DiagramItem item)
         {
-            foreach (ExampleState state in machine.States)
+            StateTransition transition = item.Tag as StateTransition;
+            if (transition != null)
             {
-                state.RemoveTransition(item.Tag);
+                ((State)transition.Parent).RemoveTransition(transition);
             }
             return true;
         }
@@ -113,7 +76,7 @@ namespace WindowsClientExample
         private readonly DiagramDesigner designer = new DiagramDesigner { Dock = DockStyle.Fill };
         private readonly Panel editorPanel = new Panel { Dock = DockStyle.Right, Width = 260 };
 
-        public ExampleForm()
+        public ExampleForm(StateMachine machine)
         {
             Text = "IxtaTix WindowsClient example";
             ClientSize = new Size(1000, 640);
@@ -135,19 +98,11 @@ namespace WindowsClientExample
             Controls.Add(editorPanel);
             Controls.Add(controls);
 
-            // A two-state machine: Idle -> Running.
-            ExampleMachine machine = new ExampleMachine();
-            ExampleState idle = new ExampleState { Name = "Idle", Location = new PointF(15, 10) };
-            ExampleState running = new ExampleState { Name = "Running", Location = new PointF(75, 40) };
-            machine.States.Add(idle);
-            machine.States.Add(running);
-            idle.Transitions.Add(new ExampleTransition { Destination = running.GuidAsString, Name = "Start" });
-
-            designer.Initialize(new StateComponent(designer, machine), new TransitionComponent(designer, machine));
+            designer.Initialize(new StateComponent(designer), new TransitionComponent(designer));
             designer.CreateDiagram(machine);
             designer.BuildDiagramItems(machine);
             designer.SetDiagramOwner(machine);
-            designer.TitleText = "State machine";
+            designer.TitleText = machine.Name;
             designer.SelectedItemsChanged += (s, e) =>
             {
                 if (designer.SelectedItems.Count == 1 && designer.SelectedItems[0] != null)
@@ -203,10 +158,31 @@ namespace WindowsClientExample
     static class Program
     {
         [STAThread]
-        static void Main()
+        static void Main(string[] args)
         {
+            StateMachine machine = OpenStateMachine(args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "VRUPRO.zaldarenConfig"));
             Application.EnableVisualStyles();
-            Application.Run(new ExampleForm());
+            Application.Run(new ExampleForm(machine));
+            ConfigurationService.ShutdownService();
+        }
+
+        /// <summary>
+        /// Opens a configuration file (by default the VRU configuration that 014 ships, copied beside the example) as a
+        /// template, as the VRU string editor does, and returns its first state machine, made first if it has none.
+        /// </summary>
+        static StateMachine OpenStateMachine(string path)
+        {
+            string name = Path.GetFileName(path);
+            ConfigurationService.StartService(null, false);
+            HardwareDefinitionBase.ConfigFiles[name] = new HardwareBaseline { DefinitionName = name, FileData = File.ReadAllBytes(path) };
+            ConfigurationRoot root = ConfigurationService.OpenConfiguration(new ConfigurationItem { Name = name, Path = name, IsTemplateConfig = true });
+            EntityCollection<StateMachine> machines = root.ProgrammingConfiguration.StateMachines;
+            if (machines.Count == 0)
+            {
+                machines.Add(new StateMachine());
+                machines[0].CreateInitialState();
+            }
+            return machines[0];
         }
     }
 }
