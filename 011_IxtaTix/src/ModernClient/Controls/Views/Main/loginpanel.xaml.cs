@@ -27,13 +27,13 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
         private void safetyWarning_Hyperlink(object sender, RequestNavigateEventArgs e)
         {
             e.Handled = true;
-            System.Diagnostics.Process.Start(e.Uri.ToString());
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.ToString()) { UseShellExecute = true });
         }
 
         private void privacyPolicy_Hyperlink(object sender, RequestNavigateEventArgs e)
         {
             e.Handled = true;
-            System.Diagnostics.Process.Start(e.Uri.ToString());
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.ToString()) { UseShellExecute = true });
         }
     }
 }
