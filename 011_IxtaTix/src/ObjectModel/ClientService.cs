@@ -148,6 +148,12 @@ namespace IxtaTix.ObjectModel
                     ECOMCommunicationSettings.GetSerialNumbers();
                     ShowDisplayPanel(ApplicationPanels.EditEcomConduitSetupConfigData, parentWindow);
                     break;
+                case ConduitTypes.KvaserConduit:
+                    ShowDisplayPanel(ApplicationPanels.EditKvaserConduitSetupConfigData, parentWindow);
+                    break;
+                case ConduitTypes.RP1210Conduit:
+                    ShowDisplayPanel(ApplicationPanels.EditRP1210ConduitSetupConfigData, parentWindow);
+                    break;
 
                 // Conduit types not listed open no editor.
                 default:
