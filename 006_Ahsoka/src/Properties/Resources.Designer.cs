@@ -237,6 +237,20 @@ namespace Ahsoka.Properties {
             }
         }
         
+        internal static byte[] DeviceService {
+            get {
+                object obj = ResourceManager.GetObject("DeviceService", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+        
+        internal static byte[] GatewayService {
+            get {
+                object obj = ResourceManager.GetObject("GatewayService", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+        
         internal static byte[] Services {
             get {
                 object obj = ResourceManager.GetObject("Services", resourceCulture);

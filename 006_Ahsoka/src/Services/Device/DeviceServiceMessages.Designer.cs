@@ -34,7 +34,7 @@ public class DeviceServiceMessages : AhsokaMessagesBase
     protected override Dictionary<string, byte[]> OnGetAdditionalClientResources(ApplicationType type, bool includeImplementation)
     {
 		var files = base.OnGetAdditionalClientResources(type, true);
-		files.Add("Ahsoka.Proto\\DeviceService.proto", Properties.Resources.SystemService);
+		files.Add("Ahsoka.Proto\\DeviceService.proto", Properties.Resources.DeviceService);
 		return files;
     }
 }

@@ -21,8 +21,7 @@ namespace Ahsoka.Services.Gateway
         protected override Dictionary<string, byte[]> OnGetAdditionalClientResources(ApplicationType type, bool includeImplementation)
         {
             var result = base.OnGetAdditionalClientResources(type, true);
-            // The gateway proto is filled from the SparkService resource.
-            result.Add(@"Ahsoka.Proto\GatewayService.proto", Properties.Resources.SparkService);
+            result.Add(@"Ahsoka.Proto\GatewayService.proto", Properties.Resources.GatewayService);
             return result;
         }
     }
