@@ -31,12 +31,12 @@ public class CommandLineJobTests
     }
 
     /// <summary>A C++ application folder and a PackageInfo written before version 3.4.</summary>
-    internal static string MakeApplication(string name)
+    internal static string MakeApplication(string name, string moreServices = "")
     {
         var folder = Path.Combine(root, name);
         Directory.CreateDirectory(Path.Combine(folder, "app"));
         File.WriteAllText(Path.Combine(folder, "app", "app"), "#!/bin/sh\necho app\n");
-        File.WriteAllText(Path.Combine(folder, "App.PackageInfo.json"), """
+        File.WriteAllText(Path.Combine(folder, "App.PackageInfo.json"), $$"""
             {
               "version": "1.0.0",
               "packageName": "App",
@@ -50,7 +50,7 @@ public class CommandLineJobTests
               "serviceInfo": { "runtimeConfiguration": { "services": [
                 { "serviceName": "SystemService", "dataChannel": "5001", "tcpListenAddress": "*", "tcpConnectionAddress": "127.0.0.1" },
                 { "serviceName": "IotService", "dataChannel": "5009", "tcpListenAddress": "*", "tcpConnectionAddress": "127.0.0.1" }
-              ] } }
+              {{moreServices}}] } }
             }
             """);
         return folder;
@@ -71,7 +71,9 @@ public class CommandLineJobTests
     [Fact]
     public void GenerateClientsWritesCppClientsForTheConfiguredServices()
     {
-        var folder = MakeApplication("generate");
+        var folder = MakeApplication("generate", """
+            , { "serviceName": "DeviceService", "dataChannel": "5010" }, { "serviceName": "GatewayService", "dataChannel": "5011" }
+            """);
         var output = Path.Combine(folder, "clients");
 
         Run("GenerateClients", Path.Combine(folder, "App.PackageInfo.json"), output);
@@ -83,6 +85,13 @@ public class CommandLineJobTests
             File.ReadAllText(Path.Combine(services, "SystemServiceClient.cpp")));
         Assert.Contains("message LoadApplication {", File.ReadAllText(Path.Combine(output, "Ahsoka.Proto", "SystemService.proto")));
         Assert.False(File.Exists(Path.Combine(services, "CanServiceClient.h")));
+        // each generated proto defines what its generated client uses
+        Assert.Contains("unique_ptr<UsbInfo> GetUsbInfo(", File.ReadAllText(Path.Combine(services, "DeviceServiceClient.h")));
+        var deviceProto = File.ReadAllText(Path.Combine(output, "Ahsoka.Proto", "DeviceService.proto"));
+        Assert.Contains("message UsbInfo {", deviceProto);
+        Assert.Contains("message DeviceMessageTypes {\n   enum Ids {", deviceProto.ReplaceLineEndings("\n"));
+        Assert.Contains("AhsokaClientBase<GatewayMessageTypes_Ids>", File.ReadAllText(Path.Combine(services, "GatewayServiceClient.h")));
+        Assert.Contains("message GatewayMessageTypes {\n   enum Ids {", File.ReadAllText(Path.Combine(output, "Ahsoka.Proto", "GatewayService.proto")).ReplaceLineEndings("\n"));
     }
 
     [Fact]
@@ -129,7 +138,7 @@ public class CommandLineJobTests
     [Fact]
     public void VerifyReportsTheFactoryFolderInvalid()
     {
-        Assert.Contains("Platform Folder " + Path.Combine(root, "target", "factory") + " is Not Valid", Run("Verify"));
+        Assert.Contains("Platform Folder " + Path.Combine(Target.AhsokaRoot, "factory") + " is Not Valid", Run("Verify"));
     }
 
     [Fact]

@@ -114,7 +114,7 @@ public class ServicesTests
             install.NotificationReceived += (_, e) => log.AppendLine((e.NotificationObject as InstallLogInfo)?.LogMessage);
             var result = install.SendMessageWithResponse<InstallCompleteInfo>(InstallMessageTypes.Ids.InstallPackage, new InstallPackageRequest { InstallPackagePath = opv }, 60000);
             Assert.True(result?.Result == InstallResult.Success, log + Target.Output(services));
-            Assert.True(File.Exists(Path.Combine(Target.Root, "target", "current", "app")));
+            Assert.True(File.Exists(Path.Combine(Target.AhsokaRoot, "current", "app")));
             Assert.Contains("Service Shutdown Completed", Target.Finish(services, 30).Output);
         }
         finally

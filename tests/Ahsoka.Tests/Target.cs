@@ -10,25 +10,19 @@ using Ahsoka.System;
 namespace Ahsoka.Tests;
 
 /// <summary>
-/// The desktop target the tests share: the Ubuntu64 hardware definition beside the test binaries (found as the SDK's
-/// PlatformSupport folder) keeps the target's root path in a temp dir, for this process and for the command lines it
-/// starts; the command line run as its own process; the hosts .ci/services-ahsoka.sh started.
+/// The desktop target the tests share: the Ubuntu64 platform data that ships beside the binaries, whose root path
+/// (%HOME%/Ahsoka) lands in a temp dir, for this process and for the command lines it starts; the command line run as
+/// its own process; the hosts .ci/services-ahsoka.sh started.
 /// </summary>
 static class Target
 {
     public static readonly string Root = Path.Combine(Path.GetTempPath(), "ahsoka-tests-" + Guid.NewGuid().ToString("N"));
 
-    static Target()
-    {
-        var hardware = Path.Combine(AppContext.BaseDirectory, "PlatformSupport", "Ubuntu64_TargetSupport", "Hardware");
-        Directory.CreateDirectory(hardware);
-        File.WriteAllText(Path.Combine(hardware, "Ubuntu64.HardwareConfiguration.json"),
-            $"{{ \"factoryInfo\": {{ \"platformFamily\": \"Ubuntu64\", \"platformQualifier\": \"Desktop\", \"rootPath\": \"{Path.Combine(Root, "target")}\" }} }}");
-        // the SDK's installer command line for the target, which packages carry: this build of it
-        var commandLine = Directory.CreateDirectory(Path.Combine(hardware, "..", "CommandLine")).FullName;
-        foreach (var file in new[] { "Ahsoka.CommandLine", "Ahsoka.CommandLine.dll", "Ahsoka.CommandLine.runtimeconfig.json", "Ahsoka.dll" })
-            File.Copy(Path.Combine(AppContext.BaseDirectory, file), Path.Combine(commandLine, file), true);
-    }
+    /// <summary>The target's root path, in a temp home set before any test reads the platform data.</summary>
+    public static readonly string AhsokaRoot = Path.Combine(Root, "Ahsoka");
+
+    [global::System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void SetHome() => Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(Root).FullName);
 
     public static string Folder(string name) => Directory.CreateDirectory(Path.Combine(Root, name)).FullName;
 

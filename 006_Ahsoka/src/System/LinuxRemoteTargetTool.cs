@@ -200,7 +200,7 @@ namespace Ahsoka.System
             progress.Report("Removing Existing Provisioning Data...");
             // With a null RootPath, this command becomes "rm -r" with no operand. An error is
             // ignored only when it contains "No such", meaning the folder was already gone.
-            string root = info.FactoryInfo.RootPath ?? "";
+            string root = Environment.ExpandEnvironmentVariables(info.FactoryInfo.RootPath ?? "");
             SshCommand result = sshClient.RunCommand($"rm -r {root}");
 
             if (result.Error != string.Empty && !result.Error.Contains("No such"))

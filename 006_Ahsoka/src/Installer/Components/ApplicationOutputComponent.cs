@@ -317,7 +317,7 @@ namespace Ahsoka.Installer.Components;
                 
             // The script goes to the factory root, outside the application root, so it survives
             // the next backup and move.
-            var dest = SystemInfo.HardwareInfo.FactoryInfo.RootPath + "/" + fileToCopy;
+            var dest = SystemInfo.HardwareInfo.TargetPathInfo.GetAhsokaPath(fileToCopy);
 
             // Source name is the component GUID in upper case plus the script name, for example
             // "333C0904-F3D6-4381-B9E4-B230A21CB464.start.sh" in the application root.
