@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Hosts the Ahsoka tests (tests/Ahsoka.Tests) need, made ready on this machine (run as root; safe to run again):
 #  - a Linux target reached over SSH: Debian's openssh-server on 127.0.0.1 (own config, port of its choice) with a
-#    test user and a key pair made here;
+#    test user and a key pair made here, and the stand-ins of the display's tools (stubs/SshTarget) for that user;
 #  - an MQTT broker for the Iot service: Debian's mosquitto on 127.0.0.1 with TLS (a CA, a broker certificate for
 #    127.0.0.1 and a client certificate/key made here).
 # Writes what the tests read to $IXTATIX_CI_DIR/ahsoka.env (default /tmp/ixtatix-ci). Prints one line per step;
@@ -39,6 +39,11 @@ HOME_DIR=$(getent passwd "$USER_NAME" | cut -d: -f6)
 [ -s "$HERE/ssh_host_ed25519_key" ] || ssh-keygen -q -t ed25519 -N "" -f "$HERE/ssh_host_ed25519_key"
 install -d -m 700 -o "$USER_NAME" -g "$USER_NAME" "$HOME_DIR/.ssh"
 install -m 600 -o "$USER_NAME" -g "$USER_NAME" "$HERE/id_ed25519.pub" "$HOME_DIR/.ssh/authorized_keys"
+# the display's own tools that Prep runs on the target: stand-ins (stubs/SshTarget) in the user's ~/bin, first on the
+# PATH of its SSH commands (Debian's bash reads ~/.bashrc for them; this line stands before its interactive check)
+install -d -o "$USER_NAME" -g "$USER_NAME" "$HOME_DIR/bin"
+install -m 755 -o "$USER_NAME" -g "$USER_NAME" "$(dirname "$0")"/../stubs/SshTarget/* "$HOME_DIR/bin/"
+grep -q '^export PATH="$HOME/bin:$PATH"' "$HOME_DIR/.bashrc" 2>/dev/null || sed -i '1i export PATH="$HOME/bin:$PATH"' "$HOME_DIR/.bashrc"
 mkdir -p /run/sshd
 if [ -z "${AHSOKA_SSH_PORT:-}" ] || ! answers "$AHSOKA_SSH_PORT"; then
     AHSOKA_SSH_PORT=$(free_port 22022)
@@ -97,6 +102,7 @@ cat >"$ENV_FILE" <<EOF
 AHSOKA_SSH_PORT=$AHSOKA_SSH_PORT
 AHSOKA_SSH_USER=$USER_NAME
 AHSOKA_SSH_KEY=$HERE/id_ed25519
+AHSOKA_SSH_HOME=$HOME_DIR
 AHSOKA_MQTT_PORT=$AHSOKA_MQTT_PORT
 AHSOKA_MQTT_CA=$HERE/mqtt-ca.pem
 AHSOKA_MQTT_CERT=$HERE/mqtt-client.pem

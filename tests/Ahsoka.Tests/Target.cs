@@ -27,9 +27,13 @@ static class Target
     public static string Folder(string name) => Directory.CreateDirectory(Path.Combine(Root, name)).FullName;
 
     /// <summary>Starts the command line (as <paramref name="exe"/>, a copy of its apphost, when given).</summary>
-    public static Process Start(string exe, params string[] args)
+    public static Process Start(string exe, params string[] args) => Start(exe, null, args);
+
+    static Process Start(string exe, string home, string[] args)
     {
         var start = new ProcessStartInfo(exe == null ? "dotnet" : exe) { RedirectStandardOutput = true, RedirectStandardError = true };
+        if (home != null)
+            start.Environment["HOME"] = home;
         if (exe == null)
             start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Ahsoka.CommandLine.dll"));
         args.ToList().ForEach(start.ArgumentList.Add);
@@ -63,6 +67,12 @@ static class Target
     }
 
     public static (int Code, string Output) Run(params string[] args) => Finish(Start(null, args));
+
+    /// <summary>
+    /// Runs the command line with the SSH target user's home for its own, so that the target's root path the platform
+    /// data names (%HOME%/Ahsoka) is that user's: the target is this machine, reached as that user.
+    /// </summary>
+    public static (int Code, string Output) RunForSshTarget(params string[] args) => Finish(Start(null, Setting("AHSOKA_SSH_HOME"), args));
 
     public static int FreePort()
     {

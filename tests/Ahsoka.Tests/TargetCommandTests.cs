@@ -70,21 +70,64 @@ public class TargetCommandTests
         }
     }
 
-    /// <summary>Prep and FactoryPrep reach the SSH target, whose missing bsp-info stops them with the code's error.</summary>
+    /// <summary>
+    /// FactoryPrep prepares the SSH target (its bsp-info and systemctl are the stand-ins of stubs/SshTarget): the
+    /// installer command line and the signed factory information arrive in the target's factory folder, and the factory
+    /// information goes to Spark, where Prep finds it for the same device. The licence request that follows is refused
+    /// (the Spark stand-in grants none), which ends both before the installer UI, the services and the reboot.
+    /// </summary>
     [Fact]
-    public void PrepAndFactoryPrepReachTheSshTargetAndReportItsMissingFirmwareTool()
+    public void FactoryPrepStoresTheFactoryInfoOnTheTargetAndInSparkWherePrepFindsIt()
     {
-        var folder = Target.Folder("prep");
-        var connection = Target.ConnectionFile(folder);
-        var spark = Target.Write(folder, "spark.json", """{ "url": "https://127.0.0.1:1/", "login": "user", "password": "none" }""");
+        using var spark = new global::Spark.Jobs.Tests.SparkStandIn("dev@example.com:secret");
+        var (folder, connection, sparkFile) = PrepFiles("factoryprep", spark);
         var manufacturing = Target.Write(folder, "manufacturing.json", """{ "partNumber": "PN-1", "serialNumber": "SN-1" }""");
 
-        foreach (var (code, output) in new[] { Target.Run("Prep", connection, spark), Target.Run("FactoryPrep", connection, spark, manufacturing) })
+        foreach (var args in new[] { new[] { "FactoryPrep", connection, sparkFile, manufacturing }, new[] { "Prep", connection, sparkFile } })
         {
-            Assert.True(code == 0, output);
-            Assert.Contains("An Error Occured during Prep - ", output);
-            Assert.Contains("While compatible, the currently installed BSP is older", output);
+            var (output, factory) = Prep(args);
+
+            Assert.Contains("\"serialNumber\": \"SN-1\"", File.ReadAllText(Path.Combine(factory, "hardware", "HardwareConfiguration.json")));
+            Assert.True(File.Exists(Path.Combine(factory, "hardware", "Manifest.sig")), output);
         }
+    }
+
+    /// <summary>Prep of a device Spark holds no factory information for: placeholder numbers, no manifest signature.</summary>
+    [Fact]
+    public void PrepOfADeviceUnknownToSparkPushesUnsignedPlaceholderFactoryInfo()
+    {
+        using var spark = new global::Spark.Jobs.Tests.SparkStandIn("dev@example.com:secret");
+        var (_, connection, sparkFile) = PrepFiles("prep", spark);
+
+        var (output, factory) = Prep("Prep", connection, sparkFile);
+
+        Assert.Contains("WARNING - Device has not been Factory Provisioned", output);
+        Assert.Contains("\"serialNumber\": \"22222222\"", File.ReadAllText(Path.Combine(factory, "hardware", "HardwareConfiguration.json")));
+        Assert.False(File.Exists(Path.Combine(factory, "hardware", "Manifest.sig")));
+    }
+
+    static (string Folder, string Connection, string Spark) PrepFiles(string name, global::Spark.Jobs.Tests.SparkStandIn spark)
+    {
+        var folder = Target.Folder(name);
+        return (folder, Target.ConnectionFile(folder),
+            Target.Write(folder, "spark.json", $$"""{ "url": "{{spark.Host}}", "login": "dev@example.com", "password": "secret" }"""));
+    }
+
+    /// <summary>Runs a prep command against the SSH target (emptied first) and returns its output and the target's factory folder.</summary>
+    static (string Output, string Factory) Prep(params string[] args)
+    {
+        var root = Path.Combine(Target.Setting("AHSOKA_SSH_HOME"), "Ahsoka");
+        if (Directory.Exists(root))
+            Directory.Delete(root, true);
+
+        var (code, output) = Target.RunForSshTarget(args);
+
+        Assert.True(code == 0, output);
+        Assert.Contains("Prep is compatible with 2099-12-31 bsp version.", output);
+        Assert.Contains("Hardware ID: 12345678", output);
+        Assert.Contains("An Error Occured during Prep - The remote server returned an error: (400) Bad Request.", output);
+        Assert.True(File.Exists(Path.Combine(root, "factory", "commandline", "Ahsoka.CommandLine")), output);
+        return (output, Path.Combine(root, "factory"));
     }
 
     [Fact]
