@@ -43,7 +43,10 @@ install -m 600 -o "$USER_NAME" -g "$USER_NAME" "$HERE/id_ed25519.pub" "$HOME_DIR
 # PATH of its SSH commands (Debian's bash reads ~/.bashrc for them; this line stands before its interactive check)
 install -d -o "$USER_NAME" -g "$USER_NAME" "$HOME_DIR/bin"
 install -m 755 -o "$USER_NAME" -g "$USER_NAME" "$(dirname "$0")"/../stubs/SshTarget/* "$HOME_DIR/bin/"
-grep -q '^export PATH="$HOME/bin:$PATH"' "$HOME_DIR/.bashrc" 2>/dev/null || sed -i '1i export PATH="$HOME/bin:$PATH"' "$HOME_DIR/.bashrc"
+if ! grep -qs '^export PATH="$HOME/bin:$PATH"' "$HOME_DIR/.bashrc"; then
+    { echo 'export PATH="$HOME/bin:$PATH"'; cat "$HOME_DIR/.bashrc" 2>/dev/null || true; } >"$HERE/bashrc"
+    install -m 644 -o "$USER_NAME" -g "$USER_NAME" "$HERE/bashrc" "$HOME_DIR/.bashrc"
+fi
 mkdir -p /run/sshd
 if [ -z "${AHSOKA_SSH_PORT:-}" ] || ! answers "$AHSOKA_SSH_PORT"; then
     AHSOKA_SSH_PORT=$(free_port 22022)
