@@ -23,8 +23,9 @@ namespace StandIn.Can
         [DllImport(Library)]
         static extern void ccp_set_adapter(int present);
 
-        [DllImport(Library)]
-        static extern void ccp_set_reply(int action, byte[] data, int length);
+        /// <summary>The controller's name and configuration, application, OS and boot loader versions.</summary>
+        [DllImport(Library, EntryPoint = "ccp_set_identity")]
+        public static extern void Identity(string name, string configuration, string app, string os, string loader);
 
         [DllImport(Library)]
         static extern int ccp_received(int action, byte[] data, int capacity);
@@ -44,8 +45,6 @@ namespace StandIn.Can
         /// <summary>Path of the RP1210 stand-in driver, for the RP1210 conduit's driver setting.</summary>
         public static string RP1210Driver => Path.Combine(AppContext.BaseDirectory, "librp1210stub.so");
 
-        /// <summary>The bytes uploaded after a transfer with this PrepareTransfer action (a serialized receipt).</summary>
-        public static void SetReply(int action, byte[] reply) => ccp_set_reply(action, reply, reply.Length);
 
         /// <summary>What the last transfer with this action delivered.</summary>
         public static byte[] Received(int action) => Read(buffer => ccp_received(action, buffer, buffer?.Length ?? 0));

@@ -1,12 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
+using IxtaTix.Core.NextGenPackage;
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
-using IxtaTix.ObjectModel.GaugeInformation.PageViews;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
+using IxtaTix.ObjectModel.Tests;
 using StandIn.Can;
 
 // One stand-in controller and one current configuration for the whole process.
@@ -15,31 +15,50 @@ using StandIn.Can;
 namespace IxtaTix.CAN.Tests
 {
     /// <summary>
-    /// Programming a controller over CAN (CCP) through a low-cost hardware definition and its ECOM,
-    /// Kvaser and RP1210 conduits (in the definition's order 0, 1, 2), against the stand-in controller.
+    /// Programming a controller over CAN (CCP) in a CXM110 configuration opened as the tool opens its
+    /// templates, through the definition's ECOM, Kvaser and RP1210 conduits (its order 0, 1, 2),
+    /// against the stand-in controller: the tool detects the controller, then loads its package.
     /// </summary>
     public class CcpProgrammingTests : IDisposable
     {
+        sealed class Invoker : IRootInvoker
+        {
+            public void InvokeOnMainThread(Action callback, bool waitForComplete = true) => callback();
+        }
+
+        const string Template = "CXM110 Template.zaldarenConfig";
         readonly LowCostHardwareDefinitionBase definition;
         readonly IDisposable kvaserNode = CcpController.JoinCanlibBus();
 
         public static TheoryData<int> Conduits => new() { 0, 1, 2 };
 
+        static CcpProgrammingTests()
+        {
+            var home = Path.Combine(Path.GetTempPath(), "IxtaTix.CAN.Tests-" + Guid.NewGuid().ToString("N"));
+            foreach (var folder in new[] { ".local/share", ".config", "Documents" })
+                Directory.CreateDirectory(Path.Combine(home, folder));
+            Environment.SetEnvironmentVariable("HOME", home);
+            GC.KeepAlive(typeof(IxtaTix.HardwareDefinitions.HardwareDefinitionsFactory));
+            ConfigurationService.StartService(new Invoker(), false);
+            HardwareDefinitionBase.ConfigFiles[Template] = new HardwareBaseline { DefinitionName = Template, FilePath = Template, FileData = ConfigFiles.Make("CXM110", "8.12") };
+        }
+
         public CcpProgrammingTests()
         {
             CcpController.Reset();
-            HardwareDefinitionBase.LoadDefinitions(AppContext.BaseDirectory, forceInternal: true);
-            definition = (LowCostHardwareDefinitionBase)HardwareDefinitionBase.Definitions["CXM110"];
-            var root = new ConfigurationRoot(new ConfigurationInfo() { DeviceName = definition.DefinitionName });
-            typeof(ConfigurationRoot).GetField("hardwareDefinition", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(root, definition);
-            typeof(ConfigurationService).GetProperty(nameof(ConfigurationService.CurrentConfiguration)).SetValue(null, root);
+            ConfigurationService.CloseConfiguration();
+            var root = ConfigurationService.OpenConfiguration(new ConfigurationItem { Name = Template, Path = Template, IsTemplateConfig = true });
+            definition = (LowCostHardwareDefinitionBase)root.HardwareDefinition;
             ((RP1210CommunicationConduit)definition.Conduits[2]).Settings.Driver = CcpController.RP1210Driver;
+            // A CXM110 running the software this definition ships.
+            CcpController.Identity("CXM110", "8.12", definition.AppVersion, definition.OSVersion, "2.7.0");
         }
 
         public void Dispose()
         {
             ((KvaserCommunicationConduit)definition.Conduits[1]).Settings.ChannelNumber = "0";
             kvaserNode.Dispose();
+            ConfigurationService.CloseConfiguration();
         }
 
         CommunicationConduit Use(int conduit)
@@ -48,43 +67,55 @@ namespace IxtaTix.CAN.Tests
             return definition.SelectedCommuncationConduit;
         }
 
-        static byte[] Serialize(EntityBase entity) => new EntityDataSerializer(SerializerFormats.Protobuf).SerializeEntity(entity).ToArray();
-
-        /// <summary>A package file as the definition writes it.</summary>
-        static Stream Package(LoadMessage message)
-        {
-            var stream = new MemoryStream();
-            new EntityDataSerializer(SerializerFormats.BIN).SerializeToStream(message, stream);
-            stream.Position = 0;
-            return stream;
-        }
-
         /// <summary>The message the controller received in a transfer with this action.</summary>
         static T Received<T>(int action) where T : LoadMessage =>
             new EntityDataSerializer(SerializerFormats.Protobuf).DeserializeEntity<T>(new MemoryStream(CcpController.Received(action)));
 
+        /// <summary>Builds the package as the tool does, loads it and returns the data it carries.</summary>
+        byte[] Package<T>(IxtaTixPackageTypes type, Action load) where T : LoadMessage
+        {
+            var path = definition.CreateInstallPackage(type);
+            load();
+            using var file = File.OpenRead(path);
+            return new EntityDataSerializer(SerializerFormats.BIN).DeserializeEntity<T>(file).Data;
+        }
+
         [Theory, MemberData(nameof(Conduits))]
-        public void ConfigurationApplicationAndBootloaderLoadIntoTheController(int conduit)
+        public void TheControllerIsDetectedAndProgrammed(int conduit)
         {
             var connection = Use(conduit);
-            connection.ConnectedConfigurationInfo.AppVersion = definition.AppVersion;
-            connection.ConnectedConfigurationInfo.OSVersion = definition.OSVersion;
-            CcpController.SetReply(3, Serialize(new LoadConfigurationFileMessageReceipt() { Status = MessageReceiptStatus.Success }));
-            CcpController.SetReply(5, Serialize(new LoadApplicationFileMessageReceipt() { Status = MessageReceiptStatus.Success }));
-            byte[] configuration = Enumerable.Range(0, 100).Select(i => (byte)i).ToArray();
-            // The device image pads byte arrays to 4 bytes, so the lengths are multiples of 4.
-            byte[] application = Enumerable.Range(0, 80).Select(i => (byte)(i * 3)).ToArray();
-            byte[] bootloader = Enumerable.Range(0, 41).Select(i => (byte)(255 - i)).ToArray();
+            // Two polls of the tool's hardware timer: RP1210 counts a device online from its second reply.
+            connection.UpdateHardwareConnected();
+            connection.UpdateHardwareConnected();
+            Assert.True(connection.HardwareConnected, connection.ConnectedConfigurationInfo.DeviceName);
+            Assert.Equal("CXM110", connection.ConnectedConfigurationInfo.DeviceName);
+            Assert.Equal("2.7.0", connection.ConnectedConfigurationInfo.LoaderVersion);
 
-            definition.LoadInstall(Package(new LoadConfigurationFileMessage() { Data = configuration }));
-            // The application and boot loader are sent as LoadInstall sends them once its device
-            // compatibility check passes (that check needs an entry in Resources.DeviceCompatibilityList).
-            connection.SendMessage(new LoadApplicationFileMessage() { Data = application });
-            connection.SendMessage(new LoadBootloaderFileMessage() { Data = bootloader });
+            Assert.Equal(Package<LoadConfigurationFileMessage>(IxtaTixPackageTypes.Configuration, definition.LoadConfigurationFile), Received<LoadConfigurationFileMessage>(3).Data);
+            Assert.Equal(Package<LoadApplicationFileMessage>(IxtaTixPackageTypes.Full, definition.LoadFullConfigurationFile), Received<LoadApplicationFileMessage>(5).Data);
 
-            Assert.Equal(configuration, Received<LoadConfigurationFileMessage>(3).Data);
-            Assert.Equal(application, Received<LoadApplicationFileMessage>(5).Data);
+            // A boot loader package file the user picks (the definition ships no boot loader image); the
+            // package pads byte arrays to 4 bytes, so the image is a multiple of 4.
+            byte[] bootloader = Enumerable.Range(0, 44).Select(i => (byte)(255 - i)).ToArray();
+            using var package = new MemoryStream();
+            new EntityDataSerializer(SerializerFormats.BIN).SerializeToStream(new LoadBootloaderFileMessage { Data = bootloader }, package);
+            package.Position = 0;
+            definition.LoadInstall(package);
             Assert.Equal(bootloader, CcpController.Memory());
+        }
+
+        [Fact]
+        public void AControllerOfAnotherDeviceIsRefused()
+        {
+            var connection = Use(0);
+            CcpController.Identity("MPC20", "8.12", definition.AppVersion, definition.OSVersion, "2.7.0");
+            connection.UpdateHardwareConnected();
+            definition.CreateInstallPackage(IxtaTixPackageTypes.Configuration);
+
+            var error = Assert.Throws<InvalidOperationException>(definition.LoadConfigurationFile);
+
+            Assert.Equal("The configuration hardware definition is not compatible with the connected device.", error.Message);
+            Assert.Empty(CcpController.Received(3));
         }
 
         [Theory, MemberData(nameof(Conduits))]

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
@@ -21,7 +20,7 @@ namespace IxtaTix.ModernClient.Controls.Tests
 {
     /// <summary>
     /// The remote-diagnostics tabs (strings, variables, files, Serial/CAN) over the TCP conduit against
-    /// the stand-in display on 127.0.0.1 and a free port, in a configuration opened as the tool opens its templates.
+    /// the stand-in display on 127.0.0.1:1999, in a configuration opened as the tool opens its templates.
     /// </summary>
     public class RemoteDiagnosticsTests : IDisposable
     {
@@ -54,11 +53,8 @@ namespace IxtaTix.ModernClient.Controls.Tests
             // The tabs need only the device's definition and its selected conduit.
             Assert.NotNull(root.HardwareDefinition);
 
-            // No discovery or HTTP; protobuf on a free port, which the conduit's ProtoApi is given
-            // (the product's port stays 1999), so other test runs on 1999 do not collide.
-            display = new StandInDisplay.StandInDisplay(null, -1, 0, -1).Start();
-            typeof(WebProtoBufferConduit).GetField("protoApi", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(conduit, new ProtoApi { Port = display.TcpPort, StatusProvider = conduit, DeviceAddressProvider = conduit });
+            // No discovery or HTTP; protobuf on the product's port 1999 (test assemblies run one at a time).
+            display = new StandInDisplay.StandInDisplay(null, -1, 1999, -1).Start();
             display.State.Strings[3] = "hello";
             display.State.Variables[7] = 1.5;
 
