@@ -1,13 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.GaugeInformation.PageViews;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
+using IxtaTix.ObjectModel.Tests;
 using IxtaTix.StandInDisplay;
 using ListManagerType = IxtaTix.Core.ProtoConduit.ListManagerType;
 
@@ -24,8 +24,27 @@ namespace IxtaTix.HardwareDefinitions.Tests
         readonly StandInDisplay.StandInDisplay display = new StandInDisplay.StandInDisplay().Start();
         readonly WebProtoBufferConduit conduit = (WebProtoBufferConduit)CommunicationConduit.Conduits[ConduitTypes.WebProtoConduit];
 
+        sealed class Invoker : IRootInvoker
+        {
+            public void InvokeOnMainThread(Action callback, bool waitForComplete = true) => callback();
+        }
+
+        const string Template = "LoaderVG Template.zaldarenConfig";
+
+        static DisplayConduitTests()
+        {
+            var home = Path.Combine(Path.GetTempPath(), "IxtaTix.HardwareDefinitions.Tests-" + Guid.NewGuid().ToString("N"));
+            foreach (var folder in new[] { ".local/share", ".config", "Documents" })
+                Directory.CreateDirectory(Path.Combine(home, folder));
+            Environment.SetEnvironmentVariable("HOME", home);
+            GC.KeepAlive(typeof(HardwareDefinitionsFactory));
+            ConfigurationService.StartService(new Invoker(), false);
+            HardwareDefinitionBase.ConfigFiles[Template] = new HardwareBaseline { DefinitionName = Template, FilePath = Template, FileData = ConfigFiles.Make("LoaderVG", "8.12", "LoaderVG") };
+        }
+
         public DisplayConduitTests()
         {
+            ConfigurationService.OpenConfiguration(new ConfigurationItem { Name = Template, Path = Template, IsTemplateConfig = true });
             UseConfiguration("127.0.0.1");
             conduit.LockOverrideAddress = false;
             conduit.OverrideAddress = "127.0.0.1";
@@ -36,14 +55,15 @@ namespace IxtaTix.HardwareDefinitions.Tests
         {
             conduit.CancelMessage();
             display.Dispose();
+            ConfigurationService.CloseConfiguration();
         }
 
-        /// <summary>A configuration whose TCP/IP setup points at the given address.</summary>
+        /// <summary>The configuration's TCP/IP setup points at the given address, as the user sets it.</summary>
         static void UseConfiguration(string address)
         {
-            var info = new ConfigurationInfo() { TcpipSetupData = new TcpipSetupData() { ConfigIPAddress = address, ConfigSubnetMask = "255.0.0.0" } };
-            typeof(ConfigurationService).GetProperty(nameof(ConfigurationService.CurrentConfiguration))
-                .SetValue(null, new ConfigurationRoot(info));
+            var tcpip = ConfigurationService.CurrentConfiguration.ConfigurationInformation.TcpipSetupData;
+            tcpip.ConfigIPAddress = address;
+            tcpip.ConfigSubnetMask = "255.0.0.0";
         }
 
         [Fact]
