@@ -93,6 +93,7 @@ static void build_reply(int transfer_action)
     int objects = transfer_action == 1 ? 7 : 1, toc = 16;
     reply.len = 0;
     if (!name) return;
+    /* the length is filled in at the end; 812 is the image version 8.12 */
     put32(&reply, -1, class_id(name)); put32(&reply, -1, 0); put32(&reply, -1, 812); put32(&reply, -1, objects);
     for (int i = 0; i < objects; i++) put32(&reply, -1, 0);
     put32(&reply, toc, reply.len);
