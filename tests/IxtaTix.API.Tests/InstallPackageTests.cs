@@ -8,6 +8,7 @@ using IxtaTix.Core.HardwareDefinitionProto;
 using IxtaTix.Core.NextGenPackage;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel;
+using IxtaTix.Tests;
 using StandIn = IxtaTix.StandInDisplay;
 
 namespace IxtaTix.API.Tests

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using IxtaTix.Core.Framework;
 using IxtaTix.ObjectModel;
+using IxtaTix.Tests;
 using StandIn = IxtaTix.StandInDisplay;
 
 namespace IxtaTix.API.Tests

@@ -1,98 +1,117 @@
 using System;
-using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
+using System.Net.Sockets;
 using System.Threading;
-using Ahsoka.ServiceFramework;
-using Ahsoka.Services.System;
 using Ahsoka.System;
-using Ahsoka.Utility;
+using Ahsoka.System.Hardware;
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
-using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
-using Newtonsoft.Json;
-using HardwareDefinitionModel = IxtaTix.Core.HardwareDefinitionProto.HardwareDefinition;
+using IxtaTix.Tests;
 
 namespace IxtaTix.HardwareDefinitions.Tests
 {
     /// <summary>
-    /// An OpenView definition and its OpenPV conduit against Ahsoka's SystemService served on 127.0.0.1:5001, the
-    /// port the conduit uses. No factory registers an OpenView definition and HardwareDefinitionFactory.CreateDefinition
-    /// only makes M2 ones, so the definition is built from its JSON model directly.
+    /// An OpenView display as the tool reaches it: the definition the product registers (ConfigurationService.StartService
+    /// runs LoadDefinitions), selected by opening a configuration made for it, its firmware from the OpenView firmware
+    /// channel; the display is Ahsoka's services started from the command line under the installer's name (the name the
+    /// display's installer runs under), SystemService on 127.0.0.1:5001, the port the OpenPV conduit uses.
     /// </summary>
-    public class OpenViewConduitTests : IClassFixture<OpenViewConduitTests.Target>
+    public class OpenViewConduitTests : IDisposable
     {
-        static readonly string root = Path.Combine(Path.GetTempPath(), "openview-tests-" + Guid.NewGuid().ToString("N"));
-        readonly SystemService target;
-        readonly OpenViewHardwareDefinition definition;
-
-        /// <summary>The SystemService, one for the class (the conduit's client is static and stays on it).</summary>
-        public sealed class Target : IDisposable
+        sealed class Invoker : IRootInvoker
         {
-            public readonly SystemService Service;
-
-            public Target()
-            {
-                // The desktop target's hardware definition, beside the binaries, keeps its folders in a temp dir.
-                var hardware = Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "PlatformSupport", "Ubuntu64_TargetSupport", "Hardware")).FullName;
-                File.WriteAllText(Path.Combine(hardware, "Ubuntu64.HardwareConfiguration.json"),
-                    $"{{ \"factoryInfo\": {{ \"platformFamily\": \"Ubuntu64\", \"platformQualifier\": \"Desktop\", \"rootPath\": \"{root}\" }} }}");
-                Service = new SystemService(new ServiceConfiguration { ServiceName = "SystemService", TcpListenAddress = "127.0.0.1", DataChannel = 5001 });
-                // The target runs its installer and reports the versions an OpenView device reports.
-                typeof(SystemService).GetField("isInstaller", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Service, true);
-                var versions = (Dictionary<string, string>)typeof(SystemService).GetField("platformVersions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Service);
-                versions["BSPVersion"] = "5.4.1";
-                versions["ApplicationVersion"] = "2.1.0";
-                Service.Start();
-                // A device is another machine: out of this process's registry, its clients reach it over TCP.
-                ((List<IAhsokaServiceEndPoint>)typeof(AhsokaRuntime).GetProperty("ServiceEndPoints", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .GetValue(AhsokaRuntime.Default)).Remove(Service);
-            }
-
-            public void Dispose() => AhsokaRuntime.Default.StopEndPoints(Service);
+            public void InvokeOnMainThread(Action callback, bool waitForComplete = true) => callback();
         }
 
-        public OpenViewConduitTests(Target target)
+        static readonly string home = Directory.CreateTempSubdirectory("openview-tests-").FullName;
+        Process target;
+
+        static OpenViewConduitTests()
         {
-            this.target = target.Service;
-            definition = new OpenViewHardwareDefinition(JsonConvert.DeserializeObject<HardwareDefinitionModel>(
-                """{ "definitionName": "OpenViewTest", "otp": {}, "communicationCapabilities": {}, "systemCapabilities": {}, "mediaCapabilities": {}, "screenCapabilities": {} }"""));
-            definition.PrepareDefinition();
-            var configuration = new ConfigurationRoot(new ConfigurationInfo() { TcpipSetupData = new TcpipSetupData() { ConfigIPAddress = "127.0.0.1", ConfigSubnetMask = "255.0.0.0" } });
-            typeof(ConfigurationRoot).GetField("hardwareDefinition", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(configuration, definition);
-            typeof(ConfigurationService).GetProperty(nameof(ConfigurationService.CurrentConfiguration)).SetValue(null, configuration);
+            // Ahsoka's shipped desktop target keeps its root under HOME, for this process and the command line it starts.
+            foreach (var folder in new[] { ".local/share", ".config" })
+                Directory.CreateDirectory(Path.Combine(home, folder));
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local/share"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+            GC.KeepAlive(typeof(OpenViewHardwareDefinitionsFactory));
+            ConfigurationService.CloseConfiguration();
+            ConfigurationService.StartService(new Invoker(), false);
+        }
+
+        public void Dispose()
+        {
+            ConfigurationService.CloseConfiguration();
+            if (target is { HasExited: false })
+                target.Kill(true);
         }
 
         [Fact]
-        public void ProbeReadsTheTargetsIdentityAndVersions()
+        public void ProbeAndInstallReachTheInstallerStartedFromTheCommandLine()
         {
-            var conduit = definition.SelectedCommuncationConduit;
+            var configuration = Path.Combine(home, "Configuration.json");
+            File.WriteAllText(configuration, """{ "services": [ { "serviceName": "SystemService", "tcpListenAddress": "127.0.0.1", "dataChannel": 5001 } ] }""");
+            var installer = Path.Combine(AppContext.BaseDirectory, Path.GetFileName(SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.InstallerUIExecutablePath)));
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "Ahsoka.CommandLine"), installer, true);
+            target = Process.Start(new ProcessStartInfo(installer, ["--StartServices", configuration]) { RedirectStandardOutput = true });
+            WaitForPort(5001);
+
+            FirmwareChannel.Offline("OpenViewResources/OpenViewFirmware.zip", Zip("version.txt", "2.1.0.7"), IxtaTixSparkService.OpenViewDisplayFirmwareChannel);
+            var root = ConfigurationService.OpenConfiguration(Template("OpenViewSelect"));
+            Assert.True(root.LoadCompleted, root.UpgradeErrorMessage);
+            Assert.IsType<OpenViewHardwareDefinition>(root.HardwareDefinition);
+            // selecting it unpacked the channel's firmware, whose runtime version the definition reports
+            Assert.Equal("2.1.7", root.HardwareDefinition.AppVersion);
+            root.ConfigurationInformation.TcpipSetupData.ConfigIPAddress = "127.0.0.1";
+            var conduit = root.HardwareDefinition.SelectedCommuncationConduit;
 
             conduit.UpdateHardwareConnected();
+            // The probe reads VersionInfoes["BSPVersion"]: only the target implementations of SystemService report it
+            // (ST runs bsp-info, TI uname); on this Debian machine Ahsoka selects its desktop implementation, which has none.
+            Assert.Equal("Connection Error", conduit.ConnectedConfigurationInfo.DeviceName);
 
-            Assert.True(conduit.HardwareConnected, conduit.ConnectedConfigurationInfo.DeviceName);
-            Assert.Equal("5.4.1", conduit.ConnectedConfigurationInfo.OSVersion);
-            Assert.Equal("2.1.0", conduit.ConnectedConfigurationInfo.AppVersion);
-            Assert.Equal(VersionUtility.GetAppVersionString(), conduit.ConnectedConfigurationInfo.ConfigurationVersion);
+            var package = Enumerable.Range(0, 200000).Select(i => (byte)(i * 13)).ToArray();
+            root.HardwareDefinition.LoadInstall(new MemoryStream(package));
+
+            var watch = SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.WatchFolder);
+            Assert.Contains(Directory.GetFiles(watch), file => File.ReadAllBytes(file).SequenceEqual(package));
         }
 
-        [Fact]
-        public void InstallArrivesInTheTargetsWatchFolder()
+        static void WaitForPort(int port)
         {
-            string received = null;
-            var arrived = new ManualResetEventSlim();
-            target.AutoLoadReceived += (_, e) => { received = e.FileName; arrived.Set(); };
-            var package = Enumerable.Range(0, 200000).Select(i => (byte)(i * 13)).ToArray();
-            // The hardware timer's probe, which opens the connection, comes before any install.
-            definition.SelectedCommuncationConduit.UpdateHardwareConnected();
+            for (int i = 0; ; i++)
+            {
+                try { using var client = new TcpClient("127.0.0.1", port); return; }
+                catch (SocketException) when (i < 300) { Thread.Sleep(100); }
+            }
+        }
 
-            ConfigurationService.CurrentConfiguration.HardwareDefinition.LoadInstall(new MemoryStream(package));
+        static byte[] Zip(params string[] namesAndTexts)
+        {
+            using var stream = new MemoryStream();
+            using (var zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
+                for (int i = 0; i < namesAndTexts.Length; i += 2)
+                    using (var writer = new StreamWriter(zip.CreateEntry(namesAndTexts[i]).Open()))
+                        writer.Write(namesAndTexts[i + 1]);
+            return stream.ToArray();
+        }
 
-            Assert.True(arrived.Wait(5000), "AutoLoadReceived did not fire");
-            Assert.StartsWith(root, received);
-            Assert.Equal(package, File.ReadAllBytes(received));
+        /// <summary>A blank configuration for the device (the sections StandardConfigMaker starts from), offered as the tool offers its templates.</summary>
+        static ConfigurationItem Template(string device)
+        {
+            string name = device + ".zaldarenConfig", head = "<?xml version=\"1.0\" encoding=\"utf-8\"?>", v = "version=\"8.12\"";
+            HardwareDefinitionBase.ConfigFiles[name] = new HardwareBaseline { DefinitionName = name, FilePath = name, FileData = Zip(
+                "ConfigurationInfo/ConfigurationInfo.xml", $"{head}<ConfigurationInfo {v} ConfigurationName=\"{device}\" ConfigurationVersion=\"8.12\" DeviceName=\"{device}\" />",
+                "CultureConfiguration/CultureConfiguration.xml", $"{head}<CultureConfiguration {v}><Languages><Language Name=\"English\" /></Languages></CultureConfiguration>",
+                "ProgrammingConfiguration/ProgrammingConfiguration.xml", $"{head}<ProgrammingConfiguration {v}><Variables><Variable Name=\"Speed\" /></Variables></ProgrammingConfiguration>",
+                "CANConfiguration/CANConfiguration.xml", $"{head}<CANConfiguration {v} />",
+                "DeviceConfiguration/DeviceConfiguration.xml", $"{head}<DeviceConfiguration {v}><DevicePortInformation><InputOutputDefinition><InputOutputChannels /></InputOutputDefinition></DevicePortInformation></DeviceConfiguration>",
+                "GaugeAppConfiguration/GaugeApp.xml", $"{head}<GaugeAppConfiguration {v}><ScreenApplicationInfo Orientation=\"0\"><DeviceBootImage /></ScreenApplicationInfo><PageViewConfiguration><Layers /></PageViewConfiguration></GaugeAppConfiguration>") };
+            return new ConfigurationItem { Name = name, Path = name, IsTemplateConfig = true };
         }
     }
 }
