@@ -58,6 +58,7 @@ namespace IxtaTix.HardwareDefinitions.Tests
             var installer = Path.Combine(AppContext.BaseDirectory, Path.GetFileName(SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(InstallerPaths.InstallerUIExecutablePath)));
             File.Copy(Path.Combine(AppContext.BaseDirectory, "Ahsoka.CommandLine"), installer, true);
             target = Process.Start(new ProcessStartInfo(installer, ["--StartServices", configuration]) { RedirectStandardOutput = true });
+            target.BeginOutputReadLine();
             WaitForPort(5001);
 
             FirmwareChannel.Offline("OpenViewResources/OpenViewFirmware.zip", Zip("version.txt", "2.1.0.7"), IxtaTixSparkService.OpenViewDisplayFirmwareChannel);
