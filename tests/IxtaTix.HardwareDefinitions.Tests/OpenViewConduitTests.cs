@@ -10,6 +10,7 @@ using Ahsoka.System.Hardware;
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
+using IxtaTix.ObjectModel.Tests;
 using IxtaTix.Tests;
 
 namespace IxtaTix.HardwareDefinitions.Tests
@@ -62,7 +63,10 @@ namespace IxtaTix.HardwareDefinitions.Tests
             WaitForPort(5001);
 
             FirmwareChannel.Offline("OpenViewResources/OpenViewFirmware.zip", Zip("version.txt", "2.1.0.7"), IxtaTixSparkService.OpenViewDisplayFirmwareChannel);
-            var root = ConfigurationService.OpenConfiguration(Template("OpenViewSelect"));
+            // a blank configuration for the device, offered as the tool offers its templates
+            const string template = "OpenViewSelect.zaldarenConfig";
+            HardwareDefinitionBase.ConfigFiles[template] = new HardwareBaseline { DefinitionName = template, FilePath = template, FileData = ConfigFiles.Make("OpenViewSelect", "8.12", "OpenViewSelect") };
+            var root = ConfigurationService.OpenConfiguration(new ConfigurationItem { Name = template, Path = template, IsTemplateConfig = true });
             Assert.True(root.LoadCompleted, root.UpgradeErrorMessage);
             Assert.IsType<OpenViewHardwareDefinition>(root.HardwareDefinition);
             // selecting it unpacked the channel's firmware, whose runtime version the definition reports
@@ -91,28 +95,13 @@ namespace IxtaTix.HardwareDefinitions.Tests
             }
         }
 
-        static byte[] Zip(params string[] namesAndTexts)
+        static byte[] Zip(string name, string text)
         {
             using var stream = new MemoryStream();
             using (var zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
-                for (int i = 0; i < namesAndTexts.Length; i += 2)
-                    using (var writer = new StreamWriter(zip.CreateEntry(namesAndTexts[i]).Open()))
-                        writer.Write(namesAndTexts[i + 1]);
+            using (var writer = new StreamWriter(zip.CreateEntry(name).Open()))
+                writer.Write(text);
             return stream.ToArray();
-        }
-
-        /// <summary>A blank configuration for the device (the sections StandardConfigMaker starts from), offered as the tool offers its templates.</summary>
-        static ConfigurationItem Template(string device)
-        {
-            string name = device + ".zaldarenConfig", head = "<?xml version=\"1.0\" encoding=\"utf-8\"?>", v = "version=\"8.12\"";
-            HardwareDefinitionBase.ConfigFiles[name] = new HardwareBaseline { DefinitionName = name, FilePath = name, FileData = Zip(
-                "ConfigurationInfo/ConfigurationInfo.xml", $"{head}<ConfigurationInfo {v} ConfigurationName=\"{device}\" ConfigurationVersion=\"8.12\" DeviceName=\"{device}\" />",
-                "CultureConfiguration/CultureConfiguration.xml", $"{head}<CultureConfiguration {v}><Languages><Language Name=\"English\" /></Languages></CultureConfiguration>",
-                "ProgrammingConfiguration/ProgrammingConfiguration.xml", $"{head}<ProgrammingConfiguration {v}><Variables><Variable Name=\"Speed\" /></Variables></ProgrammingConfiguration>",
-                "CANConfiguration/CANConfiguration.xml", $"{head}<CANConfiguration {v} />",
-                "DeviceConfiguration/DeviceConfiguration.xml", $"{head}<DeviceConfiguration {v}><DevicePortInformation><InputOutputDefinition><InputOutputChannels /></InputOutputDefinition></DevicePortInformation></DeviceConfiguration>",
-                "GaugeAppConfiguration/GaugeApp.xml", $"{head}<GaugeAppConfiguration {v}><ScreenApplicationInfo Orientation=\"0\"><DeviceBootImage /></ScreenApplicationInfo><PageViewConfiguration><Layers /></PageViewConfiguration></GaugeAppConfiguration>") };
-            return new ConfigurationItem { Name = name, Path = name, IsTemplateConfig = true };
         }
     }
 }
