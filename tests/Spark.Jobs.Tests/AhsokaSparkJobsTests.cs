@@ -6,8 +6,6 @@ using System.Security.Cryptography;
 using Ahsoka.ServiceFramework;
 using Ahsoka.Services.Spark;
 using Ahsoka.System;
-using Ahsoka.System.Hardware;
-using Ahsoka.Utility;
 using LanbeTro.Core.Client;
 using LanbeTro.Core.DataTransferObjects;
 using LanbeTro.Core.Framework;
@@ -18,27 +16,25 @@ namespace Spark.Jobs.Tests
     /// <summary>
     /// Ahsoka's Spark jobs against the Spark stand-in: its command line (run as its own process, as scripts do) and its
     /// SparkService (started by `StartServices` on 127.0.0.1:5002, the port the provisioning command connects to).
-    /// The desktop target (Ubuntu64) keeps its root in a temp folder, with a device id and signing key of this run.
+    /// The shipped desktop platform data (Ubuntu64, root %HOME%/Ahsoka) is used from a temp HOME; the display the service
+    /// runs for is this machine as the SSH target (.ci/services-ahsoka.sh), prepared by Prep.
     /// </summary>
     public class AhsokaSparkJobsTests
     {
         const string User = "dev@example.com";
         static readonly string Root = Directory.CreateTempSubdirectory("ahsoka-spark-").FullName;
-        static readonly Guid DeviceId = Guid.NewGuid();
 
-        static AhsokaSparkJobsTests()
-        {
-            var hardware = Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "PlatformSupport", "Ubuntu64_TargetSupport", "Hardware")).FullName;
-            File.WriteAllText(Path.Combine(hardware, "Ubuntu64.HardwareConfiguration.json"), $$"""
-                { "factoryInfo": { "platformFamily": "Ubuntu64", "platformQualifier": "Desktop", "deviceId": "{{DeviceId}}", "rootPath": "{{Path.Combine(Root, "target")}}" } }
-                """);
-        }
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void SetHome() => Environment.SetEnvironmentVariable("HOME", Root);
 
-        static (int Code, string Output) Run(params string[] args) => Finish(Start(args), 120);
+        static (int Code, string Output) Run(params string[] args) => Finish(Start(null, args), 120);
 
-        static Process Start(params string[] args)
+        /// <summary>Starts the command line, with <paramref name="home"/> for its HOME when given.</summary>
+        static Process Start(string home, params string[] args)
         {
             var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+            if (home != null)
+                start.Environment["HOME"] = home;
             start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Ahsoka.CommandLine.dll"));
             args.ToList().ForEach(start.ArgumentList.Add);
             return Process.Start(start);
@@ -53,6 +49,10 @@ namespace Spark.Jobs.Tests
             process.WaitForExit();
             return (process.ExitCode, output.Result + error.Result);
         }
+
+        /// <summary>A setting .ci/services-ahsoka.sh wrote (the SSH target).</summary>
+        static string Setting(string name) => File.ReadAllLines(Path.Combine(Environment.GetEnvironmentVariable("IXTATIX_CI_DIR") ?? "/tmp/ixtatix-ci", "ahsoka.env"))
+            .First(x => x.StartsWith(name + "="))[(name.Length + 1)..];
 
         static string Write(string folder, string name, string text)
         {
@@ -118,18 +118,22 @@ namespace Spark.Jobs.Tests
             File.WriteAllBytes(Path.Combine(folder, "App.opv"), packages[1]);
             Assert.Equal(0, Run("UploadToSparkWithInfo", connection, folder, "2.2.0").Code);
 
-            // The device's signing key pair, stored encrypted with its device id as factory preparation leaves it.
-            using var key = RSA.Create(2048);
-            foreach (var (file, pem) in new[] { (FactoryPaths.HardwareDeviceSigningPublicKeyPEMFile, key.ExportRSAPublicKeyPem()), (FactoryPaths.HardwareDeviceSigningKeyPEMFile, key.ExportRSAPrivateKeyPem()) })
-            {
-                var path = SystemInfo.HardwareInfo.TargetPathInfo.GetFactoryPath(file);
-                Write(Path.GetDirectoryName(path), Path.GetFileName(path), pem);
-                File.WriteAllBytes(path, AesEncryption.EncryptFile(path, DeviceId).ToArray());
-            }
+            // Prep gives the display its factory information (device id from its hardware serial number) and signing key
+            // pair in <root>/factory/hardware: the root as the SSH target user's home makes it, where the services read it.
+            var home = Setting("AHSOKA_SSH_HOME");
+            var targetRoot = Path.Combine(home, "Ahsoka");
+            if (Directory.Exists(targetRoot))
+                Directory.Delete(targetRoot, true);
+            var sshTarget = Write(Path.Combine(Root, "svc"), "ssh-target.json", $$"""
+                { "hostName": "127.0.0.1", "userName": "{{Setting("AHSOKA_SSH_USER")}}", "privateKeyFile": "{{Setting("AHSOKA_SSH_KEY")}}",
+                  "port": {{Setting("AHSOKA_SSH_PORT")}}, "platformFamily": "Ubuntu64", "platformQualifier": "Desktop" }
+                """);
+            var prep = Finish(Start(home, "Prep", sshTarget, connection), 120);
+            Assert.True(prep.Code == 0 && prep.Output.Contains("Device ID: "), prep.Output);
 
             var configuration = Write(Path.Combine(Root, "svc"), "Configuration.json",
                 """{ "services": [ { "serviceName": "SparkService", "tcpListenAddress": "127.0.0.1", "tcpConnectionAddress": "127.0.0.1", "dataChannel": 5002 } ] }""");
-            var services = Start("StartServices", configuration);
+            var services = Start(home, "StartServices", configuration);
             var service = new SparkServiceClient(new ServiceConfiguration { ServiceName = "SparkService", DataChannel = 5002, TcpListenAddress = "127.0.0.1", TcpConnectionAddress = "127.0.0.1", Behaviors = EndPointBehaviors.NoBehavior });
             try
             {
@@ -138,7 +142,8 @@ namespace Spark.Jobs.Tests
                     subscription = service.GetSparkSubscription(2000);
                 if (subscription == null)
                     Assert.Fail(Finish(services, 0).Output);
-                Assert.Equal(DeviceId.ToString(), subscription.DeviceId);
+                var deviceId = Guid.Parse(subscription.DeviceId);
+                Assert.True(deviceId != Guid.Empty && prep.Output.Contains($"Device ID: {deviceId}"), prep.Output);
 
                 // ProvisionDisplay subscribes the display to the project's channel; the licence is refused: exit code 1.
                 var target = Write(Path.Combine(Root, "svc"), "target.json", """{ "hostName": "127.0.0.1", "platformFamily": "Ubuntu64", "platformQualifier": "Desktop" }""");
@@ -148,7 +153,7 @@ namespace Spark.Jobs.Tests
                 var provision = Run("ProvisionDisplay", target, connection, request);
                 Assert.True(provision.Code == 1, provision.Output);
                 Assert.Contains("Display Provisioning failed.", provision.Output);
-                Assert.Contains($"PUT /V1/Teams/{team.TeamID}/Devices/{DeviceId}/Licenses -> 400", spark.Log);
+                Assert.Contains($"PUT /V1/Teams/{team.TeamID}/Devices/{deviceId}/Licenses -> 400", spark.Log);
                 Assert.Equal($"Displays ({team.TeamID})", service.GetSparkSubscription(2000).ChannelName);
 
                 // PreProvisonDisplays: the licence request for each listed device is refused.
@@ -157,7 +162,7 @@ namespace Spark.Jobs.Tests
                 Assert.True(pre.Code != 0 && pre.Output.Contains("no licence can be issued"), pre.Output);
 
                 // Once Spark knows the display (its public key, in the project's development group), the service lists and downloads each version.
-                SparkTeamClient.SharedSparkClient.ProvisionDevice(new DeviceDTO { DeviceID = DeviceId, UseDeviceIDForLookup = true, SerialNumber = "SN-0", GroopID = team.DevelopmentDeviceGroup, Key = subscription.DeviceKey });
+                SparkTeamClient.SharedSparkClient.ProvisionDevice(new DeviceDTO { DeviceID = deviceId, UseDeviceIDForLookup = true, SerialNumber = "SN-0", GroopID = team.DevelopmentDeviceGroup, Key = subscription.DeviceKey });
                 var releases = service.GetAvailableReleases();
                 Assert.True(releases.Result == MessageReplyStatus.Success, releases.ResultText);
                 Assert.Equal(new[] { ("Dash", "2.0.0"), ("Dash", "2.2.0") }, releases.Releases.Select(x => (x.ReleaseName, x.ContainerVersion)).Order());
@@ -174,6 +179,8 @@ namespace Spark.Jobs.Tests
                 AhsokaRuntime.Default.StopAllEndPoints(true, false);
                 if (!services.HasExited)
                     services.Kill(true);
+                services.WaitForExit();
+                Directory.Delete(targetRoot, true);
             }
         }
     }

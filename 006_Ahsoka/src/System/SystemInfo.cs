@@ -246,7 +246,8 @@ namespace Ahsoka.System
                 else if (OperatingSystem.IsLinux() && Environment.Is64BitProcess)
                 {
                     AhsokaLogging.LogMessage(AhsokaVerbosity.Low, "Selecting Ubuntu Configuration");
-                    var hardwareInformationPath = "/usr/local/Ahsoka/factory/hardware/HardwareConfiguration.json";
+                    // The factory information Prep pushes to <root>/factory/hardware, under the desktop definition's root.
+                    var hardwareInformationPath = HardwareInfo.GetHardwareInfo(PlatformFamily.Ubuntu64, "Desktop")?.TargetPathInfo.GetFactoryPath(FactoryPaths.HardwareInformationFile) ?? "/usr/local/Ahsoka/factory/hardware/HardwareConfiguration.json";
                     hardwareInfo = File.Exists(hardwareInformationPath) ? JsonUtility.Deserialize<HardwareInfo>(File.ReadAllText(hardwareInformationPath)) : HardwareInfo.GetHardwareInfo(PlatformFamily.Ubuntu64, "Desktop");
                 }
 
