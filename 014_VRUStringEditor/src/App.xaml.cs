@@ -11,8 +11,6 @@ namespace VRUStringEditor
     /// </summary>
     public partial class App : Application
     {
-        public const string VRUConfigurationName = "VRUPRO.zaldarenConfig";
-
         public App()
         {
             AssemblyResolver.Initialize();
@@ -25,8 +23,7 @@ namespace VRUStringEditor
             // No device is connected by this tool, so the hardware information timer stays off.
             ConfigurationService.StartService(new ClientInvoker(), false);
 
-            HardwareDefinitionBase.ConfigFiles[VRUConfigurationName] = new HardwareBaseline { DefinitionName = VRUConfigurationName, FileData = VRUStringEditor.Properties.Resources.VRUPRO };
-            ConfigurationService.OpenConfiguration(new ConfigurationItem { Name = VRUConfigurationName, Path = VRUConfigurationName, IsTemplateConfig = true });
+            VRUConfiguration.Open();
 
             new MainWindow().Show();
         }

@@ -52,13 +52,10 @@ namespace VRUStringEditor
             // can be edited. Only the first DTCActionMulti entry is shown.
             foreach (TextBox text in tbs)
             {
-                foreach (DTC dtc in ConfigurationService.CurrentConfiguration.DeviceConfiguration.DTCInformation)
+                foreach (DTC dtc in VRUConfiguration.DTCs(text.Tag))
                 {
-                    if (dtc.SPNCode.ToString() == text.Tag.ToString())
-                    {
-                        text.Text = dtc.DTCActionMulti[0].Value;
-                        text.IsEnabled = true;
-                    }
+                    text.Text = dtc.DTCActionMulti[0].Value;
+                    text.IsEnabled = true;
                 }
             }
         }
@@ -83,12 +80,9 @@ namespace VRUStringEditor
                 // the same text.
                 foreach (TextBox text in tbs)
                 {
-                    foreach (DTC dtc in ConfigurationService.CurrentConfiguration.DeviceConfiguration.DTCInformation)
+                    foreach (DTC dtc in VRUConfiguration.DTCs(text.Tag))
                     {
-                        if (dtc.SPNCode.ToString() == text.Tag.ToString())
-                        {
-                            dtc.DTCActionMulti[0].Value = text.Text;
-                        }
+                        dtc.DTCActionMulti[0].Value = text.Text;
                     }
                 }
 
@@ -98,7 +92,7 @@ namespace VRUStringEditor
 
                 BackgroundWorker worker = ConfigurationService.CreateProcess();
 
-                worker.DoWork += new DoWorkEventHandler(worker_DoWork);
+                worker.DoWork += new DoWorkEventHandler(VRUConfiguration.Generate);
                 // Needs to be true, or a ReportProgress call from the worker throws
                 // InvalidOperationException.
                 worker.WorkerReportsProgress = true;
@@ -145,16 +139,6 @@ namespace VRUStringEditor
                 if (result == System.Windows.Forms.DialogResult.OK)
                         ConfigurationService.SaveConfigurationToDisk(System.IO.Path.Combine(folderDialog.SelectedPath, ConfigurationService.GetDefaultFileName(true)), true, false);
             }
-        }
-
-        /// <summary>
-        /// Runs on the worker thread and must not touch any control. Its result is stored on
-        /// CurrentConfiguration before the completed handler saves.
-        /// </summary>
-        void worker_DoWork(object sender, DoWorkEventArgs e)
-        {
-                ConfigurationService.CurrentConfiguration.FullInstallConfigurationData =
-                    ConfigurationService.CurrentConfiguration.HardwareDefinition.CreateConfigurationFile(true);
         }
 
                #region IClientMainWindow Members

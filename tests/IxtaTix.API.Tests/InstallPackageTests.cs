@@ -30,8 +30,6 @@ namespace IxtaTix.API.Tests
             var api = JobTests.Start();
             try
             {
-                IxtaTix.Tests.DefaultFontGroup.AddTo(ConfigurationService.CurrentConfiguration.CultureConfiguration);
-
                 var path = api.GenerateInstallPackage(IxtaTixPackageTypes.Full, null);
 
                 using var package = File.OpenRead(path);

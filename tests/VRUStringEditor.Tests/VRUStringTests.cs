@@ -1,78 +1,82 @@
 using System;
-using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
 using IxtaTix.ObjectModel;
+using IxtaTix.ObjectModel.CultureInformation;
 using IxtaTix.ObjectModel.DeviceInformation;
-using IxtaTix.ObjectModel.HardwareDefinitions;
 
 namespace VRUStringEditor.Tests
 {
     /// <summary>
-    /// The editor's jobs on the VRUPRO configuration it ships, through the object-model calls that
-    /// App and MainWindow's handlers make, in their order (the window cannot open here). A box is
-    /// its tag ("1" to "8") and its text.
+    /// The editor's jobs on the VRUPRO configuration it ships, through VRUConfiguration as App and MainWindow's
+    /// handlers call it (the window cannot open here). A box is its tag ("1" to "8") and its text.
     /// </summary>
     public class VRUStringTests : IDisposable
     {
         static readonly string[] Tags = { "1", "2", "3", "4", "5", "6", "7", "8" };
+        static readonly string Home = Path.Combine(Path.GetTempPath(), "VRUStringEditor.Tests-" + Guid.NewGuid().ToString("N"));
 
         static VRUStringTests()
         {
-            var home = Path.Combine(Path.GetTempPath(), "VRUStringEditor.Tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(home, ".local", "share"));
-            Environment.SetEnvironmentVariable("HOME", home);
+            Directory.CreateDirectory(Path.Combine(Home, ".local", "share"));
+            Environment.SetEnvironmentVariable("HOME", Home);
             GC.KeepAlive(typeof(IxtaTix.HardwareDefinitions.HardwareDefinitionsFactory));
             ConfigurationService.StartService(null, false);
         }
 
         // App.OnStartup
-        public VRUStringTests()
-        {
-            HardwareDefinitionBase.ConfigFiles[App.VRUConfigurationName] = new HardwareBaseline { DefinitionName = App.VRUConfigurationName, FileData = Properties.Resources.VRUPRO };
-            ConfigurationService.OpenConfiguration(new ConfigurationItem { Name = App.VRUConfigurationName, Path = App.VRUConfigurationName, IsTemplateConfig = true });
-        }
+        public VRUStringTests() => VRUConfiguration.Open();
 
         public void Dispose() => ConfigurationService.CloseConfiguration();
-
-        // MainWindow(): a box gets the text of the DTC whose SPN code is its tag.
-        static Dictionary<string, string> ReadBoxes()
-        {
-            var boxes = new Dictionary<string, string>();
-            foreach (string tag in Tags)
-                foreach (DTC dtc in ConfigurationService.CurrentConfiguration.DeviceConfiguration.DTCInformation)
-                    if (dtc.SPNCode.ToString() == tag)
-                        boxes[tag] = dtc.DTCActionMulti[0].Value;
-            return boxes;
-        }
 
         [Fact]
         public void TheVRUConfigurationFillsTheEightBoxes()
         {
             Assert.Equal("VRU", ConfigurationService.CurrentConfiguration.HardwareDefinition.DefinitionName);
-            var boxes = ReadBoxes();
-            Assert.Equal(Tags, boxes.Keys);
-            Assert.Equal("VRU SPN 3 action", boxes["3"]);
+            // MainWindow(): a box shows the first action text of the DTC whose SPN code is its tag
+            Assert.Equal(Tags.Select(tag => $"VRU SPN {tag} action"), Tags.Select(tag => VRUConfiguration.DTCs(tag).Single().DTCActionMulti[0].Value));
         }
 
         [Fact]
-        public void EditedBoxesGoBackIntoTheDTCsBeforeGenerating()
+        public void GenerateWritesThePackageWithTheEditedStrings()
         {
-            var boxes = ReadBoxes();
-            boxes["3"] = "Check coolant level";
-            boxes["5"] = "";
+            // Button_Click: the boxes' texts go back into their DTCs, then the worker runs Generate
+            foreach (DTC dtc in VRUConfiguration.DTCs("3"))
+                dtc.DTCActionMulti[0].Value = "Check coolant level";
+            foreach (DTC dtc in VRUConfiguration.DTCs("5"))
+                dtc.DTCActionMulti[0].Value = "Low hydraulic pressure";
+            BackgroundWorker worker = ConfigurationService.CreateProcess();
+            worker.DoWork += VRUConfiguration.Generate;
+            worker.WorkerReportsProgress = true;
+            var completed = new TaskCompletionSource<RunWorkerCompletedEventArgs>();
+            worker.RunWorkerCompleted += (sender, e) => completed.SetResult(e);
+            // as BackgroundProcessManager.RunInBackground starts it (its spinner needs the WinForms window)
+            worker.RunWorkerAsync(string.Empty);
+            Assert.Null(completed.Task.Result.Error);
 
-            // Button_Click
-            foreach (string tag in Tags)
-                foreach (DTC dtc in ConfigurationService.CurrentConfiguration.DeviceConfiguration.DTCInformation)
-                    if (dtc.SPNCode.ToString() == tag)
-                        dtc.DTCActionMulti[0].Value = boxes[tag];
+            // worker_RunWorkerCompleted: saved under the default name in the folder the user picks
+            var path = Path.Combine(Home, ConfigurationService.GetDefaultFileName(true));
+            Assert.True(ConfigurationService.SaveConfigurationToDisk(path, true, false));
+            Assert.Equal("VRUPRO.bin", Path.GetFileName(path));
+            // the package holds the strings Huffman-coded with the configuration's code lengths (EncoderData)
+            byte[] package = File.ReadAllBytes(path);
+            var encoder = Encoder(ConfigurationService.CurrentConfiguration.CultureConfiguration.EncoderData);
+            foreach (string text in new[] { "Check coolant level", "Low hydraulic pressure", "VRU SPN 4 action" })
+                Assert.True(package.AsSpan().IndexOf(encoder.Encode(Encoding.UTF8.GetBytes(text + "\0"))) >= 0, text);
+        }
 
-            var stored = ReadBoxes();
-            Assert.Equal("Check coolant level", stored["3"]);
-            Assert.Equal("", stored["5"]);
-            Assert.Equal("VRU SPN 4 action", stored["4"]);
-            // the name worker_RunWorkerCompleted saves the generated file under
-            Assert.Equal("VRUPRO.bin", ConfigurationService.GetDefaultFileName(true));
+        /// <summary>
+        /// The encoder of those code lengths: each byte value taken 2^(longest - its length) times, a source whose
+        /// Huffman code has exactly these lengths.
+        /// </summary>
+        static HuffmanEncoder Encoder(byte[] lengths)
+        {
+            int longest = lengths.Max();
+            return HuffmanEncoder.CreateFromSourceData(Enumerable.Range(0, 256).Where(b => lengths[b] > 0)
+                .SelectMany(b => Enumerable.Repeat((byte)b, 1 << (longest - lengths[b]))).ToArray());
         }
     }
 }

@@ -5,8 +5,8 @@ using IxtaTix.ObjectModel.GaugeInformation;
 namespace IxtaTix.Tests
 {
     /// <summary>
-    /// The default font group a display template carries (the blank configurations have none), with DejaVu Sans,
-    /// which libgdiplus's font packages install.
+    /// The default font group a display template carries (the shipped blank configurations carry one; the LoaderVG
+    /// template these tests write has none), with DejaVu Sans, which libgdiplus's font packages install.
     /// </summary>
     static class DefaultFontGroup
     {
