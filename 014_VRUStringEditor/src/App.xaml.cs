@@ -1,6 +1,5 @@
 using System.Windows;
 using IxtaTix.ObjectModel;
-using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ThirdParty;
 
 namespace VRUStringEditor
