@@ -123,29 +123,29 @@ namespace IxtaTix.ObjectModel.Tests
 
         /// <summary>
         /// Validation compiles the configuration's scripts with the compiler beside the program
-        /// (stubs/AngelScriptCompiler) and puts its errors on the script they are in.
+        /// (stubs/AngelScriptCompiler) and puts its errors on the script they are in; a shipped
+        /// blank configuration (the VRU String Editor's) with a clean script validates clean.
         /// </summary>
         [Fact]
         public void ValidationCompilesTheScriptsAndReportsTheCompilersErrors()
         {
-            var root = Open(WriteConfig("Scripted"));
+            var root = Open(Path.Combine(AppContext.BaseDirectory, "VRUPRO.zaldarenConfig"));
             var script = new Script { Name = "Bump", GroupName = "Ungrouped Scripts" };
-            script.ScriptText = "void Bump()\n{\n    double speed = 0;\n    if (smRead(VariableIDs.Speed, speed))\n        smWrite(VariableIDs.Speed, speed + 1);\n}\n";
+            script.ScriptText = "void Bump()\n{\n    double contrast = 0;\n    if (smRead(VariableIDs.Contrast, contrast))\n        smWrite(VariableIDs.Contrast, contrast + 1);\n}\n";
             root.ProgrammingConfiguration.Scripts.Add(script);
             var items = new ValidationItemCollection();
 
             root.Validate(items);
 
-            Assert.Contains(items, item => item.Source == "Script Compile" && item.Message == "Compile Successful");
-            Assert.DoesNotContain(items, item => item.Entity == script);
+            Assert.Equal(new[] { "Compile Successful" }, items.Select(item => item.Message));
 
-            script.ScriptText = script.ScriptText.Replace("speed + 1", "sped + 1");
+            script.ScriptText = script.ScriptText.Replace("contrast + 1", "contrst + 1");
             items = new ValidationItemCollection();
             root.Validate(items);
 
             var error = Assert.Single(items, item => item.Entity == script);
-            Assert.Equal("ERR : No matching symbol 'sped'", error.Message);
-            Assert.Equal("Script \"Bump\" - Line 5, Column 36", error.Source);
+            Assert.Equal("ERR : No matching symbol 'contrst'", error.Message);
+            Assert.Equal("Script \"Bump\" - Line 5, Column 39", error.Source);
             Assert.Equal(ErrorLevel.Error, error.ErrorLevel);
             Assert.DoesNotContain(items, item => item.Source == "Script Compile");
         }
