@@ -71,6 +71,9 @@ namespace IxtaTix.HardwareDefinitions.Tests
             Assert.IsType<OpenViewHardwareDefinition>(root.HardwareDefinition);
             // selecting it unpacked the channel's firmware, whose runtime version the definition reports
             Assert.Equal("2.1.7", root.HardwareDefinition.AppVersion);
+            // its OS version is the Ahsoka runtime's (Ahsoka.Core) assembly version, the third of four parts dropped
+            var ahsoka = typeof(SystemInfo).Assembly.GetName().Version;
+            Assert.Equal($"{ahsoka.Major}.{ahsoka.Minor}.{ahsoka.Revision}", root.HardwareDefinition.OSVersion);
             root.ConfigurationInformation.TcpipSetupData.ConfigIPAddress = "127.0.0.1";
             var conduit = root.HardwareDefinition.SelectedCommuncationConduit;
 
