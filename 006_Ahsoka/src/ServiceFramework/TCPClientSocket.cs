@@ -95,7 +95,8 @@ namespace Ahsoka.ServiceFramework
                 {
                     AhsokaLogging.LogMessage(AhsokaVerbosity.Low, "Disconnecting " + endPoint.ServiceConfig.ServiceName);
 
-                    socket.Disconnect(this.endPoint.ServiceConfig.DataURI);
+                    // A NetMQ socket is used from one thread only: disconnect it on its poller's thread.
+                    Task.Factory.StartNew(() => socket.Disconnect(this.endPoint.ServiceConfig.DataURI), CancellationToken.None, TaskCreationOptions.None, socketPoller).Wait();
                     socketPoller.StopAsync();
                     socketPoller.RemoveAndDispose(sendQueue);
                     socketPoller.RemoveAndDispose(socket);
