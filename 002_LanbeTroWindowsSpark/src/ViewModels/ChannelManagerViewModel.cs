@@ -42,6 +42,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
         Visibility filterVisible = Visibility.Collapsed;
         Visibility watchListHelpVisible = Visibility.Collapsed;
         bool refreshVisibility;
+        bool upgradeAvailable;
         bool releaseNotesVisible;
         string refreshCoverText;
         UIIndices currentUIIndex;
@@ -71,9 +72,11 @@ namespace LanbeTro.Windows.Spark.ViewModels
 		/// </summary>
 		public bool UpgradeAvailable
 		{
-			get => refreshVisibility;
+			get => upgradeAvailable;
 			set
 			{
+				upgradeAvailable = value;
+				// The refresh cover carries the upgrade prompt, so it is shown or hidden with it.
 				refreshVisibility = value;
 				OnPropertyChanged(nameof(UpgradeAvailable), true);
 				RefreshVisibilityChanged?.Invoke(this, EventArgs.Empty);
@@ -365,7 +368,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
 						catch
 						{
 							SparkViewModel.SharedViewModel.SetStatusText(false, "Idle...");
-							SparkViewModel.SharedViewModel.LoginDescription = $"Logged In: {EditAccountDTO.FirstName} {EditAccountDTO.LastName} ({SparkViewModel.SharedViewModel.ServerAddress})";
+							SparkViewModel.SharedViewModel.LoginDescription = $"Logged In: {EditAccountDTO?.FirstName} {EditAccountDTO?.LastName} ({SparkViewModel.SharedViewModel.ServerAddress})";
 							return new SparkSubscribedReleaseDTOCollection();
 						}
 					}
@@ -397,7 +400,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
 				SparkSubscriptionViewModel subscriptionVm = Subscriptions.FirstOrDefault(x => x.ChannelName == selectedSubscription.ChannelName);
 				this.SelectedSubscription = subscriptionVm ?? Subscriptions.FirstOrDefault();
 
-				if (selectedRelease == null)
+				if (selectedRelease == null && this.SelectedSubscription != null)
 					this.SelectedSubscription.SelectedSubscriptionRelease = this.SelectedSubscription.SubscriptionReleases.FirstOrDefault();
 				else
 				{
@@ -503,7 +506,15 @@ namespace LanbeTro.Windows.Spark.ViewModels
 					Console.WriteLine("Started Update");
 
 					// Update the Account.
-					SparkAccountClient.SharedSparkClient.UpdateAccount(account);
+					try
+					{
+						SparkAccountClient.SharedSparkClient.UpdateAccount(account);
+					}
+					catch
+					{
+						SparkViewModel.SharedViewModel.SetStatusText(false, "Idle");
+						return false;
+					}
 					EditAccountDTO = account;
 					Console.WriteLine("Finished Update");
 					SparkViewModel.SharedViewModel.SetStatusText(false, "Idle");
@@ -881,6 +892,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
                                 // Make sure we have a valid folder.
 				                Directory.CreateDirectory(Path.GetDirectoryName(installerFilePath));
 
+				                using (istream)
 				                using (FileStream ostream = new FileStream(installerFilePath, FileMode.Create))
 				                {
 				                    int numBytes = 0;
@@ -894,6 +906,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
 				                        totalDownloaded += numBytes;
 				                        progressPercent = ((float)totalDownloaded / (long)release.OriginalFileSizeInBytes) * 100;
 				                        progress?.Report(new ProgressStatusInfo { TitleText = "Fetching \"" + release.ReleaseName + " " + release.ContainerVersion + "\"", Percent = (int)progressPercent});
+				                        CancellationSource.Token.ThrowIfCancellationRequested();
 				                    }
 				                }
 				            }
@@ -1029,6 +1042,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
 				                string downloadToken = downloadDTO.Contents[0].DownloadToken;
 
 				                Stream istream = client.OpenRead(downloadToken);
+				                using (istream)
 				                using (FileStream ostream = new FileStream(pathToTemp, FileMode.CreateNew))
 				                {
 				                    int numBytes = 0;
@@ -1042,6 +1056,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
 				                        totalDownloaded += numBytes;
 				                        progressPercent = ((float)totalDownloaded / (long)downloadDTO.OriginalFileSizeInBytes) * 100;
 				                        progress?.Report(new ProgressStatusInfo { TitleText = "Fetching \"" + downloadDTO.ContainerName + " " + downloadDTO.ContainerVersion + "\"", Percent = (int)progressPercent });
+				                        CancellationSource.Token.ThrowIfCancellationRequested();
 				                    }
 				                }
 				            }
