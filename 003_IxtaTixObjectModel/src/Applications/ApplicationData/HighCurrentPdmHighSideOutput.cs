@@ -63,7 +63,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
                 }
                 else
                 {
-                    if (ConfigurationService.CurrentConfiguration.ProgrammingConfiguration != null)
+                    if (ConfigurationService.CurrentConfiguration?.ProgrammingConfiguration != null)
                     {
                         if (VariableDescription != EmptyText)
                         {
