@@ -425,6 +425,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
 
             package.ImageItems.Add(new ExportImageInfo(PanningSymbolInstance));
             package.ImageItems.Add(new ExportImageInfo(NavigationIconImageInstance));
+            package.ImageItems.Add(new ExportImageInfo(SelectedWayPointImageInstance));
 
         }
 
@@ -441,6 +442,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             // Rebinds the image ids after the base import has restored the property values.
             ImageWidgetBase.LoadImage(package, this, PanningSymbolProperty);
             ImageWidgetBase.LoadImage(package, this, NavigationIconImageProperty);
+            ImageWidgetBase.LoadImage(package, this, SelectedWayPointImageProperty);
         }
         #endregion
 
