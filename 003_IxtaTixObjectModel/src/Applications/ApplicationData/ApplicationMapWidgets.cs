@@ -724,7 +724,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
                 if (units != null)
                 {
                     ConversionPostAdd = units.PostAdd;
-                    ConversionMultiply = units.PreMultipliedAdd;
+                    ConversionMultiply = units.Multiplier;
                 }
                 else
                 {

@@ -949,11 +949,11 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
 
                 if (uc != null)
                 {
-                    // The multiplier here is taken from PreMultipliedAdd and the post add from
-                    // PostAdd. The depth branch below uses Multiplier and PreMultipliedAdd
-                    // instead, so the two pairs are not filled the same way.
+                    // The multiplier here is taken from Multiplier and the post add from
+                    // PostAdd. The depth branch below takes its post add from PreMultipliedAdd
+                    // instead, so the two post adds are not filled the same way.
                     this.ConversionPostAdd = uc.PostAdd;
-                    this.ConversionMultiply = uc.PreMultipliedAdd;
+                    this.ConversionMultiply = uc.Multiplier;
                 }
                 else
                 {

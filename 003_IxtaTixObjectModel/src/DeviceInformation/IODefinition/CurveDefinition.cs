@@ -196,7 +196,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
                 if (uc != null)
                 {
                     this.ConversionPostAdd = uc.PostAdd;
-                    this.ConversionMultiply = uc.PreMultipliedAdd;
+                    this.ConversionMultiply = uc.Multiplier;
                 }
                 else
                 {
