@@ -118,14 +118,14 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp
                     {
                         hasC = true;
                     }
-                    // The check is for _addr.h, even though the error message names _appr.h.
-                    if (entry.Name.EndsWith("_addr.h"))
+                    // The check is for _appr.h, as the error message names.
+                    if (entry.Name.EndsWith("_appr.h"))
                     {
                         hasAppr = true;
                     }
 
                     // Anything in the name file that begins with anything other than the filename.zip
-                    if(!entry.Name.StartsWith(name))
+                    if(entry.Name.Length > 0 && !entry.Name.StartsWith(name))
                     {
                         hasBadfile = true;
                     }
