@@ -385,10 +385,10 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
 
             if (this.NetworkSetupType == NetworkSetupType.AccessPoint && this.GatewaySetup.DHCPEnabled)
             {
-                // The bounds are compared as unsigned so addresses with a first octet of 128 or
-                // more, which become negative ints, still order correctly; a zero bound means the
-                // text did not parse or was never set. Equal bounds are accepted.
-                if (this.GatewaySetup.DHCPIPAddressRangeLow == 0 || this.GatewaySetup.DHCPIPAddressRangeHigh == 0 || (uint)this.GatewaySetup.DHCPIPAddressRangeLow > (uint)this.GatewaySetup.DHCPIPAddressRangeHigh)
+                // The bounds are converted to host order and compared as unsigned so addresses with
+                // a first octet of 128 or more, which become negative ints, still order correctly; a
+                // zero bound means the text did not parse or was never set. Equal bounds are accepted.
+                if (this.GatewaySetup.DHCPIPAddressRangeLow == 0 || this.GatewaySetup.DHCPIPAddressRangeHigh == 0 || (uint)System.Net.IPAddress.NetworkToHostOrder(this.GatewaySetup.DHCPIPAddressRangeLow) > (uint)System.Net.IPAddress.NetworkToHostOrder(this.GatewaySetup.DHCPIPAddressRangeHigh))
                     validationItems.Add(new ValidationError("For the network setup named \"" + this.NetworkName + "\", the DHCP range is not correct.", "System", ErrorLevel.Error, this));
             }
 
