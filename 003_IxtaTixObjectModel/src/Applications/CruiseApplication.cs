@@ -207,7 +207,7 @@ namespace IxtaTix.ObjectModel.Applications
                                     XmlElement output = XmlUtilities.AddXmlElement(speed, SPEED_CTRL_ENABLE);
                                     XmlUtilities.AddXmlAttribute(output, "variable", foundVariable.Name);
                                 }
-                                else if (variable.VariableDeviceName.Contains(SPEED_MODE_NAME))
+                                else if (variable.VariableDeviceName.Contains(SPEED_MODE_NAME) && !variable.VariableDeviceName.Contains("modeIn"))
                                 {
                                     XmlElement output = XmlUtilities.AddXmlElement(speed, SPEED_MODE);
                                     XmlUtilities.AddXmlAttribute(output, "variable", foundVariable.Name);
