@@ -78,7 +78,11 @@ namespace IxtaTix.ObjectModel.Applications
             // Base rules run before the keyboard data rules, so base items come first in the
             // collection.
             base.Validate(validationItems);
-            ((KeyboardData)ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Applications.Where(app => app.ApplicationName == ApplicationTypes.Keyboard.ToString()).First().ApplicationDataEntity).Validate(validationItems);            
+            var keyboardApp = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Applications.Where(app => app.ApplicationName == ApplicationTypes.Keyboard.ToString()).FirstOrDefault();
+            if (keyboardApp != null)
+            {
+                ((KeyboardData)keyboardApp.ApplicationDataEntity).Validate(validationItems);
+            }
         }
 
         /// <summary>
