@@ -19,7 +19,7 @@ namespace IxtaTix.ObjectModel.Applications
             });
 		    Actions.Add(new HardwareAction("Power Hold Off", EMPTY_TYPE, "")
 		    {
-                IncludedHardware = "PV300P PV300P.r2 MPC10 MPC10-Advanced MPC20.r2 MPC20.r2-Advanced MPC12 MPC12-Advanced"
+                IncludedHardware = "PV300P PV300P.r2 MPC10 MPC10-Advanced MPC20 MPC20-Advanced MPC20.r2 MPC20.r2-Advanced MPC12 MPC12-Advanced"
 		    });
 			//event handlers
 			Events.Add("ignitionOn", new HardwareEvent("Sys.IgnitionOn")
