@@ -36,8 +36,8 @@ namespace IxtaTix.ObjectModel.Applications
 			DisplayOrdinal = 0, 
             Label = "Power",
             Group = "Test Data",
-            MinValue = 1000m,
-            MaxValue = 3000m,
+            MinValue = 0m,
+            MaxValue = 7m,
             HelpText = "Bluetooth Transmit Power Level (0-7)"
         };
 
