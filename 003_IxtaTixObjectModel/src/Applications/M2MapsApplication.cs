@@ -765,7 +765,7 @@ namespace IxtaTix.ObjectModel.Applications
         /// </summary>
         private static ImageInstance AddImage(Bitmap bitmap, string name)
         {
-            using (ImageInstance flagInstance = new ImageInstance(bitmap))
+            ImageInstance flagInstance = new ImageInstance(bitmap);
             {
                 flagInstance.ImageTitle = name;
 
@@ -793,8 +793,10 @@ namespace IxtaTix.ObjectModel.Applications
                 if (foundApp.ApplicationName == this.ApplicationName)
                 {
                     // The data is cast with "as", so an entry whose data is still empty gives null
-                    // here.
+                    // here and is skipped.
                     M2MapData appData = foundApp.ApplicationDataEntity as M2MapData;
+                    if (appData == null)
+                        continue;
                     images.Add(appData.NavionicsMapData.FlagIconImageInstance);
                     images.Add(appData.NavionicsMapData.FishIconImageInstance);
                     images.Add(appData.NavionicsMapData.AnchorIconImageInstance);

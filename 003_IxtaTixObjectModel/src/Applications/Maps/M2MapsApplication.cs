@@ -856,9 +856,11 @@ namespace IxtaTix.ObjectModel.Applications.Maps
                 // instances are added from its map data.
                 if (app.ApplicationName == ApplicationName)
                 {
-                    // The as-cast gives null for other data types, and the next line would then
-                    // throw.
+                    // The as-cast gives null for other data types, such as data that is still
+                    // the empty placeholder; such an entry is skipped.
                     M2MapData mapData = app.ApplicationDataEntity as M2MapData;
+                    if (mapData == null)
+                        continue;
                     images.Add(mapData.NavionicsMapData.FlagIconImageInstance);
                     images.Add(mapData.NavionicsMapData.FishIconImageInstance);
                     images.Add(mapData.NavionicsMapData.AnchorIconImageInstance);
