@@ -242,7 +242,9 @@ namespace IxtaTix.ObjectModel.Applications
                 mLockedMinimum = value;
                 // Stores the locked minimum both locally and as the initial value of
                 // "Maps.LockedMinimum".
-                ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.FirstOrDefault(x => x.Name == "Maps.LockedMinimum").InitialValue = value;
+                Variable lockedVariable = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.FirstOrDefault(x => x.Name == "Maps.LockedMinimum");
+                if (lockedVariable != null)
+                    lockedVariable.InitialValue = value;
             }
         }
 
