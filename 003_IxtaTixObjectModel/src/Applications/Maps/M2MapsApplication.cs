@@ -829,7 +829,7 @@ namespace IxtaTix.ObjectModel.Applications.Maps
         /// </summary>
         private static ImageInstance AddImage(Bitmap bitmap, string name)
         {
-            using (ImageInstance iconImage = new ImageInstance(bitmap))
+            ImageInstance iconImage = new ImageInstance(bitmap);
             {
                 iconImage.ImageTitle = name;
                 ConfigurationService.CurrentConfiguration.CultureConfiguration.ImageCache.Add(iconImage);
