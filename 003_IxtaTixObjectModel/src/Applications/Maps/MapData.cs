@@ -82,13 +82,14 @@ namespace IxtaTix.ObjectModel.Applications.Maps
         #region Fields
 
         /// <summary>
-        /// Backing fields for the scales. DefaultScale and LockedMinimum push their value out to
+        /// Backing fields for the scales. DefaultScale (once set) and LockedMinimum push their value out to
         /// the program variables, while MinScale and MaxScale pull theirs back from them.
         /// </summary>
         private double minScale;
         private double maxScale;
         private double mDefaultScale;
         private double mLockedMinimum;
+        private bool mDefaultScaleSet;
 
         #endregion
 
@@ -344,6 +345,7 @@ namespace IxtaTix.ObjectModel.Applications.Maps
             set
             {
                 mDefaultScale = value;
+                mDefaultScaleSet = true;
                 // Needs a "Maps.Scale" variable in the current program; without one,
                 // FirstOrDefault returns null and this line throws.
                 ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.FirstOrDefault(x => x.Name == "Maps.Scale").InitialValue = value;
@@ -442,11 +444,13 @@ namespace IxtaTix.ObjectModel.Applications.Maps
         /// </summary>
         private void VerifyScale()
         {
-            // The sync runs in both directions. For the default scale the field is copied out to
+            // The sync runs in both directions. For the default scale, once set, the field is copied out to
             // the variable; for min and max the variable is copied into the field. Each variable
             // must exist, or the read of InitialValue throws.
             Variable v = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.FirstOrDefault(x => x.Name == "Maps.Scale");
-            if (v.InitialValue != mDefaultScale)
+            if (!mDefaultScaleSet)
+                mDefaultScale = v.InitialValue;
+            else if (v.InitialValue != mDefaultScale)
                 v.InitialValue = mDefaultScale;
 
             v = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.FirstOrDefault(x => x.Name == "Maps.MinimumZoomScale");
