@@ -388,24 +388,28 @@ namespace IxtaTix.ObjectModel.Applications
                 const string marinaIconTitle = "Marina Waypoint Icon";
 
                 // The cache is matched by title only. An icon already present under one of these
-                // titles is not added again, but in that case its MapData property is left unset.
+                // titles is not added again; the existing instance is used for its MapData property.
                 foreach (ImageInstance imageInstance in ConfigurationService.CurrentConfiguration.CultureConfiguration.ImageCache)
                 {
                     if (imageInstance.ImageTitle == flagIconTitle)
                     {
                         flagIconFound = true;
+                        mapData.FlagIconImageInstance = imageInstance;
                     }
                     else if (imageInstance.ImageTitle == fishIconTitle)
                     {
                         fishIconFound = true;
+                        mapData.FishIconImageInstance = imageInstance;
                     }
                     else if (imageInstance.ImageTitle == anchorIconTitle)
                     {
                         anchorIconFound = true;
+                        mapData.AnchorIconImageInstance = imageInstance;
                     }
                     else if (imageInstance.ImageTitle == marinaIconTitle)
                     {
                         marinaIconFound = true;
+                        mapData.MarinaIconImageInstance = imageInstance;
                     }
                 }
 
@@ -436,15 +440,11 @@ namespace IxtaTix.ObjectModel.Applications
         /// <returns></returns>
         private static ImageInstance AddImage(System.Drawing.Bitmap bitmap, string name)
         {
-            // The using block disposes the instance when AddImage returns, so the caller receives
-            // an instance that has already been disposed. The cache and MapData hold that same
-            // reference.
-            using (Framework.ImageInstance image = new Framework.ImageInstance(bitmap))
-            {
-                image.ImageTitle = name;
-                ConfigurationService.CurrentConfiguration.CultureConfiguration.ImageCache.Add(image);
-                return image;
-            }
+            // The instance is not disposed here; the cache and MapData hold that same reference.
+            Framework.ImageInstance image = new Framework.ImageInstance(bitmap);
+            image.ImageTitle = name;
+            ConfigurationService.CurrentConfiguration.CultureConfiguration.ImageCache.Add(image);
+            return image;
         }
 
         /// <summary>
@@ -464,10 +464,13 @@ namespace IxtaTix.ObjectModel.Applications
             {
                 if (item.ApplicationName == ApplicationName)
                 {
-                    // The `as` cast gives null when the entry's data is not MapData, and the
-                    // dereference below would then throw. Any icon property left unset by
-                    // Initialize is passed to images.Add as null.
+                    // The `as` cast gives null when the entry's data is not MapData, such as
+                    // data that is still the empty placeholder; such an entry is skipped.
                     MapData mapData = item.ApplicationDataEntity as MapData;
+                    if (mapData == null)
+                    {
+                        continue;
+                    }
                     images.Add(mapData.FlagIconImageInstance);
                     images.Add(mapData.FishIconImageInstance);
                     images.Add(mapData.AnchorIconImageInstance);
