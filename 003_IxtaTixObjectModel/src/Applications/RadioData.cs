@@ -30,7 +30,7 @@ namespace IxtaTix.ObjectModel.Applications
         var currentNum = NumberOfListItems;
         SetValue(NumberOfListItemsProperty, value);
         var application = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Applications
-          .Where(n => n.ApplicationName == "Radio").First();
+          .Where(n => n.ApplicationName == "Radio").FirstOrDefault();
         if (application != null)
         {
           if (currentNum>value)
@@ -92,13 +92,13 @@ namespace IxtaTix.ObjectModel.Applications
       set
       {
         var application = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Applications
-          .Where(n => n.ApplicationName == "Radio").First();
+          .Where(n => n.ApplicationName == "Radio").FirstOrDefault();
         // Read before SetValue, because afterwards the RadioType getter returns the new type. The
         // behaviour is the first app action whose name contains the type's name.
-        var currentBehavior = application.AppActions.Where(n => n.ActionName.Contains(RadioType.ToString()))
+        var currentBehavior = application?.AppActions.Where(n => n.ActionName.Contains(RadioType.ToString()))
                                .FirstOrDefault();
         SetValue(RadioTypeProperty, value);
-        var newBehavior = application.AppActions.Where(n => n.ActionName.Contains(RadioType.ToString()))
+        var newBehavior = application?.AppActions.Where(n => n.ActionName.Contains(RadioType.ToString()))
                            .FirstOrDefault();
 
         if (application != null && currentBehavior != null && newBehavior != null)
