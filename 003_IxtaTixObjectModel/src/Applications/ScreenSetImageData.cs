@@ -91,12 +91,11 @@ namespace IxtaTix.ObjectModel.Applications
         {
             var info = base.GetEditableProperties();
 
-            // Adds an entry named "ImageInstance", but the property is ImageIdInstance; the editor
-            // binds by this name.
+            // Adds an entry for ImageIdInstance; the editor binds by this name.
             info.Add(new PropertyEditInfo
             {   
                 HelpText = "The image to set onto the Image Widget.",
-                PropertyName = "ImageInstance",
+                PropertyName = nameof(ImageIdInstance),
                 PropertyType = typeof(ImageInstance),
                 PropertyLabel = "Image",
                 PropertyGroup = "Image",
