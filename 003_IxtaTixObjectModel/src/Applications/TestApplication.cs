@@ -236,8 +236,8 @@ namespace IxtaTix.ObjectModel.Applications
         /// <summary>
         /// For each raw signal, finds or creates its mapped item: ASCII-unit signals go to
         /// MappedStrings and all others to MappedVariables, and the key, cycle time and message
-        /// type are refreshed. Matching uses Contains, not equality, so a signal whose name is part
-        /// of a longer mapped name matches that item.
+        /// type are refreshed. Matching compares whole raw signal names, so a signal matches only
+        /// the item mapped under its exact name.
         /// </summary>
         private void LoadVectorCANRawData(VectorCANData vcd)
         {
@@ -248,7 +248,7 @@ namespace IxtaTix.ObjectModel.Applications
             {
                 if (item.Value.Unit.Contains("ASCII"))
                 {
-                    var gotItem = delMap2.Where(n => n.RawSignalName.Contains(item.Value.Name)).FirstOrDefault();
+                    var gotItem = delMap2.Where(n => n.RawSignalName == item.Value.Name).FirstOrDefault();
 
                     if (gotItem == null)
                     {
@@ -283,7 +283,7 @@ namespace IxtaTix.ObjectModel.Applications
                 }
                 else
                 {
-                    var gotItem = delMap.Where(n => n.RawSignalName.Contains(item.Value.Name)).FirstOrDefault();
+                    var gotItem = delMap.Where(n => n.RawSignalName == item.Value.Name).FirstOrDefault();
                     if (gotItem == null)
                     {
                         gotItem = new MappedVariableItem()
