@@ -386,9 +386,8 @@ namespace IxtaTix.ObjectModel.CANbusInformation
         public List<ValidationError> Validate()
         {
             List<ValidationError> errorList = new List<ValidationError>();
-            // The first match is skipped and only later matches are reported. A parameter with
-            // exactly one duplicate produces no error; with two duplicates it produces one.
-            bool firstDuplicateFlag = false;
+            // Every match other than the parameter itself is reported, one error per duplicate.
+            bool firstDuplicateFlag = true;
 
             foreach (Parameter parameter in ConfigurationService.CurrentConfiguration.CANConfiguration.ParametersValues)
             {
@@ -405,9 +404,9 @@ namespace IxtaTix.ObjectModel.CANbusInformation
                 }
             }
 
-            // Setting ByteLength above 0 clears BitLength. A parameter sized in bytes therefore
-            // always fails this check.
-            if (BitLength == 0)
+            // Setting ByteLength above 0 clears BitLength. A parameter sized in bytes is therefore
+            // accepted when its ByteLength is set.
+            if (BitLength == 0 && ByteLength == 0)
             {
                 errorList.Add(new ValidationError("A parameter was found with a bit length of 0", ObjectDescription, ErrorLevel.Error));
             }
