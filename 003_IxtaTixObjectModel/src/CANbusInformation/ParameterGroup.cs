@@ -258,12 +258,13 @@ namespace IxtaTix.ObjectModel.CANbusInformation
             {
                 if (pgn.PGN == this.PGN && pgn.Guid != this.Guid)
                 {
-                    // The first match only sets the flag. An error is added from the second match
-                    // onward, so one other group with the same PGN produces no error.
+                    // The first match sets the flag and adds one error; later matches add nothing
+                    // more.
                     if (isDupe == false)
+                    {
                         isDupe = true;
-                    else
                         valResults.Add(new ValidationError("More than one PGN exists with the same PGN Number.", ObjectDescription, ErrorLevel.Error));
+                    }
                 }
             }            
 
