@@ -67,8 +67,8 @@ public class CharacterMap : EntityBase, IDisposable
 
 
    /// <summary>
-   /// Runtime index by CharacterValue; it is filled only through AddGraphemes, and the constructors
-   /// leave it empty.
+   /// Runtime index by CharacterValue; it is filled through AddGraphemes and, on lookup, from glyphs
+   /// already in CharacterGlyphs. The constructors leave it empty.
    /// </summary>
    private Dictionary<string, CharacterMapGlyph> glyphLookup = new Dictionary<string, CharacterMapGlyph>();
    /// <summary>
@@ -112,7 +112,7 @@ public class CharacterMap : EntityBase, IDisposable
             }
 
          CharacterMapGlyph glyph = null;
-         lock (syncRoot)
+         lock (this)
          {
              // The lookup and insert share one lock so that concurrent callers never create the
              // same grapheme twice.
@@ -134,13 +134,29 @@ public class CharacterMap : EntityBase, IDisposable
       CharacterMapGlyph glyph = null;
       // Uses the non-short-circuit & on purpose-free booleans; the lookup runs whatever
       // generateIfMissing is. Without generation, a missing glyph returns null.
-      if (glyphLookup.TryGetValue(character, out glyph) == false & generateIfMissing)
+      if (TryFindGlyph(character, out glyph) == false & generateIfMissing)
          {
          this.AddGraphemes(new List<string> { character }, cancellationTokenSource);
          glyph = glyphLookup[character];
          }
 
       return glyph;
+      }
+
+   private bool TryFindGlyph(string character, out CharacterMapGlyph glyph)
+      {
+      if (glyphLookup.TryGetValue(character, out glyph))
+         return true;
+      foreach (CharacterMapGlyph existing in CharacterGlyphs)
+         {
+         if (existing.CharacterValue == character)
+            {
+            glyphLookup[character] = existing;
+            glyph = existing;
+            return true;
+            }
+         }
+      return false;
       }
 
    public void Dispose()
