@@ -17,9 +17,9 @@ namespace IxtaTix.ObjectModel.CultureInformation;
 		public bool IgnoreInBinaryFormats 
 			{
 			get => internalCharacterMap.IgnoreInBinaryFormats;
-			// The setter ignores value and always clears the flag, so the map is always included
-			// in binary output.
-			set => internalCharacterMap.IgnoreInBinaryFormats = false;
+			// The setter passes the value through to the wrapped map, which decides whether the
+			// map is included in binary output.
+			set => internalCharacterMap.IgnoreInBinaryFormats = value;
 			}
 
 
