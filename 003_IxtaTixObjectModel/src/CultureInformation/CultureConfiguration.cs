@@ -449,7 +449,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
                 }
             }
 
-            cultureConfig.LoadFonts();
+            cultureConfig?.LoadFonts();
 
             return cultureConfig;
         }
