@@ -208,7 +208,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
             // a stale conversion back to the parent.
             if(changedProperty == ToUnitGuidProperty)
             {
-                if(previousValue != null)
+                if(previousValue != null && Parent != null)
                 {
                     RemoveInverseConversion(previousValue.ToString());
                 }
