@@ -282,13 +282,15 @@ namespace IxtaTix.ObjectModel.DeviceInformation
     }
 
     /// <summary>
-    /// This assumes the exported package carries each referenced variable; a missing one gives a
-    /// null copy on the next line. The name is made unique so that importing into a configuration
+    /// A referenced variable that the exported package does not carry is skipped quietly. The
+    /// name is made unique so that importing into a configuration
     /// with a same-named variable does not clash.
     /// </summary>
     private void ImportPackagedVariable(string variableGuid, ExportPackage package)
     {
       IxtaTix.ObjectModel.Programming.Variable copy = (IxtaTix.ObjectModel.Programming.Variable) ((IEnumerable<EntityBase>) package.SecondaryItems).Where<EntityBase>((Func<EntityBase, bool>) (n => n.GuidAsString == variableGuid)).FirstOrDefault<EntityBase>();
+      if (copy == null)
+        return;
       copy.Name = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.CreateUniqueName(copy.Name);
       ((Collection<IxtaTix.ObjectModel.Programming.Variable>) ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables).Add(copy);
     }
