@@ -124,7 +124,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
                 // Each listed definition is looked up by GUID in the device's IO definitions, and
                 // every one of them must have its own variable mapped.
                 InputOutputPortBase ioPort = ConfigurationService.CurrentConfiguration.DeviceConfiguration.IODefinitions.FirstOrDefault(x => x.GuidAsString == definitionInfo.MappedDefinition);
-                if(string.IsNullOrEmpty(ioPort.MappedVariable))
+                if(ioPort != null && string.IsNullOrEmpty(ioPort.MappedVariable))
                 {
                     validationItems.Add(new ValidationError(string.Format("IO definition '{0}' on '{1}' does not have a variable selected.", ioPort.PortName, PortName),
                         "IO Definitions", ErrorLevel.Error, ioPort));
@@ -196,15 +196,18 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
                             // VerifyLanguages fills in the configured languages, as the display
                             // text in every language.
                             InputOutputPortBase ioPort = ConfigurationService.CurrentConfiguration.DeviceConfiguration.IODefinitions.FirstOrDefault(x => x.GuidAsString == definitionInfo.MappedDefinition);
-                            enumeration = new VariableEnumeration();
-                            variable.RealEnumerationList.Add(enumeration);
-                            enumeration.Value = index;
-                            enumeration.Name = ioPort.PortName;
-                            enumeration.DisplayValue = new Framework.StringInstanceSet();
-                            ConfigurationService.CurrentConfiguration.CultureConfiguration.VerifyLanguages(enumeration.DisplayValue);
-                            foreach (Framework.StringInstance instance in enumeration.DisplayValue.StringInstances)
+                            if (ioPort != null)
                             {
-                                instance.Value = ioPort.PortName;
+                                enumeration = new VariableEnumeration();
+                                variable.RealEnumerationList.Add(enumeration);
+                                enumeration.Value = index;
+                                enumeration.Name = ioPort.PortName;
+                                enumeration.DisplayValue = new Framework.StringInstanceSet();
+                                ConfigurationService.CurrentConfiguration.CultureConfiguration.VerifyLanguages(enumeration.DisplayValue);
+                                foreach (Framework.StringInstance instance in enumeration.DisplayValue.StringInstances)
+                                {
+                                    instance.Value = ioPort.PortName;
+                                }
                             }
                         }
                         //remove enumerations that do not have a defintion in the list
@@ -215,7 +218,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
 
                         // The variable's initial value follows the entry for the definition chosen
                         // as DefaultDefinition.
-                        if (definitionInfo.MappedDefinition == DefaultDefinition)
+                        if (enumeration != null && definitionInfo.MappedDefinition == DefaultDefinition)
                         {
                             variable.InitialValue = enumeration.Value;
                         }
