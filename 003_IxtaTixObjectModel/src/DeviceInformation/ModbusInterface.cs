@@ -119,9 +119,14 @@ public class ModbusInterface : EntityBase, IHasName
                     // PvaGauge creates no device; it only resets the serial settings, and those
                     // setters throw if CreateVariables has not run.
                     case SerialPortProtocol.PvaGauge:
-                        this.BaudRateVariableValue = DefaultPvaGaugeBaudRate;
-                        this.ParityVariableValue = (int)System.IO.Ports.Parity.None;
-                        this.StopBitsVariableValue = 1;
+                        // TCP interfaces own no serial variables, so there is nothing to reset.
+                        if (!this.IsTcpIp)
+                        {
+                            this.BaudRateVariableValue = DefaultPvaGaugeBaudRate;
+                            this.ParityVariableValue = (int)System.IO.Ports.Parity.None;
+                            this.StopBitsVariableValue = 1;
+                        }
+
                         break;
                     case SerialPortProtocol.ModbusRtuSlave:
                     case SerialPortProtocol.ModbusTcpServer:
