@@ -233,9 +233,9 @@ namespace IxtaTix.ObjectModel.Framework
 			set
 			{
 				SetValue(PasswordLockingEnabledProperty, value);
-				// The getter never returns null, so this default is applied only if the stored
-				// value is null, e.g. a freshly built instance.
-				if (this.Password == null)
+				// The getter never returns null, so the stored value is read directly; this default
+				// is applied only if it is null, e.g. a freshly built instance.
+				if (GetValue<string>(PasswordStringProperty) == null)
 				{
 					this.Password = "0000000000";
 				}
