@@ -62,28 +62,33 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
 
 			var dict = new Dictionary<string, double>();
 
-			// A valid cache hands back the same dictionary instance, so the @Self, local and
-			// constant entries written below also land in the cached dictionary.
+			// A valid cache hands back its dictionary, which is copied so the @Self, local and
+			// constant entries written below stay out of the cached dictionary.
 			if (variableCache.IsCacheValid())
 			{
-				dict = e.NumericVariables = (Dictionary<string, double>)variableCache.Target;
+				dict = e.NumericVariables = new Dictionary<string, double>((Dictionary<string, double>)variableCache.Target);
 			}
 			else
 			{
 				foreach (Variable v in ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables)
 				{
-					// The cache is built with whichever validationOnly flag came first; later
-					// calls that reuse it get those values, zero or initial, regardless of their
-					// own flag.
-					dict[v.NameIdentifier] = validationOnly ? 0 : (double)v.InitialValue;
+					// The cache always holds initial values; validation calls zero their own copy
+					// below.
+					dict[v.NameIdentifier] = (double)v.InitialValue;
 					foreach (VariableEnumeration ve in v.RealEnumerationList)
 					{
-						dict[ve.NameIdentifier] = validationOnly ? 0 : ve.Value;
+						dict[ve.NameIdentifier] = ve.Value;
 					}
 				}
 
-				variableCache = new CachedObject(dict);
+				variableCache = new CachedObject(new Dictionary<string, double>(dict));
 				e.NumericVariables = dict;
+			}
+
+			if (validationOnly)
+			{
+				foreach (string key in dict.Keys.ToList())
+					dict[key] = 0;
 			}
 
             //a ConfigurationEventPLU can have a variable name of @Self.  This is replaced by the output of the PLU
