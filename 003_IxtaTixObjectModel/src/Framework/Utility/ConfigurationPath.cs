@@ -98,9 +98,13 @@ namespace IxtaTix.ObjectModel.Framework.Utility
 
 			set
 			{
-				// Setting the default folder writes nothing, so the registry entry stays unset and
-				// the getter's default applies.
-				if (System.Environment.OSVersion.Platform == PlatformID.Win32NT && value != BaseDirectory)
+				// Setting the default folder removes the registry entry, so the getter's default
+				// applies.
+				if (System.Environment.OSVersion.Platform == PlatformID.Win32NT && value == BaseDirectory)
+				{
+					DeleteZaldarenPathSubkey();
+				}
+				else if (System.Environment.OSVersion.Platform == PlatformID.Win32NT)
 				{
 					using (RegistryKey reg = Registry.CurrentUser.CreateSubKey(KEY))
 					using (RegistryKey key = reg.CreateSubKey(SUBKEY))
@@ -123,8 +127,8 @@ namespace IxtaTix.ObjectModel.Framework.Utility
 			{
 				//This key should always exist if we're in this branch.  Should be removed.
 				RegistryKey key = Registry.CurrentUser.OpenSubKey(KEY, true);
-				// OpenSubKey returns null when KEY is absent, so this call throws in that case.
-				if (key.GetSubKeyNames().Contains(SUBKEY))
+				// OpenSubKey returns null when KEY is absent, in which case there is nothing to remove.
+				if (key != null && key.GetSubKeyNames().Contains(SUBKEY))
 				{
 					//If this key is there, removed it.
 					key.DeleteSubKey(SUBKEY);
