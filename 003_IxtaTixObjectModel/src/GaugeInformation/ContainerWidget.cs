@@ -466,15 +466,14 @@ public class ContainerWidget : PositionedObject, IScreenObjectContainer, IScreen
         }
 
         // Rows are already packed against the bottom, so these branches shift every child upward.
-        // For Top, nothing moves. All children are shifted, including those hidden from
-        // simulation.
+        // For Top, nothing moves. Children hidden from simulation are not shifted.
         if (VerticalFlowLayout == Alignment.Center)
         {
             // Each half is rounded down separately. For example, with Height 300 and 130 in use,
             // the shift is 150 - 65 = 85.
             var yDistance = Height/2-heightUsed/2;
 
-            foreach( var child in Children )
+            foreach( var child in Children.Where( x => x.SimulationVisible ) )
             {
                 child.Y -= yDistance;
             }
@@ -483,7 +482,7 @@ public class ContainerWidget : PositionedObject, IScreenObjectContainer, IScreen
         {
             int yDistance = InUseHeight - heightUsed;
 
-            foreach (var child in Children)
+            foreach (var child in Children.Where( x => x.SimulationVisible ))
             {
                 child.Y -= yDistance;
             }
