@@ -14,12 +14,13 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
         static Timer timer;
         static bool timerEnabled;
+        static readonly object timerLock = new object();
 
         static DataSimulator()
         {
-            // The timer starts running right away even though timerEnabled starts false; it is
-            // stopped only when SimulationStarted is set to false.
-            timer = new Timer(new TimerCallback(timer_Elapsed), null, 100, 100); // 100ms interval
+            // The timer is created stopped, matching timerEnabled; it is started when
+            // SimulationStarted is set to true.
+            timer = new Timer(new TimerCallback(timer_Elapsed), null, Timeout.Infinite, Timeout.Infinite); // 100ms interval when started
             timerEnabled = false;
         }
 
@@ -45,9 +46,12 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 TimerStatusChanged?.Invoke(null, EventArgs.Empty);
             }, true);
 
-            // Restarts unconditionally, so a tick that is already running when the simulation
-            // stops will start the timer again.
-            timer.Change(100, 100);
+            // Restarts only while the simulation is still started.
+            lock (timerLock)
+            {
+                if (timerEnabled)
+                    timer.Change(100, 100);
+            }
         }
 
         public static bool SimulationStarted
@@ -58,7 +62,10 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                timerEnabled = value;
+                lock (timerLock)
+                {
+                    timerEnabled = value;
+                }
                 // Stopping resets every variable's simulated value before the timer is halted.
                 if (value == false)
                 {
