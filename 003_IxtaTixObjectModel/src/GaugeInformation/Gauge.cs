@@ -370,10 +370,10 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             {
                 if (simulationValue > lastDataValue)
                     lastDataValue += (simulationValue - lastDataValue) * this.Smoothing;
-                else if (simulationValue > lastDataValue)
-                    lastDataValue -= (simulationValue - lastDataValue) * this.Smoothing;
+                else if (simulationValue < lastDataValue)
+                    lastDataValue -= (lastDataValue - simulationValue) * this.Smoothing;
 
-                lastDataValue = simulationValue;
+                simulationValue = lastDataValue;
             }
 
             // Result is clamped to [min, max]; with min 0 and max 100, a value of 130 returns 100.
