@@ -132,7 +132,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 {
                     guid = GuidAsString;
                 }
-                else
+                else if (pageParent != null)
                 {
                     guid = pageParent.GuidAsString;
                 }
