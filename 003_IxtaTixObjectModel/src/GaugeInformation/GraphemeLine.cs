@@ -17,6 +17,7 @@ public class GraphemeLine : List<String>
     internal GraphemeLine Clone()
     {
         var newLine = new GraphemeLine();
+        newLine.IsRightToLeft = this.IsRightToLeft;
         newLine.AddRange(this.ToArray());
         return newLine;
     }
