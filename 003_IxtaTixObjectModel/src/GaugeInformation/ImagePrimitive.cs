@@ -264,6 +264,8 @@ public class ImagePrimitive : ScreenPrimitive, IDisposable
         // Two pops match the translate and scale pushes above; keep them paired.
         drawingEngine.PopTransform();
         drawingEngine.PopTransform();
+
+        if (image != DesignerImage) image.Dispose();
     }
 
     /// <summary>
