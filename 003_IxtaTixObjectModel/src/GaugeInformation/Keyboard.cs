@@ -397,10 +397,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             base.ImportItem(package, exportItem, reprocessItems, nameShifts);
 
-            // First() throws if there is no Keyboard application, so the null check on appInfo
-            // below never takes effect.
+            // If there is no Keyboard application, appInfo is null and the import is skipped.
             ApplicationInformation appInfo = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration
-                .Applications.Where(item => item.ApplicationName == "Keyboard").First();
+                .Applications.Where(item => item.ApplicationName == "Keyboard").FirstOrDefault();
             KeyboardData data = appInfo == null ? null : appInfo.ApplicationDataEntity as KeyboardData;
 
             if (data != null)
