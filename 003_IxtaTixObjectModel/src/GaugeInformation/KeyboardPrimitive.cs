@@ -53,7 +53,8 @@ public class KeyboardPrimitive : ScreenPrimitive
                     {
                         // The scaled copy is disposed after drawing; Width or Height below 1 makes
                         // Bitmap creation throw.
-                        using (Image image = new Bitmap(keyboard.ImageInstance.CloneImage(), (int)Width,
+                        using (var source = keyboard.ImageInstance.CloneImage())
+                        using (Image image = new Bitmap(source, (int)Width,
                                    (int)Height))
                         {
                             DrawingRect r = new DrawingRect(0, 0, (int)Width, (int)Height);
