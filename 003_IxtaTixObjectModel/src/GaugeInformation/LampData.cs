@@ -174,9 +174,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 SetValue(LampDataGuidProperty, value);
                 // After the guid is stored, the unit is brought in line with the new variable.
                 Variable v = Variable.FindVariable(value);//find the variable this one links to
-                if (v != null)
+                if (v != null && v.InputUnit != null)
                 {//update lampunit if the variable has a unit of measure and it's not selectable
-                    // Throws if the found variable has no InputUnit.
+                    // Reached only when the found variable has an InputUnit.
                     ConfigListItemCollection cpc = v.InputUnit.ToUnitNames;
                     // LampUnit is changed only when the variable's own unit is one of the
                     // selectable units and the current LampUnit is not, so a valid unit the user
