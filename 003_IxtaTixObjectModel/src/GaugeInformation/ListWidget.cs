@@ -861,6 +861,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 undoManager!.UndoManager!.SuspendUndoTracking = true;
             }
 
+            try
+            {
             // In bound mode the selected-row template is pinned to the left edge and to the far
             // end of the widget, where the first preview row also starts. With the default 400
             // high widget and 55 high row, Y = 400 - 55 = 345. In unbound mode the designer keeps
@@ -973,12 +975,15 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             }
 
-            // Restore both flags on the same path that suspended them. An exception between the
-            // two points leaves them suspended, because there is no try/finally.
-            EntityBase.SuspendChangeNotification = savePropTrack;
-            if (undoManager?.UndoManager != null)
+            }
+            finally
             {
-                undoManager!.UndoManager!.SuspendUndoTracking = saveTrack;
+                // Restore both flags on every exit, including when the layout above throws.
+                EntityBase.SuspendChangeNotification = savePropTrack;
+                if (undoManager?.UndoManager != null)
+                {
+                    undoManager!.UndoManager!.SuspendUndoTracking = saveTrack;
+                }
             }
         }
         
