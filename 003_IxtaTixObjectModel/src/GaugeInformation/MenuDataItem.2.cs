@@ -105,8 +105,11 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 // The default group and name are applied on every read, not stored once, so a
                 // replaced mapping also receives them.
                 VariableMappingEntityBaseSingle variable = GetValue<VariableMappingEntityBaseSingle>(VariableDataSelectorProperty);
-                variable.DefaultGroupName = "Menu Items";
-                variable.DefaultVariableName = "Menu Selector Variable";
+                if (variable != null)
+                {
+                    variable.DefaultGroupName = "Menu Items";
+                    variable.DefaultVariableName = "Menu Selector Variable";
+                }
                 return variable;
             }
             set
@@ -342,7 +345,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                         {
                             var variable = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration
                                .Variables.FirstOrDefault(x => x.GuidAsString == this.MappedVariable.MappedVariable);
-                            variable.InitialValue = ExpressionManagement.EvaluateExpression(valueexpp);
+                            if (variable != null)
+                                variable.InitialValue = ExpressionManagement.EvaluateExpression(valueexpp);
                         }
                     }
                     break;
