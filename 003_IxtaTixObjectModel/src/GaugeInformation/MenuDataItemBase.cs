@@ -699,7 +699,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 case MenuMovementType.PrevPage:
                     page -= 1;
                     if (page < 0)
-                        page = parentItem.VisibleMenuItems.Count / parentItem.RootMenu.ItemsPerPage;
+                        page = (parentItem.VisibleMenuItems.Count - 1) / parentItem.RootMenu.ItemsPerPage;
                     index = page * parentItem.RootMenu.ItemsPerPage;
                     break;
             }
