@@ -430,13 +430,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                     }
                 }
             }
-            // owingLayer stays null when no page view refers to this page, and this line then
-            // throws.
-            ExternalKey = owingLayer.Name;
+            // owingLayer stays null when no page view refers to this page, and an empty layer name
+            // is then stored.
+            ExternalKey = owingLayer?.Name ?? string.Empty;
             foreach (PositionedObject child in PositionedChildren)
             {
                 child.PrepareForExport(package, validationitems);
             }
+            if (owingLayer != null)
             foreach (PageView nextView in owingLayer.PageViews)
             {
                 if (nextView.Page == GuidAsString)
@@ -490,7 +491,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 // When a view moves to another layer, its qualified name "Layer.View" is remapped;
                 // for example "Main Layer.Home" becomes "Overlay.Home". An existing mapping is
                 // never overwritten.
-                if (currentLayer != ownerLayer && !nameShifts.ContainsKey(ownerLayer.Name + "." + od.Name))
+                if (ownerLayer != null && currentLayer != ownerLayer && !nameShifts.ContainsKey(ownerLayer.Name + "." + od.Name))
                 {
                     nameShifts.Add(ownerLayer.Name + "." + od.Name, currentLayer.Name + "." + od.Name);
                 }
