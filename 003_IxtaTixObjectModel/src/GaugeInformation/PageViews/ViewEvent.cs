@@ -62,9 +62,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation.PageViews
 
             foreach (Layer layer in ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.PageViewConfiguration.Layers)
             {
-                // Layers with index 0 or below are never searched, so an origin on such a layer
+                // Layers with a negative index are never searched, so an origin on such a layer
                 // shows as "(Undefined)" and fails validation.
-                if (layer.LayerIndex > 0)
+                if (layer.LayerIndex >= 0)
                 {
                     foreach (PageView page in layer.PageViews)
                     {
