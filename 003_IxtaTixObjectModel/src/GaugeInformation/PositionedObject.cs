@@ -704,7 +704,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             // The lock makes sure only one frame is generated at a time for this object.
             lock (syncRoot)
             {
-                if (currentFrame == this.LastGenerationFrame)
+                if (currentFrame > 0 && currentFrame == this.LastGenerationFrame)
                 {
 					Console.WriteLine(this.GetType().ToString());
                     return;
