@@ -57,10 +57,11 @@ public class QrCodeAnimator : ScreenPrimitiveAnimator
             qrData = temp;
         }
 
-        // A QR symbol has 4 modules per version plus 17; version 2 gives 25 modules.
-        int dim = qrData.Version * 4 + 17;
+        // A QR symbol has 4 modules per version plus 17; version 2 gives 25 modules. The generated
+        // image also carries a 4-module quiet zone on each side.
+        int dim = qrData.Version * 4 + 17 + 8;
         // Largest whole-pixel module size that fits; at least 1, so small areas may overflow. E.g.
-        // 110 px and 25 modules gives scale 4, 100 px, centred at 5.
+        // 110 px and 33 modules gives scale 3, 99 px, centred at 5.
         int scale = Math.Max(Math.Min(positionedObject.Width, positionedObject.Height) / dim, 1);
 
         int actualDim = dim * scale;
