@@ -105,8 +105,11 @@ namespace IxtaTix.ObjectModel.GaugeInformation.RenderingEngine
                 container = null;
 
                 // The stream is disposed when this block exits, while a GDI+ Bitmap made from a
-                // stream expects that stream to stay open for the bitmap's lifetime.
-                return new Bitmap(memoryStream);
+                // stream expects that stream to stay open, so a copy is returned instead.
+                using (Bitmap streamBitmap = new Bitmap(memoryStream))
+                {
+                    return new Bitmap(streamBitmap);
+                }
             }
         }
 
