@@ -377,6 +377,10 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 		public override void SerializationStarted(EntityDataSerializer serializer)
 		{
 			base.SerializationStarted(serializer);
+			while (this.RotateBootLogoCollection.Count < 5)
+			{
+				this.RotateBootLogoCollection.Add(new ScreenApplicationBootLogo() { AnimationDelay = this.RotateBootLogoMS });
+			}
 			this.SetValue(DeviceBootImageProperty, DeviceBootImage);
 			this.SetValue(DeviceBootImage1Property, DeviceBootImage1);
 			this.SetValue(DeviceBootImage2Property, DeviceBootImage2);
