@@ -251,7 +251,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 // A transform is pushed only when the grandparent's last primitive ends with a
                 // TextFollowerScreenAnimator. That push must be matched by a pop elsewhere, and
                 // the early return keeps exactly one push in every case.
-                if (poent.Primitives.Last().Animators.Last() is TextFollowerScreenAnimator)
+                if (poent.Primitives.Last().Animators.LastOrDefault() is TextFollowerScreenAnimator)
                 {
                     if (textPrimitive.StringsToDraw.Count == 0)
                     {
