@@ -1065,9 +1065,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 {
                     using (FileStream fileStream = new FileStream(internalWorkingPath, FileMode.Open))
                     {
-                        // OpenOrCreate does not truncate, so an existing longer file keeps its old
-                        // tail bytes after the new data.
-                        using (FileStream destStream = new FileStream(fileName, FileMode.OpenOrCreate))
+                        // Create truncates any existing file, so no old tail bytes remain after
+                        // the new data.
+                        using (FileStream destStream = new FileStream(fileName, FileMode.Create))
                         {
                             var signingCertificate = ConfigurationService.GetSigningCertificateBySerialNumber(ConfigurationService.CurrentConfiguration.ConfigurationInformation.SigningCertificateSerialNumber, true);
                             NextGenPackageUtility.RepackPV2ClearFormat(fileStream, destStream, null, signingCertificate);
@@ -1138,7 +1138,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             builder.AppendLine("}");
 
             // Create a new zip file at the target location.
-            using (FileStream fileStream = new FileStream(fileName, FileMode.OpenOrCreate))
+            using (FileStream fileStream = new FileStream(fileName, FileMode.Create))
             {
                 using (ZipArchive archive = new ZipArchive(fileStream, ZipArchiveMode.Create))
                 {
@@ -1156,7 +1156,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                         if (Path.GetExtension(internalWorkingPath).ToLower() ==
                             PackageType.PV2_InstallPackageClearFormat.GetFileExtension(true).ToLower())
                         {
-                            using (FileStream pv2InstallFileStream = new FileStream(zipFile, FileMode.OpenOrCreate))
+                            using (FileStream pv2InstallFileStream = new FileStream(zipFile, FileMode.Create))
                             {
                                 var signingCertificate = ConfigurationService.GetSigningCertificateBySerialNumber(ConfigurationService.CurrentConfiguration.ConfigurationInformation.SigningCertificateSerialNumber, true);
                                 NextGenPackageUtility.RepackPV2ClearFormat(workPVFile, pv2InstallFileStream, null, signingCertificate);
