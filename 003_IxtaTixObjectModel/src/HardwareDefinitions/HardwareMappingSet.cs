@@ -130,7 +130,7 @@ ToItem.CanPortId).FirstOrDefault();
 
       foreach (InputOutputPortBase originPort in originDefinition.InputOutputChannels) {
         // Ports match on both id and name.
-        DeviceIOPortMapping mapping = IOPortMappings.Where(n => n.FromItem.PortId == originPort.PortId && n.FromItem.PortName == originPort.PortName).FirstOrDefault();
+        DeviceIOPortMapping mapping = IOPortMappings.Where(n => n.FromItem != null && n.FromItem.PortId == originPort.PortId && n.FromItem.PortName == originPort.PortName).FirstOrDefault();
         if (mapping != null && mapping.ToItem != null) {
           InputOutputPortBase portResult = newDefinition.InputOutputChannels.Where(n => n.PortId == mapping.ToItem.PortId && n.PortName == mapping.ToItem.PortName).FirstOrDefault();
           // An owned variable is handed over to the new port; a shared one is only referenced.
