@@ -822,7 +822,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         /// </summary>
         protected override void OnCreateInstallPackage(IxtaTixPackageTypes installType, string path, CancellationTokenSource cancellationTokenSource = null)
         {
-            using var stream = new FileStream(path, FileMode.OpenOrCreate);
+            using var stream = new FileStream(path, FileMode.Create);
 
             var systemData = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.GatherEntities<SystemData>(true).First();
             // Compacts the large object heap once before building, because component data is kept
