@@ -39,6 +39,10 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.Unity
             // Packets are numbered from 1 and each carries 7 payload bytes, so packet 3 starts at
             // offset 14. Past the end ReadByte returns -1, which the cast turns into 0xFF.
             canProcessContext.TransmitMessage.Position = (nextPacket - 1) * 7;
+            // A later burst runs this same state again, so the packets and the finished flag of
+            // the earlier burst are cleared.
+            this.WorkItems.Clear();
+            this.StateWorkComplete = false;
 
             for (Int32 ndx = 0; ndx < this.queueSize; ndx++)
             {
@@ -69,7 +73,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.Unity
 
             // More packets remain after this burst: a 0x11 reply gives the next burst size (data2)
             // and first packet number (data3), and this state runs again.
-            if (nextPacket + queueSize < packetCount)
+            if (nextPacket + queueSize <= packetCount)
             {
                 if ((pgn >> 8) == 0xEC && message.data1 == 0x11)
                 {
