@@ -59,7 +59,10 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 		public KvaserCommunicationSettings()
 		{
 			ChannelNumbers = new ConfigListItemCollection();
-            ChannelNumber = "0";
+            if (string.IsNullOrEmpty(ChannelNumber))
+            {
+                ChannelNumber = "0";
+            }
         }
 	}
 }
