@@ -71,26 +71,35 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
             {
                 bool found = false;
                 var currentAddress = OverrideAddress;
+                var configuredAddress = Convert.ToByte(DeviceAddress);
 
                 // Discovery is sent with the address set to 255. The caller's address is restored
                 // below whether or not it answered.
                 OverrideAddress = "255";
-                var response = SendMessage(new UnityDiscoveryRequest()) as UnityDiscoveryResponse;
+                UnityDiscoveryResponse response;
+                try
+                {
+                    response = SendMessage(new UnityDiscoveryRequest()) as UnityDiscoveryResponse;
+                }
+                finally
+                {
+                    OverrideAddress = currentAddress;
+                }
 
-                if (Convert.ToByte(currentAddress) == response.Address)
+                if (configuredAddress == response.Address)
                     found = true;
 
                 foreach (UnityDiscoveryResponse r in response.OtherResponses)
-                    if (Convert.ToByte(currentAddress) == r.Address)
+                    if (configuredAddress == r.Address)
                         found = true;
 
                 OverrideAddress = currentAddress;
-                // Device details are read only when the configured address did not answer. The
-                // first responder's address then replaces OverrideAddress. When the configured
-                // unit did answer, ConnectedConfigurationInfo is left as it was.
+                // When the configured address did not answer, the first responder's address
+                // replaces OverrideAddress. Device details are then read from the addressed unit.
                 if (!found && response != null)
-                {
                     OverrideAddress = response.Address.ToString();
+                if (response != null)
+                {
                     var infoRequest = new UnityObjectRequest();
                     infoRequest.UnityTypeID = (short)UnityDeviceInfo.UnityDeviceInfoResponseClass.UnityTypeID;
                     infoRequest.Index = 0;
