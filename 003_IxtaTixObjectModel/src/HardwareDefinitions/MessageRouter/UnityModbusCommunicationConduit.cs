@@ -86,7 +86,15 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 bool found = false;
                 var currentAddress = OverrideAddress;
                 OverrideAddress = "255";
-                var response = SendMessage(new UnityDiscoveryRequest()) as UnityDiscoveryResponse;
+                UnityDiscoveryResponse response;
+                try
+                {
+                    response = SendMessage(new UnityDiscoveryRequest()) as UnityDiscoveryResponse;
+                }
+                finally
+                {
+                    OverrideAddress = currentAddress;
+                }
 
                 if (response != null)
                 {
@@ -119,6 +127,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                     infoRequest.Index = 0;
 
                     var infoResponse = SendMessage(infoRequest) as UnityObjectResponse;
+                    if (infoResponse == null)
+                        throw new InvalidOperationException("No Device Found");
                     var unityDeviceInfo = infoResponse.UnityEntity as UnityDeviceInfo;
                     var info = unityDeviceInfo.GetConfigurationInfo(response);
 
@@ -152,6 +162,13 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 return;
             }
             catch (UnauthorizedAccessException ex)
+            {
+                ConnectedConfigurationInfo.DeviceName = ex.Message;
+                ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
+                HardwareConnected = false;
+                return;
+            }
+            catch (IOException ex)
             {
                 ConnectedConfigurationInfo.DeviceName = ex.Message;
                 ConnectedConfigurationInfo.ConfigurationVersion = "0.0";
