@@ -148,14 +148,20 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                         // TransmitMessage sends to DeviceAddress, and it is restored afterwards.
                         IPAddress broadcast = IPAddress.Parse(IxtaTixDisplayQuery.GetBroadcastAddress(ConfigurationService.CurrentConfiguration.ConfigurationInformation.TcpipSetupData.ConfigIPAddress, ConfigurationService.CurrentConfiguration.ConfigurationInformation.TcpipSetupData.ConfigSubnetMask));
                         string currentAddress = OverrideAddress;
-                        OverrideAddress = broadcast.ToString();
-                        response = TransmitMessage(byteStream, true);
-                        if (response == null)
+                        try
                         {
-                            OverrideAddress = "169.254.255.255";
+                            OverrideAddress = broadcast.ToString();
                             response = TransmitMessage(byteStream, true);
+                            if (response == null)
+                            {
+                                OverrideAddress = "169.254.255.255";
+                                response = TransmitMessage(byteStream, true);
+                            }
                         }
-                        OverrideAddress = currentAddress;
+                        finally
+                        {
+                            OverrideAddress = currentAddress;
+                        }
                     }
                     else
                     {
@@ -214,6 +220,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 // A TTL of 2 keeps datagrams within two router hops.
                 udpClient.Ttl = 2;
                 udpClient.Client.ReceiveTimeout = 1000;
+                if (isDiscoveryRequest)
+                    udpClient.EnableBroadcast = true;
 
                 UnityHeaders.UnitySerializer unitySerializer = new UnityHeaders.UnitySerializer();
                 byte[] requestBytes = message.ToArray();
