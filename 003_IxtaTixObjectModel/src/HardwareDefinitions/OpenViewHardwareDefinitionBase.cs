@@ -438,9 +438,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 Directory.CreateDirectory(folder);
 
                 IProgress<CommandOutput> outputProgress = new Progress<CommandOutput>(info => ConfigurationService.DisplayStatus(50, info.Data));
-                // The returned task is not awaited, so the temp files below can be deleted while
-                // the packager may still be reading them.
-                ProcessUtility.RunProcessAsync(exe, args, tempConfigFolder, outputProgress, cancellationToken);
+                // The packager runs to completion before the temp files below are deleted.
+                ProcessUtility.RunProcessAsync(exe, args, tempConfigFolder, outputProgress, cancellationToken).GetAwaiter().GetResult();
                 File.Delete(sparkTempFile);
                 File.Delete(targetInfoTempFile);
             }
@@ -513,7 +512,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 var args = $"--Package \"{tempConfigFolder}\" \"{packageInfoFile}\"";
 
                 IProgress<CommandOutput> outputProgress = new Progress<CommandOutput>(info => ConfigurationService.DisplayStatus(50, info.Data));
-                ProcessUtility.RunProcessAsync(exe, args, tempConfigFolder, outputProgress, cancellationToken);
+                ProcessUtility.RunProcessAsync(exe, args, tempConfigFolder, outputProgress, cancellationToken).GetAwaiter().GetResult();
 
                 // A cancel leaves the temp work folder on disk, because the delete below is
                 // skipped.
