@@ -155,10 +155,11 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 
 					var appFiles = FullInstallFiles(null);
 					if (appFiles == null || appFiles.Count() < 1)
-						base.FullInstallFiles(null);
+						appFiles = base.FullInstallFiles(null);
 
-					// The first full install file is taken as the application image.
-					appFile = appFiles.FirstOrDefault().File;
+					// The first full install file is taken as the application image; with none, the
+					// application part is empty.
+					appFile = appFiles.FirstOrDefault().File ?? new byte[0];
 
 					// appFileSize first counts the trailing 0xFF bytes, then is reused as the
 					// number of bytes to keep.
