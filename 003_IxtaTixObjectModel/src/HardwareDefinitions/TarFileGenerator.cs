@@ -42,9 +42,11 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             // Reads the configuration and change notification are process-wide static state, so
             // this method is not safe to run concurrently with another generation or edit.
             var config = ConfigurationService.CurrentConfiguration;
-            // Suspended for the whole build; it is only re-enabled after CreateTar, so an
-            // exception thrown earlier leaves notifications suspended.
+            // Suspended for the whole build; it is re-enabled after CreateTar, and also when the
+            // build ends early through an exception.
             EntityBase.SuspendChangeNotification = true;
+            try
+            {
 
             // what all will the package have in it?
 
@@ -491,6 +493,11 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 uncompressedFileStream.CopyTo(outputStream);
             }
             System.IO.File.Delete(tempFileName);
+            }
+            finally
+            {
+                EntityBase.SuspendChangeNotification = false;
+            }
         }
 
         private static void GenerateConfigInfoData(List<FileDefinition> files, EntityDataSerializer serializer)
@@ -635,8 +642,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 myProcess.StartInfo.UseShellExecute = false;
                 myProcess.StartInfo.RedirectStandardError = true;
                 myProcess.Start();
-                // The exit code and redirected stderr are never read, so a failed export is not
-                // detected here and any existing files are packaged as they are.
+                // The exit code is never read and the redirected stderr is discarded, so a failed
+                // export is not detected here and any existing files are packaged as they are.
+                myProcess.StandardError.ReadToEnd();
                 myProcess.WaitForExit();
 
                 // The trailing backslash makes the Replace below strip the folder and its
