@@ -374,6 +374,10 @@ namespace IxtaTix.ObjectModel
 
             // Only a container whose version equals this release's version is taken.
             var templateContainer = SparkAccountClient.SharedSparkClient.SearchContainers(templateSearch, 100).FirstOrDefault(x => x.Version.Equals(thisReleaseDTO.Version));
+            if (templateContainer == null)
+            {
+                return null;
+            }
 
             var templateRelease = SparkAccountClient.SharedSparkClient.GetDownloadToken(templateContainer.ReleaseID, DateTime.Now.AddDays(1), false);
             
@@ -385,6 +389,10 @@ namespace IxtaTix.ObjectModel
         private static void LoadTemplateConfigs()
         {
             ReleaseDTO configTemplateRelease = dependencyReleaseDTOs[Channel.TemplateChannelName];
+            if (configTemplateRelease == null)
+            {
+                return;
+            }
             foreach (var content in configTemplateRelease.Contents) {
                 String filename = Path.GetFileName(content.Path);
                 // Keyed by file name only, so files with the same name in different folders
@@ -585,7 +593,7 @@ namespace IxtaTix.ObjectModel
                             {
                                 File.Delete(tempFilePath);
                             }
-                            var fileStream = downloader.OpenRead(file.DownloadToken);
+                            using var fileStream = downloader.OpenRead(file.DownloadToken);
 
                             var ii = 0;
                             Directory.CreateDirectory(Path.GetDirectoryName(tempFilePath));
@@ -598,7 +606,7 @@ namespace IxtaTix.ObjectModel
                                 {
                                     if (CancelRequested)
                                     {
-                                        break;
+                                        return false;
                                     }
 
                                     target.Write(buffer, 0, bytesRead);
