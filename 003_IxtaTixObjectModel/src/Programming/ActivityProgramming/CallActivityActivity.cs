@@ -190,7 +190,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
                             {
                                 variable.InitialValue = parentVar.InitialValue;
                             }
-                            else if (arguement.PassOut)
+                            else if (!setIn && arguement.PassOut)
                             {
                                 parentVar.InitialValue = variable.InitialValue;
                             }
