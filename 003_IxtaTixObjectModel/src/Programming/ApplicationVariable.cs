@@ -22,8 +22,7 @@ namespace IxtaTix.ObjectModel.Programming
         }
 
         /// <summary>
-        /// For a name that is not found, this returns the last hardware index (the count minus
-        /// one), which then duplicates the real last variable's slot. It returns -1 when the
+        /// For a name that is not found, this returns -1, as it does when the
         /// hardware list is empty.
         /// </summary>
         public int Ordinal
@@ -37,7 +36,7 @@ namespace IxtaTix.ObjectModel.Programming
                     if (hardwareVariable.Key == VariableDeviceName)
                         return countOfKeys;
                 }
-                return countOfKeys;
+                return -1;
             }
         }
         public int VariableEnumerationValue
