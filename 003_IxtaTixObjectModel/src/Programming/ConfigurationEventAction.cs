@@ -154,7 +154,14 @@ namespace IxtaTix.ObjectModel.Programming
 
             string appName = ExternalKey.Substring(0, ExternalKey.IndexOf("->"));
             // For "App->Run(Item.Desc)", appName is "App", this yields "Run", and dataName below
-            // is "Item.Desc"; a key without "->" or "(" makes the substring calls throw.
+            // is "Item.Desc"; a key without "->" makes the substring calls throw; a key without "("
+            // is cleared unresolved.
+            if (ExternalKey.IndexOf("(") < 0)
+            {
+                ExternalKey = string.Empty;
+                return;
+            }
+
             string strActionName = ExternalKey.Substring(appName.Length + 2, ExternalKey.IndexOf("(") - (appName.Length + 2));
             string dataName = ExternalKey.Substring(ExternalKey.IndexOf("(")).TrimStart('(').TrimEnd(')');
 
@@ -192,6 +199,7 @@ namespace IxtaTix.ObjectModel.Programming
                     if (ExternalKey.Contains(shift.Key))
                     {
                         ExternalKey = ExternalKey.Replace(shift.Key, shift.Value);
+                        dataName = ExternalKey.Substring(ExternalKey.IndexOf("(")).TrimStart('(').TrimEnd(')');
                         break;
                     }
                 }
