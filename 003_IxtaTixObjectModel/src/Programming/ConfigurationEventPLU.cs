@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.ExpressionEngine;
 
@@ -232,8 +233,26 @@ namespace IxtaTix.ObjectModel.Programming
 			{
 				// Assigning UIExpression turns names back into GUIDs and re-registers the
 				// equation's references.
-				this.UIExpression = this.ExternalKey;
+				this.UIExpression = ApplyRenames(this.ExternalKey, renamedItems);
 			}
+		}
+
+		private static string ApplyRenames(string expression, Dictionary<string, string> renamedItems)
+		{
+			if (renamedItems == null || renamedItems.Count == 0)
+			{
+				return expression;
+			}
+			List<string> names = new List<string>(renamedItems.Keys);
+			names.RemoveAll(n => n.Length == 0);
+			if (names.Count == 0)
+			{
+				return expression;
+			}
+			// Longest names first, so a name that contains another is matched whole.
+			names.Sort((a, b) => b.Length.CompareTo(a.Length));
+			string pattern = "(?<!\\w)(" + String.Join("|", names.ConvertAll(n => Regex.Escape(n)).ToArray()) + ")(?!\\w)";
+			return Regex.Replace(expression, pattern, m => renamedItems[m.Value]);
 		}
 
 		#endregion 
