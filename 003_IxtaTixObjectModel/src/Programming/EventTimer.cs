@@ -130,8 +130,17 @@ namespace IxtaTix.ObjectModel.Programming
 
                     // Clears both the mapping and the variable's owner before the variable leaves
                     // the project list.
-                    this.MappedVariable = variable.Owner = string.Empty;
-                    ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Remove(variable);
+                    if (variable != null)
+                    {
+                        variable.Owner = string.Empty;
+                    }
+
+                    this.MappedVariable = string.Empty;
+
+                    if (variable != null)
+                    {
+                        ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Remove(variable);
+                    }
 
                     // Cleared after removal so the entity no longer claims a variable it has given
                     // up.
