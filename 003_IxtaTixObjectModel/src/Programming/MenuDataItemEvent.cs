@@ -99,7 +99,8 @@ namespace IxtaTix.ObjectModel.Programming
                 int Data = this.MenuItemData;
                 byte menuSecurity = (byte)this.MenuSecurity;
                 // For non-native formats the security level is ORed into bits 16-23, so level 2
-                // adds 0x20000. The OR is applied each time serialization starts.
+                // adds 0x20000. Bits 16-23 are cleared before the OR each time serialization starts.
+                this.MenuItemData &= ~(0xFF << 16);
                 this.MenuItemData |= (menuSecurity << 16);
             }
         }
