@@ -1022,7 +1022,7 @@ public class ProgrammingConfiguration : EntityBase, IUndoManager
                 // so InitializeOrdinals can start numbering above it and variables loaded from the
                 // file keep their saved ordinals. For example, if the stored ordinals are 0, 1 and
                 // 7, numbering starts from 7.
-                var maxOrdinal = programmingConfig.Variables.Select(x => x.Ordinal).Max();
+                var maxOrdinal = programmingConfig.Variables.Select(x => x.Ordinal).DefaultIfEmpty().Max();
                 Variable.InitializeOrdinals(maxOrdinal);
                 // Every variable gets InitOrdinal with the whole list, after the maximum is known.
                 // A variable still below zero after this is reported later in OnValidate as
@@ -1032,6 +1032,10 @@ public class ProgrammingConfiguration : EntityBase, IUndoManager
                     variable.InitOrdinal(programmingConfig.Variables);
                 }
             }
+        }
+        if(programmingConfig == null)
+        {
+            programmingConfig = new ProgrammingConfiguration();
         }
         // LastConfiguration keeps the raw bytes exactly as they were read from the package, not a
         // re-serialization of the loaded object.
