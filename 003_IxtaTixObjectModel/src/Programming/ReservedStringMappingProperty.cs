@@ -47,7 +47,7 @@ namespace IxtaTix.ObjectModel.Programming
             StringsList stringList = serializer.GetStringsCache();
 
             // A missing or unmapped string writes 0.
-            ReservedString rstr = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.ReservedStrings.FirstOrDefault(x => x.GuidAsString == eventItem.MappedReservedString);
+            ReservedString rstr = eventItem == null ? null : ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.ReservedStrings.FirstOrDefault(x => x.GuidAsString == eventItem.MappedReservedString);
             if (rstr != null)
             {
                 return stringList.GetStringID(rstr.StringInstance);
