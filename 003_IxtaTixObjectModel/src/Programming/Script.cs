@@ -211,9 +211,9 @@ namespace IxtaTix.ObjectModel.Programming
         public override void OnRootModelUnloaded()
         {
             base.OnRootModelUnloaded();
-            // eventFunctionLookup is left populated here. Only the object pattern and its lookup
-            // are reset.
+            // The object pattern, its lookup and the event lookup are reset.
             objectLookup.Clear();
+            eventFunctionLookup.Clear();
             objectSearcher = null;
         }
         public System.Drawing.Image Image
@@ -293,13 +293,13 @@ namespace IxtaTix.ObjectModel.Programming
             Arg.ValidateNotNull("oldIdentifier", oldIdentifier);
 
             //Make sure you find a full match so its not part of a larger word. \s captures endofline or whitespace.
-            var matches = System.Text.RegularExpressions.Regex.Matches(this.ScriptText, @"StringIDs." + oldIdentifier + TerminatorPattern);
+            var matches = System.Text.RegularExpressions.Regex.Matches(this.ScriptText, oldIdentifier + TerminatorPattern);
             int indexOffset = 0;
 
             foreach (System.Text.RegularExpressions.Match match in matches)
             {
-                // Each match starts at "StringIDs.", so using match.Index as the cut point splices
-                // the new identifier over "StringIDs" rather than over the old identifier. The
+                // Callers pass the identifier with its prefix (e.g. "StringIDs.Name"), so each match
+                // starts at the old identifier and the new one is spliced over it. The
                 // offset tracks growth or shrinkage from earlier replacements. For example,
                 // replacing "Ab" with "Abcd" shifts every later match index by 2.
                 this.ScriptText = ScriptText.Substring(0, match.Index + indexOffset) + newIdentifier + ScriptText.Substring(match.Index + indexOffset + oldIdentifier.Length);
@@ -550,7 +550,7 @@ namespace IxtaTix.ObjectModel.Programming
                         {
                             appActions.Add(actionMatch.ToString());
 
-                            var action = actions.FindByIdentifierValue(actionMatch.ToString());
+                            var action = actions?.FindByIdentifierValue(actionMatch.ToString());
                             if (action != null)
                             {
                                 customVariableBuilder.AppendLine("  uint " + action.IdentifierValue + ";");
