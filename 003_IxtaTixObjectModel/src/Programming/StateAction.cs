@@ -237,8 +237,13 @@ public class StateAction : EntityBase, IComparer<StateAction>, IHasName, ISystem
 		// to control : 2 even if the names are the same.
 		string application = ExternalKey.Substring(0, ExternalKey.IndexOf("->"));
 		// Parses the "App->Action(Value)" description written at export; e.g. "Lamp->Set(On)"
-		// gives application "Lamp", action "Set" and value "On". A key without "->" or "(" makes
-		// Substring throw.
+		// gives application "Lamp", action "Set" and value "On". A key without "->" makes
+		// Substring throw; a key without "(" is left unresolved.
+		if (ExternalKey.IndexOf("(") < 0)
+		{
+			return;
+		}
+
 		string action = ExternalKey.Substring(application.Length + 2, ExternalKey.IndexOf("(") - application.Length - 2);
 		string value = ExternalKey.Substring(ExternalKey.IndexOf("(")).TrimStart('(').TrimEnd(')');
 
@@ -273,6 +278,7 @@ public class StateAction : EntityBase, IComparer<StateAction>, IHasName, ISystem
 				if (ExternalKey.Contains(pair.Key))
 				{
 					ExternalKey = ExternalKey.Replace(pair.Key, pair.Value);
+					value = ExternalKey.Substring(ExternalKey.IndexOf("(")).TrimStart('(').TrimEnd(')');
 					break;
 				}
 			}
