@@ -134,7 +134,7 @@ public class TriggerMapping : EventMappingEntityBase, IHasName
             {
                 if (item.GuidAsString == MappedTrigger)
                 {
-                    return item.KeyDefinition.BezelYPosition;
+                    return item.KeyDefinition?.BezelYPosition ?? 0;
                 }
             }
             return 0;
@@ -149,7 +149,7 @@ public class TriggerMapping : EventMappingEntityBase, IHasName
             {
                 if (item.GuidAsString == MappedTrigger)
                 {
-                    return item.KeyDefinition.BezelXPosition;
+                    return item.KeyDefinition?.BezelXPosition ?? 0;
                 }
             }
             return 0;
@@ -179,7 +179,7 @@ public class TriggerMapping : EventMappingEntityBase, IHasName
             {
                 foreach (var view in layer.PageViews)
                 {
-                    if (view.Name == ExternalKey)
+                    if (view.GuidAsString == MappedView)
                     {
                         ExternalKey = view.Name;
                         validationitems.Add(new ValidationError("A Page View is dependent on the Page View " + view.Name, "Export", ErrorLevel.Information, view));
