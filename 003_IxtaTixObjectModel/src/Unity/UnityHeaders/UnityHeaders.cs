@@ -16,7 +16,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
         { get { return GetValue<short>(ECIdentifierProperty); } set { SetValue(ECIdentifierProperty, value); } }
 
         public int UnityControllerID
-        { get { return GetValue<short>(UnityControllerIDProperty); } set { SetValue(UnityControllerIDProperty, value); } }
+        { get { return GetValue<int>(UnityControllerIDProperty); } set { SetValue(UnityControllerIDProperty, value); } }
 
         static UnityDiscoveryRequest()
         {
