@@ -37,7 +37,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 
             var channelGuids = new Dictionary<string, string>();
             var channels = document.Descendants("InputOutputChannels").FirstOrDefault();
-            foreach (var channel in channels.Descendants())
+            foreach (var channel in channels == null ? Enumerable.Empty<XElement>() : channels.Descendants())
             {
                 if (channel.Parent.Equals(channels))
                 {
