@@ -136,7 +136,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 
             foreach (var configSize in configSizeElements)
             {
-                var label = configSize.Descendants("Label").First();
+                var label = configSize.Descendants("Label").FirstOrDefault();
                 if (label != null)
                 {
                     //Move label font info up a level
@@ -198,7 +198,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 
             foreach (var configSize in configSizeElements)
             {
-                var alphaText = configSize.Descendants("AlphaText").First();
+                var alphaText = configSize.Descendants("AlphaText").FirstOrDefault();
                 if (alphaText != null)
                 {
                     var fontHeight = alphaText.Descendants("FontHeight").First();
