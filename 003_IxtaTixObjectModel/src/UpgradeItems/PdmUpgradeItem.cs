@@ -5,6 +5,7 @@ using IxtaTix.ObjectModel.Programming;
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -78,9 +79,9 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 
                 var order = 1;
 
-                // Orders are compared as strings, so "10" sorts before "2"; the new event actions
-                // are renumbered from 1 in that sorted sequence, not copied from the old values.
-                foreach (var pdmCommand in commandSet.Descendants("PdmCommand").OrderBy(x => x.Element("Order").Value))
+                // Orders are compared as numbers; the new event actions are renumbered from 1 in
+                // that sorted sequence, not copied from the old values.
+                foreach (var pdmCommand in commandSet.Descendants("PdmCommand").OrderBy(x => int.Parse(x.Element("Order").Value, CultureInfo.InvariantCulture)))
                 {
                     var moduleInstance = pdmCommand.Element("ModuleInstance").Value;
                     var outputPort = pdmCommand.Element("OutputChannel").Value;
@@ -186,7 +187,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                 // The stored current level is divided by 2.5 and truncated to an enum index, e.g.
                 // 10.0 becomes 4 and 7.5 becomes 3; the enum member name is written back, or the
                 // bare number when no member has that value.
-                overCurrentShutdownLevel.Value = ((PdmOvercurrentShutdownLevel)(int)(double.Parse(overCurrentShutdownLevel.Value) / 2.5))
+                overCurrentShutdownLevel.Value = ((PdmOvercurrentShutdownLevel)(int)(double.Parse(overCurrentShutdownLevel.Value, CultureInfo.InvariantCulture) / 2.5))
                     .ToString();
 
                 // Renamed in place, so the element keeps its value and position.
