@@ -86,9 +86,10 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                         // That is harmless because the rewrites produce the same result each time.
                         foreach (var xmlStateAction in xmlStateMachine.Descendants("StateAction"))
                         {
-                            // The application Guid is rewritten for every CANopen action, not only
-                            // for the free form ones.
-                            if (xmlStateAction.Element("ActionApplication").Value == applicationCANopenGuid)
+                            // The application Guid is rewritten only for the CANopen free form actions.
+                            if (xmlStateAction.Element("ActionApplication").Value == applicationCANopenGuid
+                                && (xmlStateAction.Element("ActionName").Value == oldTxStdFreeFormGuid
+                                    || xmlStateAction.Element("ActionName").Value == oldTxExtFreeFormGuid))
                             {
                                 xmlStateAction.Element("ActionApplication").Value = applicationJ1939Guid;
                             }
@@ -114,7 +115,9 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                 // Configuration event actions get the same remapping as state actions.
                 foreach (var xmlEventAction in document.Descendants("ConfigurationEventAction"))
                 {
-                    if (xmlEventAction.Element("ActionApplication").Value == applicationCANopenGuid)
+                    if (xmlEventAction.Element("ActionApplication").Value == applicationCANopenGuid
+                        && (xmlEventAction.Element("ActionName").Value == oldTxStdFreeFormGuid
+                            || xmlEventAction.Element("ActionName").Value == oldTxExtFreeFormGuid))
                     {
                         xmlEventAction.Element("ActionApplication").Value = applicationJ1939Guid;
                     }
