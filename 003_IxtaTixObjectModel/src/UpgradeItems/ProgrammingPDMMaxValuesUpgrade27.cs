@@ -1,6 +1,7 @@
 namespace IxtaTix.ObjectModel.UpgradeItems
 {
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Xml.Linq;
     using IxtaTix.ObjectModel.Applications;
     using IxtaTix.ObjectModel.Framework.Utility;
@@ -34,16 +35,16 @@ namespace IxtaTix.ObjectModel.UpgradeItems
             var maxGain = Applications.ApplicationData.PdmOutput.GainMaximum;
             foreach (var xmlOutput in document.Descendants("PdmOutput"))
             {
-                // double.Parse uses the current culture, so a decimal separator that differs from
-                // the one in the file makes parsing fail or give a wrong value.
-                if (double.Parse(xmlOutput.Element("MotorModelStalledResistance").Value) > maxStalledResistance)
+                // Values are read and written with the invariant culture, so the decimal separator
+                // in the file does not depend on the machine's culture.
+                if (double.Parse(xmlOutput.Element("MotorModelStalledResistance").Value, CultureInfo.InvariantCulture) > maxStalledResistance)
                 {
-                    xmlOutput.Element("MotorModelStalledResistance").Value = maxStalledResistance.ToString();
+                    xmlOutput.Element("MotorModelStalledResistance").Value = maxStalledResistance.ToString(CultureInfo.InvariantCulture);
                 }
 
-                if (double.Parse(xmlOutput.Element("MotorModelGain").Value) > maxGain)
+                if (double.Parse(xmlOutput.Element("MotorModelGain").Value, CultureInfo.InvariantCulture) > maxGain)
                 {
-                    xmlOutput.Element("MotorModelGain").Value = maxGain.ToString();
+                    xmlOutput.Element("MotorModelGain").Value = maxGain.ToString(CultureInfo.InvariantCulture);
                 }
             }
         }
