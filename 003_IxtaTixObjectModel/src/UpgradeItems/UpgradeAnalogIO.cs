@@ -411,6 +411,9 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                     // Create an AnalogOutput element with the same information as the existing output...
                     foreach (String curveGuid in selectedCurves)
                     {
+                        //Check that this curve exists within the curve information section...
+                        if (!curveInformation.ToString().Contains(curveGuid)) { continue; }
+
                         //Get the name of the curve...
                         String curveName = existingOutput.Element("PortName").Value + "." + curveInformation.Descendants("CurveDefinition")
                             .FirstOrDefault(x => x.Element("Guid").Value == curveGuid).Element("Name").Value;
@@ -424,8 +427,6 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                         // share an identifier.
                         curveFeedbackElement.Element("Guid").Value = Guid.NewGuid().ToString();
 
-                        // Unlike the input pass, this loop does not check that the curve exists in
-                        // CurveInformation; a missing curve GUID throws at the name lookup.
                         XElement curveOutputElement = new XElement("AnalogOutput",
                             new XElement("Guid", curveOutputGuid.ToString()),
                             new XElement("PortName", curveName),
