@@ -91,7 +91,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                     var digital_output_portname_mapped_guidname = digital_output_port_name.Parent.Element("Guid").Value;
 
                     // Throws when there is no IO application; either action found here may be
-                    // null, and its Parent is read only when a match is found.
+                    // null, and then the actions it would replace are left unchanged.
                     var new_green_led_on = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Applications.First(x => x.ApplicationName == "IO").AppActions.FirstOrDefault(x => x.ActionName == "Digital Output High");
                     var new_green_led_off = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Applications.First(x => x.ApplicationName == "IO").AppActions.FirstOrDefault(x => x.ActionName == "Digital Output Low");
                     bool ok = false;
@@ -99,14 +99,14 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                     // application and aimed at the port.
                     foreach (var item in ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.GatherEntities(typeof(StateAction)))
                     {
-                        if (((IxtaTix.ObjectModel.Programming.StateAction)item).ActionName == green_led_on.GuidAsString)
+                        if (new_green_led_on != null && ((IxtaTix.ObjectModel.Programming.StateAction)item).ActionName == green_led_on.GuidAsString)
                         {
                             ((IxtaTix.ObjectModel.Programming.StateAction)item).ActionApplication = new_green_led_on.Parent.GuidAsString;
                             ((IxtaTix.ObjectModel.Programming.StateAction)item).ActionName = new_green_led_on.GuidAsString;
                             ((IxtaTix.ObjectModel.Programming.StateAction)item).ActionData = digital_output_portname_mapped_guidname;
                             ok = true;
                         }
-                        else if (((IxtaTix.ObjectModel.Programming.StateAction)item).ActionName == green_led_off.GuidAsString)
+                        else if (new_green_led_off != null && ((IxtaTix.ObjectModel.Programming.StateAction)item).ActionName == green_led_off.GuidAsString)
                         {
                             ((IxtaTix.ObjectModel.Programming.StateAction)item).ActionApplication = new_green_led_off.Parent.GuidAsString;
                             ((IxtaTix.ObjectModel.Programming.StateAction)item).ActionName = new_green_led_off.GuidAsString;
@@ -118,14 +118,14 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                     // above.
                     foreach (var item in ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.GatherEntities(typeof(ConfigurationEventAction)))
                     {
-                        if (((IxtaTix.ObjectModel.Programming.ConfigurationEventAction)item).ActionName == green_led_on.GuidAsString)
+                        if (new_green_led_on != null && ((IxtaTix.ObjectModel.Programming.ConfigurationEventAction)item).ActionName == green_led_on.GuidAsString)
                         {
                             ((IxtaTix.ObjectModel.Programming.ConfigurationEventAction)item).ActionApplication = new_green_led_on.Parent.GuidAsString;
                             ((IxtaTix.ObjectModel.Programming.ConfigurationEventAction)item).ActionName = new_green_led_on.GuidAsString;
                             ((IxtaTix.ObjectModel.Programming.ConfigurationEventAction)item).ActionData = digital_output_portname_mapped_guidname;
                             ok = true;
                         }
-                        else if (((IxtaTix.ObjectModel.Programming.ConfigurationEventAction)item).ActionName == green_led_off.GuidAsString)
+                        else if (new_green_led_off != null && ((IxtaTix.ObjectModel.Programming.ConfigurationEventAction)item).ActionName == green_led_off.GuidAsString)
                         {
                             ((IxtaTix.ObjectModel.Programming.ConfigurationEventAction)item).ActionApplication = new_green_led_off.Parent.GuidAsString;
                             ((IxtaTix.ObjectModel.Programming.ConfigurationEventAction)item).ActionName = new_green_led_off.GuidAsString;
