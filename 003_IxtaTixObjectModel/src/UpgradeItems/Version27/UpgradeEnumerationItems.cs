@@ -4,6 +4,7 @@ using IxtaTix.ObjectModel.Programming;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace IxtaTix.ObjectModel.UpgradeItems.Version27
 {
@@ -33,10 +34,10 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version27
             {
                 foreach (var keyValue in variableEnumerations)
                 {
-                    // This is a plain text replace, so a key that is a prefix of another key can
-                    // also rewrite part of the longer match. The replacements are applied in
+                    // Only whole references are replaced, so a key that is a prefix or suffix of a
+                    // longer name does not rewrite part of it. The replacements are applied in
                     // dictionary order.
-                    script.ScriptText = script.ScriptText.Replace(keyValue.Key, keyValue.Value);
+                    script.ScriptText = Regex.Replace(script.ScriptText, @"(?<!\w)" + Regex.Escape(keyValue.Key) + @"(?!\w)", m => keyValue.Value);
                 }
             }
 
