@@ -43,6 +43,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version28
                     // gets a new Guid before being added here again.
                     if (actionDataEntity.Attribute("type") != null)
                     {
+                        actionDataEntity = new XElement(actionDataEntity);
                         actionDataEntity.Element("Guid").Value = Guid.NewGuid().ToString();
                     }
                     else
@@ -66,6 +67,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version28
                     stateAction.Element("ActionData").Value = string.Empty;
                     if (actionDataEntity.Attribute("type") != null)
                     {
+                        actionDataEntity = new XElement(actionDataEntity);
                         actionDataEntity.Element("Guid").Value = Guid.NewGuid().ToString();
                     }
                     else
