@@ -15,10 +15,10 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version28
 
 		public override void UpgradeData(XDocument document, Dictionary<string, object> context)
 		{
-			// Only the first matching ActionName is renamed; any later matches keep the old value.
-			XElement actionName = document.Descendants("ActionName")
-										  .FirstOrDefault(x => x.Value == "UpdateFireballFirmware");
-			if (actionName != null) actionName.Value = "UpdateFirmware";
+			// Every matching ActionName is renamed.
+			foreach (XElement actionName in document.Descendants("ActionName")
+										  .Where(x => x.Value == "UpdateFireballFirmware").ToList())
+				actionName.Value = "UpdateFirmware";
 		}
 	}
 }
