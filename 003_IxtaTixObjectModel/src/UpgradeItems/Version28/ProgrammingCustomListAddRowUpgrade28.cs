@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 using IxtaTix.ObjectModel.Framework;
 
@@ -21,7 +22,8 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version28
                 foreach (XElement listDefinition in listConfig.Elements())
                 {
                     // This applies to any manager type beginning with "Custom".
-                    if (listDefinition.Element("ListManagerType").Value.StartsWith("Custom"))
+                    if (listDefinition.Element("ListManagerType").Value.StartsWith("Custom")
+                        && !listDefinition.Element("ColumnDefinitions").Elements("ListDefinitionColumn").Any(c => (string)c.Element("Name") == "RowID"))
                     {
                         // The RowID column is a 4-wide Integer32 at offset 0 with a new Guid.
                         // AddFirst makes it the first column definition.
