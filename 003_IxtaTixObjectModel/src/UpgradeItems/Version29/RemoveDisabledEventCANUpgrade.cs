@@ -35,9 +35,9 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
             {
                 disabledEvent = contextObject as string;
 
-                // Descendants().Where is lazy; setting Value replaces an element's children while
-                // they are still being walked.
-                foreach (var node in document.Descendants().Where(x => x.Value == disabledEvent))
+                // Only elements without child elements are compared, so a parent whose whole text
+                // equals the event keeps its children.
+                foreach (var node in document.Descendants().Where(x => !x.HasElements && x.Value == disabledEvent))
                 {
                     node.Value = Guid.Empty.ToString();
                 }
