@@ -34,10 +34,9 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
             {
                 disabledEvent = contextObject as string;
 
-                // Value is compared on every element, so a parent whose whole text equals the
-                // event matches too; setting Value replaces that parent's children while the lazy
-                // query still runs.
-                foreach (var node in document.Descendants().Where(x => x.Value == disabledEvent))
+                // Value is compared only on elements without child elements, and the matches are
+                // collected before any of them is changed.
+                foreach (var node in document.Descendants().Where(x => !x.HasElements && x.Value == disabledEvent).ToList())
                 {
                     node.Value = Guid.Empty.ToString();
                 }
