@@ -33,9 +33,9 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
             {
                 disabledEvent = contextObject as string;
 
-                // Every element whose full text equals the event is reset, including parents; the
-                // query is lazy while values change.
-                foreach (var node in document.Descendants().Where(x => x.Value == disabledEvent))
+                // Every element without child elements whose text equals the event is reset; the
+                // matches are collected before values change.
+                foreach (var node in document.Descendants().Where(x => !x.HasElements && x.Value == disabledEvent).ToList())
                 {
                     node.Value = Guid.Empty.ToString();
                 }
