@@ -41,10 +41,10 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
                 disabledEvent.Remove();
 
                 // clear all references to the disabled event
-                foreach (var listBinding in document.Descendants().Where(x => x.Value == eventID))
+                foreach (var listBinding in document.Descendants().Where(x => !x.HasElements && x.Value == eventID))
                 {
-                    // Value includes all descendant text, so an ancestor whose only text is the
-                    // GUID also matches and gets rewritten.
+                    // Value includes all descendant text, so only elements without child elements
+                    // are matched and rewritten.
                     listBinding.Value = Guid.Empty.ToString();
                 }
             }
