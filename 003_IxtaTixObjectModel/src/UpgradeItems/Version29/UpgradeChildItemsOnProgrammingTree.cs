@@ -31,8 +31,8 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
                 // Each PLU event needs PLUOutputObject and GroupName children.
                 string pluOutput = pluEvent.Element("PLUOutputObject").Value;
                 // If no Guid element equals the output object, FirstOrDefault returns null and
-                // reading Parent throws.
-                var parent = document.Descendants("Guid").Where(x => x.Value == pluOutput).FirstOrDefault().Parent;
+                // parent is null.
+                var parent = document.Descendants("Guid").Where(x => x.Value == pluOutput).FirstOrDefault()?.Parent;
                 pluEvent.Element("GroupName").Value = pluEvent.Element("GroupName").Value;
 
             }
