@@ -18,8 +18,8 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
 
         public override void UpgradeData(XDocument document, Dictionary<string, object> context)
         {
-            // First throws if the file has no DeviceName; only the first element is changed.
-            XElement hardwareTypeElement = document.Descendants(XName.Get("DeviceName")).First();
+            // A file with no DeviceName is left unchanged; only the first element is changed.
+            XElement hardwareTypeElement = document.Descendants(XName.Get("DeviceName")).FirstOrDefault();
             if (hardwareTypeElement != null && hardwareTypeElement.Value.Contains("-Advanced"))
             {
                 // Every occurrence of "-Advanced" is removed, not just a trailing one.

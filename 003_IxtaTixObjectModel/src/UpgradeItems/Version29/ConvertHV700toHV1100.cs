@@ -27,7 +27,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
         {
             // These names are rewritten into the older names that ConvertHardwareDeviceNames later
             // turns into the GF forms.
-            XElement hardwareTypeElement = document.Descendants(XName.Get("DeviceName")).First();
+            XElement hardwareTypeElement = document.Descendants(XName.Get("DeviceName")).FirstOrDefault();
             if (hardwareTypeElement != null && hardwareTypeElement.Value.Contains("HV700BPBlackLabel"))
             {
                 hardwareTypeElement.Value = hardwareTypeElement.Value.Replace("HV700BPBlackLabel", "HV1100BlackLabel");

@@ -25,8 +25,8 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
         /// <param name="context">Any contextual information required to apply the upgrade against the version</param>
         public override void UpgradeData(XDocument document, Dictionary<string, object> context)
         {
-            // Only the first DeviceName is read, and First throws when there is none.
-            XElement hardwareTypeElement = document.Descendants(XName.Get("DeviceName")).First();
+            // Only the first DeviceName is read; a file with none is left unchanged.
+            XElement hardwareTypeElement = document.Descendants(XName.Get("DeviceName")).FirstOrDefault();
             // "PV7801" becomes "PV780" so the later rename steps treat the one-key model as a
             // plain PV780.
             if (hardwareTypeElement != null && hardwareTypeElement.Value.Contains("PV7801"))

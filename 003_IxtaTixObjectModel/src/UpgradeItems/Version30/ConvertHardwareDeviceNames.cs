@@ -25,9 +25,9 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version30
         /// <param name="context">Any contextual information required to apply the upgrade against the version</param>
         public override void UpgradeData(XDocument document, Dictionary<string, object> context)
         {
-            // Only the first DeviceName element in the document is renamed; First throws on a file
-            // with none, so the null checks below never see null.
-            XElement hardwareTypeElement = document.Descendants(XName.Get("DeviceName")).First();
+            // Only the first DeviceName element in the document is renamed; FirstOrDefault gives null
+            // on a file with none, and the null checks below then skip every rename.
+            XElement hardwareTypeElement = document.Descendants(XName.Get("DeviceName")).FirstOrDefault();
             // The longer "Syvatix" name is tested first because it also contains
             // "HV1100BlackLabel"; reversing the order would leave the suffix behind.
             if (hardwareTypeElement != null && hardwareTypeElement.Value.Contains("HV1100BlackLabelSyvatix"))

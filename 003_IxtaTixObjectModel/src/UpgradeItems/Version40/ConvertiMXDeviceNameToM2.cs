@@ -14,9 +14,8 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version40
         public ConvertiMXDeviceNameToM2() : base("ConfigurationInfo/ConfigurationInfo.xml", "4.10") { }
         public override void UpgradeData(XDocument document, Dictionary<string, Object> context)
         {
-            // First throws when there is no DeviceName element, so the null checks below never
-            // catch that case.
-            XElement element = document.Descendants("DeviceName").First() as XElement;
+            // With no DeviceName element the null checks below skip every rename.
+            XElement element = document.Descendants("DeviceName").FirstOrDefault() as XElement;
             // Each branch returns once a rename is made, so at most one rename is applied.
             if (element != null && (element.Value == "PV780-10K" || element.Value == "PV780-10K-T"))
             {
