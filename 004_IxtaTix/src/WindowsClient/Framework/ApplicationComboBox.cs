@@ -53,9 +53,9 @@ namespace IxtaTix.WindowsClient.Framework
         protected override void OnLeave(EventArgs e)
         {
             base.OnLeave(e);
-            // Index 0 is excluded by "> 0", so exact text matching the first item never reselects
-            // it. FindString is a prefix match and may pick an earlier item than the exact match.
-            if (FindStringExact(Text) > 0 && FindStringExact(Text) != SelectedIndex)
+            // Exact text matching any item, including the first, reselects it.
+            // FindString is a prefix match and may pick an earlier item than the exact match.
+            if (FindStringExact(Text) >= 0 && FindStringExact(Text) != SelectedIndex)
             {
                 string currentText = Text;
                 SelectedIndex = FindString(currentText);
