@@ -123,7 +123,8 @@ namespace IxtaTix.WindowsClient.Framework
             
             // A drag starts only while the left button is held, the pointer has left the box
             // around the press point, and the press landed on a row.
-            if (((e.Button & MouseButtons.Left) == MouseButtons.Left) &&
+            if (dragAndDropRows &&
+                ((e.Button & MouseButtons.Left) == MouseButtons.Left) &&
                 (dragBoxFromMouseDown != Rectangle.Empty) &&
                 (!dragBoxFromMouseDown.Contains(e.X, e.Y)) &&
                 (rowIndexFromMouseDown != -1))
