@@ -1363,21 +1363,22 @@ namespace IxtaTix.WindowsClient.Framework
                     float cx = (b.Left + b.Right - r.Width) / 2f;
                     float cy = (b.Top + b.Bottom - r.Height) / 2f;
 
-                    if (cx < diagramView.Bounds.Left)
+                    RectangleF docBounds = currentDiagram.Bounds;
+                    if (cx < docBounds.Left)
                     {
-                        cx = diagramView.Bounds.Left;
+                        cx = docBounds.Left;
                     }
-                    else if (cx > diagramView.Bounds.Right - r.Width)
+                    else if (cx > docBounds.Right - r.Width)
                     {
-                        cx = diagramView.Bounds.Right - r.Width;
+                        cx = docBounds.Right - r.Width;
                     }
-                    if (cy < diagramView.Bounds.Top)
+                    if (cy < docBounds.Top)
                     {
-                        cy = diagramView.Bounds.Top;
+                        cy = docBounds.Top;
                     }
-                    else if (cy > diagramView.Bounds.Bottom - r.Height)
+                    else if (cy > docBounds.Bottom - r.Height)
                     {
-                        cy = diagramView.Bounds.Bottom - r.Height;
+                        cy = docBounds.Bottom - r.Height;
                     }
                     diagramView.ScrollTo(cx, cy);
                 }
