@@ -110,10 +110,14 @@ namespace IxtaTix.WindowsClient.Framework
 
                     if (showOrHide == false && panel.Visible)
                     {
-                        // The first page in dictionary order is selected, and this can be the same
-                        // page that is being hidden.
+                        // The first page in dictionary order, other than the page that is being
+                        // hidden, is selected.
                         foreach(Control control in this.pages.Values)
                         {
+                            if (control == panel)
+                            {
+                                continue;
+                            }
                             this.SelectPage(control);
                             break;
                         }
