@@ -64,6 +64,7 @@ namespace IxtaTix.WindowsClient.Framework
 			{
 				ListViewItem item = Items.Add(data.FileName, data.FileName);
 				item.Tag = data;
+				AddItemToQueue(data);
 			}
 		}
 
@@ -86,7 +87,7 @@ namespace IxtaTix.WindowsClient.Framework
 			}
 			else if (e.ListChangedType == ListChangedType.Reset)
 			{
-				Items.Clear();
+				RefreshData();
 			}
 		}
 
@@ -202,8 +203,11 @@ namespace IxtaTix.WindowsClient.Framework
 		/// </summary>
 		public void AddItemToQueue(PictureInfo item)
 		{
-			if (!processingQueue.Contains(item))
-				processingQueue.Enqueue(item);
+			lock (processingQueue)
+			{
+				if (!processingQueue.Contains(item))
+					processingQueue.Enqueue(item);
+			}
 			if (!queueProcessor.IsBusy && processingQueue.Count >= 0)
 				queueProcessor.RunWorkerAsync();
 		}
@@ -216,10 +220,13 @@ namespace IxtaTix.WindowsClient.Framework
 		{
 			BackgroundWorker w = sender as BackgroundWorker;
 			PictureInfo pi;
-			if (processingQueue.Count != 0)
-				pi = processingQueue.Dequeue() as PictureInfo;
-			else
-				return;
+			lock (processingQueue)
+			{
+				if (processingQueue.Count != 0)
+					pi = processingQueue.Dequeue() as PictureInfo;
+				else
+					return;
+			}
 			
 			if (!pi.ThumbnailGenerated)
 			{
