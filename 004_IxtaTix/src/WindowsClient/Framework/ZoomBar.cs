@@ -63,7 +63,7 @@ namespace IxtaTix.WindowsClient.Framework
         private void ChangeZoom(object sender, EventArgs e)
         {
             // Each slider step is 10 percent: step 6 gives 6 * 10 + 40 = 100, step 24 gives 280.
-            applicationNumericUpDown1.Value = trackBar1.Value * 10 + 40;
+            applicationNumericUpDown1.Value = Math.Max(applicationNumericUpDown1.Minimum, trackBar1.Value * 10 + 40);
         }
         private void ChangeZoomEdit(object sender, EventArgs e)
         {
