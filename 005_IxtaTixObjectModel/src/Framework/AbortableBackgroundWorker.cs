@@ -37,6 +37,10 @@ namespace IxtaTix.ObjectModel.Framework
 			{
 				throw;
 			}
+			finally
+			{
+				workerThread = null;
+			}
 		}
 
 		/// <summary>
