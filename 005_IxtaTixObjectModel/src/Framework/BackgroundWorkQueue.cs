@@ -16,6 +16,8 @@ namespace IxtaTix.ObjectModel.Framework
 		{
 			// Clearing first leaves nothing for the cancelled item's completion handler to
 			// dequeue, so no further work starts.
+			if ( Count > 0 )
+				currentItem = Peek();
 			Clear();
 			if ( currentItem != null && currentItem.IsBusy )
 				currentItem.CancelAsync();
@@ -45,21 +47,25 @@ namespace IxtaTix.ObjectModel.Framework
 
 					// Each completion starts the next queued item, so items run one after another
 					// in the order queued.
-					if ( Count > 0 )
+					if ( Count > 0 && ReferenceEquals( Peek(), sender ) )
 					{
-						var bg = Dequeue();
-						// The item passed to QueueWorker reaches the action as
-						// DoWorkEventArgs.Argument.
-						bg.RunWorkerAsync( bg.Sender );
+						Dequeue();
+						if ( Count > 0 )
+						{
+							var bg = Peek();
+							// The item passed to QueueWorker reaches the action as
+							// DoWorkEventArgs.Argument.
+							bg.RunWorkerAsync( bg.Sender );
+						}
 					}
 				};
 
 				Enqueue( currentItem );
 				// Count is 1 only when the queue was empty before this Enqueue, so the new item
-				// starts at once. Otherwise a completion handler dequeues it later.
+				// starts at once. Otherwise a completion handler starts it later.
 				if ( Count == 1 )
 				{
-					var bg = Dequeue();
+					var bg = Peek();
 					bg.RunWorkerAsync( bg.Sender );
 				}
 			}
