@@ -339,13 +339,13 @@ namespace IxtaTix.ObjectModel.Framework
                 string previousValueGuid = previousValue as string;
                 WeakEntityReference weakEntityRef = null;
                 if (previousValueGuid != null && entityCache.TryGetValue(previousValueGuid, out weakEntityRef))
-                    weakEntityRef.GetEntity().RemoveReferenceItem(this, property);
+                    weakEntityRef.GetEntity()?.RemoveReferenceItem(this, property);
 
                 string currentValueGuid = value as string;
                 if (string.IsNullOrEmpty(currentValueGuid) == false)
                 {
                     if (entityCache.TryGetValue(currentValueGuid, out weakEntityRef) == true)
-                        weakEntityRef.GetEntity().AddReferenceItem(this, property);
+                        weakEntityRef.GetEntity()?.AddReferenceItem(this, property);
                     else
                     {
                         // An empty-GUID string stands for no reference and never throws; any other
