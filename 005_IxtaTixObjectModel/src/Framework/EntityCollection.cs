@@ -127,8 +127,9 @@ namespace IxtaTix.ObjectModel.Framework
 
         /// <summary>
         /// Moves an item to the end of the destination without delete or add events, then records a
-        /// remove and an add command itself. Both commands use the old index, even though the item
-        /// now sits at the end of the destination. This throws if this collection has no owner.
+        /// remove and an add command itself. The remove command uses the old index and the add
+        /// command the item's index in the destination. No commands are recorded if this collection
+        /// has no owner.
         /// </summary>
         public void Move(EntityCollection<T> destination, T item)
         {
@@ -137,21 +138,29 @@ namespace IxtaTix.ObjectModel.Framework
                 throw new ArgumentNullException("destination");
             }
 
-            // The flag is only cleared on normal exit, so an exception here leaves the collection
-            // in moving mode.
+            // The flags are cleared in finally, so an exception here does not leave either
+            // collection in moving mode.
             this.moving = true;
-            var oldIndex = this.IndexOf(item);
-            this.RemoveItem(oldIndex);
-            destination.Add(item);
-
-            var undoManager = this.owner.FindUndoManager();
-            if (undoManager != null && undoManager.UndoManager != null)
+            destination.moving = true;
+            try
             {
-                undoManager.UndoManager.AddCollectionRemoveCommand(this, ((IEntityOwner)this).OwnerEntityProperty, item, oldIndex);
-                undoManager.UndoManager.AddCollectionAddCommand(destination, ((IEntityOwner)destination).OwnerEntityProperty, item, oldIndex);
-            }
+                var oldIndex = this.IndexOf(item);
+                this.RemoveItem(oldIndex);
+                destination.Add(item);
+                var newIndex = destination.IndexOf(item);
 
-            this.moving = false;
+                var undoManager = this.owner?.FindUndoManager();
+                if (undoManager != null && undoManager.UndoManager != null)
+                {
+                    undoManager.UndoManager.AddCollectionRemoveCommand(this, ((IEntityOwner)this).OwnerEntityProperty, item, oldIndex);
+                    undoManager.UndoManager.AddCollectionAddCommand(destination, ((IEntityOwner)destination).OwnerEntityProperty, item, newIndex);
+                }
+            }
+            finally
+            {
+                this.moving = false;
+                destination.moving = false;
+            }
         }
 
         /// <summary>
@@ -166,9 +175,17 @@ namespace IxtaTix.ObjectModel.Framework
             }
 
             this.moving = true;
-            this.RemoveItem(this.IndexOf(item));
-            destination.Insert(index, item);
-            this.moving = false;
+            destination.moving = true;
+            try
+            {
+                this.RemoveItem(this.IndexOf(item));
+                destination.Insert(index, item);
+            }
+            finally
+            {
+                this.moving = false;
+                destination.moving = false;
+            }
         }
 
         public T[] ToArray()
