@@ -560,6 +560,7 @@ namespace IxtaTix.ObjectModel.Framework
                             catch(Exception ex)
                             {
                                 var message = ex.Message;
+                                throw;
                             }
                         }
                     }
@@ -786,7 +787,16 @@ namespace IxtaTix.ObjectModel.Framework
 
                 byte[] heapBuffer = new byte[objectLength];
 
-                stream.Read(heapBuffer, 0, objectLength);
+                int readTotal = 0;
+                while (readTotal < objectLength)
+                {
+                    int readCount = stream.Read(heapBuffer, readTotal, objectLength - readTotal);
+                    if (readCount <= 0)
+                    {
+                        throw new ArgumentException("Binary file could not be read");
+                    }
+                    readTotal += readCount;
+                }
 
                 objectTableOfContents.Add(heapBuffer);
             }
@@ -929,10 +939,16 @@ namespace IxtaTix.ObjectModel.Framework
                     }
                     else if (typeof(IList).IsAssignableFrom(property.PropertyType))
                     {
-                        // List properties keep the instance the new entity already holds, and no
-                        // bytes are consumed. The writer must therefore give no slot to these
-                        // property types.
+                        // List properties take a 4-byte table index slot; -1 keeps the instance the
+                        // new entity already holds. Entity lists are read from their table entry.
+                        int listOffset = BitConverter.ToInt32(objectData, bufferOffset);
+                        bufferOffset += 4;
                         value = property.GetValue(entity, this);
+                        if (listOffset != -1 && typeof(IEnumerable<EntityBase>).IsAssignableFrom(property.PropertyType))
+                        {
+                            byte[] listObject = GetTableEntry(objectTableOfContents, listOffset);
+                            value = this.BinaryDeserializeVariableLengthObject(fileVersion, listObject, objectTableOfContents, property);
+                        }
                     }
                     else
                     {
