@@ -424,11 +424,11 @@ internal class IntExpressionFunction : ExpressionFunction
     {
         double value = tokens.Pop().AsNumber();
         // The value is clamped to the int range first because Convert.ToInt32 throws
-        // OverflowException outside that range. Convert.ToInt32 rounds to the nearest value, with
-        // halves going to the even number, rather than truncating: 2.5 gives 2 and 3.7 gives 4.
+        // OverflowException outside that range. The fraction is dropped with Math.Truncate before
+        // the conversion: 2.5 gives 2 and 3.7 gives 3.
         value = Math.Max(int.MinValue, value);
         value = Math.Min(int.MaxValue, value);
-        return CreateToken(Convert.ToInt32(value));
+        return CreateToken(Convert.ToInt32(Math.Truncate(value)));
     }
 }
 
