@@ -157,7 +157,7 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
 
             double dData = 0;
             int iData = 0;
-            if (Double.TryParse(Data, out dData))
+            if (Double.TryParse(Data, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dData))
             {
                 return dData;
             }
