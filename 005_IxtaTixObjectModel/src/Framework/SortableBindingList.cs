@@ -131,6 +131,7 @@ namespace IxtaTix.ObjectModel.Framework
                     return 0;
                 }
             });
+            this.OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
         }
 
 
