@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 namespace IxtaTix.Core.ObjectModel
 {
@@ -39,7 +41,16 @@ namespace IxtaTix.Core.ObjectModel
 		public WeakEventHandler( EventHandler<TEventArgs> target )
 			: base( target )
 		{
+			// Tie the delegate's lifetime to its owner without keeping the owner alive.
+			if ( target?.Target != null )
+			{
+				var delegates = HandlerOwners.GetOrCreateValue( target.Target );
+				lock ( delegates )
+					delegates.Add( target );
+			}
 		}
+
+		private static readonly ConditionalWeakTable<object, List<Delegate>> HandlerOwners = new ConditionalWeakTable<object, List<Delegate>>();
 
 		/// <summary>
 		/// Invokes the EventHandler if it is still alive. This method exists because it is not possible
@@ -113,7 +124,16 @@ namespace IxtaTix.Core.ObjectModel
 		public WeakEventHandler( EventHandler target )
 			: base( target )
 		{
+			// Tie the delegate's lifetime to its owner without keeping the owner alive.
+			if ( target?.Target != null )
+			{
+				var delegates = HandlerOwners.GetOrCreateValue( target.Target );
+				lock ( delegates )
+					delegates.Add( target );
+			}
 		}
+
+		private static readonly ConditionalWeakTable<object, List<Delegate>> HandlerOwners = new ConditionalWeakTable<object, List<Delegate>>();
 
 		/// <summary>
 		/// Invokes the EventHandler if it is still alive. This method exists because it is not possible
@@ -185,7 +205,16 @@ namespace IxtaTix.Core.ObjectModel
 			: base( target )
 		{
 			Target = target;
+			// Tie the delegate's lifetime to its owner without keeping the owner alive.
+			if ( target?.Target != null )
+			{
+				var delegates = HandlerOwners.GetOrCreateValue( target.Target );
+				lock ( delegates )
+					delegates.Add( target );
+			}
 		}
+
+		private static readonly ConditionalWeakTable<object, List<Delegate>> HandlerOwners = new ConditionalWeakTable<object, List<Delegate>>();
 
 		/// <summary>
 		/// Invokes the EventHandler if it is still alive. This method exists because it is not possible
