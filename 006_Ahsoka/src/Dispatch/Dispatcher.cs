@@ -87,8 +87,8 @@ namespace Ahsoka.Dispatch
             /// </summary>
             internal override void Execute(Dispatcher dispatcher)
             {
-                // An exception thrown here escapes to the background loop and ends it. Work queued
-                // after that is never run.
+                // An exception thrown here escapes to the background loop, which logs it and
+                // continues with the next queued work.
                 if(Action!.Invoke())
                 {
                     dispatcher.eventQueue.Add(new EventItem<EventArgs>
@@ -275,7 +275,10 @@ namespace Ahsoka.Dispatch
             // not under the timers lock, unlike the tick handler.
             if (timers.TryGetValue(interval.TotalMilliseconds, out var tracker))
             {
-                tracker.Callbacks!.Add(new TimerTrackerCallback<T> { Callback = timeElapsedCallback, Sender = source });
+                lock (timers)
+                {
+                    tracker.Callbacks!.Add(new TimerTrackerCallback<T> { Callback = timeElapsedCallback, Sender = source });
+                }
             }
             else
             {
@@ -432,8 +435,7 @@ namespace Ahsoka.Dispatch
         /// </summary>
         private void StartBackgroundIfNotRunning()
         {
-            // The loop is created at most once. It exits only on cancellation, or when an
-            // exception ends the task.
+            // The loop is created at most once. It exits only on cancellation.
             if (backgroundWorkLoop == null && isStarted)
             {
                 AhsokaLogging.LogMessage(AhsokaVerbosity.Low, "Dispatcher: Starting Background Loop");
@@ -452,7 +454,14 @@ namespace Ahsoka.Dispatch
                             if (!(backgroundQueue.TryTake(out messageData, -1, tokenSource!.Token)))
                                 break;
 
-                            messageData.Execute(this);
+                            try
+                            {
+                                messageData.Execute(this);
+                            }
+                            catch (Exception ex)
+                            {
+                                AhsokaLogging.LogMessage(AhsokaVerbosity.Low, $"Dispatcher: Background work item failed: {ex.Message}");
+                            }
                         }
 
                         Thread.CurrentThread.Name = threadName;
