@@ -74,9 +74,8 @@ namespace Ahsoka.Installer.Components
                     Directory.CreateDirectory(folder);
                 }
                 
-                // OpenOrCreate does not truncate an existing file. If the new logo is shorter than
-                // the old one, leftover trailing bytes remain.
-                using (var fs = new FileStream(path, FileMode.OpenOrCreate))
+                // Create truncates an existing file, so no bytes of an older, longer logo remain.
+                using (var fs = new FileStream(path, FileMode.Create))
                 {
                     context.InstallEngine.ExtractPackage(ComponentType, fs, context.Progress);
                 };
