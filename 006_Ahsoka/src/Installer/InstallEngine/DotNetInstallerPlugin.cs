@@ -58,13 +58,13 @@ namespace Ahsoka.Installer.InstallEngine
                 //
                 if (OperatingSystem.IsWindows())
                 {
-                    // The async call is not awaited. "Build / Publish Completed" may therefore be
-                    // reported before the publish has actually finished.
-                    ProcessUtility.RunProcessAsync("dotnet", "publish " + projectFile + " /p:PublishProfile=" + publishProfileFile, null, buildProgress, token);
+                    // The call blocks until the publish finishes, so "Build / Publish Completed"
+                    // is reported only after the publish has actually finished.
+                    ProcessUtility.RunProcessAsync("dotnet", "publish " + projectFile + " /p:PublishProfile=" + publishProfileFile, null, buildProgress, token).GetAwaiter().GetResult();
                 }
                 else
                 {
-                    ProcessUtility.RunProcessAsync("/usr/local/share/dotnet/dotnet", "publish " + projectFile + " /p:PublishProfile=" + publishProfileFile, "/usr/local/share/dotnet", buildProgress, token);
+                    ProcessUtility.RunProcessAsync("/usr/local/share/dotnet/dotnet", "publish " + projectFile + " /p:PublishProfile=" + publishProfileFile, "/usr/local/share/dotnet", buildProgress, token).GetAwaiter().GetResult();
                 }
 
                 progress?.Report(new Services.Install.PackageProgressInfo() { Message = "Build / Publish Completed" });
