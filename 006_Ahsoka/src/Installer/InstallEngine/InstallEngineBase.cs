@@ -574,8 +574,8 @@ namespace Ahsoka.Installer.InstallEngine
                 List<byte> toEncrypt = new List<byte>();
 
                 toEncrypt.AddRange(BitConverter.GetBytes(Crc32.CalculateCrc32(systemInfo,true,-1)));
-                toEncrypt.AddRange(IV);
-                toEncrypt.AddRange(keyData);
+                if (IV != null) toEncrypt.AddRange(IV);
+                if (keyData != null) toEncrypt.AddRange(keyData);
 
                 byte[] encryptedData = RSAEncryption.EncryptWithPEMKey(toEncrypt.ToArray(), signingKey,2048);
 
@@ -768,9 +768,9 @@ namespace Ahsoka.Installer.InstallEngine
                             progress?.Report(new PackageProgressInfo { Message = info.Data });
                         });
                         if (OperatingSystem.IsLinux()) {
-                            ProcessUtility.RunProcessAsync("chmod", "+x " + executable, Environment.CurrentDirectory, runResult, CancellationToken.None);
+                            ProcessUtility.RunProcessAsync("chmod", "+x " + executable, Environment.CurrentDirectory, runResult, CancellationToken.None).Wait();
                         }
-                        ProcessUtility.RunProcessAsync(executable, arguments, Environment.CurrentDirectory, runResult, CancellationToken.None);
+                        ProcessUtility.RunProcessAsync(executable, arguments, Environment.CurrentDirectory, runResult, CancellationToken.None).Wait();
 
                     }
                 
