@@ -177,7 +177,7 @@ namespace Ahsoka.Installer
         /// Generates the package output file path relative to the directory of the package information file
         /// </summary>
         /// <returns></returns>
-        public string GetOutputRelativePath(bool isCustomPackage = false) => Path.GetRelativePath(Path.GetDirectoryName(originalFilePath), GetOutputFullPath(isCustomPackage));
+        public string GetOutputRelativePath(bool isCustomPackage = false) => PackageOutputDirectory == null ? string.Empty : Path.GetRelativePath(Path.GetDirectoryName(originalFilePath), GetOutputFullPath(isCustomPackage));
 
         /// <summary>
         /// Converts this object to a PackageHeader
