@@ -101,7 +101,12 @@ namespace Ahsoka.Installer
                     currentPosition += entry.CompressedLength;
 
                     //Config the destination for extraction
-                    var destinationFile = Path.Combine(outputPath, entry.FullName);
+                    var rootPath = Path.GetFullPath(outputPath);
+                    if (!rootPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                        rootPath += Path.DirectorySeparatorChar;
+                    var destinationFile = Path.GetFullPath(Path.Combine(rootPath, entry.FullName));
+                    if (!destinationFile.StartsWith(rootPath, StringComparison.Ordinal))
+                        throw new InvalidDataException($"Package entry {entry.FullName} is outside the output directory");
                     var destinationDirectory = Path.GetDirectoryName(destinationFile);
 
                     //Create directory if it doesn't already exist
