@@ -20,13 +20,13 @@ namespace Ahsoka.ServiceFramework
     public event EventHandler<AhsokaNotificationArgs> NotificationReceived;
 
     /// <summary>
-    /// Each add or remove wraps the handler in a new delegate whose target is the caller's handler,
-    /// and removal matches on that target and method.
+    /// Each add or remove wraps the handler in a new delegate with the same target and method as the
+    /// caller's handler, and removal matches on that target and method.
     /// </summary>
     event EventHandler<EventArgs> IDispatchSource.HandleDispatchMessage
     {
-      add { NotificationReceived += new EventHandler<AhsokaNotificationArgs>(value.Invoke); }
-      remove { NotificationReceived -= new EventHandler<AhsokaNotificationArgs>(value.Invoke); }
+      add { foreach (var d in value.GetInvocationList()) NotificationReceived += (EventHandler<AhsokaNotificationArgs>)Delegate.CreateDelegate(typeof(EventHandler<AhsokaNotificationArgs>), d.Target, d.Method); }
+      remove { foreach (var d in value.GetInvocationList()) NotificationReceived -= (EventHandler<AhsokaNotificationArgs>)Delegate.CreateDelegate(typeof(EventHandler<AhsokaNotificationArgs>), d.Target, d.Method); }
     }
 
     private List<IClientEndPointBehavior<TTransportIds>> behaviors = new();
@@ -238,15 +238,15 @@ namespace Ahsoka.ServiceFramework
           // service's enum.
           if (response.Header.TransportId >= 0)
           {
-            // Only the transport id is compared here, not the message id, so an earlier reply of
-            // the same type is returned.
-            if (response.Header.TransportId == newRequest.Header.TransportId)
+            // Both the transport id and the message id are compared here, so an earlier reply of
+            // the same type is skipped.
+            if (response.Header.TransportId == newRequest.Header.TransportId && response.Header.ClientMessageId == newRequest.Header.ClientMessageId)
             {
               //Deserialize Provider responses
               using var responseData = new MemoryStream(response.MessageData);
               return Serializer.Deserialize<T>(responseData);
             }
-            else
+            else if (response.Header.TransportId != newRequest.Header.TransportId)
               //Else handle the client notification
               ((IAhsokaClientEndPoint)this).HandleNotification(response);
           }
@@ -310,6 +310,7 @@ namespace Ahsoka.ServiceFramework
 
         if (autoStartService != null)
           autoStartService.Stop();
+        autoStartService = null;
 
         OnEndPointStopped();
 
@@ -369,8 +370,8 @@ namespace Ahsoka.ServiceFramework
 
     private bool IsValidResponse(AhsokaClientMessage request, AhsokaClientMessage response)
     {
-      // Any core message with id zero or below counts as a valid response and ends the wait loop.
-      return response != null && (response.Header.TransportId <= 0 || (response.Header.TransportId == request.Header.TransportId && response.Header.ClientMessageId == request.Header.ClientMessageId));
+      // Any core message with an id below zero counts as a valid response and ends the wait loop.
+      return response != null && (response.Header.TransportId < 0 || (response.Header.TransportId == request.Header.TransportId && response.Header.ClientMessageId == request.Header.ClientMessageId));
     }
 
     protected virtual void OnReceiveNotification(AhsokaNotificationArgs args)
