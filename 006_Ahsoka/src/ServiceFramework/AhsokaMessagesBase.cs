@@ -244,9 +244,8 @@ namespace Ahsoka.ServiceFramework
 
                 if (data != null && data.Count > 0)
                 {
-                    // Events are keyed by the object's ToString, which is the type name unless
-                    // overridden, not by the service name.
-                    values[obj.ToString()] = data;
+                    // Events are keyed by the service name, matching the parameter dictionary.
+                    values[data.SystemName] = data;
                 }
             }
 
