@@ -23,8 +23,24 @@ namespace Ahsoka.ServiceFramework
         private bool isServiceStarted = false;
         private string publisherId => ServiceConfig.ServiceName;
 
-        private Dictionary<byte[], byte[]> clientIdToNotificationIds = new Dictionary<byte[], byte[]>();
-        private Dictionary<byte[], IAhsokaServiceSocket> validNotificationIds = new Dictionary<byte[], IAhsokaServiceSocket>();
+        private Dictionary<byte[], byte[]> clientIdToNotificationIds = new Dictionary<byte[], byte[]>(new ByteArrayComparer());
+        private Dictionary<byte[], IAhsokaServiceSocket> validNotificationIds = new Dictionary<byte[], IAhsokaServiceSocket>(new ByteArrayComparer());
+
+        private class ByteArrayComparer : IEqualityComparer<byte[]>
+        {
+            public bool Equals(byte[]? x, byte[]? y) => x == null ? y == null : y != null && x.SequenceEqual(y);
+
+            public int GetHashCode(byte[] obj)
+            {
+                unchecked
+                {
+                    int hash = 17;
+                    foreach (var b in obj)
+                        hash = hash * 31 + b;
+                    return hash;
+                }
+            }
+        }
 
         private List<IAhsokaServiceSocket> handledSockets;
 
@@ -148,7 +164,8 @@ namespace Ahsoka.ServiceFramework
 
             if (specificClient != null)
             {
-                validNotificationIds[specificClient]?.SendMessage(socketMessage);
+                if (validNotificationIds.TryGetValue(specificClient, out var clientSocket))
+                    clientSocket?.SendMessage(socketMessage);
             }
             else
             {
