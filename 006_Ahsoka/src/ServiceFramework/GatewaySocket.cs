@@ -32,6 +32,11 @@ namespace Ahsoka.ServiceFramework
                     kv = endpoints[message.Header.EndpointId];
                 }
             }
+            else if (kv.Value != originSocket)
+            {
+                kv = new KeyValuePair<IAhsokaServiceEndPoint, IAhsokaServiceSocket>(kv.Key, originSocket);
+                endpoints[message.Header.EndpointId] = kv;
+            }
 
             if(kv.Key == null)
             {
