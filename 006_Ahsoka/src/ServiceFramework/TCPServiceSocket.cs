@@ -71,7 +71,11 @@ namespace Ahsoka.ServiceFramework
 
                 AhsokaLogging.LogMessage(AhsokaVerbosity.Low, $"    Finished Starting Service {endPoint.ServiceConfig.ServiceName} @ {endPoint.ServiceConfig.DataListenURI} with Result {isConnected}");
             }
-            catch { isConnected = false; }
+            catch (Exception ex)
+            {
+                isConnected = false;
+                AhsokaLogging.LogMessage(AhsokaVerbosity.High, $"Failed Starting Service {endPoint.ServiceConfig.ServiceName} @ {endPoint.ServiceConfig.DataListenURI}: {ex.Message}");
+            }
         }
 
         void IAhsokaServiceSocket.Disconnect()
