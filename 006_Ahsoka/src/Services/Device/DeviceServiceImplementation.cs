@@ -62,6 +62,8 @@ internal abstract class DeviceServiceImplementation
 		foreach (var device in deviceList.Devices)
 		{
 			var dh = GetDeviceHandler(device);
+			if (dh == null)
+				continue;
 			var deviceIds = dh.Init(device, sendNotification);
 
 			if (deviceIds != null)
