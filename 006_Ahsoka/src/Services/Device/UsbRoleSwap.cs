@@ -98,15 +98,21 @@ namespace Ahsoka.Services.Device
             if (ret != to_write_count)
             {
                 AhsokaLogging.LogMessage(AhsokaVerbosity.High, "The usb role file descriptor was unsuccessfully written to.");
+                close_pin_linehandle(ref req_rd);
+                close_pin_linehandle(ref req_rp);
                 return -1;
             }
 
             // Pins are set only after the role file accepted the new role, so the CC lines follow
             // the role the kernel reports.
             res = set_pin_value(ref req_rd, ref data_rd, level);
-            if (res != 0) return res;
-            res = set_pin_value(ref req_rp, ref data_rp, level);
-            if (res != 0) return res;
+            if (res == 0) res = set_pin_value(ref req_rp, ref data_rp, level);
+            if (res != 0)
+            {
+                close_pin_linehandle(ref req_rd);
+                close_pin_linehandle(ref req_rp);
+                return res;
+            }
             res = close_pin_linehandle(ref req_rd);
             if (res != 0) return res;
             res = close_pin_linehandle(ref req_rp);
