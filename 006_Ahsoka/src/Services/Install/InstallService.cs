@@ -46,20 +46,27 @@ namespace Ahsoka.Services.Install
             if(clientRequest != null)
             {
                 var error = new InstallCompleteInfo { Message =  "Install in Progress", Result = InstallResult.PreviousInstallInProgress };
-                SendInstallComplete(error);
+                messageHeader.Header.TransportId = Ids.InstallPackage.EnumToInt();
+                SendResponse(messageHeader, error);
                 return;
             }
             // Set before the engine runs, because the progress and log callbacks reply through it.
             clientRequest = messageHeader;
-            InstallCompleteInfo resultResponse = null;
-            using (var fs = new FileStream(installInfo.InstallPackagePath, FileMode.Open))
+            try
             {
-                var engine = InstallEngineBase.GetInstallEngine(fs);
-                resultResponse = engine.RunInstall(this, installInfo.InstallPassKey);
+                InstallCompleteInfo resultResponse = null;
+                using (var fs = new FileStream(installInfo.InstallPackagePath, FileMode.Open))
+                {
+                    var engine = InstallEngineBase.GetInstallEngine(fs);
+                    resultResponse = engine.RunInstall(this, installInfo.InstallPassKey);
+                }
+                SendInstallComplete(resultResponse);
             }
-            SendInstallComplete(resultResponse);
-            // Cleared only after the completion reply has been sent.
-            clientRequest = null;
+            finally
+            {
+                // Cleared after the completion reply has been sent, or when the install fails.
+                clientRequest = null;
+            }
         }
 
         internal void SendInstallProgress(InstallProgressInfo info)
