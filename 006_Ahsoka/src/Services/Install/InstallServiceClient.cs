@@ -68,7 +68,16 @@ namespace Ahsoka.Services.Install
                }
                else
                {
-                   bool unpacked = UnPackInstaller(installFile, out var extractedInstallFile, out var installArgs);
+                   string extractedInstallFile = String.Empty, installArgs = String.Empty;
+                   bool unpacked;
+                   try
+                   {
+                       unpacked = UnPackInstaller(installFile, out extractedInstallFile, out installArgs);
+                   }
+                   catch
+                   {
+                       unpacked = false;
+                   }
                    AhsokaLogging.LogMessage(AhsokaVerbosity.Medium, $"Installer unpacked with result: {unpacked}");
                    //Check that the file exists
                    if (unpacked && File.Exists(extractedInstallFile))
@@ -124,8 +133,11 @@ namespace Ahsoka.Services.Install
 
             //Wait for both the ExtractTask and Install Task to complete
             var result = InstallResult.UnknownError;
-            //Wait for the extract task to end
-            extractTask.Wait();
+            //Wait for the extract task to end (the local service only stops once the install task ends)
+            if (useLocalInstaller)
+                Task.WaitAny(installTask);
+            else
+                extractTask.Wait();
 
             //Wait for the install task to end
             if (installTask.Wait(5000))
@@ -151,7 +163,7 @@ namespace Ahsoka.Services.Install
             }
 
             // Only set in the local-installer path. Stopping it releases the WaitForStop in the
-            // extract task, which is why it must follow the extract-task wait.
+            // extract task, which is why it must follow the install-task wait.
             if(internalService != null)
             {
                 AhsokaRuntime.Default.StopEndPoints(new IAhsokaEndPoint[] { internalService });
@@ -238,6 +250,7 @@ namespace Ahsoka.Services.Install
 
             //This process will start the Installer engine with all of the appropriate dependencies so that they don't get wiped out durning the install
             var result = ProcessUtility.RunProcessAsync(installerPath, installerArgs, null, progress, tokenSource.Token);
+            result.Wait();
         }
         /// <summary>
         /// Pulls the command-line component from the signed package, inflates it into a temp folder
