@@ -6,6 +6,7 @@ using MQTTnet.Protocol;
 using System;
 using System.Buffers;
 using System.Collections.Generic;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
@@ -68,7 +69,7 @@ namespace Ahsoka.Services.Iot
             var client = GetClient(topicMessage.ClientId);
             try
             {
-                var message = client.NativeClient.PublishBinaryAsync(topicMessage.TopicName, topicMessage.Payload);
+                var message = client.NativeClient.PublishBinaryAsync(topicMessage.TopicName, topicMessage.Payload).GetAwaiter().GetResult();
                 result = new TopicResult { ClientId = topicMessage.ClientId, Status = TopicResultStatus.Success};
             }
             catch (Exception ex)
@@ -94,7 +95,7 @@ namespace Ahsoka.Services.Iot
                     {
                         // TopicQualityOfService is cast straight to the MQTTnet level, so its
                         // values 0 to 2 must stay equal to the MQTT levels.
-                        client.NativeClient.SubscribeAsync(topicSubscription.TopicName, (MqttQualityOfServiceLevel)topicSubscription.QualityOfService);
+                        client.NativeClient.SubscribeAsync(topicSubscription.TopicName, (MqttQualityOfServiceLevel)topicSubscription.QualityOfService).GetAwaiter().GetResult();
                     }
                     else
                     {
@@ -171,9 +172,11 @@ namespace Ahsoka.Services.Iot
                         ClientCertificatesProvider = new DefaultMqttCertificatesProvider(new List<X509Certificate>() { certEx, caCert }),
                         CertificateValidationHandler = certContext =>
                         {
-                            // The broker certificate is accepted only if it chains to the supplied
-                            // CA; revocation is not checked and the zero retrieval timeout keeps
-                            // the check from fetching anything over the network.
+                            // The broker certificate is accepted only if it matches the broker host
+                            // name and chains to the supplied CA; revocation is not checked and the
+                            // zero retrieval timeout keeps the check from fetching anything over the network.
+                            if ((certContext.SslPolicyErrors & (SslPolicyErrors.RemoteCertificateNameMismatch | SslPolicyErrors.RemoteCertificateNotAvailable)) != 0)
+                                return false;
                             var chain = new X509Chain();
                             chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
                             chain.ChainPolicy.RevocationFlag = X509RevocationFlag.ExcludeRoot;
