@@ -82,13 +82,13 @@ namespace Ahsoka.Services.Network.AP.Implementation
             var result = OnStartAccessPoint(adapterRequest);
             
             // Polling starts whatever the start result says.
+            // The token source is created before the task, so a Stop called right after
+            // Start always finds it and cancels this loop.
+            cancellationTokenSource = new CancellationTokenSource();
             notificationTask = Task.Run(() =>
             {
                 try
                 {
-                    // The token source is created inside the task, so a Stop called right after
-                    // Start may still see it null and not cancel this loop.
-                    cancellationTokenSource = new CancellationTokenSource();
                     while (!cancellationTokenSource.IsCancellationRequested)
                     {
                         lock (syncRoot)
@@ -124,6 +124,10 @@ namespace Ahsoka.Services.Network.AP.Implementation
                 catch (OperationCanceledException)
                 {
 
+                }
+                catch (Exception ex)
+                {
+                    AhsokaLogging.LogMessage(AhsokaVerbosity.High, $"Access point client polling stopped: {ex.Message}");
                 }
             });
 
