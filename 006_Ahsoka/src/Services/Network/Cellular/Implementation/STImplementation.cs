@@ -91,11 +91,14 @@ namespace Ahsoka.Services.Network.Cellular.Implementation
                     // indefinitely.
                     var isSuccess = ProcessUtility.RunProcess("/bin/sh", "-c \"" + cmd, null, out var stdOut, out var stdErr, -1);
                     connected = stdOut.StartsWith("Y") && stdErr == "";
+                    if (cancellationToken.IsCancellationRequested) return;
                     if (!connected)
                     {
                         AhsokaLogging.LogMessage(AhsokaVerbosity.High, "CellularHandler Link Log: " + stdOut + " " + stdErr);
-                        // Returning early leaves the state at ConnectionInProgress with no failure
-                        // notification, and connectionTask stays set until Stop.
+                        // Returning early reports NotConnected, and connectionTask stays set until
+                        // Stop.
+                        info.ConnectionState = CellularNetworkState.NotConnected;
+                        NetworkService.SendConnectionStateNotification(messageHeader, info);
                         return;
                     }
   
@@ -105,21 +108,27 @@ namespace Ahsoka.Services.Network.Cellular.Implementation
                     // A network that is already running counts as success, so a repeated start
                     // does not fail.
                     connected = (stdOut.Contains("Network started successfully") && stdErr == "") || stdErr.Contains("error: cannot re-start network");
+                    if (cancellationToken.IsCancellationRequested) return;
                     if(!connected)
                     {
                         AhsokaLogging.LogMessage(AhsokaVerbosity.High, "CellularHandler Network Start: " + stdOut + " " + stdErr);
+                        info.ConnectionState = CellularNetworkState.NotConnected;
+                        NetworkService.SendConnectionStateNotification(messageHeader, info);
                         return;
                     }
 
                     // Request an Address
-                    cmd = "udhcpc -q -f -i " + adapterName;
+                    cmd = "udhcpc -q -f -n -i " + adapterName;
                     isSuccess = ProcessUtility.RunProcess("/bin/sh", "-c \"" + cmd, null, out stdOut, out stdErr, -1);
                     // The lease line is accepted from either stream because udhcpc may log to
                     // stderr.
                     connected = stdOut.Contains("udhcpc: lease of") || stdErr.Contains("udhcpc: lease of");
+                    if (cancellationToken.IsCancellationRequested) return;
                     if (!connected)
                     {
                         AhsokaLogging.LogMessage(AhsokaVerbosity.High, "CellularHandler DHCP Start: " + stdOut + " " + stdErr);
+                        info.ConnectionState = CellularNetworkState.NotConnected;
+                        NetworkService.SendConnectionStateNotification(messageHeader, info);
                         return;
                     }
 
@@ -128,6 +137,7 @@ namespace Ahsoka.Services.Network.Cellular.Implementation
                     // Waits 10 seconds by default when no positive wait is configured.
                     var waitForTimeSync = LinuxNetworkUtilities.WaitForTimeSync(connectionRequest.WaitForTimeSyncSeconds > 0 ? connectionRequest.WaitForTimeSyncSeconds : 10);
                     AhsokaLogging.LogMessage(AhsokaVerbosity.High, $"CellularHandler Time Sync Completed: {waitForTimeSync}");
+                    if (cancellationToken.IsCancellationRequested) return;
 
                     info.ConnectionState = CellularNetworkState.Connected;
                     NetworkService.SendConnectionStateNotification(messageHeader, info);
@@ -262,7 +272,7 @@ namespace Ahsoka.Services.Network.Cellular.Implementation
             try
             {
                 // Cancel and wait up to 2.5 seconds; a task still inside a setup command may
-                // outlive this and keep running.
+                // outlive this until that command returns.
                 this.cancellationTokenSource.Cancel();
                 this.connectionTask?.Wait(2500);
             }
