@@ -183,6 +183,9 @@ class STImplementation : ImplementationBase
                 var espWifiMode = (WifiEncryptionMode)espNetwork.encryptionMode;
                 SecurityType mode = espWifiMode switch
                 {
+                    WifiEncryptionMode.WIFI_AUTH_WEP => SecurityType.Wpa2,
+                    WifiEncryptionMode.WIFI_AUTH_WPA_PSK => SecurityType.Wpa2,
+                    WifiEncryptionMode.WIFI_AUTH_WPA_WPA2_PSK => SecurityType.Wpa2,
                     WifiEncryptionMode.WIFI_AUTH_WPA2_PSK=> SecurityType.Wpa2,
                     WifiEncryptionMode.WIFI_AUTH_WPA2_ENTERPRISE => SecurityType.Wpa2,
                     WifiEncryptionMode.WIFI_AUTH_WPA3_PSK => SecurityType.Wpa2,
@@ -330,16 +333,17 @@ class STImplementation : ImplementationBase
 
     protected override void OnDisconnect(AhsokaServiceBase<WiFiClientMessageTypes.Ids>.AhsokaServiceRequest header, string adapterId)
     {
+        // disconnect from the network
+        var listenerSource = tokenSource;
+        if (listenerSource != null)
+        {
+            listenerSource.Cancel();
+            // The listener takes this same adapter mutex for each poll, so it is waited for
+            // before the mutex is acquired here.
+            disconnectListenerCompleted.WaitOne();
+        }
         using (var connection = interopList.AquireInterop(adapterId))
         {
-            // disconnect from the network
-            if (tokenSource != null)
-            {
-                tokenSource.Cancel();
-                // The listener waits on this same adapter mutex, which is held here, so the wait
-                // depends on the listener not being blocked in a poll.
-                disconnectListenerCompleted.WaitOne();
-            }
             CommandResult result = connection.ESPInterop!.WifiDisconnect();
             AhsokaLogging.LogMessage(AhsokaVerbosity.Medium, $"WiFiClientService: OnDisconnect {result}");
             if (result == CommandResult.Success)
@@ -422,6 +426,6 @@ class STImplementation : ImplementationBase
                 // AutoResetEvent, a Set with no waiter stays pending and releases the next wait at
                 // once.
                 disconnectListenerCompleted.Set();
-            }, tokenSource.Token);
+            });
     }
 }
