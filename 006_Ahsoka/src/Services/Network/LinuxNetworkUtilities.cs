@@ -91,17 +91,17 @@ namespace Ahsoka.Services.Network
 
             // This is the deadline, not the start time. The loop runs until local time passes it.
             DateTime start = DateTime.Now.AddSeconds(timeoutSeconds);
+            string stdErr;
+            AhsokaLogging.LogMessage(AhsokaVerbosity.Low, "Restarting Time Sync Service");
+            // The time-sync service is restarted once, then its status is polled with a delay between passes.
+            ProcessUtility.RunProcess("systemctl", "restart systemd-timesyncd.service", null, out _, out stdErr);
+            if (stdErr != "")
+            {
+                Console.WriteLine("stderr: " + stdErr);
+            }
             while (start > DateTime.Now)
             {
-                string stdErr;
                 string log;
-                AhsokaLogging.LogMessage(AhsokaVerbosity.Low, "Restarting Time Sync Service");
-                // The time-sync service is restarted on every pass, with no delay between passes.
-                ProcessUtility.RunProcess("systemctl", "restart systemd-timesyncd.service", null, out _, out stdErr);
-                if (stdErr != "")
-                {
-                    Console.WriteLine("stderr: " + stdErr);
-                }
                 AhsokaLogging.LogMessage(AhsokaVerbosity.Low, "Waiting for Time Sync...");
                 ProcessUtility.RunProcess("timedatectl", "status", null, out log, out stdErr);
                 // Output on stderr from timedatectl ends the wait with false at once. Output on
@@ -116,6 +116,7 @@ namespace Ahsoka.Services.Network
                 {
                     return true;
                 }
+                Thread.Sleep(1000);
             }
             AhsokaLogging.LogMessage(AhsokaVerbosity.Low, $"System clock not synchronized given {timeoutSeconds}s timeout");
             return false;
