@@ -71,6 +71,12 @@ public static class SparkCustomerTools
         // Re-read so the device ID and keys used below are the ones the target reports after the
         // reload.
         _SubInfo = sparkClient.GetSparkSubscription(3000);
+        if (_SubInfo == null)
+        {
+            progress.Report("Spark Service was unable to provision the display.");
+            AhsokaRuntime.Default.StopEndPoints(sparkClient);
+            return false;
+        }
         // CreateChannelName gives the same text that was just sent in the subscription, so the
         // reported channel matches.
         progress.Report($"Provisioning Display {_SubInfo.DeviceId} for Channel:{CreateChannelName(sparkTeam.TeamName,provisioningInfo.ApplicationId.ToString())}");
@@ -409,7 +415,8 @@ public static class SparkCustomerTools
             }
 
             ContainerDTO lastEntry = containerList.Containers.Last();
-            Version lastVersion = new Version(lastEntry.ContainerVersion);
+            if (!Version.TryParse(lastEntry.ContainerVersion, out Version? lastVersion))
+                return uploadInfo;
 
             // Bump Up Version
             if (lastVersion.Build > -1)
