@@ -322,13 +322,13 @@ namespace Ahsoka.System
             CancellationToken cancellationToken = CancellationToken.None;
             progress.Report(new CommandOutput() { Data = "Restoring Nuget Packages" });
 
-            // The returned task is not awaited, so the restore and publish calls run independently
-            // of this method returning.
-            ProcessUtility.RunProcessAsync("dotnet", $"restore --no-cache", path, progress, cancellationToken);
+            // Each returned task is waited on, so restore finishes before publish starts and both
+            // finish before this method returns.
+            ProcessUtility.RunProcessAsync("dotnet", $"restore --no-cache", path, progress, cancellationToken).GetAwaiter().GetResult();
 
             progress.Report(new CommandOutput() { Data = " " });
             progress.Report(new CommandOutput() { Data = "Creating Optimized Service Executable" });
-            ProcessUtility.RunProcessAsync("dotnet", $"publish \"{projectFile}\" -p:PublishProfile=Outputs", path, progress, cancellationToken);
+            ProcessUtility.RunProcessAsync("dotnet", $"publish \"{projectFile}\" -p:PublishProfile=Outputs", path, progress, cancellationToken).GetAwaiter().GetResult();
             progress.Report(new CommandOutput() { Data = " " });
         }
 
