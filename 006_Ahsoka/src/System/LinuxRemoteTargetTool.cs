@@ -99,9 +99,9 @@ namespace Ahsoka.System
                 }
             }
 
-            // True is returned even when the firmware is incompatible or an error was reported, as
-            // long as nothing escapes the try. Only the missing-path check returns false.
-            return true;
+            // False is returned when the firmware is incompatible or an error was reported during
+            // prep.
+            return false;
         }
 
         protected bool PrepDisplayInternal(HardwareInfo info, SshClient sshClient, ScpClient scpClient, SparkConnectionInfo sparkInfo, ManufacturingInfo manufacturingInfo = null)
@@ -948,12 +948,23 @@ namespace Ahsoka.System
                 {
                     string line = contents[i];
 
-                    // This is the reverse of EnableRDP. It drops every module line in [core] and
-                    // the command and start-on-startup lines in [screen-share], but leaves the
-                    // section headers in place.
+                    // This is the reverse of EnableRDP. It removes screen-share.so from the module
+                    // line in [core] (dropping the line if no module is left) and the command and
+                    // start-on-startup lines in [screen-share], but leaves the section headers in
+                    // place.
                     if (currentSection.StartsWith("[core]") && line.StartsWith("module"))
                     {
-                        indexList.Add(i);
+                        int eq = line.IndexOf('=');
+                        List<string> modules = line.Substring(eq + 1).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+                            .Where(m => m != "screen-share.so").ToList();
+                        if (modules.Count == 0)
+                        {
+                            indexList.Add(i);
+                        }
+                        else
+                        {
+                            contents[i] = line.Substring(0, eq + 1) + string.Join(",", modules);
+                        }
                     }
 
                     if (currentSection.StartsWith("[screen-share]"))
@@ -1064,11 +1075,11 @@ namespace Ahsoka.System
                 var client = SshUtility.CreateSshClient(info);
                 SshCommand result = client.RunCommand("(sleep 5;/sbin/reboot)&");
 
-                // Any output is passed back as the result, and no output counts as failure. A
-                // reboot run in the background normally prints nothing.
-                if (result.Result != string.Empty)
+                // A zero exit status counts as success, and any output is passed back as the
+                // result. A reboot run in the background normally prints nothing.
+                if (result.ExitStatus == 0)
                 {
-                    return result.Result;
+                    return result.Result != string.Empty ? result.Result : "Reboot Command Sent";
                 }
 
                 return "Command Was Not Successful";
@@ -1095,12 +1106,12 @@ namespace Ahsoka.System
 
                 SshCommand result = client.RunCommand(command);
 
-                if (result.Result != string.Empty)
+                if (result.ExitStatus == 0 && result.Error == string.Empty)
                 {
-                    return result.Result;
+                    return result.Result != string.Empty ? result.Result : "Command Completed";
                 }
 
-                return "Command Was Not Successful";
+                return result.Error != string.Empty ? result.Error : "Command Was Not Successful";
             }
             catch
             {
