@@ -90,8 +90,8 @@ internal class SshUtility
 
     public static string AddSshPublicKey(IConnectionInfo info, KeyFileInfo keyFiles, IProgress<string>? progress = null)
     {
-        SshClient sshClient = CreateSshClient(info);
-        ScpClient scpClient = CreateScpClient(info);
+        using SshClient sshClient = CreateSshClient(info);
+        using ScpClient scpClient = CreateScpClient(info);
         progress?.Report("Configuring SSH Client On Device");
         string userHomeDir = "/home/root/";
         SshCommand? result = sshClient.RunCommand($"ls {userHomeDir}.ssh");
@@ -132,7 +132,7 @@ internal class SshUtility
         // <SPARK-7375> second key isn't recognized - end
 
         // -s = disable password login, Also disables a bunch of other stuff.
-        CreateSshClient(info, true);
+        CreateSshClient(info, true).Dispose();
         string keyLogins = " -s";
         result = sshClient.RunCommand($"echo DROPBEAR_EXTRA_ARGS={keyLogins} > /etc/default/dropbear");
 
@@ -141,14 +141,14 @@ internal class SshUtility
 
     public static string UnlockDevice(IConnectionInfo info, string applicationLockFile, IProgress<string>? progress = null)
     {
-        SshClient sshClient = CreateSshClient(info);
+        using SshClient sshClient = CreateSshClient(info);
         progress?.Report("Enable Logins on Device");
 
         // -B = allow blank pw password login, required for Spark to enable the dropbear service.
         string disableKeyLogins = " -B";
         sshClient.RunCommand($"echo DROPBEAR_EXTRA_ARGS={disableKeyLogins} > /etc/default/dropbear");
         sshClient.RunCommand($"rm {QuoteShellArgument(applicationLockFile)}");
-        CreateSshClient(info, false);
+        CreateSshClient(info, false).Dispose();
         
         return "Device UnLocked";
     }
@@ -251,8 +251,8 @@ internal class SshUtility
 
     public static string AddApplicationKey(IConnectionInfo info, string keyFile, string targetPath, Guid deviceId)
     {
-        SshClient sshClient = CreateSshClient(info);
-        ScpClient scpClient = CreateScpClient(info);
+        using SshClient sshClient = CreateSshClient(info);
+        using ScpClient scpClient = CreateScpClient(info);
         string factoryPath = Path.GetDirectoryName(targetPath)!;
 
         SshCommand? result = sshClient.RunCommand($@"mkdir -p {QuoteShellArgument(factoryPath.Replace('\\', '/'))}");
