@@ -239,8 +239,8 @@ namespace Ahsoka.System
                     AhsokaLogging.LogMessage(AhsokaVerbosity.Low, "Selecting ST Configuration");
                     // This path is read as is; the ExpandEnvironmentVariables calls elsewhere
                     // leave paths with no %VAR% unchanged.
-                    var content = File.ReadAllText("/usr/local/Ahsoka/factory/hardware/HardwareConfiguration.json");
-                    var hardwareInfoReturn = JsonUtility.Deserialize<HardwareInfo>(content);
+                    var hardwareConfigurationPath = "/usr/local/Ahsoka/factory/hardware/HardwareConfiguration.json";
+                    var hardwareInfoReturn = File.Exists(hardwareConfigurationPath) ? JsonUtility.Deserialize<HardwareInfo>(File.ReadAllText(hardwareConfigurationPath)) : null;
                     hardwareInfo = hardwareInfoReturn ?? HardwareInfo.GetHardwareInfo(PlatformFamily.OpenViewLinux, "S50");
                 }
                 else if (OperatingSystem.IsLinux() && Environment.Is64BitProcess)
