@@ -15,7 +15,7 @@ namespace Ahsoka.Utility
       private static Assembly? CurrentDomain_AssemblyResolve(object? sender, ResolveEventArgs args)
       {
          //This handler is called only when the common language runtime tries to bind to the assembly and fails.
-         var requestingAssemblyName = args.RequestingAssembly.GetName();
+         var requestingAssemblyName = args.RequestingAssembly?.GetName();
 
          string assemblyName = args.Name.Substring(0, args.Name.IndexOf(","));
 
@@ -25,8 +25,8 @@ namespace Ahsoka.Utility
             if (!string.IsNullOrEmpty(name.Name) && !assembly.IsCollectible && name.Name == assemblyName)
             {
                //Match
-               bool versionMath = name.Version.Major == requestingAssemblyName.Version.Major &&
-                                  name.Version.Minor == requestingAssemblyName.Version.Minor;
+               bool versionMath = name.Version.Major == requestingAssemblyName?.Version.Major &&
+                                  name.Version.Minor == requestingAssemblyName?.Version.Minor;
 
                if (versionMath)
                {
