@@ -82,12 +82,15 @@ internal class FileTransferClientHelper
           }
         }
 
+        cancellationTokenSource.Token.ThrowIfCancellationRequested();
+
         // if we get here without exceptions then we can assume the load was successful
         cleanupSent = true;
       }
     }
     catch (OperationCanceledException)
     {
+      finalResult = MessageReplyStatus.Cancelled;
     }
     catch (TimeoutException)
     {
