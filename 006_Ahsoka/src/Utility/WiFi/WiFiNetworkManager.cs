@@ -156,12 +156,12 @@ namespace Ahsoka.Utility.WiFi
             WirelessConnectionRequest request;
             // A saved profile for the selected SSID takes precedence. The password is used only
             // when no profile exists.
-            if (password != null && SelectedNetworkProfile == null)
+            if (SelectedNetworkProfile == null)
             {
                 request = new WirelessConnectionRequest()
                 {
                     AdapterId = defaultAdapterRequest.AdapterId,
-                    PassKey = password,
+                    PassKey = password ?? string.Empty,
                     Remember = true,
                     Ssid = SelectedNetwork.Ssid,
                     WaitForConnectionSeconds = waitTime,
