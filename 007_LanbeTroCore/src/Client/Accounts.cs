@@ -230,7 +230,7 @@ namespace LanbeTro.Core.Client
 				foreach (var item in release.Contents)
 				{
 					// Monitor for cancel requests
-					if (CancelRequested) break;
+					if (CancelRequested) return false;
 
 					// Same filter as the size loop, so bytesRead and totalSize count the same
 					// files.
@@ -269,6 +269,7 @@ namespace LanbeTro.Core.Client
 						Directory.CreateDirectory(Path.GetDirectoryName(uniqueTempFile));
 
 						// Begin writing files
+						using (stream)
 						using (var file = new System.IO.FileStream(uniqueTempFile, System.IO.FileMode.Create))
 						{
 							var count = 0;
@@ -280,7 +281,7 @@ namespace LanbeTro.Core.Client
 							while ((count = stream.Read(read, 0, read.Length)) > 0)
 							{
 								// Respect cancel calls
-								if (CancelRequested) break;
+								if (CancelRequested) return false;
 
 								// bytesRead is an int, so it overflows once a release passes about
 								// 2 GB in total.
@@ -305,8 +306,8 @@ namespace LanbeTro.Core.Client
 							// Ensure our size meets our incoming item
 							if (item.SizeInBytes > 0 && item.SizeInBytes != file.Length)
 							{
-								// A size mismatch also catches a read cut short by cancel; the
-								// finally block deletes the temp file.
+								// A size mismatch catches a read cut short; the finally block
+								// deletes the temp file.
 								return false;
 							}
 
