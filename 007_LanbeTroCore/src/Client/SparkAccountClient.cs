@@ -65,9 +65,9 @@ namespace LanbeTro.Core.Client
         {
             string address = this.GetEndpointAddress(SparkEndPointType.Spark);
 
-            // The release name is inserted without URL encoding, so spaces or '&' in it change the
+            // The release name is URL encoded, so spaces or '&' in it do not change the
             // query.
-            string fullAddress = $"{address}/Containers?channelID={channelID}&releaseName={releaseName}";
+            string fullAddress = $"{address}/Containers?channelID={channelID}&releaseName={WebUtility.UrlEncode(releaseName)}";
 
             return this.Get<SparkContainerDTOCollection>(fullAddress);
         }
