@@ -83,7 +83,7 @@ namespace LanbeTro.Core.Client
                 }
                 else
                 {
-                    return dir;
+                    return Path.GetDirectoryName(dir);
                 }
             }
         }
@@ -288,8 +288,8 @@ namespace LanbeTro.Core.Client
                     foreach (var file in release.Contents)
                     {
                         // Cancelling between files leaves the files already moved in place and
-                        // still returns true.
-                        if (CancelRequested) break;
+                        // returns false.
+                        if (CancelRequested) return false;
                         if (string.IsNullOrEmpty(filter) || (!string.IsNullOrEmpty(filter) && file.Path.Contains(filter)))
                         {
                             var releaseFilePath = CombineInsideFolder(Path.Combine(BinariesDirectory, release.ReleaseID.ToString()), file.Path);
@@ -313,20 +313,19 @@ namespace LanbeTro.Core.Client
                             }
 
                             // download the response stream to a file
-                            Stream releaseStream = webClient.OpenRead(file.DownloadToken);
                             var oldPercent = 0;
                             // write out as we download so we can support hash validation later
                             Directory.CreateDirectory(Path.GetDirectoryName(currentFilePath));
+                            using (Stream releaseStream = webClient.OpenRead(file.DownloadToken))
                             using (var fileStream = new FileStream(currentFilePath, FileMode.Create))
                             {
                                 int count = 0;
                                 byte[] buffer = new byte[65536];
                                 while ((count = releaseStream.Read(buffer, 0, buffer.Length)) > 0)
                                 {
-                                    // Cancelling mid-file breaks out with a short file; a positive
-                                    // declared size then fails the length check, otherwise the
-                                    // hash check, if any, decides.
-                                    if (CancelRequested) break;
+                                    // Cancelling mid-file returns false; the finally block
+                                    // deletes the short temp file.
+                                    if (CancelRequested) return false;
                                     fileStream.Write(buffer, 0, count);
                                     totalBytesRead += count;
                                     // Percent is measured against the total for all files in this
