@@ -468,15 +468,15 @@ namespace LanbeTro.Core.Client
                 {
                     // A missing path containing '*' is matched in its directory. Only the first
                     // match from Directory.GetFiles is used, and the order of matches is not
-                    // guaranteed. The rewritten Path keeps only the file name, so a matched file
-                    // must sit directly in rootFolder for later path lookups to resolve.
+                    // guaranteed. The rewritten Path keeps the requested subfolder and the matched
+                    // file name, so later path lookups under rootFolder resolve.
                     if (fileInfo.Path.Contains("*"))
                     {
                         //Wildcard request
                         string[] files = Directory.GetFiles(Path.GetDirectoryName(packageCopyFile), Path.GetFileName(packageCopyFile));
                         if (files.Length > 0)
                         {
-                            fileInfo.Path = Path.GetFileName(files[0]);
+                            fileInfo.Path = fileInfo.Path.Substring(0, fileInfo.Path.Length - Path.GetFileName(fileInfo.Path).Length) + Path.GetFileName(files[0]);
                             packageCopyFile = files[0];
                         }
 
@@ -500,7 +500,7 @@ namespace LanbeTro.Core.Client
                     containerDTO.FileList.Add(fileInfo.Path, new List<int> { containerDTO.ReleaseItems.IndexOf(package) });
                 }
 
-                using (FileStream fs = new FileStream(packageCopyFile, FileMode.Open))
+                using (FileStream fs = new FileStream(packageCopyFile, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     fileInfo.SizeInBytes = fs.Length;
                     // Seeking back to the start is needed because the stream position must be 0
