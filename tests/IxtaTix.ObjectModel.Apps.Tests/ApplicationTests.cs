@@ -1,3 +1,5 @@
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using IxtaTix.ObjectModel.Applications;
@@ -72,6 +74,62 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             errors = new Framework.ValidationItemCollection();
             loggers.Validate(errors);
             Assert.DoesNotContain(errors, e => e.Message.Contains("data loggers are supported"));
+        }
+
+        [Fact]
+        public void ReadingTheMapScalesKeepsTheProgramsDefaultScale()
+        {
+            var root = Configs.Open("LoaderVG");
+            root.CultureConfiguration.FontGroups.Add(new GaugeInformation.FontGroup { Name = "Default Font Group", IsDefault = true });
+            var programming = root.ProgrammingConfiguration;
+            programming.Variables.Add(new Variable { Name = "Maps.Scale", InitialValue = 8 });
+            programming.Variables.Add(new Variable { Name = "Maps.MinimumZoomScale", InitialValue = 1 });
+            programming.Variables.Add(new Variable { Name = "Maps.MaximumZoomScale", InitialValue = 64 });
+            var maps = new Applications.Maps.MapData();
+
+            Assert.Equal(1, maps.MinScale);
+            Assert.Equal(64, maps.MaxScale);
+            Assert.Equal(8, maps.DefaultScale);
+            Assert.Equal(8, programming.Variables.Single(v => v.Name == "Maps.Scale").InitialValue);
+            maps.DefaultScale = 16;
+            Assert.Equal(16, programming.Variables.Single(v => v.Name == "Maps.Scale").InitialValue);
+        }
+
+        [Fact]
+        public void AnAccessPointsDhcpRangeIsCheckedInAddressOrder()
+        {
+            Configs.Open("CXM110");
+            var network = new Applications.ApplicationData.NetworkSetupData { NetworkName = "Shop", NetworkSetupType = Applications.ApplicationData.NetworkSetupType.AccessPoint, GatewayDHCPEnabled = true };
+            network.GatewayDHCPIPAddressRangeLow = "192.168.1.200";
+            network.GatewayDHCPIPAddressRangeHigh = "192.168.2.10";
+            var errors = new Framework.ValidationItemCollection();
+            network.Validate(errors);
+            Assert.DoesNotContain(errors, e => e.Message.Contains("the DHCP range is not correct"));
+
+            network.GatewayDHCPIPAddressRangeLow = "192.168.2.10";
+            network.GatewayDHCPIPAddressRangeHigh = "192.168.1.200";
+            errors = new Framework.ValidationItemCollection();
+            network.Validate(errors);
+            Assert.Contains(errors, e => e.Message.Contains("the DHCP range is not correct"));
+        }
+
+        [Fact]
+        public void ACustomDspArchiveWithItsFourHeadersIsAccepted()
+        {
+            Configs.Start();
+            var dsp = new Applications.ApplicationData.MediaApp.MediaAppCustomDsp();
+            byte[] Archive(params string[] entries)
+            {
+                using var stream = new MemoryStream();
+                using (var zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
+                    foreach (var entry in entries)
+                        zip.CreateEntry(entry);
+                return stream.ToArray();
+            }
+
+            // the program's four headers, in a folder (a folder entry has an empty Name)
+            dsp.ValidateFile(Archive("amp/", "amp/amp.h", "amp/amp_o.h", "amp/amp_c.h", "amp/amp_appr.h"), "amp");
+            Assert.Throws<System.ArgumentException>(() => dsp.ValidateFile(Archive("amp.h", "amp_o.h", "amp_c.h", "amp_addr.h"), "amp"));
         }
     }
 }
