@@ -126,7 +126,8 @@ public class ServicesTests
 
     /// <summary>
     /// `StartInstallService` (the installer's default configuration: InstallService on 5008) installs a package that
-    /// needs a module licence this device does not hold: the licence check refuses it in the install log.
+    /// needs a module licence this device does not hold: the licence check refuses it in the install log. A request for
+    /// a missing package, made first, fails without leaving the service busy.
     /// </summary>
     [Fact]
     public void StartInstallServiceInstallsAndReportsAMissingLicence()
@@ -143,6 +144,8 @@ public class ServicesTests
             var install = new InstallServiceClient();
             var log = new StringBuilder();
             install.NotificationReceived += (_, e) => log.AppendLine((e.NotificationObject as InstallLogInfo)?.LogMessage);
+            Assert.Throws<global::System.Security.SecurityException>(() => install.SendMessageWithResponse<InstallCompleteInfo>(InstallMessageTypes.Ids.InstallPackage,
+                new InstallPackageRequest { InstallPackagePath = Path.Combine(folder, "out", "Missing.opv") }, 60000));
             var result = install.SendMessageWithResponse<InstallCompleteInfo>(InstallMessageTypes.Ids.InstallPackage,
                 new InstallPackageRequest { InstallPackagePath = Path.Combine(folder, "out", "App.opv") }, 60000);
 

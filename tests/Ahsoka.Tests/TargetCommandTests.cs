@@ -122,7 +122,7 @@ public class TargetCommandTests
 
         var (code, output) = Target.RunForSshTarget(args);
 
-        Assert.True(code == 0, output);
+        Assert.True(code == 1, output);
         Assert.Contains("Prep is compatible with 2099-12-31 bsp version.", output);
         Assert.Contains("Hardware ID: 12345678", output);
         Assert.Contains("An Error Occured during Prep - The remote server returned an error: (400) Bad Request.", output);

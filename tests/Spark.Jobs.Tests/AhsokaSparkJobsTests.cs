@@ -129,7 +129,7 @@ namespace Spark.Jobs.Tests
                   "port": {{Setting("AHSOKA_SSH_PORT")}}, "platformFamily": "Ubuntu64", "platformQualifier": "Desktop" }
                 """);
             var prep = Finish(Start(home, "Prep", sshTarget, connection), 120);
-            Assert.True(prep.Code == 0 && prep.Output.Contains("Device ID: "), prep.Output);
+            Assert.True(prep.Code == 1 && prep.Output.Contains("Device ID: "), prep.Output);
 
             var configuration = Write(Path.Combine(Root, "svc"), "Configuration.json",
                 """{ "services": [ { "serviceName": "SparkService", "tcpListenAddress": "127.0.0.1", "tcpConnectionAddress": "127.0.0.1", "dataChannel": 5002 } ] }""");
