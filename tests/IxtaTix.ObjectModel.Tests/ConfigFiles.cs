@@ -5,7 +5,8 @@ using System.Text;
 namespace IxtaTix.ObjectModel.Tests
 {
     /// <summary>
-    /// Writes .zaldarenConfig files (zips of the six XML sections) the way the tool lays them out.
+    /// Writes .zaldarenConfig files (zips of the six XML sections) the way the tool lays them out;
+    /// a null variable name gives a programming section without variables.
     /// </summary>
     static class ConfigFiles
     {
@@ -19,7 +20,9 @@ namespace IxtaTix.ObjectModel.Tests
                 Add(zip, "CultureConfiguration/CultureConfiguration.xml",
                     $"<CultureConfiguration version=\"{version}\"><Languages><Language Name=\"English\" /></Languages></CultureConfiguration>");
                 Add(zip, "ProgrammingConfiguration/ProgrammingConfiguration.xml",
-                    $"<ProgrammingConfiguration version=\"{version}\"><Variables><Variable Name=\"{variableName}\" NameIdentifier=\"{variableName}\" /></Variables></ProgrammingConfiguration>");
+                    variableName == null
+                        ? $"<ProgrammingConfiguration version=\"{version}\"><Variables /></ProgrammingConfiguration>"
+                        : $"<ProgrammingConfiguration version=\"{version}\"><Variables><Variable Name=\"{variableName}\" NameIdentifier=\"{variableName}\" /></Variables></ProgrammingConfiguration>");
                 Add(zip, "CANConfiguration/CANConfiguration.xml", $"<CANConfiguration version=\"{version}\" />");
                 Add(zip, "DeviceConfiguration/DeviceConfiguration.xml",
                     $"<DeviceConfiguration version=\"{version}\"><DevicePortInformation {Id()}><InputOutputDefinition {Id()} /></DevicePortInformation></DeviceConfiguration>");

@@ -87,6 +87,36 @@ namespace IxtaTix.ObjectModel.Tests
         }
 
         [Fact]
+        public void ReadingTheInformationOfAFileFromBeforeVersion3UpgradesIt()
+        {
+            // The file keeps its device name as an attribute, as the tool writes it.
+            var path = WriteConfig("Oldest", version: "2.9", deviceName: "CXM110");
+
+            var info = ConfigurationService.GetConfigurationInfo(new ConfigurationItem { Path = path }).ConfigurationInformation;
+
+            Assert.Equal("Oldest", info.ConfigurationName);
+            Assert.Equal("CXM110", info.DeviceName);
+        }
+
+        [Fact]
+        public void AConfigurationWithoutVariablesOpensAndNumbersItsNewVariablesAlikeEachTime()
+        {
+            var path = WriteConfig("Empty", variable: null);
+            var ordinals = new List<short>();
+
+            for (var i = 0; i < 2; i++)
+            {
+                var root = Open(path);
+                var variable = new Variable { Name = "Rpm" };
+                root.ProgrammingConfiguration.Variables.Add(variable);
+                ordinals.Add(variable.Ordinal);
+                ConfigurationService.CloseConfiguration();
+            }
+
+            Assert.Equal(ordinals[0], ordinals[1]);
+        }
+
+        [Fact]
         public void ATemplateSavedAsAFileOpensAgainWithTheSameContent()
         {
             var template = ConfigurationService.ConfigurationTemplateList.Single(item => item.Name == Template);
@@ -148,6 +178,19 @@ namespace IxtaTix.ObjectModel.Tests
             Assert.Equal("Script \"Bump\" - Line 5, Column 39", error.Source);
             Assert.Equal(ErrorLevel.Error, error.ErrorLevel);
             Assert.DoesNotContain(items, item => item.Source == "Script Compile");
+        }
+
+        [Fact]
+        public void RenamingAVariableRenamesItsWholeReferencesInTheScripts()
+        {
+            var root = Open(WriteConfig("Scripted"));
+            var script = new Script { Name = "Bump", GroupName = "Ungrouped Scripts" };
+            script.ScriptText = "uint id = VariableIDs.Speed;\nuint other = VariableIDs.SpeedMax;\n";
+            root.ProgrammingConfiguration.Scripts.Add(script);
+
+            root.ProgrammingConfiguration.Variables.Single(v => v.Name == "Speed").Name = "Rpm";
+
+            Assert.Equal("uint id = VariableIDs.Rpm;\nuint other = VariableIDs.SpeedMax;\n", script.ScriptText);
         }
 
         [Fact]
