@@ -1,4 +1,5 @@
 using System.Linq;
+using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.ExpressionEngine;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.Programming.ActivityProgramming;
@@ -18,6 +19,36 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             Assert.Equal(speed.GuidAsString + " * 2 + 1", expression.Equation);
             Assert.Equal(7, ExpressionManagement.EvaluateExpression(expression));
             Assert.Equal($"V{speed.ObjectId}i2*i1+\0", ExpressionManagement.GetRPNString(expression));
+        }
+
+        [Fact]
+        public void WhileCachingAValidationPassLeavesEvaluationWithInitialValuesAndNoStrayLocals()
+        {
+            var programming = Configs.Open("CXM110").ProgrammingConfiguration;
+            var flow = new SequentialActivity { Name = "Flow" };
+            programming.Activities.Add(flow);
+            flow.LocalVariables.Add(new Variable { Name = "Gear", NameIdentifier = "Gear", InitialValue = 4 });
+            var set = new SetVariableActivity();
+            flow.Children.Add(set);
+            var item = new SetVariableActivityItem();
+            set.MappedVariables.Add(item);
+            item.Expression.UIExpression = "Gear + 1";
+            var expression = new Expression { UIExpression = "Speed * 2 + 1" };
+
+            // validation and saving cache the variables
+            CachedObject.EnableCaching();
+            try
+            {
+                ExpressionManagement.GetRPNString(expression);
+                Assert.Equal(7, ExpressionManagement.EvaluateExpression(expression));
+
+                Assert.Equal(5, ExpressionManagement.EvaluateExpression(item.Expression));
+                Assert.DoesNotContain("Gear", ExpressionManagement.CreateExpressionEvaluator(expression, false).NumericVariables.Keys);
+            }
+            finally
+            {
+                CachedObject.DisableCaching();
+            }
         }
 
         [Fact]

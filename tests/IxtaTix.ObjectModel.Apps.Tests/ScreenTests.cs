@@ -38,5 +38,44 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             // this display exports its base layer background separately: the preview paints it white
             Assert.Equal(Color.White.ToArgb(), engine.GetPixel(5, engine.Height - 1 - 5).ToArgb());
         }
+
+        [Fact]
+        public void AFlowContainerPacksItsRowAtTheBottomAndLeavesAHiddenChildInPlace()
+        {
+            var root = Configs.Open("LoaderVG");
+            var layer = new Layer { Name = "Base", LayerIndex = 1 };
+            root.GaugeAppConfiguration.PageViewConfiguration.Layers.Add(layer);
+            var page = new Page { DisplayName = "Main" };
+            layer.Pages.Add(page);
+            var container = new ContainerWidget { X = 0, Y = 0, Width = 100, Height = 100, HorizontalFlowLayout = Alignment.Left, VerticalFlowLayout = Alignment.Bottom };
+            page.Children.Add(container);
+            var shown = new RectangleWidget { Width = 30, Height = 10, PenWidth = 0, FillColorBegin = Color.Red, FillColorEnd = Color.Red, DrawMode = DrawingMode.Day | DrawingMode.Night };
+            var hidden = new RectangleWidget { X = 50, Y = 50, Width = 30, Height = 10, PenWidth = 0, FillColorBegin = Color.Blue, FillColorEnd = Color.Blue, DrawMode = DrawingMode.Day | DrawingMode.Night, SimulationVisible = false };
+            container.Children.Add(shown);
+            container.Children.Add(hidden);
+
+            // each redraw lays the container out again
+            for (int frame = 1; frame <= 3; frame++)
+                page.GenerateDrawingPrimitives(DrawingMode.Day, frame);
+
+            Assert.Equal((0, 0), (shown.X, shown.Y));
+            Assert.Equal((50, 50), (hidden.X, hidden.Y));
+            var engine = new RasterDrawingEngine();
+            engine.Render(page, new DrawingServices(engine) { DrawingMode = DrawingMode.Day, CurrentFrame = 4 });
+            // y counts up from the bottom of the screen, so the row sits on the container's bottom edge
+            Assert.Equal(Color.Red.ToArgb(), engine.GetPixel(10, engine.Height - 1 - 5).ToArgb());
+            Assert.NotEqual(Color.Red.ToArgb(), engine.GetPixel(10, engine.Height - 1 - 95).ToArgb());
+        }
+
+        [Fact]
+        public void AFreshObjectBuildsItsPrimitivesForFrameZero()
+        {
+            Configs.Open("LoaderVG");
+            var rectangle = new RectangleWidget { Width = 30, Height = 10, PenWidth = 0, FillColorBegin = Color.Red, FillColorEnd = Color.Red, DrawMode = DrawingMode.Day | DrawingMode.Night };
+
+            rectangle.GenerateDrawingPrimitives(DrawingMode.Day, 0);
+
+            Assert.IsType<RectanglePrimitive>(rectangle.GetDrawingPrimitives().Single());
+        }
     }
 }
