@@ -1,10 +1,13 @@
+using System;
+using System.Linq;
+
 namespace IxtaTix.ObjectModel.DeviceInformation
 {
 	public static class InputOutputPortTypeExtensions
 	{
 		/// <summary>
-		/// With clearMappingBit false, a mapped type gets no base name: it falls to the enum's own
-		/// text, with " Mapping" added after it.
+		/// With clearMappingBit false, a mapped type gets no base name: it falls to the names of its
+		/// type bits, with " Mapping" added after it.
 		/// </summary>
 		public static string ToFriendlyString(this InputOutputPortType portType, bool clearMappingBit)
 		{
@@ -30,7 +33,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
 				InputOutputPortType.TachometerOut => "Tachometer Output",
 				InputOutputPortType.ResistiveOut => "Resistive Output",
 				InputOutputPortType.Relay => "Relay",
-                _ => portType.ToString()
+                _ => string.Join(", ", Enum.GetValues<InputOutputPortType>().Where(t => t != InputOutputPortType.Unspecified && t != InputOutputPortType.InputOutputMapping && portType.HasFlag(t)).DefaultIfEmpty(portType))
 			};
 			// Checks the possibly cleared value, so when clearMappingBit is true, " Mapping" is
 			// never appended.
