@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Threading;
+using IxtaTix.Core.NextGenPackage;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.HardwareDefinitions;
@@ -244,6 +246,29 @@ namespace IxtaTix.ObjectModel.Tests
 
             Assert.Null(ConfigurationService.CurrentConfiguration);
             Assert.False(File.Exists(imported));
+        }
+
+        /// <summary>
+        /// A Spark upload saved over an earlier, larger file is one whole archive: the release
+        /// description and the package.
+        /// </summary>
+        [Fact]
+        public void ASparkUploadSavedOverALargerFileIsAWholeArchive()
+        {
+            var root = Open(WriteConfig("Uploaded"));
+            var package = new byte[] { 1, 2, 3, 4 };
+            File.WriteAllBytes(root.HardwareDefinition.GetInstallWorkingFilePath(IxtaTixPackageTypes.Configuration), package);
+            var upload = Path.Combine(ConfigurationPath.TempFolder, "Uploaded.sparkUpload");
+            File.WriteAllBytes(upload, new byte[200000]);
+
+            HardwareDefinitionBase.CreateSparkUpload(IxtaTixPackageTypes.Configuration, upload);
+
+            using var archive = ZipFile.OpenRead(upload);
+            Assert.Equal(2, archive.Entries.Count);
+            using var stored = new MemoryStream();
+            using (var entry = archive.Entries.Single(e => !e.Name.EndsWith(".release.json")).Open())
+                entry.CopyTo(stored);
+            Assert.Equal(package, stored.ToArray());
         }
 
         [Fact]
