@@ -19,6 +19,8 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             Assert.Equal(speed.GuidAsString + " * 2 + 1", expression.Equation);
             Assert.Equal(7, ExpressionManagement.EvaluateExpression(expression));
             Assert.Equal($"V{speed.ObjectId}i2*i1+\0", ExpressionManagement.GetRPNString(expression));
+            // Int drops the fraction, as its description says.
+            Assert.Equal(3, ExpressionManagement.EvaluateExpression(new Expression { UIExpression = "Int(3.7)" }));
         }
 
         [Fact]

@@ -21,11 +21,18 @@ namespace LanbeTro.Core.Tests
             var servedHash = goodHash;
             Guid app = Guid.NewGuid(), dep = Guid.NewGuid();
             TestServer server = null;
-            ReleaseDTO Dependency(string hash) => new ReleaseDTO
+            var twoFiles = false;
+            ReleaseDTO Dependency(string hash)
             {
-                ReleaseID = dep, ReleaseName = "M2Resources",
-                Contents = new ReleaseFileCollection { new ReleaseFileDTO { Path = "fw/m2.bin", SizeInBytes = content.Length, Hash = hash, DownloadToken = $"https://{server.Host}/blob/m2.bin" } }
-            };
+                var release = new ReleaseDTO
+                {
+                    ReleaseID = dep, ReleaseName = "M2Resources",
+                    Contents = new ReleaseFileCollection { new ReleaseFileDTO { Path = "fw/m2.bin", SizeInBytes = content.Length, Hash = hash, DownloadToken = $"https://{server.Host}/blob/m2.bin" } }
+                };
+                if (twoFiles)
+                    release.Contents.Add(new ReleaseFileDTO { Path = "fw/m2b.bin", SizeInBytes = content.Length, Hash = hash, DownloadToken = $"https://{server.Host}/blob/m2.bin" });
+                return release;
+            }
             using (server = new TestServer((line, auth, body) => TestServer.TokenService(line) ??
                 (line.StartsWith($"GET /V1/SparkAccount/Service.svc/DownloadToken/{app}") ? (200, new ReleaseDTO { ReleaseID = app, Dependencies = new ReleaseDTOCollection { Dependency(goodHash) } })
                 : line.StartsWith($"GET /V1/SparkAccount/Service.svc/DownloadToken/{dep}") ? (200, Dependency(servedHash))
@@ -43,6 +50,26 @@ namespace LanbeTro.Core.Tests
                 SparkService.BinariesDirectory = Path.Combine(root, "Other");
                 Assert.False(SparkService.DownloadReleaseContents(Dependency(servedHash)));
                 Assert.Empty(Directory.GetFiles(SparkService.BinariesDirectory, "*", SearchOption.AllDirectories));
+
+                // A cancel while the first of two files downloads stops the release before the
+                // second file, and the dependency is not reported as downloaded.
+                servedHash = goodHash;
+                twoFiles = true;
+                var item = SparkDependencyServiceClient.DownloadList.Single();
+                item.IsDownloaded = false;
+                Assert.False(SparkDependencyServiceClient.DownloadSelectedDependencies(root, SparkDependencyServiceClient.DownloadList, new CancelOnReport()));
+                Assert.False(item.IsDownloaded);
+                Assert.False(File.Exists(Path.Combine(root, "Binaries", dep.ToString(), "fw", "m2b.bin")));
+            }
+        }
+
+        /// <summary>Asks for a cancel once download progress is reported, as a user pressing cancel would.</summary>
+        class CancelOnReport : IProgress<ProgressStatusInfo>
+        {
+            public void Report(ProgressStatusInfo value)
+            {
+                if (value.Percent > 0)
+                    SparkDependencyServiceClient.CancelRequested = true;
             }
         }
 
