@@ -96,8 +96,11 @@ namespace IxtaTix.ObjectModel.CANbusInformation
                 }
             }
 
-            // This runs even when the file is missing and configuration is still null, so a
-            // package without the CAN file throws here and not in the caller.
+            // A package without the CAN file gets an empty configuration.
+            if (configuration == null)
+            {
+                configuration = new CANConfiguration();
+            }
             configuration.ParentConfiguration = ConfigurationService.CurrentConfiguration;
             timer.Stop();
             Console.WriteLine("Retrieve CAN Configuration " + timer.ElapsedMilliseconds);
