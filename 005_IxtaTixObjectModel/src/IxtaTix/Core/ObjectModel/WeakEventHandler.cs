@@ -6,6 +6,24 @@ using System.Runtime.CompilerServices;
 namespace IxtaTix.Core.ObjectModel
 {
 	/// <summary>
+	/// Ties each weakly held delegate's lifetime to its owner without keeping the owner alive.
+	/// </summary>
+	internal static class HandlerOwners
+	{
+		private static readonly ConditionalWeakTable<object, List<Delegate>> Owners = new ConditionalWeakTable<object, List<Delegate>>();
+
+		internal static void Keep( Delegate target )
+		{
+			if ( target?.Target != null )
+			{
+				var delegates = Owners.GetOrCreateValue( target.Target );
+				lock ( delegates )
+					delegates.Add( target );
+			}
+		}
+	}
+
+	/// <summary>
 	/// When using C# events, it is very common to subscribe to an event with code similar to the following:
 	/// <code>
 	/// var currentTimeView = timerController.CurrentTimeView;
@@ -41,16 +59,8 @@ namespace IxtaTix.Core.ObjectModel
 		public WeakEventHandler( EventHandler<TEventArgs> target )
 			: base( target )
 		{
-			// Tie the delegate's lifetime to its owner without keeping the owner alive.
-			if ( target?.Target != null )
-			{
-				var delegates = HandlerOwners.GetOrCreateValue( target.Target );
-				lock ( delegates )
-					delegates.Add( target );
-			}
+			HandlerOwners.Keep( target );
 		}
-
-		private static readonly ConditionalWeakTable<object, List<Delegate>> HandlerOwners = new ConditionalWeakTable<object, List<Delegate>>();
 
 		/// <summary>
 		/// Invokes the EventHandler if it is still alive. This method exists because it is not possible
@@ -124,16 +134,8 @@ namespace IxtaTix.Core.ObjectModel
 		public WeakEventHandler( EventHandler target )
 			: base( target )
 		{
-			// Tie the delegate's lifetime to its owner without keeping the owner alive.
-			if ( target?.Target != null )
-			{
-				var delegates = HandlerOwners.GetOrCreateValue( target.Target );
-				lock ( delegates )
-					delegates.Add( target );
-			}
+			HandlerOwners.Keep( target );
 		}
-
-		private static readonly ConditionalWeakTable<object, List<Delegate>> HandlerOwners = new ConditionalWeakTable<object, List<Delegate>>();
 
 		/// <summary>
 		/// Invokes the EventHandler if it is still alive. This method exists because it is not possible
@@ -205,16 +207,8 @@ namespace IxtaTix.Core.ObjectModel
 			: base( target )
 		{
 			Target = target;
-			// Tie the delegate's lifetime to its owner without keeping the owner alive.
-			if ( target?.Target != null )
-			{
-				var delegates = HandlerOwners.GetOrCreateValue( target.Target );
-				lock ( delegates )
-					delegates.Add( target );
-			}
+			HandlerOwners.Keep( target );
 		}
-
-		private static readonly ConditionalWeakTable<object, List<Delegate>> HandlerOwners = new ConditionalWeakTable<object, List<Delegate>>();
 
 		/// <summary>
 		/// Invokes the EventHandler if it is still alive. This method exists because it is not possible
