@@ -10,14 +10,21 @@ namespace IxtaTix.ObjectModel.Apps.Tests
 {
     public class ScreenTests
     {
-        [Fact]
-        public void ASavedPageLoadsAgainAndItsRectangleIsDrawnIntoThePreview()
+        /// <summary>Adds a base layer with one page, "Main", to the configuration's screens.</summary>
+        static Page AddMainPage(ConfigurationRoot root)
         {
-            var root = Configs.Open("LoaderVG");
             var layer = new Layer { Name = "Base", LayerIndex = 1 };
             root.GaugeAppConfiguration.PageViewConfiguration.Layers.Add(layer);
             var page = new Page { DisplayName = "Main" };
             layer.Pages.Add(page);
+            return page;
+        }
+
+        [Fact]
+        public void ASavedPageLoadsAgainAndItsRectangleIsDrawnIntoThePreview()
+        {
+            var root = Configs.Open("LoaderVG");
+            var page = AddMainPage(root);
             page.Children.Add(new RectangleWidget { X = 10, Y = 20, Width = 30, Height = 10, PenWidth = 0, FillColorBegin = Color.Red, FillColorEnd = Color.Red, DrawMode = DrawingMode.Day | DrawingMode.Night });
             var path = Path.Combine(ConfigurationPath.ConfigDirectory, "Screens.zaldarenConfig");
             ConfigurationService.SaveAsConfiguration(root, path);
@@ -42,11 +49,7 @@ namespace IxtaTix.ObjectModel.Apps.Tests
         [Fact]
         public void AFlowContainerPacksItsRowAtTheBottomAndLeavesAHiddenChildInPlace()
         {
-            var root = Configs.Open("LoaderVG");
-            var layer = new Layer { Name = "Base", LayerIndex = 1 };
-            root.GaugeAppConfiguration.PageViewConfiguration.Layers.Add(layer);
-            var page = new Page { DisplayName = "Main" };
-            layer.Pages.Add(page);
+            var page = AddMainPage(Configs.Open("LoaderVG"));
             var container = new ContainerWidget { X = 0, Y = 0, Width = 100, Height = 100, HorizontalFlowLayout = Alignment.Left, VerticalFlowLayout = Alignment.Bottom };
             page.Children.Add(container);
             var shown = new RectangleWidget { Width = 30, Height = 10, PenWidth = 0, FillColorBegin = Color.Red, FillColorEnd = Color.Red, DrawMode = DrawingMode.Day | DrawingMode.Night };

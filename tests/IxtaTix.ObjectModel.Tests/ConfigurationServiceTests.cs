@@ -77,27 +77,18 @@ namespace IxtaTix.ObjectModel.Tests
             Assert.Contains(ConfigurationService.ConfigurationTemplateList, item => item.Name == Template && item.IsTemplateConfig);
         }
 
-        [Fact]
-        public void ReadingTheInformationOfAnOlderFileUpgradesIt()
+        [Theory]
+        [InlineData("Older", "8.9", "PV780b-GF-IO", "PV700-GF-IO")]
+        // A file from before version 3 keeps its device name as an attribute, as the tool writes it.
+        [InlineData("Oldest", "2.9", "CXM110", "CXM110")]
+        public void ReadingTheInformationOfAnOlderFileUpgradesIt(string name, string version, string deviceName, string upgradedDeviceName)
         {
-            var path = WriteConfig("Older", version: "8.9", deviceName: "PV780b-GF-IO");
+            var path = WriteConfig(name, version: version, deviceName: deviceName);
 
             var info = ConfigurationService.GetConfigurationInfo(new ConfigurationItem { Path = path }).ConfigurationInformation;
 
-            Assert.Equal("Older", info.ConfigurationName);
-            Assert.Equal("PV700-GF-IO", info.DeviceName);
-        }
-
-        [Fact]
-        public void ReadingTheInformationOfAFileFromBeforeVersion3UpgradesIt()
-        {
-            // The file keeps its device name as an attribute, as the tool writes it.
-            var path = WriteConfig("Oldest", version: "2.9", deviceName: "CXM110");
-
-            var info = ConfigurationService.GetConfigurationInfo(new ConfigurationItem { Path = path }).ConfigurationInformation;
-
-            Assert.Equal("Oldest", info.ConfigurationName);
-            Assert.Equal("CXM110", info.DeviceName);
+            Assert.Equal(name, info.ConfigurationName);
+            Assert.Equal(upgradedDeviceName, info.DeviceName);
         }
 
         [Fact]
