@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using IxtaTix.Core.ProfilerProto;
 using IxtaTix.Core.ProtoConduit;
 using ProtoBuf;
@@ -76,6 +77,32 @@ public class FileTransferTests
 
         Assert.Equal(MessageStatus.Success, handler.ReceiptMessage.Status);
         Assert.Equal(Content, stored.ToArray());
+    }
+
+    sealed class SlowProgress : IProvideDisplayStatus
+    {
+        public void DisplayStatus(int percent, string message) => Thread.Sleep(200);
+    }
+
+    [Fact]
+    public void AnUploadRefusedBeforeItsBlocksEndsWithTheDevicesReason()
+    {
+        using var display = new FakeDisplay((type, body, stream) =>
+        {
+            if (type != (ushort)IxtaTixProtoBufferTypes.eSetFileMessage)
+                return;
+            var request = FakeDisplay.Read<SetFileMessage>(body);
+            FakeDisplay.Write(stream, IxtaTixProtoBufferTypes.eDataBlockInfo, new DataBlockInfo { Token = request.Token, DataBlockSize = 4, NumberOfBlocks = 3 });
+            FakeDisplay.Write(stream, IxtaTixProtoBufferTypes.eSetFileMessageReceipt, new SetFileMessageReceipt { Status = MessageStatus.Failure, FailureReason = "no space", Token = request.Token });
+        });
+        var handler = new SetFileMessageHandler { FileData = new MemoryStream(Content), SendMessage = { Name = "OTPData.bin", Location = FileLocation.Virtual, FileSize = Content.Length, RequestedDataBlockSize = 4, Token = 7 } };
+        var api = display.Api();
+        // The receipt arrives while the blocks are still going out.
+        api.StatusProvider = new SlowProgress();
+
+        var error = Assert.Throws<InvalidDataException>(() => api.SendProtoMessage(handler));
+
+        Assert.EndsWith("Reason: no space", error.Message);
     }
 
     [Fact]

@@ -448,7 +448,15 @@ namespace IxtaTix.Core.ProtoConduit
                     }
                     else
                     {
-                        HandleReceiptStream(messageHandler, networkStream);
+                        ushort peekType = BitConverter.ToUInt16(peekBuffer, 0);
+                        if (peekType == (ushort)IxtaTixProtoBufferTypes.eSetFileMessageReceipt)
+                        {
+                            messageHandler.ReceiptMessage = ReadAndDeserialize<SetFileMessageReceipt>(networkStream, BitConverter.ToInt32(peekBuffer, 2), messageHandler);
+                        }
+                        else
+                        {
+                            HandleReceiptStream(messageHandler, networkStream);
+                        }
                     }
 
                     if (messageHandler.ReceiptMessage.Status == MessageStatus.Failure)
