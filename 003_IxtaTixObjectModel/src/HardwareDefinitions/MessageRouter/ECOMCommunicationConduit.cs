@@ -596,7 +596,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 // destination, and the low byte of FilterPGN is ORed in.
                 destinationSource = BitConverter.ToUInt16(new byte[] { message.data6, message.data7 }, 0);
                 destinationSource |= this.FilterPGN & 0x000000ffu;   //include the priority and control byte from the filter destination
-                this.broadcastPgn = destinationSource;
+                // Only an announcement from the target source replaces it (the address rule below).
+                if (destinationSourcePriorityValue == sa || sa == 0xff)
+                    this.broadcastPgn = destinationSource;
             }
             else if (destinationSource >> 8 == 235u)
             {//... continued upstream global (broadcast) messages will be converted to the destination address

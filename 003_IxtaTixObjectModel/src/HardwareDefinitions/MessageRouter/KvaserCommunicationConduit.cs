@@ -602,7 +602,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 rxPGN = BitConverter.ToUInt16(new byte[] { message.data6, message.data7 }, 0);
                 // hack to work with old firmware
                 rxPGN |= FilterPGN & 0xffu;
-                broadcastPgn = rxPGN;
+                // Only an announcement from the target source replaces it (the address rule below).
+                if (rxAddress == txAddress || txAddress == 0xFF)
+                    broadcastPgn = rxPGN;
             }
             else if ((rxPGN >> 8) == 235)
             {

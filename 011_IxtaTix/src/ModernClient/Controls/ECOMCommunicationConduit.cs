@@ -492,9 +492,12 @@ namespace IxtaTix.ModernClient.Controls
                 //Get the lower byte for display protocol errors (RTS/AbortReq/etc..)
                 rxPGN = rxPGN | (thisPGN & 0xFF);
 
-                // This is updated before the address check below, so an announcement from any
-                // source replaces it.
-                broadcastPgn = rxPGN;
+                // This is updated only for an announcement from the target source, using the
+                // same address rule as the check below.
+                if (rxDevice == deviceAddr || deviceAddr == 0xFF)
+                {
+                    broadcastPgn = rxPGN;
+                }
             }
             else if (rxPGN >> 8 == 0xEB)
             { //TP.DT
