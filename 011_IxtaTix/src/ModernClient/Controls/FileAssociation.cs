@@ -60,11 +60,15 @@ namespace IxtaTix.ModernClient.Controls
             {
                 return;
             }
-            // If the PROGID key or its command subkey is missing, one of these calls returns null
-            // and the chained call throws a NullReferenceException.
-            if (Microsoft.Win32.Registry.CurrentUser.OpenSubKey(KEY, false).OpenSubKey(@"Shell\Open\Command").GetValue("").ToString().StartsWith(path))
+            // If the PROGID key or its command subkey is missing, the installation is treated as
+            // not associated.
+            using (Microsoft.Win32.RegistryKey commandKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(KEY + @"\Shell\Open\Command", false))
             {
-                return;
+                object command = commandKey == null ? null : commandKey.GetValue("");
+                if (command != null && command.ToString().StartsWith(path))
+                {
+                    return;
+                }
             }
             if (MessageBox.Show("This installation is not currently your default application for Ixtatix Configuration files.  Would you like to change the association to this installation."
                 , "File Association",
@@ -84,11 +88,11 @@ namespace IxtaTix.ModernClient.Controls
             string applicationPath = Path.Combine(Application.StartupPath, executable);
             string iconPath = Path.Combine(Application.StartupPath, "Document.ico");
 
-            // DeleteSubKey throws if the key is absent or if it has child subkeys. The extension
-            // keys normally hold only a default value, so deletion succeeds when the key exists.
-            Microsoft.Win32.Registry.CurrentUser.DeleteSubKey(@"Software\Classes\.zaldarenConfig");
+            // DeleteSubKeyTree removes the extension key with any child subkeys, and does nothing
+            // if the key is absent.
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\Classes\.zaldarenConfig", false);
             IxtaTix.ModernClient.Controls.FileAssociation.Associate(".zaldarenConfig", "Ixtatix Configuration File", iconPath, applicationPath);
-            Microsoft.Win32.Registry.CurrentUser.DeleteSubKey(@"Software\Classes\.pvproject");
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\Classes\.pvproject", false);
             IxtaTix.ModernClient.Controls.FileAssociation.Associate(".pvproject", "Ixtatix Project File", iconPath, applicationPath);
         }
     }
