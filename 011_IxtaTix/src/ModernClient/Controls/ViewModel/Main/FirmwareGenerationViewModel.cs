@@ -514,6 +514,13 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
                         ModifierKeys modifierKeys = System.Windows.Input.Keyboard.Modifiers;
 
                         M2HardwareDefinitionBase myhardware = IxtaTix.ObjectModel.ConfigurationService.CurrentConfiguration.HardwareDefinition as M2HardwareDefinitionBase;
+                        if (myhardware == null)
+                        {
+                            System.Windows.MessageBox.Show("Production Programming is not supported for this hardware definition.", "Production Programming");
+                            UIEnabled = true;
+                            BackgroundProcessManager.AbortProcess();
+                            return;
+                        }
 
 
 
