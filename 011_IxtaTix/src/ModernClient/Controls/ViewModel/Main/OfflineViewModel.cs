@@ -173,7 +173,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
 					}
 					catch (Exception ex)
 					{
-
+						MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
 					}
 				});
 			}
@@ -235,7 +235,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
 					}
 					catch (Exception ex)
 					{
-
+						MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
 					}
 					finally
 					{
@@ -281,7 +281,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
 					}
 					catch (Exception ex)
 					{
-
+						MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
 					}
 				});
 			}
