@@ -166,7 +166,15 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
                     return;
                 }
                 SelectedView = 2;
-                await CloseUI(true);
+                try
+                {
+                    await CloseUI(true);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show($"Startup has failed.  {ex.Message}");
+                    SelectedView = 0;
+                }
             }
             else
                 SelectedView = 0;
@@ -347,6 +355,8 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
                     }
                     catch (Exception ex)
                     {
+                        MessageBox.Show($"Startup has failed.  {ex.Message}");
+                        SelectedView = 0;
                         UIEnabled = true;
                     }
                 });
