@@ -171,7 +171,10 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
                             }
                         }
                     }
-                    catch { }
+                    catch (System.Exception ex)
+                    {
+                        MessageBox.Show($"Storyboard sync could not be prepared.\n\n{ex.Message}", "Storyboard Sync");
+                    }
                 });
             }
         }
@@ -205,7 +208,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
                     try
                     {
                         // Depends on a completed PrepareSync. If syncPrepResults is null, the
-                        // command ends in the catch with nothing changed except UIEnabled.
+                        // command ends in the catch, which reports the error and resets the panel.
                         this.syncPrepResults.ExecuteSync();
 
                         // rerun the sync result to ensure no place for challenges in the first process
@@ -233,8 +236,12 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
                         }
 
                     }
-                    catch
+                    catch (System.Exception ex)
                     {
+                        MessageBox.Show($"Storyboard sync did not complete.\n\n{ex.Message}", "Storyboard Sync");
+                        this.SyncVisibility = Visibility.Hidden;
+                        this.SBSyncItemCollection = new ViewModelCollection<StoryboardSyncItemModel>(this);
+                        this.syncPrepResults = null;
                     }
                     finally
                     {
