@@ -117,8 +117,11 @@ namespace IxtaTix.ModernClient.Controls.Tests
             Assert.Empty(files.Files);
         }
 
-        [Fact]
-        public void ListRowsAreShownAndAnAddedRowIsWrittenToTheDisplay()
+        [Theory]
+        [InlineData("work", "work\0\0\0\0")]
+        // A text longer than its column is cut to the column width.
+        [InlineData("workshop floor", "workshop")]
+        public void ListRowsAreShownAndAnAddedRowIsWrittenToTheDisplay(string name, string written)
         {
             var list = new DisplayList { RowSize = 12 };
             list.Columns.Add(new ColumnInfo { ColumnName = "Id", DataType = ListDataType.ListInt });
@@ -135,10 +138,10 @@ namespace IxtaTix.ModernClient.Controls.Tests
 
             lists.AddItem.Execute(null);
             lists.EditValue.Properties[0] = 6;
-            lists.EditValue.Properties[1] = "work";
+            lists.EditValue.Properties[1] = name;
             lists.UpdateValue.Execute(null);
             Assert.True(SpinWait.SpinUntil(() => list.Rows.Count == 2, 5000));
-            Assert.Equal(BitConverter.GetBytes(6).Concat(Encoding.UTF8.GetBytes("work\0\0\0\0")), list.Rows[1]);
+            Assert.Equal(BitConverter.GetBytes(6).Concat(Encoding.UTF8.GetBytes(written)), list.Rows[1]);
         }
 
         [Fact]

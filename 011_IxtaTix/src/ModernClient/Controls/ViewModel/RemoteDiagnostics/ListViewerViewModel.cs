@@ -653,8 +653,11 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
                         byte[] tmp = Encoding.UTF8.GetBytes(Convert.ToString(val));
                         // Strings are padded with zero bytes to the column width, so the row keeps
                         // the fixed size GetRowSize expects.
-                        int length = columnInfo.ColumnWidth - tmp.Length;
-                        buffer.AddRange(tmp);
+                        int count = Math.Min(tmp.Length, columnInfo.ColumnWidth);
+                        while (count > 0 && count < tmp.Length && (tmp[count] & 0xC0) == 0x80)
+                            count--;
+                        int length = columnInfo.ColumnWidth - count;
+                        buffer.AddRange(tmp.Take(count));
                         buffer.AddRange(new byte[length]);
                             
                         break;
