@@ -209,7 +209,10 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
             catch { }
             Console.WriteLine("Process List info Fetched");
             // The next fetch is scheduled one second after this one ends, not on a fixed rate.
-            StartTimer(1000);
+            if (polling)
+            {
+                StartTimer(1000);
+            }
         }
     }
 }
