@@ -140,6 +140,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 
 				OnPropertyChanged("Connected", true);
 				OnPropertyChanged("ConnectedBool", true);
+				OnPropertyChanged("RebootToLoaderEnabled", true);
 
 				// A single assignment chain pushes the same state to every child; ScreenViewModel
 				// starts or stops polling as a side effect of this.
