@@ -31,15 +31,15 @@ namespace IxtaTix.ModernClient.Controls.Views.Dialogs
         {
             {
 
-                // The numpad "." key and Backspace are let through before the digit test.
-                if (e.Key == Key.Decimal)   //numeric keyboard "." key
+                // The "." keys, Backspace and editing/navigation keys are let through before the digit test.
+                if (e.Key == Key.Decimal || e.Key == Key.OemPeriod)   //numeric and main keyboard "." keys
                 {  e.Handled = false;      }
-                else if (e.Key == Key.Back)    // allow backspace
+                else if (e.Key == Key.Back || e.Key == Key.Delete || e.Key == Key.Tab || e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Up || e.Key == Key.Down || e.Key == Key.Home || e.Key == Key.End)    // allow backspace, delete and navigation
                 {  e.Handled = false;     }
                    else
                    {            
                       // Key names for digits, such as D5 or NumPad5, contain a digit, so they
-                      // pass; letters, Tab and arrows do not and are swallowed.
+                      // pass; letters and other keys do not and are swallowed.
                       if (!System.Text.RegularExpressions.Regex.IsMatch(e.Key.ToString(), @"\d+"))
                       {
                        e.Handled = true;
