@@ -167,13 +167,13 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
                 {
 
                 };
-                // The cast to bool runs before the Error check, so a worker that faulted or set no
-                // Result throws here instead of reaching the error branch.
+                // The Error check runs before the Result is read, so a worker that faulted or set no
+                // Result reaches the error branch.
                 bg.RunWorkerCompleted += (sender2, e2) =>
                 {
                     if (!e2.Cancelled)
                     {
-                        if ((bool)e2.Result == false || e2.Error!=null)
+                        if (e2.Error!=null || !(e2.Result is bool) || (bool)e2.Result == false)
                         {
                             this.DialogResult = false;
                             this.Close();
@@ -220,7 +220,7 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
                 {
                     if (!e2.Cancelled)
                     {
-                        if ((bool)e2.Result == false || e2.Error != null)
+                        if (e2.Error != null || !(e2.Result is bool) || (bool)e2.Result == false)
                         {
                             this.DialogResult = false;
                             this.Close();
