@@ -133,6 +133,9 @@ namespace IxtaTix.ObjectModel
             ((BackgroundWorker)sender).RunWorkerCompleted -= worker_RunWorkerCompleted;
             ((BackgroundWorker)sender).Disposed -= worker_Disposed;
 
+            if (backgroundWork != null && sender != backgroundWork)
+                return;
+
             ClearAbortWorker();
 
             ConfigurationService.CurrentRootInvoker.InvokeOnMainThread(() =>
@@ -154,9 +157,13 @@ namespace IxtaTix.ObjectModel
             ((BackgroundWorker)sender).RunWorkerCompleted -= worker_RunWorkerCompleted;
             ((BackgroundWorker)sender).Disposed -= worker_Disposed;
 
-            // This checks RootWindow without the null-conditional, so it throws if Init was never
+            // A worker that is no longer the current one leaves the shared state to its successor.
+            if (backgroundWork != null && sender != backgroundWork)
+                return;
+
+            // This checks RootWindow with the null-conditional, so it is skipped if Init was never
             // called.
-            if (e.Error != null && ClientService.Default.RootWindow != null)
+            if (e.Error != null && ClientService.Default?.RootWindow != null)
                 {
                 ClientService.Default.RootWindow.SpinnerText = "100% Complete - " + e.Error.Message;
                 }
