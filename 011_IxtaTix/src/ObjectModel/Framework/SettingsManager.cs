@@ -336,14 +336,14 @@ namespace IxtaTix.ObjectModel.Framework
 
         private static string[] ReadMultiString(string keyName)
         {
-            var value = new string[0];
+            string[] value = null;
 
             var key = Registry.CurrentUser.OpenSubKey(registryKey);
             if (key == null) return value;
 
             try
             {
-                // A value of another registry type fails the cast and leaves the empty array.
+                // A value of another registry type fails the cast and leaves null.
                 value = (string[])key.GetValue(keyName);
             }
             catch
