@@ -25,17 +25,17 @@ namespace IxtaTix.ObjectModel.Framework.Utility
             Storyboard storyboard = new Storyboard();
             TimeSpan duration = new TimeSpan(0, 0, 0, 0, (int)speed);
 
-            DoubleAnimation toAnimation = new DoubleAnimation
+            ThicknessAnimation toAnimation = new ThicknessAnimation
             {
-                From = startLocation,
-                To = endLocation,
+                From = new Thickness(startLocation, control.Margin.Top, control.Margin.Right, control.Margin.Bottom),
+                To = new Thickness(endLocation, control.Margin.Top, control.Margin.Right, control.Margin.Bottom),
                 Duration = new Duration(duration)
             };
 
             // The target is resolved by name, so control.Name must be set.
             Storyboard.SetTargetName(toAnimation, control.Name);
-            // Only the top margin changes, from startLocation to endLocation.
-            Storyboard.SetTargetProperty(toAnimation, new PropertyPath("Margin.Top"));
+            // Only the left margin changes, from startLocation to endLocation.
+            Storyboard.SetTargetProperty(toAnimation, new PropertyPath("Margin"));
 
             storyboard.Children.Add(toAnimation);
 
