@@ -239,9 +239,8 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
                     catch (System.Exception ex)
                     {
                         MessageBox.Show($"Storyboard sync did not complete.\n\n{ex.Message}", "Storyboard Sync");
-                        this.SyncVisibility = Visibility.Hidden;
-                        this.SBSyncItemCollection = new ViewModelCollection<StoryboardSyncItemModel>(this);
-                        this.syncPrepResults = null;
+                        // Discards the prepared results, as Cancel does.
+                        this.CancelSync.Execute(null);
                     }
                     finally
                     {
