@@ -6,6 +6,7 @@ using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter;
+using IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager;
 using IxtaTix.ObjectModel.Tests;
 using StandIn.Can;
 
@@ -91,8 +92,8 @@ namespace IxtaTix.CAN.Tests
             Assert.Equal("CXM110", connection.ConnectedConfigurationInfo.DeviceName);
             Assert.Equal("2.7.0", connection.ConnectedConfigurationInfo.LoaderVersion);
 
-            Assert.Equal(Package<LoadConfigurationFileMessage>(IxtaTixPackageTypes.Configuration, definition.LoadConfigurationFile), Received<LoadConfigurationFileMessage>(3).Data);
-            Assert.Equal(Package<LoadApplicationFileMessage>(IxtaTixPackageTypes.Full, definition.LoadFullConfigurationFile), Received<LoadApplicationFileMessage>(5).Data);
+            Assert.Equal(Package<LoadConfigurationFileMessage>(IxtaTixPackageTypes.Configuration, definition.LoadConfigurationFile), Received<LoadConfigurationFileMessage>((int)CCPDataActions.CCPDataActionLoadConfig).Data);
+            Assert.Equal(Package<LoadApplicationFileMessage>(IxtaTixPackageTypes.Full, definition.LoadFullConfigurationFile), Received<LoadApplicationFileMessage>((int)CCPDataActions.CCPDataActionLoadApp).Data);
 
             // A boot loader package file the user picks (the definition ships no boot loader image); the
             // package pads byte arrays to 4 bytes, so the image is a multiple of 4.
@@ -115,7 +116,7 @@ namespace IxtaTix.CAN.Tests
             var error = Assert.Throws<InvalidOperationException>(definition.LoadConfigurationFile);
 
             Assert.Equal("The configuration hardware definition is not compatible with the connected device.", error.Message);
-            Assert.Empty(CcpController.Received(3));
+            Assert.Empty(CcpController.Received((int)CCPDataActions.CCPDataActionLoadConfig));
         }
 
         [Theory, MemberData(nameof(Conduits))]
