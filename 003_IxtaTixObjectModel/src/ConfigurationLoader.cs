@@ -132,7 +132,7 @@ namespace IxtaTix.ObjectModel
           {
             using (var stream = new MemoryStream(fileData))
             {
-              var serializer = new EntityDataSerializer(SerializerFormats.ProtoBuf);              
+              var serializer = new EntityDataSerializer(SerializerFormats.ConfigToolFormat);              
               root = new ConfigurationRoot(serializer.DeserializeEntity<ConfigurationInfo>(stream));
             }
           }
@@ -365,7 +365,7 @@ namespace IxtaTix.ObjectModel
 
         // Save the Culture Data
         swbd.Restart();
-        using (var stream = new EntityDataSerializer(SerializerFormats.ProtoBuf).SerializeEntity(configuration.CultureConfiguration))
+        using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).SerializeEntity(configuration.CultureConfiguration))
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
           {
@@ -381,7 +381,7 @@ namespace IxtaTix.ObjectModel
 
         // Save the CAN Data
         swbd.Restart();
-        using (var stream = new EntityDataSerializer(SerializerFormats.ProtoBuf).SerializeEntity(configuration.CANConfiguration))
+        using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).SerializeEntity(configuration.CANConfiguration))
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
           {
@@ -397,7 +397,7 @@ namespace IxtaTix.ObjectModel
 
         //  Save the Gauge data
         swbd.Restart();
-        using (var stream = new EntityDataSerializer(SerializerFormats.ProtoBuf).SerializeEntity(configuration.GaugeAppConfiguration))
+        using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).SerializeEntity(configuration.GaugeAppConfiguration))
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
           {
@@ -413,7 +413,7 @@ namespace IxtaTix.ObjectModel
 
         // Save the Device data
         swbd.Restart();
-        using (var stream = new EntityDataSerializer(SerializerFormats.ProtoBuf).SerializeEntity(configuration.DeviceConfiguration))
+        using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).SerializeEntity(configuration.DeviceConfiguration))
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
           {
@@ -429,7 +429,7 @@ namespace IxtaTix.ObjectModel
 
         // Save the Programming data
         swbd.Restart();
-        using (var stream = new EntityDataSerializer(SerializerFormats.ProtoBuf).SerializeEntity(configuration.ProgrammingConfiguration))
+        using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).SerializeEntity(configuration.ProgrammingConfiguration))
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
           {
@@ -445,7 +445,7 @@ namespace IxtaTix.ObjectModel
 
         // Save configuration info
         swbd.Restart();
-        using (var stream = new EntityDataSerializer(SerializerFormats.ProtoBuf).SerializeEntity(configuration.ConfigurationInformation))
+        using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).SerializeEntity(configuration.ConfigurationInformation))
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
           {

@@ -26,7 +26,7 @@ namespace IxtaTix.ObjectModel
         public static readonly EntityProperty GaugeAppConfigurationProperty = new EntityProperty(103, "GaugeAppConfiguration");
         public static readonly EntityProperty CultureConfigurationProperty = new EntityProperty(104, "CultureConfiguration");
         public static readonly EntityProperty CANConfigurationProperty = new EntityProperty(105, "CANConfiguration", SerializerFormats.None);
-        public static readonly EntityProperty ConfigurationInformationProperty = new EntityProperty(106, "ConfigurationInformation", SerializerFormats.Binary | SerializerFormats.Binary_ConfigurationInformation);
+        public static readonly EntityProperty ConfigurationInformationProperty = new EntityProperty(106, "ConfigurationInformation", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
         private HardwareDefinitionBase hardwareDefinition;
         private ConfigurationStatus _status;
 

@@ -70,7 +70,7 @@ namespace IxtaTix.CAN.Tests
 
         /// <summary>The message the controller received in a transfer with this action.</summary>
         static T Received<T>(int action) where T : LoadMessage =>
-            new EntityDataSerializer(SerializerFormats.Protobuf).DeserializeEntity<T>(new MemoryStream(CcpController.Received(action)));
+            new EntityDataSerializer(SerializerFormats.LargeDeviceFormat).DeserializeEntity<T>(new MemoryStream(CcpController.Received(action)));
 
         /// <summary>Builds the package as the tool does, loads it and returns the data it carries.</summary>
         byte[] Package<T>(IxtaTixPackageTypes type, Action load) where T : LoadMessage
@@ -78,7 +78,7 @@ namespace IxtaTix.CAN.Tests
             var path = definition.CreateInstallPackage(type);
             load();
             using var file = File.OpenRead(path);
-            return new EntityDataSerializer(SerializerFormats.BIN).DeserializeEntity<T>(file).Data;
+            return new EntityDataSerializer(SerializerFormats.LargeDeviceFormat).DeserializeEntity<T>(file).Data;
         }
 
         [Theory, MemberData(nameof(Conduits))]
@@ -99,7 +99,7 @@ namespace IxtaTix.CAN.Tests
             // package pads byte arrays to 4 bytes, so the image is a multiple of 4.
             byte[] bootloader = Enumerable.Range(0, 44).Select(i => (byte)(255 - i)).ToArray();
             using var package = new MemoryStream();
-            new EntityDataSerializer(SerializerFormats.BIN).SerializeToStream(new LoadBootloaderFileMessage { Data = bootloader }, package);
+            new EntityDataSerializer(SerializerFormats.LargeDeviceFormat).SerializeToStream(new LoadBootloaderFileMessage { Data = bootloader }, package);
             package.Position = 0;
             definition.LoadInstall(package);
             Assert.Equal(bootloader, CcpController.Memory());

@@ -224,7 +224,7 @@ namespace IxtaTix.HardwareDefinitions.Tests
             http.OverrideAddress = $"127.0.0.1:{display.HttpPort}";
             var package = new byte[] { 1, 2, 3, 4, 5 };
             // The display answers an install with a serialized receipt.
-            display.State.HttpReceipt = new EntityDataSerializer(SerializerFormats.JSON, null)
+            display.State.HttpReceipt = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat, null)
                 .SerializeEntity(new LoadApplicationFileMessageReceipt() { Status = MessageReceiptStatus.Success }).ToArray();
 
             http.SendInstall(new MemoryStream(package));

@@ -32,7 +32,7 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             greeting.StringInstance.SetDisplayValue("German", "Hallo");
             Assert.Contains(new List<string> { "Hello", "Hallo" }, culture.GetStringsList(culture.GatherStrings()));
 
-            using var serializer = new EntityDataSerializer(SerializerFormats.BinaryV2B);
+            using var serializer = new EntityDataSerializer(SerializerFormats.SmallDeviceFormat);
             culture.PrepareForSerialization(serializer, null);
             // a 3-byte offset per string and language, then the Huffman-coded strings the device
             // decodes with the 256 code lengths

@@ -20,8 +20,7 @@ namespace IxtaTix.ObjectModel.Applications
         public static readonly EntityClass RadioDataClass = new EntityClass("DMData");
 
         public static readonly EntityProperty DM1TableRowsProperty = new EntityProperty(100, "DM1TableRows",
-                                                                                       SerializerFormats.Device |
-                                                                                       SerializerFormats.Document);
+                                                                                       SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// Each row owns six reserved strings named "DM1.Table.&lt;field&gt;.&lt;row&gt;", with
@@ -90,8 +89,7 @@ namespace IxtaTix.ObjectModel.Applications
         }
 
         public static readonly EntityProperty DM2TableRowsProperty = new EntityProperty(101, "DM2TableRows",
-                                                                                       SerializerFormats.Device |
-                                                                                       SerializerFormats.Document);
+                                                                                       SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         /// <summary>
         /// Same pattern as DM1TableRows with the "DM2." prefix, applied to the same application
         /// named "Dm1".
@@ -234,7 +232,7 @@ namespace IxtaTix.ObjectModel.Applications
         }
 
         public static readonly EntityProperty AlertFunctionsProperty = new EntityProperty(111,
-                                                                                               "AlertFunctions", SerializerFormats.Document | SerializerFormats.Transfers);
+                                                                                               "AlertFunctions", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public EntityCollection<AlertFunctionDefinition> AlertFunctions
         {
             get { return GetValue<EntityCollection<AlertFunctionDefinition>>(AlertFunctionsProperty); }
@@ -242,7 +240,7 @@ namespace IxtaTix.ObjectModel.Applications
         }
 
         public static readonly EntityProperty AlertLockoutTimersProperty = new EntityProperty(112,
-                                                                                               "AlertLockoutTimers", SerializerFormats.Document | SerializerFormats.Transfers);
+                                                                                               "AlertLockoutTimers", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public EntityCollection<AlertLockoutTimer> AlertLockoutTimers
         {
             get { return GetValue<EntityCollection<AlertLockoutTimer>>(AlertLockoutTimersProperty); }
@@ -250,7 +248,7 @@ namespace IxtaTix.ObjectModel.Applications
         }
 
         public static readonly EntityProperty AlertBubbleTimersProperty = new EntityProperty(113,
-                                                                                               "AlertBubbleTimers", SerializerFormats.Document | SerializerFormats.Transfers);
+                                                                                               "AlertBubbleTimers", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public EntityCollection<AlertBubbleTimer> AlertBubbleTimers
         {
             get { return GetValue<EntityCollection<AlertBubbleTimer>>(AlertBubbleTimersProperty); }
@@ -259,8 +257,7 @@ namespace IxtaTix.ObjectModel.Applications
 
         public static readonly EntityProperty DropUndefinedDTCProperty = new EntityProperty(114,
                                                                                        "DropUndefinedDTC",
-                                                                                       SerializerFormats.Device |
-                                                                                       SerializerFormats.Document);
+                                                                                       SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public bool DropUndefinedDTC
         {
             get { return GetValue<bool>(DropUndefinedDTCProperty); }

@@ -19,12 +19,12 @@ namespace IxtaTix.ObjectModel.Applications
         /// <summary>
         ///   The key data property.
         /// </summary>
-        public static readonly EntityProperty KeyDataBinaryProperty = new EntityProperty(100, "KeyDataBinary", serializationType: SerializerFormats.GeneratedConfig | SerializerFormats.ConfigFile);
+        public static readonly EntityProperty KeyDataBinaryProperty = new EntityProperty(100, "KeyDataBinary", serializationType: SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// The MultiButtonEvents property.
         /// </summary>
-        public static readonly EntityProperty KeyMultiButtonsProperty = new EntityProperty(101, "MultiButtons", serializationType: SerializerFormats.Scratchpad);
+        public static readonly EntityProperty KeyMultiButtonsProperty = new EntityProperty(101, "MultiButtons", serializationType: SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         ///   Gets or sets the KeyDataBinary.
@@ -64,7 +64,7 @@ namespace IxtaTix.ObjectModel.Applications
 
             // Scratchpad keeps the editable MultiButtons list, so the packed binary is built only
             // for the device and config file formats.
-            if (serializer.Format == SerializerFormats.Scratchpad)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 return;
             }

@@ -17,9 +17,9 @@ namespace IxtaTix.ObjectModel.Applications
         /// Property ids 100 to 102 identify the stored values, so changing one would stop saved
         /// data from matching its property.
         /// </summary>
-        public static readonly EntityProperty MapEngineProperty = new EntityProperty(100, "MapEngine", SerializerFormats.Profile | SerializerFormats.Text);
-        public static readonly EntityProperty NavionicsMapDataProperty = new EntityProperty(101, "NavionicsMapData", SerializerFormats.Profile | SerializerFormats.Text);
-        public static readonly EntityProperty DealerCategoryNameProperty = new EntityProperty(102, "DealerCategoryName", SerializerFormats.Profile | SerializerFormats.Text);
+        public static readonly EntityProperty MapEngineProperty = new EntityProperty(100, "MapEngine", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty NavionicsMapDataProperty = new EntityProperty(101, "NavionicsMapData", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty DealerCategoryNameProperty = new EntityProperty(102, "DealerCategoryName", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public MapEngine MapEngine
         {

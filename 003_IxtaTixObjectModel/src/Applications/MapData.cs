@@ -27,10 +27,10 @@ namespace IxtaTix.ObjectModel.Applications
             new EntityImageIdProperty(104, "MarinaIconImage");
 
         public static readonly EntityProperty DefaultScaleProperty =
-            new EntityProperty(105, "DefaultScale", SerializerFormats.Config);
+            new EntityProperty(105, "DefaultScale", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public static readonly EntityProperty LockedMinimumProperty =
-            new EntityProperty(106, "LockedMinimum", SerializerFormats.Config);
+            new EntityProperty(106, "LockedMinimum", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public static readonly FontGroupProperty MapDefaultFontGroupProperty =
             new FontGroupProperty(107, "FontGroup");

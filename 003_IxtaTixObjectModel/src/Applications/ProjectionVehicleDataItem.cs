@@ -171,8 +171,8 @@ namespace IxtaTix.ObjectModel.Applications
             base.SerializationStarted(serializer);
 
             // Only the Default format carries the id. The GUID property is declared with
-            // SerializerFormats.Guid and is written in that format instead.
-            if (serializer.Format == SerializerFormats.Default)
+            // (SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) and is written in that format instead.
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 if (this.Type == ProjectionVehicleDataType.String)
                 {
@@ -247,7 +247,7 @@ namespace IxtaTix.ObjectModel.Applications
         /// derived from it in SerializationStarted.
         /// </summary>
         public static readonly EntityProperty IxtaTixVariableGuidProperty = new EntityProperty(102,
-            nameof(IxtaTixVariableGuid), SerializerFormats.Guid)
+            nameof(IxtaTixVariableGuid), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             DisplayOrdinal = 3,
             Group = "Vehicle Data Item",
@@ -259,6 +259,6 @@ namespace IxtaTix.ObjectModel.Applications
         /// format.
         /// </summary>
         public static readonly EntityProperty IxtaTixVariableIdProperty = new EntityProperty(103,
-            nameof(IxtaTixVariableId), SerializerFormats.Default);
+            nameof(IxtaTixVariableId), SerializerFormats.ConfigToolFormat);
     }
 }

@@ -15,7 +15,7 @@ namespace IxtaTix.ObjectModel.Applications
         #region Fields
 
         public static readonly EntityClass ScreenApplicationDataClass = new EntityClass(nameof(ScreenApplicationData));
-        public static readonly EntityProperty TouchFirmwareProperty = new EntityProperty(201, "TouchFirmware", SerializerFormats.Proto);
+        public static readonly EntityProperty TouchFirmwareProperty = new EntityProperty(201, "TouchFirmware", SerializerFormats.LargeDeviceFormat);
 
         #endregion
 

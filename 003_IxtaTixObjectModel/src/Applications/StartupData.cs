@@ -21,7 +21,7 @@ namespace IxtaTix.ObjectModel.Applications
 		/// Field 100 is the serialized key for the collection; changing it breaks reading data
 		/// already saved.
 		/// </summary>
-		public static readonly EntityProperty VariablesProperty = new EntityProperty(100, "Variables", SerializerFormats.Protobuf);
+		public static readonly EntityProperty VariablesProperty = new EntityProperty(100, "Variables", SerializerFormats.LargeDeviceFormat);
 
 		public StartupData()
 		{

@@ -19,7 +19,7 @@ namespace IxtaTix.ObjectModel.Applications
             set { SetValue(KeyProperty, value); }
         }
 
-        public static readonly EntityProperty SignalNameProperty = new EntityProperty((ushort)201, nameof(SignalName), SerializerFormats.XmlAttribute);
+        public static readonly EntityProperty SignalNameProperty = new EntityProperty((ushort)201, nameof(SignalName), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public string SignalName
         {
             get { return GetValue<string>(SignalNameProperty); }
@@ -40,7 +40,7 @@ namespace IxtaTix.ObjectModel.Applications
             set { SetValue(OffsetProperty, value); }
         }
 
-        public static readonly EntityProperty RawSignalNameProperty = new EntityProperty((ushort)202, nameof(RawSignalName), SerializerFormats.XmlAttribute);
+        public static readonly EntityProperty RawSignalNameProperty = new EntityProperty((ushort)202, nameof(RawSignalName), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public string RawSignalName
         {
             get { return GetValue<string>(RawSignalNameProperty); }
@@ -133,14 +133,14 @@ namespace IxtaTix.ObjectModel.Applications
             set { SetValue(KeyProperty, value); }
         }
 
-        public static readonly EntityProperty SignalNameProperty = new EntityProperty((ushort)102, nameof(SignalName), SerializerFormats.XmlAttribute);
+        public static readonly EntityProperty SignalNameProperty = new EntityProperty((ushort)102, nameof(SignalName), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public string SignalName
         {
             get { return GetValue<string>(SignalNameProperty); }
             set { SetValue(SignalNameProperty, value); }
         }
 
-        public static readonly EntityProperty RawSignalNameProperty = new EntityProperty((ushort)103, nameof(RawSignalName), SerializerFormats.XmlAttribute);
+        public static readonly EntityProperty RawSignalNameProperty = new EntityProperty((ushort)103, nameof(RawSignalName), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public string RawSignalName
         {
             get { return GetValue<string>(RawSignalNameProperty); }

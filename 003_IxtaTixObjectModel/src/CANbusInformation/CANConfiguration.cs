@@ -91,7 +91,7 @@ namespace IxtaTix.ObjectModel.CANbusInformation
             {
                 using(System.IO.MemoryStream ms = new System.IO.MemoryStream(rawdata))
                 {
-                    ObjectModel.Framework.EntityDataSerializer entityDataSerializer = new EntityDataSerializer(SerializerFormats.Xml, upgradeReportItems);
+                    ObjectModel.Framework.EntityDataSerializer entityDataSerializer = new EntityDataSerializer(SerializerFormats.ConfigToolFormat, upgradeReportItems);
                     configuration = entityDataSerializer.DeserializeEntity<CANConfiguration>(ms);
                 }
             }

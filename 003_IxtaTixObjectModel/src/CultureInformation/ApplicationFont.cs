@@ -27,9 +27,9 @@ public class ApplicationFont : EntityBase, IDisposable
 
    public static readonly EntityClass ApplicationFontClass = new EntityClass(nameof(ApplicationFont)) { LegacyName = "ApplicationFont" };
    
-   public static readonly EntityProperty NameProperty = new(102, nameof(Name), SerializerFormats.Text);
-   public static readonly EntityProperty FontUseResourceProperty = new(104, nameof(FontUseResource), SerializerFormats.Text) ;
-   public static readonly EntityProperty CharacterMapsProperty = new(105, nameof(CharacterMaps), SerializerFormats.CompressedBoth);
+   public static readonly EntityProperty NameProperty = new(102, nameof(Name), SerializerFormats.ConfigToolFormat);
+   public static readonly EntityProperty FontUseResourceProperty = new(104, nameof(FontUseResource), SerializerFormats.ConfigToolFormat) ;
+   public static readonly EntityProperty CharacterMapsProperty = new(105, nameof(CharacterMaps), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
 
    private FontStyle style = FontStyle.Regular;

@@ -21,7 +21,7 @@ public class CharacterGlyphDataProperty : EntityProperty
 
 		if (serializer == null) throw new ArgumentNullException(nameof(serializer));
 
-		if (serializer.Format == SerializerFormats.Text) 
+		if (serializer.Format == SerializerFormats.ConfigToolFormat) 
 			return base.GetValue(entity, serializer);
 		if (ConfigurationService.CurrentConfiguration.HardwareDefinition.ScreenCapabilities.ColorDisplay == false)
 			{

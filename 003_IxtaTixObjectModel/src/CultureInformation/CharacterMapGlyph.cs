@@ -13,14 +13,14 @@ public class CharacterMapGlyph : EntityBase, IDisposable, IComparer
 
     public static readonly EntityProperty CharacterValueProperty = new EntityProperty(102, nameof(CharacterValue));
 
-    public static readonly CharacterGlyphDataProperty CharacterDataProperty = new CharacterGlyphDataProperty(105, nameof(CharacterData)) { SerializationType = SerializerFormats.CompressedBoth };
+    public static readonly CharacterGlyphDataProperty CharacterDataProperty = new CharacterGlyphDataProperty(105, nameof(CharacterData)) { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat };
     public static readonly EntityProperty CharacterOffsetProperty = new EntityProperty(106, nameof(CharacterOffset));
 
-    public static readonly EntityProperty GlyphHeightProperty = new EntityProperty(107, nameof(GlyphHeight), SerializerFormats.RobotVisionTablet);
-    public static readonly EntityProperty GlyphWidthProperty = new EntityProperty(108, nameof(GlyphWidth), SerializerFormats.RobotVisionTablet);
+    public static readonly EntityProperty GlyphHeightProperty = new EntityProperty(107, nameof(GlyphHeight), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+    public static readonly EntityProperty GlyphWidthProperty = new EntityProperty(108, nameof(GlyphWidth), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
-    public static readonly EntityProperty OverhangLeadingProperty = new EntityProperty(109, nameof(OverhangLeading), SerializerFormats.XAML);
-    public static readonly EntityProperty OverhangTrailingProperty = new EntityProperty(110, nameof(OverhangTrailing), SerializerFormats.XAML);
+    public static readonly EntityProperty OverhangLeadingProperty = new EntityProperty(109, nameof(OverhangLeading), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+    public static readonly EntityProperty OverhangTrailingProperty = new EntityProperty(110, nameof(OverhangTrailing), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
     /// <summary>
     /// Gets or sets the character value.

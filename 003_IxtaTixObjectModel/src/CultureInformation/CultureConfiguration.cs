@@ -30,57 +30,57 @@ namespace IxtaTix.ObjectModel.CultureInformation
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="Languages"/> property.
         /// </summary>
-        public static readonly EntityProperty LanguagesProperty = new EntityProperty(100, nameof(Languages), SerializerFormats.TextV1);
+        public static readonly EntityProperty LanguagesProperty = new EntityProperty(100, nameof(Languages), SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="AllLanguages"/> property.
         /// </summary>
-        public static readonly EntityProperty AllLanguagesProperty = new EntityProperty(101, nameof(AllLanguages), SerializerFormats.TextV1);
+        public static readonly EntityProperty AllLanguagesProperty = new EntityProperty(101, nameof(AllLanguages), SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="Units"/> property.
         /// </summary>
-        public static readonly EntityProperty UnitsProperty = new EntityProperty(102, nameof(Units), SerializerFormats.TextV1);
+        public static readonly EntityProperty UnitsProperty = new EntityProperty(102, nameof(Units), SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="FontGroups"/> property.
         /// </summary>
-        public static readonly EntityProperty FontGroupsProperty = new EntityProperty(105, nameof(FontGroups), SerializerFormats.TextV1);
+        public static readonly EntityProperty FontGroupsProperty = new EntityProperty(105, nameof(FontGroups), SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="ImageCache"/> property.
         /// </summary>
-        public static readonly EntityProperty ImageListProperty = new EntityProperty(106, nameof(ImageCache), SerializerFormats.TextV1);
+        public static readonly EntityProperty ImageListProperty = new EntityProperty(106, nameof(ImageCache), SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="BinaryStrings"/> property.
         /// </summary>
-        public static readonly EntityProperty BinaryStringsProperty = new EntityProperty(107, nameof(BinaryStrings), SerializerFormats.BinaryV2);
+        public static readonly EntityProperty BinaryStringsProperty = new EntityProperty(107, nameof(BinaryStrings), SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="BinaryStringsPacked"/> property.
         /// </summary>
-        public static readonly EntityProperty BinaryStringsPackedProperty = new EntityProperty(108, nameof(BinaryStringsPacked), SerializerFormats.BinaryV2B);
+        public static readonly EntityProperty BinaryStringsPackedProperty = new EntityProperty(108, nameof(BinaryStringsPacked), SerializerFormats.SmallDeviceFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="BinaryImages"/> property.
         /// </summary>
-        public static readonly EntityProperty BinaryImagesProperty = new EntityProperty(109, nameof(BinaryImages), SerializerFormats.BinaryV2B);
+        public static readonly EntityProperty BinaryImagesProperty = new EntityProperty(109, nameof(BinaryImages), SerializerFormats.SmallDeviceFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="BinaryFontGroups"/> property.
         /// </summary>
-        public static readonly EntityProperty BinaryFontGroupsProperty = new EntityProperty(110, nameof(BinaryFontGroups), SerializerFormats.BinaryV2 | SerializerFormats.BinaryV2B);
+        public static readonly EntityProperty BinaryFontGroupsProperty = new EntityProperty(110, nameof(BinaryFontGroups), SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="CultureRuntimeData"/> property.
         /// </summary>
-        public static readonly EntityProperty CultureRuntimeDataProperty = new EntityProperty(111, nameof(CultureRuntimeData), SerializerFormats.BinaryV2 | SerializerFormats.BinaryV2B);
+        public static readonly EntityProperty CultureRuntimeDataProperty = new EntityProperty(111, nameof(CultureRuntimeData), SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="LanguageCount"/> property.
         /// </summary>
-        public static readonly EntityProperty LanguageCountProperty = new EntityProperty(112, nameof(LanguageCount), SerializerFormats.BinaryV2 | SerializerFormats.BinaryV2B);
+        public static readonly EntityProperty LanguageCountProperty = new EntityProperty(112, nameof(LanguageCount), SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="Fonts"/> property.
@@ -90,27 +90,27 @@ namespace IxtaTix.ObjectModel.CultureInformation
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="NonSpacingCharacters"/> property.
         /// </summary>
-        public static readonly EntityProperty NonSpacingCharactersProperty = new EntityProperty(114, nameof(NonSpacingCharacters), SerializerFormats.BinaryV2 | SerializerFormats.BinaryV2B);
+        public static readonly EntityProperty NonSpacingCharactersProperty = new EntityProperty(114, nameof(NonSpacingCharacters), SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="SpacingCombiningCharacters"/> property.
         /// </summary>
-        public static readonly EntityProperty SpacingCombiningCharactersProperty = new EntityProperty(115, nameof(SpacingCombiningCharacters), SerializerFormats.BinaryV2 | SerializerFormats.BinaryV2B);
+        public static readonly EntityProperty SpacingCombiningCharactersProperty = new EntityProperty(115, nameof(SpacingCombiningCharacters), SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="EncoderData"/> property.
         /// </summary>
-        public static readonly EntityProperty EncoderDataProperty = new EntityProperty(116, nameof(EncoderData), SerializerFormats.BinaryV2B);
+        public static readonly EntityProperty EncoderDataProperty = new EntityProperty(116, nameof(EncoderData), SerializerFormats.SmallDeviceFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="CustomerExtensions"/> property.
         /// </summary>
-        public static readonly EntityProperty CustomerExtensionsProperty = new EntityProperty(117, nameof(CustomerExtensions), SerializerFormats.TextV1);
+        public static readonly EntityProperty CustomerExtensionsProperty = new EntityProperty(117, nameof(CustomerExtensions), SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// Describes the <see cref="EntityProperty"/> object that represents the <see cref="BinaryExpressionsPacked"/> property.
         /// </summary>
-        public static readonly EntityProperty BinaryExpressionsPackedProperty = new EntityProperty(118, nameof(BinaryExpressionsPacked), SerializerFormats.BinaryV2B);
+        public static readonly EntityProperty BinaryExpressionsPackedProperty = new EntityProperty(118, nameof(BinaryExpressionsPacked), SerializerFormats.SmallDeviceFormat);
 
         /// <summary>
         /// Content file where language configuration information is maintained.
@@ -443,7 +443,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
                 using (MemoryStream ms = new MemoryStream(fileData))
                 {
                     //Deserialize the configuration from the information in the stream
-                    EntityDataSerializer serializer = new EntityDataSerializer(SerializerFormats.TextV1, upgradeReportItems);
+                    EntityDataSerializer serializer = new EntityDataSerializer(SerializerFormats.ConfigToolFormat, upgradeReportItems);
                     cultureConfig = serializer.DeserializeEntity<CultureConfiguration>(ms);
                     cultureConfig.ParentConfiguration = ConfigurationService.CurrentConfiguration;
                 }
@@ -564,7 +564,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
             base.SerializationStarted(serializer);
 
             // Text serialization needs no expression pack.
-            if (serializer.Format == SerializerFormats.TextV1)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
                 return;
 
             // For the binary formats, the cached expressions are concatenated as UTF-8 with no
@@ -591,7 +591,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
 
             // Binary preparation runs only for the binary formats. Text serialization leaves all
             // of the derived binary data untouched.
-            if (entityDataSerializer.Format.HasFlag(SerializerFormats.BinaryV2) || entityDataSerializer.Format.HasFlag(SerializerFormats.BinaryV2B))
+            if (entityDataSerializer.Format.HasFlag(SerializerFormats.LargeDeviceFormat) || entityDataSerializer.Format.HasFlag(SerializerFormats.SmallDeviceFormat))
             {
                 base.PrepareForSerialization(entityDataSerializer, cancellationTokenSource);
 
@@ -829,7 +829,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
             int encStrOffset = BinaryStrings.Count * 3;
             List<byte> bytes = new List<byte>();
 
-            if (serializer.Format.HasFlag(SerializerFormats.BinaryV2B))
+            if (serializer.Format.HasFlag(SerializerFormats.SmallDeviceFormat))
             {
                 Dictionary<string, KeyValuePair<int, byte[]>> encodedLookup = new Dictionary<string, KeyValuePair<int, byte[]>>();
 
@@ -874,7 +874,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
         {
             Arg.ValidateNotNull(nameof(entityDataSerializer), entityDataSerializer);
 
-            if (entityDataSerializer.Format == SerializerFormats.TextV1)
+            if (entityDataSerializer.Format == SerializerFormats.ConfigToolFormat)
                 return;
 
             // After binary output, the derived data is dropped to free memory. It is rebuilt on
@@ -1121,7 +1121,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
 
             foreach (SequentialActivity activity in ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Activities)
             {
-                if (activity.ActivityType == ActivityType.Action)
+                if (activity.ActivityType == ActivityType.EmbeddedProgrammingActivity)
                 {
                     foreach (IExpression exp in activity.GatherEntities(typeof(IExpression), false))
                     {
@@ -1211,7 +1211,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
             }
 
             //Add all text for the ASCII strings.
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.BinaryV2))
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
                 strings.Add(this.AllAsciiCharacters);
 
             //Add ScreenApplication strings
@@ -1375,7 +1375,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
                     var entityClass = EntityClass.GetEntityClass(gaugeObject.GetType());
                     if (entityClass != null)
                     {
-                        foreach (var entityProperty in entityClass.GetEntityProperties(SerializerFormats.TextV1).Where(x => x.Value.PropertyType == typeof(StringInstanceSet)))
+                        foreach (var entityProperty in entityClass.GetEntityProperties(SerializerFormats.ConfigToolFormat).Where(x => x.Value.PropertyType == typeof(StringInstanceSet)))
                         {
                             strings.Add(e.GetValue(entityProperty.Value) as StringInstanceSet);
                         }
@@ -1638,7 +1638,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
             // Direction-aware ordering is used only when wrapping or clipping, and never on
             // BinaryV2B platforms. Otherwise every grapheme is treated as left-to-right in its
             // given order.
-            if ((wrapText || clipText) && ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat != SerializerFormats.BinaryV2B)
+            if ((wrapText || clipText) && ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat != SerializerFormats.SmallDeviceFormat)
             {
                 int index = 0;
 
@@ -2151,7 +2151,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
 
             // BinaryV2 reports the number of strings rather than bytes. Packed formats add the
             // packed string, encoder and expression sizes.
-            if (serializer.Format == SerializerFormats.BinaryV2)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat)
                 data.StringDataBytes = BinaryStrings.Count;
             else
             {
@@ -2183,7 +2183,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
             }
 
             // Images count toward the configuration size only on platforms without BinaryV2B.
-            if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.BinaryV2B))
+            if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.SmallDeviceFormat))
             {
                 data.ConfigSizeBytes += data.ImageDataBytes;
             }
@@ -2226,7 +2226,7 @@ namespace IxtaTix.ObjectModel.CultureInformation
             base.DeserializationComplete(entityDataSerializer, element);
 
             // Only text deserialization marks the image cache as loaded.
-            if (entityDataSerializer.Format == SerializerFormats.TextV1)
+            if (entityDataSerializer.Format == SerializerFormats.ConfigToolFormat)
                 ImageCache.LoadComplete = true;
         }
         #endregion

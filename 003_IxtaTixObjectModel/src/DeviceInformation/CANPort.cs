@@ -31,9 +31,9 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         /// format, according to the format arguments passed here. Property ids are offset from 100
         /// and act as keys, so they must stay unique and stable.
         /// </summary>
-        public static readonly EntityProperty NullInfoProperty = new EntityProperty(100 + 14, "NullInfo", SerializerFormats.BinaryFile);
+        public static readonly EntityProperty NullInfoProperty = new EntityProperty(100 + 14, "NullInfo", SerializerFormats.LargeDeviceFormat);
         public static readonly EntityProperty FreeFormStringProperty = new EntityProperty(100 + 15, "FreeFormStringMessages");
-        public static readonly EntityProperty SerialCANProperty = new EntityProperty(100 + 16, "SerialCAN", SerializerFormats.YamlFile);
+        public static readonly EntityProperty SerialCANProperty = new EntityProperty(100 + 16, "SerialCAN", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 
         public CANPort()

@@ -26,7 +26,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
 
     public static readonly EntityProperty VariablesProperty = new EntityProperty(106, "Variables");
 
-    public static readonly EntityProperty DirectionProperty = new EntityProperty(107, "Direction", SerializerFormats.File | SerializerFormats.Local);
+    public static readonly EntityProperty DirectionProperty = new EntityProperty(107, "Direction", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
     public string Name
     {
@@ -299,7 +299,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
     {
       // Items are sorted by StartBit only for Local and Console output, and the sort runs on the
       // main thread because the bound list may be attached to the UI.
-      if (serializer.Format == SerializerFormats.Local || serializer.Format == SerializerFormats.Console)
+      if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
         ConfigurationService.CurrentRootInvoker.InvokeOnMainThread((Action) (() => ((SortableBindingList<DMMemoryMappingItem>) this.Variables).Sort((System.Collections.IComparer) new DmMemoryMappingStartBitComparer())), true);
       base.SerializationStarted(serializer);
     }

@@ -23,13 +23,13 @@ namespace IxtaTix.ObjectModel.DeviceInformation
 
     public static readonly EntityProperty DropDTCProperty = new EntityProperty(105, "DropDTC");
 
-    public static readonly EntityProperty DTCLightProperty = new EntityProperty(106, "DTCLight", SerializerFormats.File);
+    public static readonly EntityProperty DTCLightProperty = new EntityProperty(106, "DTCLight", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
-    public static readonly EntityProperty DTCLightStandardProperty = new EntityProperty(108, "DTCLightStandard", SerializerFormats.File);
+    public static readonly EntityProperty DTCLightStandardProperty = new EntityProperty(108, "DTCLightStandard", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
-    public static readonly EntityProperty DTCLightDataProperty = new EntityProperty(109, "DTCLightData", SerializerFormats.Local | SerializerFormats.Console) { IgnoreInChangeNotification = true };
+    public static readonly EntityProperty DTCLightDataProperty = new EntityProperty(109, "DTCLightData", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat) { IgnoreInChangeNotification = true };
 
-    public static readonly EntityProperty DTCSourceAddressProperty = new EntityProperty(110, "DTCSourceAddress", SerializerFormats.All);
+    public static readonly EntityProperty DTCSourceAddressProperty = new EntityProperty(110, "DTCSourceAddress", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
     public DTC()
     {

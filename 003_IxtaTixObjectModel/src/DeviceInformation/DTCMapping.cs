@@ -16,7 +16,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
             ThrowsOnCacheMiss = false
         };
 
-        public static readonly EntityProperty BroadcastProperty = new EntityProperty(104, "Broadcast", SerializerFormats.XmlAndJsonCompatible);
+        public static readonly EntityProperty BroadcastProperty = new EntityProperty(104, "Broadcast", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         
 
         public string MappedDTC

@@ -28,8 +28,8 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         public static readonly EntityProperty DevicePortInformationProperty = new EntityProperty(101, "DevicePortInformation");
         public static readonly EntityProperty DTCInformationProperty = new EntityProperty(102, "DTCInformation");
         public static readonly EntityProperty CurveInformationProperty = new EntityProperty(103, "CurveInformation");
-        public static readonly EntityProperty DiagnosticSPNDescriptionsProperty = new EntityProperty(104, "DiagnosticSPNDescriptions", SerializerFormats.XmlFile);
-        public static readonly EntityProperty DiagnosticFMIDescriptionsProperty = new EntityProperty(105, "DiagnosticFMIDescriptions", SerializerFormats.XmlFile);
+        public static readonly EntityProperty DiagnosticSPNDescriptionsProperty = new EntityProperty(104, "DiagnosticSPNDescriptions", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty DiagnosticFMIDescriptionsProperty = new EntityProperty(105, "DiagnosticFMIDescriptions", SerializerFormats.ConfigToolFormat);
         public static readonly EntityProperty DiagnosticSPNDescriptionsPackedProperty = new EntityProperty(106, "DiagnosticSPNDescriptionsPacked");
         public static readonly EntityProperty DiagnosticFMIDescriptionsPackedProperty = new EntityProperty(107, "DiagnosticFMIDescriptionsPacked");
         public static readonly EntityProperty IODefinitionsProperty = new EntityProperty(108, "IODefinitions");
@@ -205,7 +205,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
             base.SerializationStarted(serializer);
             // The XML format writes the readable description collections directly, so packing is
             // skipped for it.
-            if (serializer.Format == SerializerFormats.XmlFile)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
                 return;
 
             // Pack the SPN and FMI descriptions
@@ -255,7 +255,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
 
             // The packed arrays are cleared after binary and JSON writes so they do not linger in
             // memory as stale data. After other non-XML formats they are left in place.
-            if (entityDataSerializer.Format == SerializerFormats.BinaryFile || entityDataSerializer.Format == SerializerFormats.Json)
+            if (entityDataSerializer.Format == SerializerFormats.LargeDeviceFormat || entityDataSerializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 DiagnosticFMIDescriptionsPacked = null;
                 DiagnosticSPNDescriptionsPacked = null;
@@ -276,7 +276,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
             {
                 using (var ms = new MemoryStream(data))
                 {
-                    var serializer = new EntityDataSerializer(SerializerFormats.XmlFile, upgradeReportItems);
+                    var serializer = new EntityDataSerializer(SerializerFormats.ConfigToolFormat, upgradeReportItems);
                     deviceConfig = serializer.DeserializeEntity<DeviceConfiguration>(ms);
                 }
             }

@@ -70,7 +70,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         public static readonly EntityProperty DTCMappingProperty = new EntityProperty(124, "DTCMappings");// /device/dtcMapping/mapping
         public static readonly EntityProperty DMMemoryMappingsProperty = new EntityProperty(125, "DMMemoryMappings");// /device/dmMemoryMapping/dmMemoryMap
         public static readonly VariableMappingProperty SourceOverrideMappedVariableProperty = new VariableMappingProperty(126, "SourceOverrideMappedVariable");
-        public static readonly EntityProperty DeviceManufacturerProperty = new EntityProperty(127, "DeviceManufacturer", SerializerFormats.Attribute);
+        public static readonly EntityProperty DeviceManufacturerProperty = new EntityProperty(127, "DeviceManufacturer", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public const string PROTOCOL_J1939 = "J1939";
         public const string PROTOCOL_NMEA = "NMEA2000";

@@ -43,7 +43,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         /// Property ids must stay unique within the entity because they key the stored values.
         /// </summary>
         public static readonly EntityProperty CanMessageTypeProperty =
-            new EntityProperty(136, "CanMessageType", SerializerFormats.Serialize | SerializerFormats.Deserialize);
+            new EntityProperty(136, "CanMessageType", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         #endregion
         #region Public Property - MultiPacketCompatible
         public bool MultiPacketCompatible
@@ -53,7 +53,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         }
 
         public static readonly EntityProperty MultiPacketCompatibleProperty =
-            new EntityProperty(137, "MultiPacketCompatible", SerializerFormats.Serialize | SerializerFormats.Deserialize);
+            new EntityProperty(137, "MultiPacketCompatible", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         #endregion
 
 
@@ -66,7 +66,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         }
 
         public static readonly EntityProperty NameProperty =
-            new EntityProperty(102, "Name", SerializerFormats.Serialize);
+            new EntityProperty(102, "Name", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         #endregion
 
@@ -329,7 +329,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         }
 
         public static readonly EntityProperty LengthIsPacketsProperty =
-            new EntityProperty(125, "LengthIsPackets", SerializerFormats.Serialize | SerializerFormats.Deserialize);
+            new EntityProperty(125, "LengthIsPackets", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         #endregion
 
@@ -647,7 +647,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         }
 
         public static readonly EntityProperty PortNameProperty =
-            new EntityProperty(101, "PortName", SerializerFormats.Serialize);
+            new EntityProperty(101, "PortName", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         #endregion
 

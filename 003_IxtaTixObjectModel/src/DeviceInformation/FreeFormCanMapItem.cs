@@ -20,7 +20,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
             new EntityProperty(105, "EndBit");
 
         public static readonly EntityProperty SelectorIDProperty =
-            new EntityProperty(106, "SelectorID", SerializerFormats.Text);
+            new EntityProperty(106, "SelectorID", SerializerFormats.ConfigToolFormat);
 
         public static readonly EntityProperty BigEndianProperty =
             new EntityProperty(107, "BigEndian");

@@ -15,7 +15,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
             };
 
         public static readonly EntityProperty FreeFormCanMessageIdProperty =
-            new EntityProperty(101, "FreeFormCanMessageId", SerializerFormats.Text);
+            new EntityProperty(101, "FreeFormCanMessageId", SerializerFormats.ConfigToolFormat);
 
         public static readonly EntityProperty SelectorDefinitionLWordProperty =
             new EntityProperty(102, "SelectorDefinitionLWord");
@@ -33,10 +33,10 @@ namespace IxtaTix.ObjectModel.DeviceInformation
             new EntityProperty(106, "SelectorDefinitionHWordMask");
 
         public static readonly EntityProperty SelectorDefinitionBackingProperty =
-            new EntityProperty(107, "SelectorDefinitionBacking", SerializerFormats.Text);
+            new EntityProperty(107, "SelectorDefinitionBacking", SerializerFormats.ConfigToolFormat);
 
         public static readonly EntityProperty SelectorMaskDefinitionBackingProperty =
-            new EntityProperty(108, "SelectorMaskDefinitionBacking", SerializerFormats.Text);
+            new EntityProperty(108, "SelectorMaskDefinitionBacking", SerializerFormats.ConfigToolFormat);
 
         public FreeFormCanSelector()
         {
@@ -82,7 +82,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
             {
                 string selectorA;
                 string selectorB;
-                if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Binary) && ((FreeFormCanMessage)Parent).CanMessageType.Contains("Send"))
+                if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) && ((FreeFormCanMessage)Parent).CanMessageType.Contains("Send"))
                 {
                     int numberOfNybbles = ((FreeFormCanMessage)Parent).SelectorLength;
                     // Right-padding to 16 hex digits left-aligns the text in 64 bits, so "12"

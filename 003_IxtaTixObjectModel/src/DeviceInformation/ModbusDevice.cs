@@ -17,7 +17,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
 		public const string BROADCAST_DEVICE_NAME = "Broadcast";
 
 		public static readonly EntityClass ModbusDeviceClass = new EntityClass("ModbusDevice");
-		public static readonly EntityProperty NameProperty = new EntityProperty(101, nameof(Name), SerializerFormats.Standard);
+		public static readonly EntityProperty NameProperty = new EntityProperty(101, nameof(Name), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 		public static readonly EntityPointerProperty AddressVariableProperty = new EntityPointerProperty(102, nameof(AddressVariable));
 		public static readonly EntityProperty MappingsProperty = new EntityProperty(103, nameof(Mappings));
 		public static readonly EntityProperty MappingGroupsProperty = new EntityProperty(104, nameof(MappingGroups));
@@ -30,13 +30,13 @@ namespace IxtaTix.ObjectModel.DeviceInformation
 		public static readonly EntityProperty Code15MaxBitsProperty = new EntityProperty(111, nameof(Code15MaxBits));
 		public static readonly EntityProperty Code16MaxWordsProperty = new EntityProperty(112, nameof(Code16MaxWords));
 		public static readonly EntityProperty BroadcastFrameIntervalProperty = new EntityProperty(113, nameof(BroadcastFrameInterval));
-		public static readonly EntityProperty IsTcpIpProperty = new EntityProperty(114, nameof(IsTcpIp), SerializerFormats.Standard);
+		public static readonly EntityProperty IsTcpIpProperty = new EntityProperty(114, nameof(IsTcpIp), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 		public static readonly EntityPointerProperty PortNumberVariableProperty = new EntityPointerProperty(115, nameof(PortNumberVariable));
 		public static readonly EntityPointerProperty IpAddressVariableProperty = new EntityPointerProperty(116, nameof(IpAddressVariable));
 		public static readonly EntityPointerProperty FailCountVariableProperty = new EntityPointerProperty(117, nameof(FailCountVariable));
 		public static readonly EntityPointerProperty CommunicationStatusVariableProperty = new EntityPointerProperty(118, nameof(CommunicationStatusVariable));
-		public static readonly EntityProperty IsLocalSlaveDeviceProperty = new EntityProperty(119, nameof(IsLocalSlaveDevice), SerializerFormats.Standard);
-		public static readonly EntityProperty IsBroadcastDeviceProperty = new EntityProperty(120, nameof(IsBroadcastDevice), SerializerFormats.Standard);
+		public static readonly EntityProperty IsLocalSlaveDeviceProperty = new EntityProperty(119, nameof(IsLocalSlaveDevice), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+		public static readonly EntityProperty IsBroadcastDeviceProperty = new EntityProperty(120, nameof(IsBroadcastDevice), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		public  const string SerialAddressVariableSuffix = ".Address";
 		public  const string UnitAddressVariableSuffix = ".UnitId";
@@ -570,7 +570,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
 			// Only exports are sorted, by register address, so exported mappings are in address
 			// order. The sort runs on the main thread because the collection belongs to the
 			// UI-side model.
-			if (serializer.Format == SerializerFormats.ExportToFolder || serializer.Format == SerializerFormats.ExportInMemory)
+			if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
 			{
 				ConfigurationService.CurrentRootInvoker.InvokeOnMainThread(() => Mappings.Sort(new ModbusRegisterMappingAddressComparer() as IComparer), true);
 			}

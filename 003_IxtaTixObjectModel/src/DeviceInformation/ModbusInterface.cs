@@ -16,13 +16,13 @@ public class ModbusInterface : EntityBase, IHasName
 {
     public static readonly EntityClass ModbusInterfaceClass = new("ModbusInterface");
     public static readonly EntityProperty SerialPortIdProperty = new(101, "SerialPortId");
-    public static readonly EntityProperty NameProperty = new(102, "Name", SerializerFormats.Xml) { CanDataBind = true };
+    public static readonly EntityProperty NameProperty = new(102, "Name", SerializerFormats.ConfigToolFormat) { CanDataBind = true };
     public static readonly EntityProperty SerialPortProtocolProperty = new(103, "SerialPortProtocol");
     public static readonly EntityPointerProperty ParityVariableProperty = new(105, "ParityVariable");
     public static readonly EntityPointerProperty StopBitsVariableProperty = new(106, "StopBitsVariable");
     public static readonly EntityProperty ModbusDevicesProperty = new(107, "ModbusDevices");
     public static readonly EntityPointerProperty BaudRateVariableProperty = new(108, "BaudRateVariable");
-    public static readonly EntityProperty IsTcpIpProperty = new(109, "IsTcpIp", SerializerFormats.Xml);
+    public static readonly EntityProperty IsTcpIpProperty = new(109, "IsTcpIp", SerializerFormats.ConfigToolFormat);
     public static readonly EntityProperty CommunicationStandardProperty = new(110, "CommunicationStandard");
     private const int DefaultPvaGaugeBaudRate = 38400;
 

@@ -12,7 +12,7 @@ using System.Threading;
 public class ModbusMappingGroup : EntityBase
 {
     public static readonly EntityClass ModbusMappingGroupClass = new("ModbusMappingGroup");
-    public static readonly EntityProperty NameProperty = new(101, "Name", SerializerFormats.Xml) { CanDataBind = true };
+    public static readonly EntityProperty NameProperty = new(101, "Name", SerializerFormats.ConfigToolFormat) { CanDataBind = true };
     public static readonly EntityProperty RefreshRateProperty = new(102, "RefreshRate");
     public static readonly EntityProperty AutoStartProperty = new(103, "AutoStart");
     public static readonly ModbusGroupContiguousProperty ContiguousGroupProperty = new(104, "ContiguousGroup", typeof(bool));
@@ -116,7 +116,7 @@ public class ModbusMappingGroup : EntityBase
 
         // The shared collection is sorted by address on the main thread before binary or cloud
         // output, so those formats store mappings in address order.
-        if (serializer.Format == SerializerFormats.Binary || serializer.Format == SerializerFormats.Cloud)
+        if (serializer.Format == (SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) || serializer.Format == SerializerFormats.SmallDeviceFormat)
         {
             ConfigurationService.CurrentRootInvoker.InvokeOnMainThread(() =>
             {

@@ -25,11 +25,11 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         /// </summary>
         public static readonly EntityProperty RegisterTypeProperty =
             new EntityProperty(101, "RegisterType",
-                SerializerFormats.MapToParent);
+                SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public static readonly EntityProperty RegisterAddressProperty =
             new EntityProperty(104, "RegisterAddress",
-                SerializerFormats.MapToParent);
+                SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public static readonly EntityProperty RegisterDataTypeProperty =
             new EntityProperty(105, "RegisterDataType");
@@ -635,8 +635,8 @@ namespace IxtaTix.ObjectModel.DeviceInformation
                 throw new ArgumentNullException("serializer");
             }
 
-            if (serializer.Format == SerializerFormats.BackwardCompatibleXml ||
-                serializer.Format == SerializerFormats.Globals)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat ||
+                serializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 ModbusRegisterMapping mapping = entity as ModbusRegisterMapping;
                 return Convert.ToInt32(mapping.RegisterPrefix + mapping.RegisterAddress.ToString(ModbusRegisterMapping.AddressFormatString));
@@ -651,8 +651,8 @@ namespace IxtaTix.ObjectModel.DeviceInformation
                 throw new ArgumentNullException("serializer");
             }
 
-            if (serializer.Format == SerializerFormats.BackwardCompatibleXml ||
-                serializer.Format == SerializerFormats.Globals)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat ||
+                serializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 if (value != null && value.GetType() == typeof(Int32))
                 {

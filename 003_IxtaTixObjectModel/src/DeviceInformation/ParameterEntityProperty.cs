@@ -13,7 +13,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
     public class ParameterEntityProperty : EntityProperty
     {
         private PropertyInfo propInfo;
-        public ParameterEntityProperty(int ordinal, string propertyName) : base(ordinal, propertyName, SerializerFormats.Package)
+        public ParameterEntityProperty(int ordinal, string propertyName) : base(ordinal, propertyName, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             this.propInfo = typeof(Parameter).GetProperty(propertyName);
             PropertyType = this.propInfo.PropertyType;

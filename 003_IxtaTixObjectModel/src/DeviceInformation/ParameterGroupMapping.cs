@@ -21,7 +21,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         /// </summary>
         public static readonly EntityProperty ParameterGroupProperty =
             new EntityProperty(102, "ParameterGroup",
-                SerializerFormats.MapToParent);
+                SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// These properties have no stored value. They mirror same-named properties of the

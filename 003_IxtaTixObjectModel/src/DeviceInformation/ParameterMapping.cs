@@ -21,7 +21,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         /// </summary>
         public static readonly EntityProperty ParameterProperty =
             new EntityProperty(101, "MappedParameter",
-                SerializerFormats.MapToParent);
+                SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public static readonly ParameterEntityProperty StartByteProperty =
             new ParameterEntityProperty(104, "StartByte");
@@ -183,7 +183,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         private PropertyInfo propInfo;
 
         public ParameterGroupEntityProperty(int ordinal, string propertyName)
-            : base(ordinal, propertyName, SerializerFormats.BackwardCompatibleXml | SerializerFormats.Globals)
+            : base(ordinal, propertyName, SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat)
         {
             // The property name must match a public property on ParameterGroup. Otherwise propInfo
             // is null and the constructor throws.

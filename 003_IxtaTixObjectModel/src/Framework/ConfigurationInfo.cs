@@ -23,42 +23,42 @@ namespace IxtaTix.ObjectModel.Framework
 		// Configuration Object Metadata
 		//
 		public static readonly EntityClass ConfigurationInfoClass = new EntityClass("ConfigurationInfo");
-		public static readonly EntityProperty ConfigurationNameProperty = new EntityProperty(101, "ConfigurationName", SerializerFormats.SecondExtended);
+		public static readonly EntityProperty ConfigurationNameProperty = new EntityProperty(101, "ConfigurationName", SerializerFormats.ConfigToolFormat);
 		public static readonly EntityProperty ConfigurationVersionProperty = new EntityProperty(102, "ConfigurationVersion") { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty ConfigurationDescriptionProperty = new EntityProperty(103, "ConfigurationDescription", SerializerFormats.SecondExtended);
+		public static readonly EntityProperty ConfigurationDescriptionProperty = new EntityProperty(103, "ConfigurationDescription", SerializerFormats.ConfigToolFormat);
 		public static readonly EntityProperty DeviceNameProperty = new EntityProperty(104, "DeviceName") { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty FileNameProperty = new EntityProperty(105, "FileName", SerializerFormats.SecondExtended);
-		public static readonly EntityProperty FullDescriptionProperty = new EntityProperty(107, "FullDescription", SerializerFormats.FirstExtended) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty FileNameProperty = new EntityProperty(105, "FileName", SerializerFormats.ConfigToolFormat);
+		public static readonly EntityProperty FullDescriptionProperty = new EntityProperty(107, "FullDescription", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { IgnoreInChangeNotification = true };
 
 		public static readonly EntityProperty TcpipSetupDataProperty = new EntityProperty(108, "TcpipSetupData") { IgnoreInChangeNotification = true };
 		public static readonly EntityProperty ModelLockingEnabledProperty = new EntityProperty(109, "ModelLockingEnabled") { IgnoreInChangeNotification = true };
 		public static readonly EntityProperty PasswordLockingEnabledProperty = new EntityProperty(110, "PasswordLockingEnabled") { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty PasswordProperty = new EntityProperty(111, "PasswordBytes", SerializerFormats.Primitive) { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty UniqueIdentifierProperty = new EntityProperty(112, "UniqueIdentifier", SerializerFormats.Data) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty PasswordProperty = new EntityProperty(111, "PasswordBytes", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty UniqueIdentifierProperty = new EntityProperty(112, "UniqueIdentifier", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { IgnoreInChangeNotification = true };
 
-		public static readonly EntityProperty AppVersionProperty = new EntityProperty(113, "AppVersion", SerializerFormats.Secondary) { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty OSVersionProperty = new EntityProperty(114, "OSVersion", SerializerFormats.Secondary) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty AppVersionProperty = new EntityProperty(113, "AppVersion", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty OSVersionProperty = new EntityProperty(114, "OSVersion", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { IgnoreInChangeNotification = true };
 		public static readonly EntityProperty LoaderVersionProperty = new EntityProperty(115, "LoaderVersion") { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty ModelNumbersProperty = new EntityProperty(116, "ModelNumberBytes", SerializerFormats.Primitive) { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty PasswordStringProperty = new EntityProperty(117, "Password", SerializerFormats.SecondExtended) { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty ModelNumbersStringProperty = new EntityProperty(118, "ModelNumber", SerializerFormats.SecondExtended) { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty DeviceFamilyProperty = new EntityProperty(119, "DeviceFamily", SerializerFormats.Primitive) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty ModelNumbersProperty = new EntityProperty(116, "ModelNumberBytes", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty PasswordStringProperty = new EntityProperty(117, "Password", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty ModelNumbersStringProperty = new EntityProperty(118, "ModelNumber", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty DeviceFamilyProperty = new EntityProperty(119, "DeviceFamily", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
 
-		public static readonly EntityProperty CANSetupDataProperty = new EntityProperty(120, "CANSetupData", SerializerFormats.SecondExtended) { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty ScreenInfoBytesProperty = new EntityProperty(121, "ScreenInfoData", SerializerFormats.Secondary) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty CANSetupDataProperty = new EntityProperty(120, "CANSetupData", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty ScreenInfoBytesProperty = new EntityProperty(121, "ScreenInfoData", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { IgnoreInChangeNotification = true };
 
-		public static readonly EntityProperty ConfigurationIdentifierProperty = new EntityProperty(122, "ConfigurationIdentifier", SerializerFormats.SecondExtended);
+		public static readonly EntityProperty ConfigurationIdentifierProperty = new EntityProperty(122, "ConfigurationIdentifier", SerializerFormats.ConfigToolFormat);
 
-		public static readonly EntityProperty SerialNumberStringProperty = new EntityProperty(124, "SerialNumber", SerializerFormats.Primitive) { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty BootCountProperty = new EntityProperty(125, "BootCount", SerializerFormats.Primitive) { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty PartNumberStringProperty = new EntityProperty(126, "PartNumber", SerializerFormats.Primitive) { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty MacAddressStringProperty = new EntityProperty(127, "MacAddress", SerializerFormats.Primitive) { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty SparkContainerNameProperty = new EntityProperty(128, "SparkContainerName", SerializerFormats.SecondExtended) { IgnoreInChangeNotification = true };
-		public static readonly EntityProperty SparkContainerVersionProperty = new EntityProperty(129, "SparkContainerVersion", SerializerFormats.SecondExtended) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty SerialNumberStringProperty = new EntityProperty(124, "SerialNumber", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty BootCountProperty = new EntityProperty(125, "BootCount", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty PartNumberStringProperty = new EntityProperty(126, "PartNumber", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty MacAddressStringProperty = new EntityProperty(127, "MacAddress", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty SparkContainerNameProperty = new EntityProperty(128, "SparkContainerName", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty SparkContainerVersionProperty = new EntityProperty(129, "SparkContainerVersion", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
 
-        public static readonly EntityProperty SigningCertificateSerialNumberProperty = new EntityProperty(130, "SigningCertificateSerialNumber", SerializerFormats.SecondExtended) { IgnoreInChangeNotification = true };
+        public static readonly EntityProperty SigningCertificateSerialNumberProperty = new EntityProperty(130, "SigningCertificateSerialNumber", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
 
-		public static readonly EntityProperty ModelIdentifierProperty = new EntityProperty(131, "ModelIdentifier", SerializerFormats.SecondExtended) { IgnoreInChangeNotification = true };
+		public static readonly EntityProperty ModelIdentifierProperty = new EntityProperty(131, "ModelIdentifier", SerializerFormats.ConfigToolFormat) { IgnoreInChangeNotification = true };
 
 		public string AppVersion
 		{
@@ -531,7 +531,7 @@ namespace IxtaTix.ObjectModel.Framework
 
 			// Screen data is rebuilt before each save except NoChanges serializations, which
 			// export packages use, so no loaded configuration is needed then.
-			if (serializer.Format != SerializerFormats.NoChanges)
+			if (serializer.Format != SerializerFormats.ConfigToolFormat)
 			{
 				this.ScreenInfoData = CreateScreenData();
 			}

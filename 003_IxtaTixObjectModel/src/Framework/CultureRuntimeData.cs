@@ -12,9 +12,9 @@ public class CultureRuntimeData : EntityBase
     /// <summary>
     /// Property IDs 100 to 102 are part of the serialized form and must stay stable.
     /// </summary>
-    public static readonly EntityProperty CurrentLanguageProperty = new EntityProperty(100, "CurrentLanguage", SerializerFormats.Device);
-    public static readonly EntityProperty StringVersionDataProperty = new EntityProperty(101, "StringVersionData", SerializerFormats.Device);
-    public static readonly EntityProperty StringMutexProperty = new EntityProperty(102, "StringMutex", SerializerFormats.Device);
+    public static readonly EntityProperty CurrentLanguageProperty = new EntityProperty(100, "CurrentLanguage", SerializerFormats.LargeDeviceFormat);
+    public static readonly EntityProperty StringVersionDataProperty = new EntityProperty(101, "StringVersionData", SerializerFormats.LargeDeviceFormat);
+    public static readonly EntityProperty StringMutexProperty = new EntityProperty(102, "StringMutex", SerializerFormats.LargeDeviceFormat);
 
     public int CurrentLanguage
     {

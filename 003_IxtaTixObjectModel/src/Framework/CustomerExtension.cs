@@ -13,10 +13,10 @@ public class CustomerExtension : EntityBase, IDisposable
 {
     public static readonly EntityClass CustomerExtensionClass = new EntityClass("CustomerExtension");
 
-    public static readonly EntityProperty NameProperty = new EntityProperty(102, "Name", SerializerFormats.Editor);
-    public static readonly EntityProperty ArguementsProperty = new EntityProperty(104, "Arguements", SerializerFormats.Editor);
-    public static readonly EntityProperty ResourceTypeProperty = new EntityProperty(105, "ResourceType", SerializerFormats.Editor);
-    public static readonly EntityProperty ContainerDataProperty = new EntityProperty(106, "ContainerData", SerializerFormats.Editor);
+    public static readonly EntityProperty NameProperty = new EntityProperty(102, "Name", SerializerFormats.ConfigToolFormat);
+    public static readonly EntityProperty ArguementsProperty = new EntityProperty(104, "Arguements", SerializerFormats.ConfigToolFormat);
+    public static readonly EntityProperty ResourceTypeProperty = new EntityProperty(105, "ResourceType", SerializerFormats.ConfigToolFormat);
+    public static readonly EntityProperty ContainerDataProperty = new EntityProperty(106, "ContainerData", SerializerFormats.ConfigToolFormat);
 
     /// <summary>
     /// Button text, chosen by whether any file bytes are stored.

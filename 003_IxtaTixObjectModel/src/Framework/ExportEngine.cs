@@ -109,7 +109,7 @@ namespace IxtaTix.ObjectModel.Framework
 		{
 			using (var stream = new FileStream(filepath, FileMode.Create))
 			{
-				var serializer = new EntityDataSerializer(SerializerFormats.NoChanges, null);
+				var serializer = new EntityDataSerializer(SerializerFormats.ConfigToolFormat, null);
 				serializer.SerializeToStream(package, stream);
 
 				return true;

@@ -25,7 +25,7 @@ namespace IxtaTix.ObjectModel.Framework
 
         public static readonly EntityProperty ListColumnProperty = new EntityProperty(403, "ListColumn")
         {
-            SerializationType = SerializerFormats.Xml,
+            SerializationType = SerializerFormats.ConfigToolFormat,
             DisplayOrdinal = 3,
             Label = "Column",
             Group = "List Binding",
@@ -247,7 +247,7 @@ namespace IxtaTix.ObjectModel.Framework
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
             base.SerializationStarted(serializer);
-            if (serializer.Format != SerializerFormats.Xml)
+            if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 // we need to repopulate this variable in the blob before sending
                 ListColumnOffset = this.GetListColumnOffset();

@@ -219,7 +219,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public static readonly EntityProperty ApplicationTypeProperty =
             new EntityProperty(301, "ApplicationType", "Type", "Customize")
         {
-            SerializationType = SerializerFormats.StringValueElement
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
     }
 }

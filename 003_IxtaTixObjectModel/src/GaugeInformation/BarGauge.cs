@@ -26,7 +26,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                                                                 {
                                                                     DisplayOrdinal=0,
                                                                     HelpText="Determines how the bar gauge draws",
-                                                                    SerializationType = SerializerFormats.Binary|SerializerFormats.Text
+                                                                    SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                 };
 
         /// <summary>
@@ -36,46 +36,46 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                                                                         {
                                                                             DisplayOrdinal=0,
                                                                             HelpText="Indicates if the tick marks and warning zones should be drawn",
-                                                                            SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                         };
         public static readonly EntityProperty ForeColorActiveDayProperty = new EntityProperty(313, "ForeColor_ActiveDay", "Day Color", "Display Bar")
                                                                             {
                                                                                 DisplayOrdinal=1,
                                                                                 HelpText="The color of the bar when Day/Night is set to day and the gauge is receiving data",
-                                                                                SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                                SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                             };
         public static readonly EntityProperty ForeColorActiveNightProperty = new EntityProperty(314, "ForeColor_ActiveNight", "Night Color", "Display Bar")
                                                                             {
                                                                                 DisplayOrdinal=2,
                                                                                 HelpText="The color of the bar when Day/Night is set to night and the gauge is receiving data",
-                                                                                SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                                SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                             };
         /// <summary>
         /// These end colours have no label or editor group, and OnAddEditableProperty filters them
         /// out of the editor by name prefix. The default build sets them equal to the start
         /// colours.
         /// </summary>
-        public static readonly EntityProperty ForeColorEndActiveDayProperty = new EntityProperty(317, "ForeColorEnd_ActiveDay", SerializerFormats.Binary | SerializerFormats.Text);
-        public static readonly EntityProperty ForeColorEndActiveNightProperty = new EntityProperty(318, "ForeColorEnd_ActiveNight", SerializerFormats.Binary | SerializerFormats.Text);
+        public static readonly EntityProperty ForeColorEndActiveDayProperty = new EntityProperty(317, "ForeColorEnd_ActiveDay", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty ForeColorEndActiveNightProperty = new EntityProperty(318, "ForeColorEnd_ActiveNight", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public static readonly EntityProperty OutlineColorActiveDayProperty = new EntityProperty(321, "OutlineColor_ActiveDay", "Outline Day", "Background")
                                                                                 {
                                                                                     HelpText = "The color of the border when Day/Night is set to day and the gauge is receiving data",
-                                                                                    SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                                    SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                                 };
         public static readonly EntityProperty OutlineColorActiveNightProperty = new EntityProperty(322, "OutlineColor_ActiveNight", "Outline Night", "Background")
                                                                                 {
                                                                                     HelpText = "The color of the border when Day/Night is set to night and the gauge is receiving data",
-                                                                                    SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                                    SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                                 };
         public static readonly EntityProperty BackColorActiveDayProperty = new EntityProperty(325, "BackColor_ActiveDay", "Fill Day", "Background")
                                                                             {
                                                                                 HelpText = "The color of the background when Day/Night is set to day and the gauge is receiving data",
-                                                                                SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                                SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                             };
         public static readonly EntityProperty BackColorActiveNightProperty = new EntityProperty(326, "BackColor_ActiveNight", "Fill Night", "Background")
                                                                             {
                                                                                 HelpText = "The color of the background when Day/Night is set to night and the gauge is receiving data",
-                                                                                SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                                SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                             };
         /// <summary>
         /// Zones are listed as an advanced feature, last in display order.
@@ -84,21 +84,21 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                                                             {
                                                                 IsAdvanced=true,
                                                                 DisplayOrdinal=100,
-                                                                SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                             };
         /// <summary>
         /// Stores the day image as an id string. The editor uses DayImageInstance instead.
         /// </summary>
         public static readonly EntityImageIdProperty DayImageProperty = new EntityImageIdProperty(411, "DayImage")
                                                                         {
-                                                                            SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                         };
         /// <summary>
         /// Stores the night image as an id string, edited through NightImageInstance.
         /// </summary>
         public static readonly EntityImageIdProperty NightImageProperty = new EntityImageIdProperty(412, "NightImage")
                                                                         {
-                                                                            SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                         };
 
 
@@ -109,7 +109,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                                                                                 {
                                                                                     DisplayOrdinal=99,
                                                                                     HelpText = "The color of the tick marks when Day/Night is set to day and the gauge is receiving data",
-                                                                                    SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                                    SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                                 };
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                                                                             {
                                                                                 DisplayOrdinal=99,
                                                                                 HelpText = "The color of the tick marks when Day/Night is set to night and the gauge is receiving data",
-                                                                                SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                                SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                             };
         /// <summary>
         /// The editor limits major ticks to 0..60. At 0, neither ticks nor zones are drawn.
@@ -129,7 +129,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                                                                     MinValue=0M,
                                                                     MaxValue=60M,
                                                                     HelpText = "Number of major tick marks to display on the gauge.",
-                                                                    SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                    SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                 };
         /// <summary>
         /// Lengths and widths are limited to 0..9999. A zero in any of them stops that tick path
@@ -141,7 +141,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                                                                         MinValue=0M,
                                                                         MaxValue=9999M,
                                                                         HelpText = "Length of the major tick marks.",
-                                                                        SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                        SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                     };
         public static readonly EntityProperty MajorWidthProperty = new EntityProperty(407, "MajorWidth", "  - Width", "Tick Marks")
                                                                     {
@@ -149,7 +149,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                                                                         MinValue=0M,
                                                                         MaxValue=9999M,
                                                                         HelpText = "Width of the major tick marks.",
-                                                                        SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                        SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                     };
         /// <summary>
         /// The editor limits minor ticks to 0..60.
@@ -160,7 +160,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                                                                     MinValue=0M,
                                                                     MaxValue=60M,
                                                                     HelpText = "Number of minor tick marks to display on the gauge.",
-                                                                    SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                    SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                 };
         public static readonly EntityProperty MinorLengthProperty = new EntityProperty(409, "MinorLength", "  - Length", "Tick Marks")
                                                                     {
@@ -168,7 +168,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                                                                         MinValue=0M,
                                                                         MaxValue=9999M,
                                                                         HelpText = "Length of the minor tick marks.",
-                                                                        SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                        SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                     };
         public static readonly EntityProperty MinorWidthProperty = new EntityProperty(410, "MinorWidth", "  - Width", "Tick Marks")
                                                                     {
@@ -176,7 +176,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                                                                         MinValue=0M,
                                                                         MaxValue=9999M,
                                                                         HelpText = "Width of the minor tick marks.",
-                                                                        SerializationType = SerializerFormats.Binary | SerializerFormats.Text
+                                                                        SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                                                                     };
 
         #region EntityProperties
@@ -643,7 +643,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             // The image pickers are offered only when the platform format lacks the JSON flag,
             // matching the hiding of zones in OnAddEditableProperty.
-            if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.JSON))
+            if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 l.Add(new PropertyEditInfo()
                 {
@@ -683,7 +683,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             // JSON-format platforms hide the warning zones editor, and GetEditableProperties adds
             // no image pickers for them.
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.JSON))
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 if (info.PropertyName == ZonesProperty.PropertyName)
                 {

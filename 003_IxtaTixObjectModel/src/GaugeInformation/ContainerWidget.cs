@@ -44,44 +44,44 @@ public class ContainerWidget : PositionedObject, IScreenObjectContainer, IScreen
     public static readonly EntityRedirectProperty OverrideWidthProperty =
         new ( ContainerWidgetProperties + 2, WidthProperty )
         {
-            SerializationType = SerializerFormats.ComposedXml,           
+            SerializationType = SerializerFormats.LargeDeviceFormat,           
         };
 
     public static readonly EntityRedirectProperty OverrideHeightProperty =
         new (ContainerWidgetProperties + 3, HeightProperty )
         {
-            SerializationType = SerializerFormats.ComposedXml  
+            SerializationType = SerializerFormats.LargeDeviceFormat  
         };
 
     public static readonly EntityProperty BackGroundColorDayProperty =
         new( ContainerWidgetProperties + 6, nameof( BackGroundColor_Day ), "Day", "Background" )
         {
-            SerializationType = SerializerFormats.Framework,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
             HelpText = "Color of the background when Day/Night is set to Day"
         };
 
     public static readonly EntityProperty BackGroundColorNightProperty =
         new( ContainerWidgetProperties + 7, nameof( BackGroundColor_Night ), "Night", "Background" )
         {
-            SerializationType = SerializerFormats.Framework,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
             HelpText = "Color of the background when Day/Night is set to Night"
         };
 
     public static readonly EntityProperty PromotersProperty =
-        new(ContainerWidgetProperties + 8, nameof(Promoters), SerializerFormats.Framework);
+        new(ContainerWidgetProperties + 8, nameof(Promoters), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
     public static readonly EntityProperty IsRootToolboxGroupProperty =
-        new(ContainerWidgetProperties + 9, nameof(IsRootToolboxGroup), SerializerFormats.Framework);
+        new(ContainerWidgetProperties + 9, nameof(IsRootToolboxGroup), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
     public static readonly EntityProperty ClipProperty =
-            new( ContainerWidgetProperties + 10, nameof( Clip ), SerializerFormats.Full )
+            new( ContainerWidgetProperties + 10, nameof( Clip ), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat )
             {
                 Group = "Advanced Features", 
                 HelpText = "Set to true to prevent drawing outside the bounds of the container."
             };
 
     public static readonly EntityProperty HorizontalFlowLayoutProperty =
-        new( ContainerWidgetProperties + 11, nameof( HorizontalFlowLayout ), SerializerFormats.Full ) 
+        new( ContainerWidgetProperties + 11, nameof( HorizontalFlowLayout ), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat ) 
         { 
             Group = "Advanced Features",
             HelpText = "Set horizontal flow layout style for this container.  Causes children to be aligned against edge.",
@@ -89,7 +89,7 @@ public class ContainerWidget : PositionedObject, IScreenObjectContainer, IScreen
         };
 
     public static readonly EntityProperty VerticalFlowLayoutProperty =
-        new( ContainerWidgetProperties + 12, nameof( VerticalFlowLayout ), SerializerFormats.Full ) 
+        new( ContainerWidgetProperties + 12, nameof( VerticalFlowLayout ), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat ) 
         { 
             Group = "Advanced Features",
             HelpText = "Set vertical flow layout style for this container.  Causes children to be aligned against edge.",
@@ -530,7 +530,7 @@ public class ContainerWidget : PositionedObject, IScreenObjectContainer, IScreen
 
         // On platforms whose serializer format includes ComposedXml, only the day color is
         // offered, and it is labelled simply "Color".
-        if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ComposedXml))
+        if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
         {
             if (info.PropertyName == BackGroundColorNightProperty.PropertyName) return false;
             {

@@ -25,7 +25,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             DisplayOrdinal = 1,
             HelpText = "Determines how the bar gauge draws",
-            SerializationType = SerializerFormats.PrimaryXmlElement
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = -360,
             MaxValue = 360,
             HelpText = "The angle where the gauge will begin",
-            SerializationType = SerializerFormats.PrimaryXmlElement
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty EndAngleProperty = new EntityProperty(309, "EndAngle", "Angle - End", "Display Bar")
@@ -47,7 +47,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = -360,
             MaxValue = 360,
             HelpText = "The angle where the gauge will stop",
-            SerializationType = SerializerFormats.PrimaryXmlElement
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The inside radius of the gauge. The gauge will not draw inside of this circle",
-            SerializationType = SerializerFormats.PrimaryXmlElement
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>
@@ -73,54 +73,54 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The outside radius of the gauge. The gauge will not draw outside this circle",
-            SerializationType = SerializerFormats.PrimaryXmlElement
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty ForeColorActiveDayProperty = new EntityProperty(313, "ForeColor_ActiveDay", "Day Color", "Display Bar")
         {
             DisplayOrdinal = 6,
             HelpText = "The color of the bar when Day/Night is set to day and the gauge is receiving data",
-            SerializationType = SerializerFormats.PrimaryXmlElement
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty ForeColorActiveNightProperty = new EntityProperty(314, "ForeColor_ActiveNight", "Night Color", "Display Bar")
         {
             DisplayOrdinal = 7,
             HelpText = "The color of the bar when Day/Night is set to night and the gauge is receiving data",
-            SerializationType = SerializerFormats.PrimaryXmlElement
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         // hidden from the property editor
-        public static readonly EntityProperty ForeColorEndActiveDayProperty = new EntityProperty(317, "ForeColorEnd_ActiveDay", SerializerFormats.PrimaryXmlElement);
+        public static readonly EntityProperty ForeColorEndActiveDayProperty = new EntityProperty(317, "ForeColorEnd_ActiveDay", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// The end colours are serialized but hidden from the editor, and GenerateCurvedPrimitives
         /// never reads them.
         /// </summary>
-        public static readonly EntityProperty ForeColorEndActiveNightProperty = new EntityProperty(318, "ForeColorEnd_ActiveNight", SerializerFormats.PrimaryXmlElement);
+        public static readonly EntityProperty ForeColorEndActiveNightProperty = new EntityProperty(318, "ForeColorEnd_ActiveNight", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public static readonly EntityProperty OutlineColorActiveDayProperty = new EntityProperty(321, "OutlineColor_ActiveDay", "Outline Day", "Background")
         {
             HelpText = "The color of the border when Day/Night is set to day and the gauge is receiving data",
-            SerializationType = SerializerFormats.PrimaryXmlElement,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
 
         public static readonly EntityProperty OutlineColorActiveNightProperty = new EntityProperty(322, "OutlineColor_ActiveNight", "Outline Night", "Background")
         {
             HelpText = "The color of the border when Day/Night is set to night and the gauge is receiving data",
-            SerializationType = SerializerFormats.PrimaryXmlElement,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
 
         public static readonly EntityProperty BackColorActiveDayProperty = new EntityProperty(325, "BackColor_ActiveDay", "Fill Day", "Background")
         {
             HelpText = "The color of the background when Day/Night is set to day and the gauge is receiving data",
-            SerializationType = SerializerFormats.PrimaryXmlElement
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty BackColorActiveNightProperty = new EntityProperty(326, "BackColor_ActiveNight", "Fill Night", "Background")
         {
             HelpText = "The color of the background when Day/Night is set to night and the gauge is receiving data",
-            SerializationType = SerializerFormats.PrimaryXmlElement
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
 

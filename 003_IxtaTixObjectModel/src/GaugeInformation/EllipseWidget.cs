@@ -14,23 +14,23 @@ public class EllipseWidget : PositionedObject
     /// The numeric ids 401–414 identify each property. A new property needs an id not used here or
     /// by the base class.
     /// </summary>
-    public static readonly EntityProperty PenWidthProperty = new(401, "PenWidth") { HelpText = "The outline width", Label = "Width", Group = "Outline", MaxValue = 10, MinValue = 0, SerializationType = SerializerFormats.Sql };
-    public static readonly EntityProperty PenColorProperty = new(402, "PenColor") { HelpText = "The outline color", Label = "Color", Group = "Outline", SerializationType = SerializerFormats.Sql };
-    public static readonly EntityProperty FillColorBeginProperty = new(403, "FillColorBegin") { DisplayOrdinal = 411, Label = "Start Color", Group = "Fill", HelpText = "The color used for solid fills and the start color for gradient and radial fills", SerializationType = SerializerFormats.Sql };
-    public static readonly EntityProperty FillColorEndProperty = new(404, "FillColorEnd") { DisplayOrdinal = 412, Label = "End Color", Group = "Fill", HelpText = "The end color used for gradient and radial fills", SerializationType = SerializerFormats.Sql };
-    public static readonly EntityProperty FillAngleProperty = new(405, "FillAngle") { DisplayOrdinal = 413, Label = "Gradient Angle", Group = "Fill", HelpText = "The angle used for gradient fills.", MaxValue = 90, MinValue = 0, SerializationType = SerializerFormats.Sql };
-    public static readonly EntityProperty FillBrushStyleProperty = new(406, "FillBrushStyle") { DisplayOrdinal = 410, Label = "Style", Group = "Fill", HelpText = "The fill style used when drawing this shape.", SerializationType = SerializerFormats.Sql };
-    public static readonly EntityProperty FillXOffsetProperty = new(407, "FillXOffset") { IsAdvanced = true, DisplayOrdinal = 414, Label = "Radial X Offset", Group = "Fill", HelpText = "The X Offset from the center of the radial fill where the start color will begin the fill.", MaxValue = 800, MinValue = -800, SerializationType = SerializerFormats.Sql };
-    public static readonly EntityProperty FillYOffsetProperty = new(408, "FillYOffset") { IsAdvanced = true, DisplayOrdinal = 415, Label = "Radial Y Offset", Group = "Fill", HelpText = "The Y Offset from the center of the radial fill where the start color will begin the fill.", MaxValue = 800, MinValue = -800, SerializationType = SerializerFormats.Sql };
-    public static readonly EntityProperty IsCircleProperty = new(410, nameof(IsCircle)) { DisplayOrdinal = 401, Label = "Is Circle", Group = "(Position)", SerializationType = SerializerFormats.Sql };
-    public static readonly EntityProperty FillCenterXProperty = new(411, "FillCenterX") { IsAdvanced = true, DisplayOrdinal = 416, Label = "Radial Center X", Group = "Fill", HelpText = "The X Position of the center of the circle for a radial fill.", MaxValue = 800, MinValue = -800, SerializationType = SerializerFormats.Sql };
-    public static readonly EntityProperty FillCenterYProperty = new(412, "FillCenterY") { IsAdvanced = true, DisplayOrdinal = 417, Label = "Radial Center Y", Group = "Fill", HelpText = "The Y Position of the center of the circle for a radial fill.", MaxValue = 800, MinValue = -800, SerializationType = SerializerFormats.Sql };
+    public static readonly EntityProperty PenWidthProperty = new(401, "PenWidth") { HelpText = "The outline width", Label = "Width", Group = "Outline", MaxValue = 10, MinValue = 0, SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly EntityProperty PenColorProperty = new(402, "PenColor") { HelpText = "The outline color", Label = "Color", Group = "Outline", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly EntityProperty FillColorBeginProperty = new(403, "FillColorBegin") { DisplayOrdinal = 411, Label = "Start Color", Group = "Fill", HelpText = "The color used for solid fills and the start color for gradient and radial fills", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly EntityProperty FillColorEndProperty = new(404, "FillColorEnd") { DisplayOrdinal = 412, Label = "End Color", Group = "Fill", HelpText = "The end color used for gradient and radial fills", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly EntityProperty FillAngleProperty = new(405, "FillAngle") { DisplayOrdinal = 413, Label = "Gradient Angle", Group = "Fill", HelpText = "The angle used for gradient fills.", MaxValue = 90, MinValue = 0, SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly EntityProperty FillBrushStyleProperty = new(406, "FillBrushStyle") { DisplayOrdinal = 410, Label = "Style", Group = "Fill", HelpText = "The fill style used when drawing this shape.", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly EntityProperty FillXOffsetProperty = new(407, "FillXOffset") { IsAdvanced = true, DisplayOrdinal = 414, Label = "Radial X Offset", Group = "Fill", HelpText = "The X Offset from the center of the radial fill where the start color will begin the fill.", MaxValue = 800, MinValue = -800, SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly EntityProperty FillYOffsetProperty = new(408, "FillYOffset") { IsAdvanced = true, DisplayOrdinal = 415, Label = "Radial Y Offset", Group = "Fill", HelpText = "The Y Offset from the center of the radial fill where the start color will begin the fill.", MaxValue = 800, MinValue = -800, SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly EntityProperty IsCircleProperty = new(410, nameof(IsCircle)) { DisplayOrdinal = 401, Label = "Is Circle", Group = "(Position)", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly EntityProperty FillCenterXProperty = new(411, "FillCenterX") { IsAdvanced = true, DisplayOrdinal = 416, Label = "Radial Center X", Group = "Fill", HelpText = "The X Position of the center of the circle for a radial fill.", MaxValue = 800, MinValue = -800, SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly EntityProperty FillCenterYProperty = new(412, "FillCenterY") { IsAdvanced = true, DisplayOrdinal = 417, Label = "Radial Center Y", Group = "Fill", HelpText = "The Y Position of the center of the circle for a radial fill.", MaxValue = 800, MinValue = -800, SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
     /// <summary>
     /// A negative radius is allowed by these limits, but validation reports it as an error for
     /// radial fills whenever it is below the start point's distance from the center.
     /// </summary>
-    public static readonly EntityProperty FillRadiusProperty = new(413, "FillRadius") { IsAdvanced = true, DisplayOrdinal = 418, Label = "Radial Radius", Group = "Fill", HelpText = "The Radius of the circle for a radial fill.", MaxValue = 1200, MinValue = -1200, SerializationType = SerializerFormats.Sql };
-    public static readonly EntityProperty DrawModeProperty = new(414, nameof(DrawMode)) { HelpText = "Show the widget based on the day/night setting", Label = "Drawing Mode", Group = "Drawing", SerializationType = SerializerFormats.Sql };
+    public static readonly EntityProperty FillRadiusProperty = new(413, "FillRadius") { IsAdvanced = true, DisplayOrdinal = 418, Label = "Radial Radius", Group = "Fill", HelpText = "The Radius of the circle for a radial fill.", MaxValue = 1200, MinValue = -1200, SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly EntityProperty DrawModeProperty = new(414, nameof(DrawMode)) { HelpText = "Show the widget based on the day/night setting", Label = "Drawing Mode", Group = "Drawing", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
 
     public DrawingMode DrawMode
     {
@@ -133,7 +133,7 @@ public class EllipseWidget : PositionedObject
         this.PenWidth = 2;
         // The default follows the platform. The Binary platform starts as a circle, matching the
         // forced circle in the drawing code.
-        this.IsCircle = ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Binary);
+        this.IsCircle = ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
     }
 
     public EllipseWidget()
@@ -153,7 +153,7 @@ public class EllipseWidget : PositionedObject
 
         // On the Binary serializer platform only solid fill is shown, so the gradient,
         // radial-offset, style and day/night properties are hidden from the editor.
-        if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Binary))
+        if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat))
         {
             // We don't need gradient on this platform
             if (info.PropertyName == FillAngleProperty.PropertyName ||
@@ -197,7 +197,7 @@ public class EllipseWidget : PositionedObject
         // circles are always drawn, so this returns early and skips the base check.
         if (info.PropertyName == IsCircleProperty.PropertyName)
         {
-            return !ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Binary);
+            return !ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         }
 
         return base.OnAddEditableProperty(info);
@@ -227,7 +227,7 @@ public class EllipseWidget : PositionedObject
                 FillRadius = this.FillRadius,
             };
 
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Binary))
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat))
             {
                 // On the Binary platform the start color is forced to full opacity and keeps its
                 // RGB. For example, (128, 10, 20, 30) becomes (255, 10, 20, 30).
@@ -240,7 +240,7 @@ public class EllipseWidget : PositionedObject
 
             // The Binary serializer platform always draws a circle, whatever IsCircle says,
             // because IsCircle is hidden from editing there and cannot be turned off.
-            if (this.IsCircle || ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Binary))
+            if (this.IsCircle || ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat))
             {
                 // Need to use smallest dimension
                 var rect = new DrawingRect(0, 0, Math.Min(this.Height, this.Width), Math.Min(this.Height, this.Width));

@@ -41,7 +41,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			Group = "Fill",
 		};
 
-		public static readonly EntityProperty FillColorEndProperty = new EntityProperty(203, nameof(FillColorEnd), SerializerFormats.Persisted | SerializerFormats.Management)
+		public static readonly EntityProperty FillColorEndProperty = new EntityProperty(203, nameof(FillColorEnd), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			DisplayOrdinal = 412,
 			HelpText = "The end color used for gradient and radial fills",
@@ -49,7 +49,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			Group = "Fill",
 		};
 
-		public static readonly EntityProperty FillAngleProperty = new EntityProperty(204, nameof(FillAngle), SerializerFormats.Persisted | SerializerFormats.Management)
+		public static readonly EntityProperty FillAngleProperty = new EntityProperty(204, nameof(FillAngle), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			DisplayOrdinal = 413,
 			HelpText = "The angle used for gradient fills.",
@@ -57,7 +57,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			Group = "Fill",
 		};
 
-		public static readonly EntityProperty FillBrushStyleProperty = new EntityProperty(205, nameof(FillBrushStyle), SerializerFormats.Persisted | SerializerFormats.Management)
+		public static readonly EntityProperty FillBrushStyleProperty = new EntityProperty(205, nameof(FillBrushStyle), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			DisplayOrdinal = 410,
 			HelpText = "The fill style used when drawing this shape.",
@@ -70,7 +70,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 		/// The offsets may be negative (down to -800), which moves the radial start point to the
 		/// other side of the fill's centre.
 		/// </summary>
-		public static readonly EntityProperty FillXOffsetProperty = new EntityProperty(206, nameof(FillXOffset), SerializerFormats.Persisted | SerializerFormats.Management)
+		public static readonly EntityProperty FillXOffsetProperty = new EntityProperty(206, nameof(FillXOffset), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			DisplayOrdinal = 414,
 			HelpText = "The X Offset from the center of the radial fill where the start color will begin the fill.",
@@ -79,7 +79,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			MaxValue = 800,
 			MinValue = -800
 		};
-		public static readonly EntityProperty FillYOffsetProperty = new EntityProperty(207, nameof(FillYOffset), SerializerFormats.Persisted | SerializerFormats.Management)
+		public static readonly EntityProperty FillYOffsetProperty = new EntityProperty(207, nameof(FillYOffset), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			DisplayOrdinal = 415,
 			HelpText = "The Y Offset from the center of the radial fill where the start color will begin the fill.",
@@ -88,7 +88,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			MaxValue = 800,
 			MinValue = -800
 		};
-		public static readonly EntityProperty FillCenterXProperty = new EntityProperty(208, nameof(FillCenterX), SerializerFormats.Persisted | SerializerFormats.Management)
+		public static readonly EntityProperty FillCenterXProperty = new EntityProperty(208, nameof(FillCenterX), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			DisplayOrdinal = 416,
 			HelpText = "The X Position of the center of the circle for a radial fill.",
@@ -96,14 +96,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			Group = "Fill",
 
 		};
-		public static readonly EntityProperty FillCenterYProperty = new EntityProperty(209, nameof(FillCenterY), SerializerFormats.Persisted | SerializerFormats.Management)
+		public static readonly EntityProperty FillCenterYProperty = new EntityProperty(209, nameof(FillCenterY), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			DisplayOrdinal = 417,
 			HelpText = "The Y Position of the center of the circle for a radial fill.",
 			Label = "Radial Center Y",
 			Group = "Fill",
 		};
-		public static readonly EntityProperty FillRadiusProperty = new EntityProperty(210, nameof(FillRadius), SerializerFormats.Persisted | SerializerFormats.Management)
+		public static readonly EntityProperty FillRadiusProperty = new EntityProperty(210, nameof(FillRadius), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			DisplayOrdinal = 418,
 			HelpText = "The Radius of the circle for a radial fill.",

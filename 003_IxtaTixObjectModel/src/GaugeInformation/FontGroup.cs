@@ -95,7 +95,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             LegacyName = "FontGroupFont"
         };
 
-        public static readonly EntityProperty NameProperty = new EntityProperty(102, "Name", SerializerFormats.PrimaryXmlElement);
+        public static readonly EntityProperty NameProperty = new EntityProperty(102, "Name", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public static readonly EntityProperty LanguageProperty = new EntityProperty(103, "Language");
         public static readonly EntityProperty IsFontInternalProperty = new EntityProperty(104, "IsFontInternal");
 

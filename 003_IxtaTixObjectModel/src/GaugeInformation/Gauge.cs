@@ -26,18 +26,18 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// 80 percent of the distance each frame, and 1 jumps straight to the new value.
         /// </summary>
         public readonly static EntityProperty SmoothingProperty = new EntityProperty(253, "Smoothing", "Smoothing", "Data") {  DecimalPlaces = 3,  MaxValue = 1, MinValue =.001M, DisplayOrdinal = 4, HelpText="Prevents a gauge from moving rapidly by minimizing the amount of movement for each screen refresh.  Value is between 0.001 and 1.  A value of 1 indicates that the gauge moves to the new value each time it is drawn." };
-        public readonly static EntityProperty ToUnitNameProperty = new EntityProperty(254, "ToUnitName", "Variable Unit", "Data") { DisplayOrdinal = 1, SerializationType = SerializerFormats.Xml, HelpText="Unit of Measure to convert the variable to prior to display" };
+        public readonly static EntityProperty ToUnitNameProperty = new EntityProperty(254, "ToUnitName", "Variable Unit", "Data") { DisplayOrdinal = 1, SerializationType = SerializerFormats.ConfigToolFormat, HelpText="Unit of Measure to convert the variable to prior to display" };
         /// <summary>
         /// The conversion factors serialize only to binary and protobuf, are rebuilt by
         /// GenerateUOMConversionData before writing, and are hidden from change notification and
         /// the editor.
         /// </summary>
-        public readonly static EntityProperty ConversionMultiplyProperty = new EntityProperty(256, "ConversionMultiply", SerializerFormats.Binary | SerializerFormats.Protobuf) { IgnoreInChangeNotification = true };
-        public readonly static EntityProperty ConversionPostAddProperty = new EntityProperty(257, "ConversionPostAdd", SerializerFormats.Binary | SerializerFormats.Protobuf) { IgnoreInChangeNotification = true };
+        public readonly static EntityProperty ConversionMultiplyProperty = new EntityProperty(256, "ConversionMultiply", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { IgnoreInChangeNotification = true };
+        public readonly static EntityProperty ConversionPostAddProperty = new EntityProperty(257, "ConversionPostAdd", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { IgnoreInChangeNotification = true };
         public readonly static EntityProperty MaximumGaugeValueProperty = new EntityProperty(258, "MaximumGaugeValue", "Maximum Value", "Data") { DisplayOrdinal = 3, DecimalPlaces = 2, MinValue = decimal.MinValue, MaxValue = decimal.MaxValue, HelpText="The maximum value the gauge will display" };
         public readonly static EntityProperty MinimumGaugeValueProperty = new EntityProperty(259, "MinimumGaugeValue", "Minimum Value", "Data") { DisplayOrdinal = 2, DecimalPlaces = 2, MinValue = decimal.MinValue, MaxValue = decimal.MaxValue, HelpText="The minimum value the gauge will display" };
-        public readonly static EntityProperty ErrorDayColorProperty = new EntityProperty(260, "ErrorDayColor", "Day Blend Color", "Data Error") { IsAdvanced = true, HelpText = "Day Color used to blend with gauge colors when gauge is not recieving data", SerializationType = SerializerFormats.Xml | SerializerFormats.Binary };
-        public readonly static EntityProperty ErrorNightColorProperty = new EntityProperty(261, "ErrorNightColor", "Night Blend Color", "Data Error") { IsAdvanced = true, HelpText = "Night Color used to blend with gauge colors when gauge is not recieving data", SerializationType = SerializerFormats.Xml | SerializerFormats.Binary };
+        public readonly static EntityProperty ErrorDayColorProperty = new EntityProperty(260, "ErrorDayColor", "Day Blend Color", "Data Error") { IsAdvanced = true, HelpText = "Day Color used to blend with gauge colors when gauge is not recieving data", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+        public readonly static EntityProperty ErrorNightColorProperty = new EntityProperty(261, "ErrorNightColor", "Night Blend Color", "Data Error") { IsAdvanced = true, HelpText = "Night Color used to blend with gauge colors when gauge is not recieving data", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
 
         /// <summary>
         /// Smoothing state carried between simulation frames; starts at zero, so the first smoothed
@@ -235,7 +235,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             // On protobuf platforms smoothing and the night and error blend colors are not
             // offered, and the lone day color is shown as "Color".
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Protobuf))
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 if (info.PropertyName == SmoothingProperty.PropertyName)
                     return false;

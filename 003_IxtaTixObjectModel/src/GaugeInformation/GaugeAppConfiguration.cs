@@ -180,7 +180,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             {
                 // The gauge application is always stored as XML, whatever format the platform
                 // uses.
-                EntityDataSerializer chaSerializer = new EntityDataSerializer(SerializerFormats.Xml, upgradeReportItems);
+                EntityDataSerializer chaSerializer = new EntityDataSerializer(SerializerFormats.ConfigToolFormat, upgradeReportItems);
                 gaugeConfiguration = chaSerializer.DeserializeEntity<GaugeAppConfiguration>(dictStream);
 
                 // Used for ScreenDesigner only.  ScreenDesigner RelatableApp interface should
@@ -225,14 +225,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             // Drawing primitives are needed only for non-XML output; the XML design file skips
             // this work.
-            if (entityDataSerializer.Format != SerializerFormats.Xml)
+            if (entityDataSerializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 List<EntityBase> screens =ConfigurationService.CurrentConfiguration.GatherEntities(typeof(IScreenObjectContainer), true, false);
                 DrawingMode mode = DrawingMode.Day | DrawingMode.Night;
 
                 // Protobuf platforms get day-mode primitives only, matching the editor hiding
                 // night properties there.
-                if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Protobuf))
+                if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
                     mode = DrawingMode.Day;
 
                 foreach (ScreenObject screen in screens.Cast<ScreenObject>())

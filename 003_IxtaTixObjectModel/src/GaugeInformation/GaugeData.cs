@@ -27,7 +27,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public static readonly EntityProperty GaugeDataUnitProperty =
             new EntityProperty(216, "GaugeDataUnit", "Variable Unit", "(Visible Condition)")
             {
-                SerializationType = SerializerFormats.Complete
+                SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
             };
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// in property.
         /// </remarks>
         public static readonly EntityProperty GaugeDataMultiplyProperty =
-            new EntityProperty(218, "GaugeDataMultiply", SerializerFormats.Gauge | SerializerFormats.ExportImport)
+            new EntityProperty(218, "GaugeDataMultiply", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat)
             {
                 IgnoreInChangeNotification = true
             };
@@ -50,7 +50,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// Offset of Gauge Data
         /// </summary>
         public static readonly EntityProperty GaugeDataPostAddProperty =
-            new EntityProperty(219, "GaugeDataPostAdd", SerializerFormats.Gauge | SerializerFormats.ExportImport)
+            new EntityProperty(219, "GaugeDataPostAdd", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat)
             {
                 IgnoreInChangeNotification = true
             };
@@ -343,8 +343,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             base.SerializationStarted(serializer);
 
-            if ((serializer.Format == SerializerFormats.Gauge) ||
-                (serializer.Format == SerializerFormats.ExportImport))
+            if ((serializer.Format == SerializerFormats.LargeDeviceFormat) ||
+                (serializer.Format == SerializerFormats.SmallDeviceFormat))
             {
                 // Both values are zeroed first so that an unmapped gauge writes 0/0, which readers
                 // treat as no conversion. This stops figures left over from an earlier

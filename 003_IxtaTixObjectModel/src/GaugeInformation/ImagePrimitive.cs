@@ -45,7 +45,7 @@ public class ImagePrimitive : ScreenPrimitive, IDisposable
     public static readonly new EntityImageIdProperty ImageValueProperty = new EntityImageIdProperty(204, "ImageValue");
 
     public static readonly new EntityProperty XScaleProperty =
-        new EntityProperty(206, "XScale", SerializerFormats.Xml | SerializerFormats.Json)
+        new EntityProperty(206, "XScale", SerializerFormats.ConfigToolFormat | SerializerFormats.SmallDeviceFormat)
         {
             DisplayOrdinal = 302,
             Group = "(Scale)",
@@ -56,7 +56,7 @@ public class ImagePrimitive : ScreenPrimitive, IDisposable
         };
 
     public static readonly new EntityProperty YScaleProperty =
-        new EntityProperty(207, "YScale", SerializerFormats.Xml | SerializerFormats.Json)
+        new EntityProperty(207, "YScale", SerializerFormats.ConfigToolFormat | SerializerFormats.SmallDeviceFormat)
         {
             DisplayOrdinal = 302,
             Group = "(Scale)",
@@ -67,7 +67,7 @@ public class ImagePrimitive : ScreenPrimitive, IDisposable
         };
 
     public static readonly new EntityProperty WidthProperty =
-        new EntityProperty(208, "Width", SerializerFormats.Xml | SerializerFormats.Json)
+        new EntityProperty(208, "Width", SerializerFormats.ConfigToolFormat | SerializerFormats.SmallDeviceFormat)
         {
             DisplayOrdinal = 302,
             Group = "(Position)",
@@ -78,7 +78,7 @@ public class ImagePrimitive : ScreenPrimitive, IDisposable
         };
 
     public static readonly new EntityProperty HeightProperty =
-        new EntityProperty(209, "Height", SerializerFormats.Xml | SerializerFormats.Json)
+        new EntityProperty(209, "Height", SerializerFormats.ConfigToolFormat | SerializerFormats.SmallDeviceFormat)
         {
             DisplayOrdinal = 303,
             Group = "(Position)",
@@ -92,13 +92,13 @@ public class ImagePrimitive : ScreenPrimitive, IDisposable
     /// 255 is the wildcard selector: the image draws whatever RuntimeSelectorID is.
     /// </summary>
     public static readonly new EntityProperty SelectorIDProperty =
-        new EntityProperty(210, "SelectorID", SerializerFormats.Xml);
+        new EntityProperty(210, "SelectorID", SerializerFormats.ConfigToolFormat);
 
     public static readonly new EntityProperty StretchProperty =
-        new EntityProperty(211, "Stretch", SerializerFormats.Xml);
+        new EntityProperty(211, "Stretch", SerializerFormats.ConfigToolFormat);
 
     public static readonly new EntityProperty HorizontalAlignmentProperty =
-        new EntityProperty(212, "HorizontalAlignment", SerializerFormats.Xml);
+        new EntityProperty(212, "HorizontalAlignment", SerializerFormats.ConfigToolFormat);
 
     public Bitmap DesignerImage { get; set; }
 

@@ -13,12 +13,12 @@ public class ImageScreenListDataAnimator : ScreenPrimitiveAnimator
     /// <summary>
     /// These properties are serialized to binary as well as XML, so their ids must stay stable.
     /// </summary>
-    public static readonly new EntityProperty ListNameProperty = new EntityProperty(200, "ListName") { SerializationType = SerializerFormats.Xml | SerializerFormats.Binary };
-    public static readonly new EntityProperty ListColumnProperty = new EntityProperty(201, "ListColumn") { SerializationType = SerializerFormats.Xml | SerializerFormats.Binary };
-    public static readonly new EntityProperty ListColumnTypeProperty = new EntityProperty(202, "ListColumnType") { SerializationType = SerializerFormats.Xml | SerializerFormats.Binary };
-    public static readonly new EntityProperty OffsetProperty = new EntityProperty(203, "Offset") { SerializationType = SerializerFormats.Xml | SerializerFormats.Binary };
-    public static readonly new EntityProperty RelativeOffsetProperty = new EntityProperty(204, "RelativeOffset") { SerializationType = SerializerFormats.Xml | SerializerFormats.Binary };
-    public static readonly new EntityProperty RowsOnPageProperty = new EntityProperty(205, "RowsOnPage") { SerializationType = SerializerFormats.Xml | SerializerFormats.Binary };
+    public static readonly new EntityProperty ListNameProperty = new EntityProperty(200, "ListName") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly new EntityProperty ListColumnProperty = new EntityProperty(201, "ListColumn") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly new EntityProperty ListColumnTypeProperty = new EntityProperty(202, "ListColumnType") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly new EntityProperty OffsetProperty = new EntityProperty(203, "Offset") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly new EntityProperty RelativeOffsetProperty = new EntityProperty(204, "RelativeOffset") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+    public static readonly new EntityProperty RowsOnPageProperty = new EntityProperty(205, "RowsOnPage") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
 
     public ListManagerType ListName
     {

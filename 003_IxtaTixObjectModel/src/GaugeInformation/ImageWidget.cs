@@ -33,7 +33,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "List Binding",
             Group = "Advanced Features",
             HelpText = "Bind this control to a list item.",
-            SerializationType = SerializerFormats.XML
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Horizontal Alignment",
             Group = "Advanced Features",
             HelpText = "Specify the horizontal alignment.",
-            SerializationType = SerializerFormats.XML
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
 
         /// <summary>

@@ -20,12 +20,12 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// </summary>
         public static readonly EntityImageIdProperty DayImageProperty = new EntityImageIdProperty(301, "DayImage")
         {
-            SerializationType = SerializerFormats.XML
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
 
         public static readonly EntityImageIdProperty NightImageProperty = new EntityImageIdProperty(302, "NightImage")
         {
-            SerializationType = SerializerFormats.XML
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
 
         #endregion
@@ -109,7 +109,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                         // On non-BIN platforms the widget grows to fit both day and night images;
                         // on BIN platforms only the day image sets the size. For example, day
                         // 100x40 and night 80x60 give 100x60 on non-BIN and 100x40 on BIN.
-                        if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.BIN))
+                        if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
                         {
                             Height = Math.Max(value.Height, NightImageInstance.Height);
                             Width = Math.Max(value.Width, NightImageInstance.Width);
@@ -190,7 +190,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             IsAdvanced = true,
             Label = "Stretch Image",
             HelpText = "Stretch the image to fill the widget.",
-            SerializationType = SerializerFormats.XML,
+            SerializationType = SerializerFormats.ConfigToolFormat,
             Group = "Image"
         };
 
@@ -252,7 +252,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             // BIN platforms expose a single "Image" editor bound to the day image; other platforms
             // expose separate day and night editors.
-            if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.BIN))
+            if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 result.Add(new PropertyEditInfo()
                 {
@@ -295,7 +295,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
 
             // Hide Stretch Image if Bin format (Stretch Image is not used and has no effect)
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.BIN))
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 // On BIN platforms the stretch editor is hidden because stretch has no effect
                 // there.
@@ -356,7 +356,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
 
             //only check night image size if not BIN configuration
-            if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.BIN))
+            if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 if (NightImageInstance != null && ((NightImageInstance.Width > maxWidth) || (NightImageInstance.Height > maxHeight)))
                 {

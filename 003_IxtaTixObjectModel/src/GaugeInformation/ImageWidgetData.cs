@@ -24,14 +24,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Day",
             Group = "Image",
             HelpText = "The image to display when Day/Night is set to day and data is being received by the gauge",
-            SerializationType = SerializerFormats.Database
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         public static readonly EntityImageIdProperty NightImageProperty = new EntityImageIdProperty(223, "NightImage")
         {
             Label = "Night",
             Group = "Image",
             HelpText = "The image to display when Day/Night is set to night and data is being received by the gauge",
-            SerializationType = SerializerFormats.Database
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         #endregion
 

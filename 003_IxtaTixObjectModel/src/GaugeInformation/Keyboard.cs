@@ -45,7 +45,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// The <see cref="EntityProperty"/> for the "Name" <see cref="EntityProperty"/>.
         /// </summary>
         public static readonly EntityProperty NameProperty =
-            new EntityProperty(103, "Name", SerializerFormats.Complete);
+            new EntityProperty(103, "Name", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// Name of the <see cref="EntityProperty"/> for the line width for the

@@ -349,7 +349,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             if (serializer == null) throw new ArgumentNullException("serializer");
             // This format keeps the raw string, so the integer conversion below applies only to
             // the other serializers.
-            if (serializer.Format == SerializerFormats.LanbeTro) return base.GetValue(entity, serializer);
+            if (serializer.Format == SerializerFormats.ConfigToolFormat) return base.GetValue(entity, serializer);
             KeyboardButton kbe = (KeyboardButton)entity;
             if (kbe.KeyType == KeyType.SwapKeyboard)
             {
@@ -384,7 +384,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             if (serializer == null) throw new ArgumentNullException("serializer");
             // The other formats read nothing back here, so KeyData is only restored from this
             // format.
-            if (serializer.Format == SerializerFormats.LanbeTro) base.SetValue(entity, value, serializer);
+            if (serializer.Format == SerializerFormats.ConfigToolFormat) base.SetValue(entity, value, serializer);
         }
     }
 }

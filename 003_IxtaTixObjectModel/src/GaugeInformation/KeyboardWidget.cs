@@ -378,7 +378,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             // Height and Width are copied from Bounds only for these two formats, so the written
             // size matches the keyboard image even though the stored size was never edited.
-            if (serializer.Format == SerializerFormats.XamlClient || serializer.Format == SerializerFormats.GaugeDescriptor)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 // keep sizes in sync
                 Height = Bounds.Height;

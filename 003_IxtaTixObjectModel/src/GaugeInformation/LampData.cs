@@ -46,33 +46,33 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// <summary>
         /// This is the units for the minimum and maximum ranges. The maximum and minimum ranges are not automatically converted using units of measure.
         /// </summary>
-        public static readonly EntityProperty LampUnitProperty = new EntityProperty(216, "LampUnit", "Variable Unit", "(Visible Condition)") { DisplayOrdinal = 0, SerializationType = SerializerFormats.LanbeTro, HelpText = "Use this Unit Of Measure when defining the max and min value" };
+        public static readonly EntityProperty LampUnitProperty = new EntityProperty(216, "LampUnit", "Variable Unit", "(Visible Condition)") { DisplayOrdinal = 0, SerializationType = SerializerFormats.ConfigToolFormat, HelpText = "Use this Unit Of Measure when defining the max and min value" };
         /// <summary>
         /// Not used
         /// </summary>
-        public static readonly EntityProperty LampMultiplyProperty = new EntityProperty(218, "LampMultiply", SerializerFormats.LanbeTroList) { IgnoreInChangeNotification = true };
+        public static readonly EntityProperty LampMultiplyProperty = new EntityProperty(218, "LampMultiply", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { IgnoreInChangeNotification = true };
         /// <summary>
         /// Not used
         /// </summary>
-        public static readonly EntityProperty LampPostAddProperty = new EntityProperty(219, "LampPostAdd", SerializerFormats.LanbeTroList) { IgnoreInChangeNotification = true };
+        public static readonly EntityProperty LampPostAddProperty = new EntityProperty(219, "LampPostAdd", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { IgnoreInChangeNotification = true };
         /// <summary>
         /// True to always show the parent item in the Dynamic Gauge Simulation and Designer. This is the default.  False to make the item invisible unless it meets it's range criteria.
         /// </summary>
-        public static readonly EntityProperty ShowInDesignerProperty = new EntityProperty(220, "ShowInDesigner", "Show in Designer", "(Visible Condition)") { DisplayOrdinal = 3, HelpText = "Always show this object when dynamic simulation is not running", SerializationType = SerializerFormats.LanbeTro };
+        public static readonly EntityProperty ShowInDesignerProperty = new EntityProperty(220, "ShowInDesigner", "Show in Designer", "(Visible Condition)") { DisplayOrdinal = 3, HelpText = "Always show this object when dynamic simulation is not running", SerializationType = SerializerFormats.ConfigToolFormat };
         /// <summary>
         /// The list lamp element
         /// </summary>
-        public static readonly EntityProperty ListLampElementProperty = new EntityProperty(230, "ListBinding", SerializerFormats.Xml);
+        public static readonly EntityProperty ListLampElementProperty = new EntityProperty(230, "ListBinding", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// LampType to identify numeric and string types
         /// </summary>
-        public static readonly EntityProperty LampTypeProperty = new EntityProperty(231, "LampType", SerializerFormats.List);
+        public static readonly EntityProperty LampTypeProperty = new EntityProperty(231, "LampType", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// Expression if item needs to use multiple controls for lamping
         /// </summary>
-        public static readonly ExpressionEntityProperty ExpressionProperty = new ExpressionEntityProperty(232, "Expression") { SerializationType = SerializerFormats.List }; //List Expression for single comparison against a value.
+        public static readonly ExpressionEntityProperty ExpressionProperty = new ExpressionEntityProperty(232, "Expression") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat }; //List Expression for single comparison against a value.
 
         #endregion
 

@@ -31,7 +31,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// <summary>
         /// True to clip to the container area
         /// </summary>
-        public static readonly EntityProperty ClipProperty = new(297, nameof(Clip), SerializerFormats.Legacy | SerializerFormats.JSON)
+        public static readonly EntityProperty ClipProperty = new(297, nameof(Clip), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             Group = "Advanced Features",
             HelpText = "Set to true to prevent drawing outside the bounds of the container."
@@ -40,7 +40,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// <summary>
         /// Flow Layout Mode
         /// </summary>
-        public static readonly EntityProperty HorizontalFlowLayoutProperty = new(298, nameof(HorizontalFlowLayout), SerializerFormats.Legacy | SerializerFormats.JSON)
+        public static readonly EntityProperty HorizontalFlowLayoutProperty = new(298, nameof(HorizontalFlowLayout), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             Group = "Advanced Features",
             HelpText = "Set flow layout style for this container.  Causes children to be aligned against edge.",
@@ -50,7 +50,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// <summary>
         /// Flow Layout Mode
         /// </summary>
-        public static readonly EntityProperty VerticalFlowLayoutProperty = new(299, nameof(VerticalFlowLayout), SerializerFormats.Legacy | SerializerFormats.JSON)
+        public static readonly EntityProperty VerticalFlowLayoutProperty = new(299, nameof(VerticalFlowLayout), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             Group = "Advanced Features",
             HelpText = "Set flow layout style for this container.  Causes children to be aligned against edge.",
@@ -60,7 +60,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// <summary>
         /// Not selected container
         /// </summary>
-        public static readonly EntityProperty NotSelectedContainerWidgetProperty = new(301, nameof(NotSelectedContainerWidget), SerializerFormats.Legacy)
+        public static readonly EntityProperty NotSelectedContainerWidgetProperty = new(301, nameof(NotSelectedContainerWidget), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             DisplayOrdinal = 2,
             Label = "Not Selected Container",
@@ -126,7 +126,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// <summary>
         /// Bound List
         /// </summary>
-        public static readonly EntityProperty SelectedListProperty = new(309, nameof(SelectedList), SerializerFormats.Legacy)
+        public static readonly EntityProperty SelectedListProperty = new(309, nameof(SelectedList), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             DisplayOrdinal = 1,
             Label = "Bound List",
@@ -225,7 +225,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// <summary>
         /// DisabledColumnProperty
         /// </summary>
-        public static readonly EntityProperty DisabledColumnProperty = new(318, nameof(DisabledColumn), SerializerFormats.Legacy)
+        public static readonly EntityProperty DisabledColumnProperty = new(318, nameof(DisabledColumn), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             DisplayOrdinal = 4,
             Label = "Disabled Column",
@@ -236,7 +236,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// <summary>
         /// DisabledColumnOffsetProperty
         /// </summary>
-        public static readonly EntityProperty DisabledColumnOffsetProperty = new(319, nameof(DisabledColumnOffset), SerializerFormats.Binary);
+        public static readonly EntityProperty DisabledColumnOffsetProperty = new(319, nameof(DisabledColumnOffset), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// DeadbandProperty

@@ -13,7 +13,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         #region Entity Methods
         public static readonly EntityClass MenuDataItemClass = new EntityClass("MenuDataItem");
 
-        public static readonly EntityProperty MenuSecurityProperty = new EntityProperty(150, "MenuSecurity") { SerializationType = SerializerFormats.External };
+        public static readonly EntityProperty MenuSecurityProperty = new EntityProperty(150, "MenuSecurity") { SerializationType = SerializerFormats.ConfigToolFormat };
 
         #endregion
 
@@ -120,7 +120,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
             base.SerializationStarted(serializer);
-            if(serializer.Format != SerializerFormats.External)
+            if(serializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 var menuStorageData = this.MenuData;
 

@@ -19,7 +19,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// <summary>
         /// The name property
         /// </summary>
-        public static readonly EntityProperty NameProperty = new EntityProperty(101, "Name", SerializerFormats.PVCSerializer);
+        public static readonly EntityProperty NameProperty = new EntityProperty(101, "Name", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The menu data items property
@@ -39,22 +39,22 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// <summary>
         /// The menu style property
         /// </summary>
-        public static readonly MenuStylePointerProperty MenuStyleProperty = new MenuStylePointerProperty(110, "MenuStyle") { SerializationType = SerializerFormats.PVCSerializer };
+        public static readonly MenuStylePointerProperty MenuStyleProperty = new MenuStylePointerProperty(110, "MenuStyle") { SerializationType = SerializerFormats.ConfigToolFormat };
 
         /// <summary>
         /// The menu style selected property
         /// </summary>
-        public static readonly MenuStylePointerProperty MenuStyleSelectedProperty = new MenuStylePointerProperty(111, "MenuStyleSelected") { SerializationType = SerializerFormats.PVCSerializer };
+        public static readonly MenuStylePointerProperty MenuStyleSelectedProperty = new MenuStylePointerProperty(111, "MenuStyleSelected") { SerializationType = SerializerFormats.ConfigToolFormat };
 
         /// <summary>
         /// The help text property
         /// </summary>
-        public static readonly EntityProperty HelpTextProperty = new EntityProperty(112, "HelpText", SerializerFormats.PVCSerializer);
+        public static readonly EntityProperty HelpTextProperty = new EntityProperty(112, "HelpText", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The hide in simplified UI property
         /// </summary>
-        public static readonly EntityProperty HideInSimplifiedUIProperty = new EntityProperty(113, "HideInSimplifiedUI", SerializerFormats.PVCSerializer);
+        public static readonly EntityProperty HideInSimplifiedUIProperty = new EntityProperty(113, "HideInSimplifiedUI", SerializerFormats.ConfigToolFormat);
 
 
         /// <summary>
@@ -811,7 +811,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             base.SerializationStarted(serializer);
             // The packing is done only for formats other than the PVC serializer.
-            if (serializer.Format != SerializerFormats.PVCSerializer)
+            if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 var msg = FindSelectedStyle();
                 var md = MenuData;

@@ -32,7 +32,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 (
                     209,
                     "VariableData",
-                    SerializerFormats.Default
+                    SerializerFormats.ConfigToolFormat
                 );
 
         public static readonly EntityProperty VariableDataPackedProperty =
@@ -40,7 +40,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 (
                     210,
                     "VariableDataPacked",
-                    SerializerFormats.Compact
+                    SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
                 );
 
         public static readonly EventMappingProperty FireOnEnterProperty =
@@ -62,7 +62,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                (
                    213,
                    "DisplayStyle",
-                   SerializerFormats.Default
+                   SerializerFormats.ConfigToolFormat
                );
 
         public EventMappingEntitySingle FireOnEnter
@@ -216,7 +216,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             // Packing only happens for the Custom and BackendVDT formats. SerializationCompleted
             // clears the packed value again, so it is only populated for the length of one
             // serialization pass.
-            if (serializer.Format == SerializerFormats.Custom || serializer.Format == SerializerFormats.BackendVDT)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 // done this way due to the fact that this could be changed in the UI.
                 // we need to make sure we have the data right before going custom.
@@ -460,7 +460,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             (
                 203,
                 "Advanced",
-                SerializerFormats.Default
+                SerializerFormats.ConfigToolFormat
             );
         public static readonly EntityProperty MaxConvertedProperty =
             new EntityProperty
@@ -485,35 +485,35 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             (
                 207,
                 "Max",
-                SerializerFormats.Default
+                SerializerFormats.ConfigToolFormat
             );
         public static readonly EntityProperty MinProperty =
             new EntityProperty
             (
                 208,
                 "Min",
-                SerializerFormats.Default
+                SerializerFormats.ConfigToolFormat
             );
         public static readonly EntityProperty IncrementProperty =
             new EntityProperty
             (
                 209,
                 "Increment",
-                SerializerFormats.Default
+                SerializerFormats.ConfigToolFormat
             );
         public static readonly EntityProperty LoopProperty =
             new EntityProperty
             (
                 210,
                 "Loop",
-                SerializerFormats.Default
+                SerializerFormats.ConfigToolFormat
             );
         public static readonly EntityProperty UnitProperty =
             new EntityProperty
             (
                 211,
                 "Unit",
-                SerializerFormats.Default
+                SerializerFormats.ConfigToolFormat
             );
         /// <summary>
         /// This property represents the conversion that must occur over the displayed value.
@@ -523,7 +523,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             (
                 212,
                 "ConversionMultiply",
-                SerializerFormats.Compact
+                SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
             )
             {
                 IgnoreInChangeNotification = true
@@ -536,7 +536,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             (
                 213,
                 "ConversionPostAdd",
-                SerializerFormats.Compact
+                SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
             )
             {
                 IgnoreInChangeNotification = true
@@ -875,7 +875,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
             base.SerializationStarted(serializer);
-            if (serializer.Format != SerializerFormats.Default)
+            if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 this.GenerateExpressions();
             }

@@ -35,7 +35,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// <summary>
         /// The flip values property
         /// </summary>
-        public static readonly EntityProperty FlipValuesProperty = new EntityProperty(205, "FlipValues", SerializerFormats.PVCSerializer);
+        public static readonly EntityProperty FlipValuesProperty = new EntityProperty(205, "FlipValues", SerializerFormats.ConfigToolFormat);
         #endregion
         #region Public Properties
 

@@ -15,7 +15,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public override object GetValue(EntityBase entity, EntityDataSerializer serializer)
         {
             Arg.ValidateNotNull("serializer", serializer);
-            if (serializer.Format == SerializerFormats.External)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
                 return base.GetValue(entity, serializer);
             var element = entity as MenuDataItemBase;
 

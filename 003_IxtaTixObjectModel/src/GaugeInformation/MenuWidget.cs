@@ -471,7 +471,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             //only do this if we are exporting, not saving.  If we are saving, 
             //we don't want to overwrite the default size if the size is bound.
-            if (serializer.Format == SerializerFormats.GaugeExportPreEsh || serializer.Format == SerializerFormats.GaugeExport)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 //Clear out the bindings and take the current value of height and width
                 this.Height = this.Height;

@@ -14,24 +14,24 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
         public static readonly EntityClass PageClass = new EntityClass("Page");
         public static readonly EntityProperty IncludeInProgrammingProperty = new EntityProperty((int)EntityPropertyIds.IncludeInProgramming, "IncludeInProgramming",
-        "Include in Programming", "(Name)") { SerializationType = SerializerFormats.AhsokaXml, DisplayOrdinal = 199, IsAdvanced = true,
+        "Include in Programming", "(Name)") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat, DisplayOrdinal = 199, IsAdvanced = true,
             HelpText = "Show this object in State Actions and Scripting" };
         public static readonly EntityProperty ChildrenProperty = new EntityProperty((int)EntityPropertyIds.Children, "Children");
-        public static readonly EntityProperty BackgroundProperty = new EntityProperty((int)EntityPropertyIds.BackGround, "Background", SerializerFormats.Binary) { IgnoreInChangeNotification = true };
+        public static readonly EntityProperty BackgroundProperty = new EntityProperty((int)EntityPropertyIds.BackGround, "Background", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { IgnoreInChangeNotification = true };
         public static readonly EntityProperty DisplayNameProperty = new EntityProperty((int)EntityPropertyIds.DisplayName, "DisplayName", "Display Name", "(Name)")
         {
-            SerializationType = SerializerFormats.AhsokaXml,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
             HelpText = "Name of the page for use in scripting and actions"
         };
-        public static readonly EntityProperty VisibleProperty = new EntityProperty((int)EntityPropertyIds.View, "Visible", SerializerFormats.PlatformSpecific);
-        public static readonly EntityProperty BackGroundColorDayProperty = new EntityProperty((int)WidgetPropertyIds.BackgroundColorDay, "BackGroundColor_Day", "Day Color", "Background") { SerializationType = SerializerFormats.AhsokaXml, HelpText = "Color of the background when Day/Night is set to Day" };
-        public static readonly EntityProperty BackGroundColorNightProperty = new EntityProperty((int)WidgetPropertyIds.BackgroundColorNight, "BackGroundColor_Night", "Night Color", "Background") { SerializationType = SerializerFormats.AhsokaXml, HelpText = "Color of the background when Day/Night is set to Night" };
+        public static readonly EntityProperty VisibleProperty = new EntityProperty((int)EntityPropertyIds.View, "Visible", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty BackGroundColorDayProperty = new EntityProperty((int)WidgetPropertyIds.BackgroundColorDay, "BackGroundColor_Day", "Day Color", "Background") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat, HelpText = "Color of the background when Day/Night is set to Day" };
+        public static readonly EntityProperty BackGroundColorNightProperty = new EntityProperty((int)WidgetPropertyIds.BackgroundColorNight, "BackGroundColor_Night", "Night Color", "Background") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat, HelpText = "Color of the background when Day/Night is set to Night" };
         public static readonly EntityImageIdProperty BackGroundImageDayProperty = new EntityImageIdProperty((int)WidgetPropertyIds.BackgroundImageDay, "BackGroundImage_Day")
         {
             IsAdvanced = true,
             Label = "Day Image",
             Group = "Background",
-            SerializationType = SerializerFormats.AhsokaXml,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
             HelpText = "Image for the background when Day/Night is set to Day.  Replaces the color when specified"
         };
         public static readonly EntityImageIdProperty BackGroundImageNightProperty = new EntityImageIdProperty((int)WidgetPropertyIds.BackgroundImageNight, "BackGroundImage_Night")
@@ -39,7 +39,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             IsAdvanced = true,
             Label = "Night Image",
             Group = "Background",
-            SerializationType = SerializerFormats.AhsokaXml,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
             HelpText = "Image for the  background when Day/Night is set to Night  Replaces the color when specified"
         };
 
@@ -231,7 +231,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public override List<PropertyEditInfo> GetEditableProperties()
         {
             List<PropertyEditInfo> properties = base.GetEditableProperties();
-            if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.BackgroundExport))
+            if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 properties.Add(new PropertyEditInfo()
                 {
@@ -265,7 +265,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             if (info.PropertyName == BackGroundImageNightProperty.PropertyName) { return false; }
             if (info.PropertyName == BackgroundProperty.PropertyName) { return false; }
             if (info.PropertyName == ChildrenProperty.PropertyName || info.PropertyName == VisibleProperty.PropertyName) { return false; }
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.BackgroundExport))
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 if (info.PropertyName == BackGroundColorNightProperty.PropertyName) { return false; } //Don't show this property in the designer untill background export format stuff is fleshed out
                 if (info.PropertyName == BackGroundColorDayProperty.PropertyName) { return false; } //Don't show this property in the designer untill background export format stuff is fleshed out
@@ -574,7 +574,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             // On platforms that export the background separately, the base layer always gets a
             // plain white full-screen rectangle, and the day/night colours and images are ignored
             // for drawing.
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.BackgroundExport) && LayerIndex == 1)
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat) && LayerIndex == 1)
             {
                 RectangleWidget r = new RectangleWidget()
                 {

@@ -20,7 +20,7 @@ public class PathPrimitive : FillPrimitive
     public static readonly new EntityProperty FilledProperty = new EntityProperty(305, "Filled");
     public static readonly new EntityProperty PathDataProperty = new EntityProperty(307, "PathData");
 
-    public static readonly new EntityProperty SelectorIDProperty = new EntityProperty(308, "SelectorID", SerializerFormats.Xml);
+    public static readonly new EntityProperty SelectorIDProperty = new EntityProperty(308, "SelectorID", SerializerFormats.ConfigToolFormat);
 
     public int RuntimeSelectorID { get; set; }
 

@@ -16,7 +16,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 		/// </summary>
 		public static readonly EntityProperty IncludeInProgrammingProperty = new(200, nameof(IncludeInProgramming), "Include in Programming", "(Name)")
 		{
-			SerializationType = SerializerFormats.Binary,
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
 			DisplayOrdinal = 199,
 			IsAdvanced = true,
 			HelpText = "Show this object in State Actions and Scripting",
@@ -58,7 +58,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			MinValue = 0,
 			MaxValue = 9999,
 			HelpText = "Width of the widget in pixels",
-			SerializationType = SerializerFormats.DynamicRuntime,
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
 		};
 
 		public static readonly EntityProperty HeightProperty = new(204, nameof(Height), "Height", "(Position)")
@@ -67,14 +67,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			MinValue = 0,
 			MaxValue = 9999,
 			HelpText = "Height of the widget in pixels",
-			SerializationType = SerializerFormats.DynamicRuntime,
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
 		};
 
 		/// <summary>
 		/// Visible carries no label or group and is kept out of the property grid by
 		/// OnAddEditableProperty. It is only written in the DynamicRuntime format.
 		/// </summary>
-		public static readonly EntityProperty VisibleProperty = new(207, nameof(Visible), SerializerFormats.DynamicRuntime);
+		public static readonly EntityProperty VisibleProperty = new(207, nameof(Visible), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		/// <summary>
 		/// A change to the display name rewrites matching script references in the DisplayName
@@ -83,27 +83,27 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 		public static readonly EntityProperty DisplayNameProperty = new(208, nameof(DisplayName), "Display Name", "(Name)")
 		{
 			HelpText = "Name of this object for use in scripting and actions",
-			SerializationType = SerializerFormats.Binary,
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
 		};
 
 		public static readonly EntityProperty GroupProperty = new(209, nameof(Group), "Group", "(Name)")
 		{
 			IsAdvanced = true,
 			HelpText = "Group this object by the entered text",
-			SerializationType = SerializerFormats.Binary,
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
 		};
 
 		public static readonly EntityProperty DesignerLockedProperty = new(210, nameof(DesignerLocked), "(Designer Locked)", "(Position)")
 		{
 			HelpText = "Do not allow this object to be selected with the mouse in the design surface",
-			SerializationType = SerializerFormats.Binary,
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
 		};
 
 		/// <summary>
 		/// Rotation is limited to 0 through 360. The pin coordinates are capped at 800, apart from
 		/// the plus or minus 9999 range of X and Y.
 		/// </summary>
-		public static readonly EntityProperty RotationProperty = new(211, nameof(Rotation), SerializerFormats.DynamicRuntime)
+		public static readonly EntityProperty RotationProperty = new(211, nameof(Rotation), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			IsAdvanced = true,
 			DisplayOrdinal = 400,
@@ -117,7 +117,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 		/// <summary>
 		/// The pin is where the whole object turns. Neither pin coordinate can be negative.
 		/// </summary>
-		public static readonly EntityProperty RotationPinXProperty = new(212, nameof(RotationPinX), SerializerFormats.DynamicRuntime)
+		public static readonly EntityProperty RotationPinXProperty = new(212, nameof(RotationPinX), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			IsAdvanced = true,
 			DisplayOrdinal = 401,
@@ -128,7 +128,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			HelpText = "Rotate the entire Screen Object about the specified coordinate"
 		};
 
-		public static readonly EntityProperty RotationPinYProperty = new(213, nameof(RotationPinY), SerializerFormats.DynamicRuntime)
+		public static readonly EntityProperty RotationPinYProperty = new(213, nameof(RotationPinY), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			IsAdvanced = true,
 			DisplayOrdinal = 402,
@@ -147,13 +147,13 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 		/// Primitives is rebuilt on each generated frame, so the static background and foreground
 		/// collections are the ones that persist what the user draws.
 		/// </summary>
-		public static readonly EntityProperty PrimitivesProperty = new(227, nameof(Primitives), SerializerFormats.ObjectModel);
+		public static readonly EntityProperty PrimitivesProperty = new(227, nameof(Primitives), SerializerFormats.LargeDeviceFormat);
 
 		/// <summary>
 		/// PrimitiveData is filled only while serializing in DynamicRuntimeBinary and is cleared
 		/// again once serialization completes.
 		/// </summary>
-		public static readonly EntityProperty PrimitiveDataProperty = new(228, nameof(PrimitiveData), SerializerFormats.DynamicRuntimeBinary);
+		public static readonly EntityProperty PrimitiveDataProperty = new(228, nameof(PrimitiveData), SerializerFormats.SmallDeviceFormat);
 
 		/// <summary>
 		/// LampElement holds the visible condition: the variable or expression, the range, the unit
@@ -166,7 +166,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			Group = "Advanced Features",
 		};
 
-		public static readonly EntityProperty StaticBackgroundPrimitivesProperty = new(231, nameof(StaticBackgroundPrimitives), SerializerFormats.Binary)
+		public static readonly EntityProperty StaticBackgroundPrimitivesProperty = new(231, nameof(StaticBackgroundPrimitives), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			IsAdvanced = true,
 			DisplayOrdinal = 3,
@@ -174,7 +174,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			Group = "Advanced Features",
 		};
 
-		public static readonly EntityProperty StaticForegroundPrimitivesProperty = new(232, nameof(StaticForegroundPrimitives), SerializerFormats.Binary)
+		public static readonly EntityProperty StaticForegroundPrimitivesProperty = new(232, nameof(StaticForegroundPrimitives), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			IsAdvanced = true,
 			DisplayOrdinal = 4,
@@ -186,14 +186,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 		{
 			IsAdvanced = true,
 			HelpText = "Show widget in a touched state",
-			SerializationType = SerializerFormats.Binary
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
 		};
 
         /// <summary>
         /// Reserved is always hidden from the property grid and is only written in the
         /// DynamicRuntime format.
         /// </summary>
-        public static readonly EntityProperty ReservedProperty = new(234, nameof(Reserved), SerializerFormats.DynamicRuntime);
+        public static readonly EntityProperty ReservedProperty = new(234, nameof(Reserved), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			Label = "Touch Action",
 			Group = "(Touch Actions)",
 			HelpText = "Defines what to trigger in response to a completed Touch Start and Touch Release.",
-			SerializationType = SerializerFormats.Binary
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
 		};
 
 		public static readonly EntityProperty TouchActionStartProperty = new(236, nameof(TouchActionStart))
@@ -217,7 +217,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			Label = "Touch Action - Start",
 			Group = "(Touch Actions)",
 			HelpText = "Defines what to trigger when a user touches this object",
-			SerializationType = SerializerFormats.Binary
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
 		};
 
 		public static readonly EntityProperty TouchActionContinueProperty = new(237, nameof(TouchActionContinue))
@@ -227,7 +227,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			Label = "Touch Action - Continue",
 			Group = "(Touch Actions)",
 			HelpText = "Defines what to trigger when a user continues to touch this object",
-			SerializationType = SerializerFormats.Binary
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
 		};
 
 		public static readonly EntityProperty TouchActionReleaseProperty = new(238, nameof(TouchActionRelease))
@@ -237,7 +237,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			Label = "Touch Action - Release",
 			Group = "(Touch Actions)",
 			HelpText = "Defines what to trigger when a user stops touching this object",
-			SerializationType = SerializerFormats.Binary
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
 		};
 
 

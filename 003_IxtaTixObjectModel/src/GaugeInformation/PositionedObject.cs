@@ -528,12 +528,12 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             // The flat primitive bytes are produced only for DynamicRuntimeBinary, before the base
             // serialization writes PrimitiveData.
-            if (serializer.Format == SerializerFormats.DynamicRuntimeBinary)
+            if (serializer.Format == SerializerFormats.SmallDeviceFormat)
             {
 				GeneratePrimitives(serializer);
             }
 
-            if (serializer.Format == SerializerFormats.ObjectModel || serializer.Format == SerializerFormats.DynamicRuntimeBinary)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
             {
 				GenerateUOMConversionData();
 			}
@@ -620,7 +620,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			base.SerializationCompleted(entityDataSerializer);
 
 			// The byte buffer is only needed while serializing, so it is dropped afterwards.
-			if (entityDataSerializer.Format == SerializerFormats.ObjectModel || entityDataSerializer.Format == SerializerFormats.DynamicRuntimeBinary)
+			if (entityDataSerializer.Format == SerializerFormats.LargeDeviceFormat || entityDataSerializer.Format == SerializerFormats.SmallDeviceFormat)
 			{
 				this.PrimitiveData = null;
 			}
@@ -979,7 +979,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			Arg.ValidateNotNull(nameof(package), package);
 			Arg.ValidateNotNull(nameof(property), property);
 
-			var serializer = new EntityDataSerializer(SerializerFormats.Binary);
+			var serializer = new EntityDataSerializer(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 			var fontGroup = (string)property.GetValue(this, serializer);
 			var packagedFontGroup = package.SecondaryItems.Where(n => n is FontGroup && (n as FontGroup).GuidAsString == fontGroup).FirstOrDefault() as FontGroup;

@@ -21,7 +21,7 @@ public class QrCodeAnimator : ScreenPrimitiveAnimator
 
     public static readonly new ReservedStringProperty ReservedStringProperty = new ReservedStringProperty(102, "ReservedString")
     {
-        SerializationType = SerializerFormats.Xml
+        SerializationType = SerializerFormats.ConfigToolFormat
     };
 
     public string ReservedString { get => GetValue<string>(ReservedStringProperty); set => SetValue(ReservedStringProperty, value); }

@@ -14,7 +14,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             Label = "Reserved String",
             HelpText = "The QR code will be generated from the text in this reserved string.",
-            SerializationType = SerializerFormats.XmlAttribute
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>

@@ -56,7 +56,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 		{
 			Label = "Corner Radius",
 			Group = "Outline",
-			SerializationType = SerializerFormats.Persisted | SerializerFormats.Management,
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
 			MaxValue = 30,
 			MinValue = 0
 		};

@@ -24,14 +24,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Group = "Outline",
             MaxValue = 10,
             MinValue = 0,
-            SerializationType = SerializerFormats.XmlAttribute,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty PenColorProperty = new EntityProperty(402, "PenColor")
         {
             HelpText = "The outline color",
             Label = "Color",
             Group = "Outline",
-            SerializationType = SerializerFormats.XmlAttribute
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         public static readonly EntityProperty FillColorBeginProperty = new EntityProperty(403, "FillColorBegin")
         {
@@ -39,7 +39,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Start Color",
             Group = "Fill",
             HelpText = "The color used for solid fills and the start color for gradient and radial fills",
-            SerializationType = SerializerFormats.XmlAttribute
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         public static readonly EntityProperty FillColorEndProperty = new EntityProperty(404, "FillColorEnd")
         {
@@ -47,7 +47,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "End Color",
             Group = "Fill",
             HelpText = "The end color used for gradient and radial fills",
-            SerializationType = SerializerFormats.XmlAttribute
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         public static readonly EntityProperty FillAngleProperty = new EntityProperty(405, "FillAngle")
         {
@@ -57,7 +57,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The angle used for gradient fills.",
             MaxValue = 90,
             MinValue = 0,
-            SerializationType = SerializerFormats.XmlAttribute
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         public static readonly EntityProperty FillBrushStyleProperty = new EntityProperty(406, "FillBrushStyle")
         {
@@ -65,7 +65,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Style",
             Group = "Fill",
             HelpText = "The fill style used when drawing this shape.",
-            SerializationType = SerializerFormats.XmlAttribute
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         /// <summary>
         /// Ranges from 0 to 30. It is hidden on platforms that use the custom serializer format.
@@ -77,7 +77,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The corner radius of this rectangle.",
             MaxValue = 30,
             MinValue = 0,
-            SerializationType = SerializerFormats.XmlAttribute,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillXOffsetProperty = new EntityProperty(409, "FillXOffset")
         {
@@ -88,7 +88,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The X Offset from the center of the radial fill where the start color will begin the fill.",
             MaxValue = 800,
             MinValue = -800,
-            SerializationType = SerializerFormats.XmlAttribute,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillYOffsetProperty = new EntityProperty(410, "FillYOffset")
         {
@@ -99,7 +99,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The Y Offset from the center of the radial fill where the start color will begin the fill.",
             MaxValue = 800,
             MinValue = -800,
-            SerializationType = SerializerFormats.XmlAttribute,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillCenterXProperty = new EntityProperty(411, "FillCenterX")
         {
@@ -110,7 +110,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The X Position of the center of the circle for a radial fill.",
             MaxValue = 800,
             MinValue = -800,
-            SerializationType = SerializerFormats.XmlAttribute,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillCenterYProperty = new EntityProperty(412, "FillCenterY")
         {
@@ -121,7 +121,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The Y Position of the center of the circle for a radial fill.",
             MaxValue = 800,
             MinValue = -800,
-            SerializationType = SerializerFormats.XmlAttribute,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         /// <summary>
         /// Negative values are allowed by the range, but OnValidate flags any radius smaller than
@@ -136,14 +136,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The Radius of the circle for a radial fill.",
             MaxValue = 1200,
             MinValue = -1200,
-            SerializationType = SerializerFormats.XmlAttribute,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty DrawModeProperty = new EntityProperty(414, "DrawMode")
         {          
             HelpText = "Show the widget based on the day/night setting",
             Label = "Drawing Mode",
             Group = "Drawing",
-            SerializationType = SerializerFormats.XmlAttribute,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         #endregion
 
@@ -332,7 +332,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             // Platforms using the custom serializer format do not expose these settings, so they
             // are removed from the editor before any drop-down setup runs.
-            if(ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.XmlCustomSerializerAttribute))
+            if(ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 if (info.PropertyName == CornerRadiusProperty.PropertyName ||
                     info.PropertyName == FillAngleProperty.PropertyName ||

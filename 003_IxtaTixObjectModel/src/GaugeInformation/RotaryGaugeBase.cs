@@ -20,14 +20,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             DisplayOrdinal = 10,
             HelpText = "The color of the needle when Day/Night is set to day and data is being received by the gauge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty NeedleColorSetActiveNightProperty = new EntityProperty(302, "NeedleColorSet_ActiveNight", "Night Color Start", "Needle Brush")
         {
             DisplayOrdinal = 12,
             HelpText = "The color of the needle when Day/Night is set to night and data is being received by the gauge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty NeedleBaseWidthProperty = new EntityProperty(305, "NeedleBaseWidth", "Width - Base", "Needle")
@@ -36,7 +36,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The width of the needle at the hub",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty NeedleSection1LengthProperty = new EntityProperty(306, "NeedleSection1Length", "Length - Inside", "Needle")
@@ -45,7 +45,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The length of the inner needle section from the hub to the middle",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty NeedleSection2LengthProperty = new EntityProperty(307, "NeedleSection2Length", "  - Outside", "Needle")
@@ -54,7 +54,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The length of the outer needle sectoin from the middle to the outer edge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty NeedleMiddleWidthProperty = new EntityProperty(308, "NeedleMiddleWidth", "  - Middle", "Needle")
@@ -63,7 +63,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The width of the needle where section one joins to section two",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty NeedleEndWidthProperty = new EntityProperty(309, "NeedleEndWidth", "  - End", "Needle")
@@ -72,7 +72,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The width of the needle at the outer edge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>
@@ -83,42 +83,42 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             DisplayOrdinal = 6,
             MinValue = 0,
             MaxValue = 9999,
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty ZonesProperty = new EntityProperty(311, "Zones", "Warning Zones", "Advanced Features")
         {
             IsAdvanced = true,
             DisplayOrdinal = 100,
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty BackPlateColorActiveDayProperty = new EntityProperty(312, "BackPlateColor_ActiveDay", "Fill Day", "Background")
         {
             HelpText = "The color of the background when Day/Night is set to day and data is being received by the gauge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         }; 
         public static readonly EntityProperty BackPlateColorActiveNightProperty = new EntityProperty(313, "BackPlateColor_ActiveNight", "Fill Night", "Background")
         {
             HelpText = "The color of the background when Day/Night is set to night and data is being received by the gauge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty HubColorActiveDayProperty = new EntityProperty(317, "HubColor_ActiveDay", "Day Color", "Hub")
         {
             HelpText = "The color of the central hub when Day/Night is set to day and data is being received by the gauge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         public static readonly EntityProperty HubColorActiveNightProperty = new EntityProperty(318, "HubColor_ActiveNight", "Night Color", "Hub")
         {
             HelpText = "The color of the central hub when Day/Night is set to night and data is being received by the gauge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty BackPlateEnabledProperty = new EntityProperty(322, "BackPlateEnabled", "(Background Enabled)", "Background")
         {
             HelpText = "Indicates if the gauge background should be drawn including tick marks and outlines",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty ImageDelta_XProperty = new EntityProperty(327, "ImageDelta_X", "X Position", "Image")
@@ -127,7 +127,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = -9999,
             MaxValue = 9999,
             HelpText = "The X axis offset of the image from the center of the gauge",
-            SerializationType = SerializerFormats.v4p0,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty ImageDelta_YProperty = new EntityProperty(328, "ImageDelta_Y", "Y Position", "Image")
         {
@@ -135,18 +135,18 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = -9999,
             MaxValue = 9999,
             HelpText = "The Y axis offset of the image from the center of the gauge",
-            SerializationType = SerializerFormats.v4p0,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
 
         public static readonly EntityProperty OutlineColorActiveDayProperty = new EntityProperty(329, "OutlineColor_ActiveDay", "Outline Day", "Background")
         {
             HelpText = "The color of the outline when Day/Night is set to day and data is being received by the gauge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         public static readonly EntityProperty OutlineColorActiveNightProperty = new EntityProperty(330, "OutlineColor_ActiveNight", "Outline Night", "Background")
         {
             HelpText = "The color of the outline when Day/Night is set to night and data is being received by the gauge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty UnitLabelDeltaProperty = new EntityProperty(333, "UnitLabelDelta", "Distance From Center", "Unit Text")
@@ -155,7 +155,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = -9999,
             MaxValue = 9999,
             HelpText = "Number of pixels from the center to display the text label",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty StartAngleProperty = new EntityProperty(336, "StartAngle", "Angle - Start", "Tick Marks")
@@ -164,7 +164,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = -360,
             MaxValue = 360,
             HelpText = "The angle where the minimum tick value will display",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         public static readonly EntityProperty EndAngleProperty = new EntityProperty(337, "EndAngle", "  - End", "Tick Marks")
         {
@@ -172,7 +172,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = -360,
             MaxValue = 360,
             HelpText = "The angle where the maximum tick value will display",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty TickStartValueProperty = new EntityProperty(338, "TickStartValue", "Value - Start", "Tick Marks")
@@ -181,7 +181,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = decimal.MinValue,
             MaxValue = decimal.MaxValue,
             HelpText = "The value of the lowest tick mark (does not have to equal the gauge minimum or maximum",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty TickEndValueProperty = new EntityProperty(339, "TickEndValue", "  - End", "Tick Marks")
@@ -190,7 +190,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = decimal.MinValue,
             MaxValue = decimal.MaxValue,
             HelpText = "The value of the largest tick mark (does not have to equal the gauge minimum or maximum",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty HubRadiusProperty = new EntityProperty(343, "HubRadius", "Radius", "Hub")
@@ -198,7 +198,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The radius of the central hub in pixels",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The radius of the gauge in pixels",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty TickMarkLabelsDeltaProperty = new EntityProperty(345, "TickMarkLabelsDelta", "Distance From Mark", "Tick Text")
@@ -220,20 +220,20 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = -9999,
             MaxValue = 9999,
             HelpText = "Number of pixels inside the tick marks to display the tick mark labels",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty LabelColorActiveDayProperty = new EntityProperty(346, "LabelColor_ActiveDay", "Day Color", "Tick Text")
         {
             DisplayOrdinal = 10,
             HelpText = "The color of the tick mark labels when Day/Night is set to day and data is being received by the gauge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         public static readonly EntityProperty LabelColorActiveNightProperty = new EntityProperty(347, "LabelColor_ActiveNight", "Night Color", "Tick Text")
         {
             DisplayOrdinal = 11,
             HelpText = "The color of the  tick mark labels when Day/Night is set to night and data is being received by the gauge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty CenteredTickMarkLabelsProperty = new EntityProperty(348, "CenteredTickMarkLabels", "Center Text", "Tick Text")
@@ -241,7 +241,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             IsAdvanced = true,
             DisplayOrdinal = 8,
             HelpText = "If set to true, the tickmark text will be centered on the tickmark endpoint + delta.  Otherwise the tick text is aligned to the edge of the text",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty FontHeightProperty = new EntityProperty(350, "FontHeight", "Font Height", "Tick Text")
@@ -250,14 +250,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 4,
             MaxValue = 999,
             HelpText = "The Font Height to use when displaying tick mark labels",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly FontGroupProperty FontGroupProperty = new FontGroupProperty(351, "FontGroup", "Font Group", "Tick Text")
         {
             DisplayOrdinal = 1,
             HelpText = "The Font Group to use when displaying the tick mark labels",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
 
@@ -266,13 +266,13 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             DisplayOrdinal = 99,
             HelpText = "The color of the tick marks when Day/Night is set to day and data is being received by the gauge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         public static readonly EntityProperty ColorSetActiveNightProperty = new EntityProperty(402, "ColorSet_ActiveNight", "Night Color", "Tick Marks")
         {
             DisplayOrdinal = 99,
             HelpText = "The color of the tick marks when Day/Night is set to night and data is being received by the gauge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
 
@@ -288,7 +288,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 2,
             MaxValue = 60,
             HelpText = "Number of major tick marks to display on the gauge.",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty MajorLengthProperty = new EntityProperty(406, "MajorLength", "  - Length", "Tick Marks")
@@ -297,7 +297,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "Length of the major tick marks",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty MajorWidthProperty = new EntityProperty(407, "MajorWidth", "  - Width", "Tick Marks")
@@ -306,7 +306,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "Width of the major tick marks",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty MinorsProperty = new EntityProperty(408, "Minors", "Minors - Number", "Tick Marks")
@@ -315,7 +315,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 60,
             HelpText = "Number of minor tick marks to display between two major tick marks",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };     
  
         public static readonly EntityProperty MinorLengthProperty = new EntityProperty(409, "MinorLength", "  - Length", "Tick Marks")
@@ -324,7 +324,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "Length of the minor tick marks",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty MinorWidthProperty = new EntityProperty(410, "MinorWidth", "  - Width", "Tick Marks")
@@ -333,7 +333,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "Width of the minor tick marks",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         
@@ -343,14 +343,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The image to display when Day/Night is set to day and data is being received by the gauge",
             Label = "Day",
             Group = "Image",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         public static readonly EntityImageIdProperty NightImageProperty = new EntityImageIdProperty(418, "NightImage")
         {
             HelpText = "The image to display when Day/Night is set to night and data is being received by the gauge",
             Label = "Day",
             Group = "Image",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty UnitLabelDayColorProperty = new EntityProperty(419, "UnitLabelColorDay")
@@ -359,7 +359,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The color of the label when Day/Night is set to day and data is being received by the gauge",
             Label = "Day Color",
             Group = "Unit Text",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty UnitLabelNightColorProperty = new EntityProperty(420, "UnitLabelColorNight")
@@ -368,7 +368,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The color of the label when Day/Night is set to night and data is being received by the gauge",
             Label = "Night Color",
             Group = "Unit Text",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty UnitLabelFontHeightProperty = new EntityProperty(421, "UnitLabelFontHeight")
@@ -380,7 +380,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MaxValue = 999,
             MinValue = 4,
             HelpText = "The Font Height to use when displaying the label",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly FontGroupProperty UnitLabelFontGroupProperty = new FontGroupProperty(422, "UnitLabelFontGroup")
@@ -389,7 +389,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Font Group",
             Group = "Unit Text",
             HelpText = "The Font Group to use when displaying the label",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty UnitLabelStringProperty = new EntityProperty(423, "UnitLabelString")
@@ -398,10 +398,10 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Unit Text",
             Group = "Unit Text",
             HelpText = "The Multi-Language text to display as the gauges label.",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
-        public static readonly EntityProperty NeedleFillBrushStyleProperty = new EntityProperty(426, "NeedleFillBrushStyle", SerializerFormats.v4p0)
+        public static readonly EntityProperty NeedleFillBrushStyleProperty = new EntityProperty(426, "NeedleFillBrushStyle", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             IsAdvanced = true,
             DisplayOrdinal = 1,
@@ -410,7 +410,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The fill style used when drawing this shape."
         };
 
-        public static readonly EntityProperty NeedleDayFillColorEndProperty = new EntityProperty(427, "NeedleDayFillColorEnd", SerializerFormats.v4p0)
+        public static readonly EntityProperty NeedleDayFillColorEndProperty = new EntityProperty(427, "NeedleDayFillColorEnd", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             IsAdvanced = false,
             DisplayOrdinal = 11,
@@ -419,7 +419,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The end color used for gradient and radial fills"
         };
 
-        public static readonly EntityProperty NeedleNightFillColorEndProperty = new EntityProperty(428, "NeedleNightFillColorEnd", SerializerFormats.v4p0)
+        public static readonly EntityProperty NeedleNightFillColorEndProperty = new EntityProperty(428, "NeedleNightFillColorEnd", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             IsAdvanced = false,
             DisplayOrdinal = 13,
@@ -428,7 +428,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The end color used for gradient and radial fills"
         };
 
-        public static readonly EntityProperty NeedleFillAngleProperty = new EntityProperty(429, "NeedleFillAngle", SerializerFormats.v4p0)
+        public static readonly EntityProperty NeedleFillAngleProperty = new EntityProperty(429, "NeedleFillAngle", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             IsAdvanced = true,
             DisplayOrdinal = 17,
@@ -437,7 +437,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The angle used for gradient fills."
         };
 
-        public static readonly EntityProperty NeedleFillXOffsetProperty = new EntityProperty(430, "NeedleFillXOffset", SerializerFormats.v4p0)
+        public static readonly EntityProperty NeedleFillXOffsetProperty = new EntityProperty(430, "NeedleFillXOffset", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             IsAdvanced = true,
             DisplayOrdinal = 18,
@@ -448,7 +448,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = - 800
         };
 
-        public static readonly EntityProperty NeedleFillYOffsetProperty = new EntityProperty(431, "NeedleFillYOffset", SerializerFormats.v4p0)
+        public static readonly EntityProperty NeedleFillYOffsetProperty = new EntityProperty(431, "NeedleFillYOffset", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             IsAdvanced = true,
             DisplayOrdinal = 19,
@@ -459,7 +459,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = - 800
         };
 
-        public static readonly EntityProperty NeedleFillCenterXProperty = new EntityProperty(432, "NeedleFillCenterX", SerializerFormats.v4p0)
+        public static readonly EntityProperty NeedleFillCenterXProperty = new EntityProperty(432, "NeedleFillCenterX", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             IsAdvanced = true,
             DisplayOrdinal = 20,
@@ -468,7 +468,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The X Position of the center of the circle for a radial fill."
         };
 
-        public static readonly EntityProperty NeedleFillCenterYProperty = new EntityProperty(433, "NeedleFillCenterY", SerializerFormats.v4p0)
+        public static readonly EntityProperty NeedleFillCenterYProperty = new EntityProperty(433, "NeedleFillCenterY", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             IsAdvanced = true,
             DisplayOrdinal = 21,
@@ -477,7 +477,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The Y Position of the center of the circle for a radial fill."
         };
 
-        public static readonly EntityProperty NeedleFillRadiusProperty = new EntityProperty(434, "NeedleFillRadius", SerializerFormats.v4p0)
+        public static readonly EntityProperty NeedleFillRadiusProperty = new EntityProperty(434, "NeedleFillRadius", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             IsAdvanced = true,
             DisplayOrdinal = 22,
@@ -486,14 +486,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The Radius of the circle for a radial fill."
         };
 
-        public static readonly EntityProperty NeedleUseClipProperty = new EntityProperty(435, "NeedleUseClip", SerializerFormats.v4p0)
+        public static readonly EntityProperty NeedleUseClipProperty = new EntityProperty(435, "NeedleUseClip", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             DisplayOrdinal = -2,
             IsAdvanced = true,
             Group = "Needle Clip",
             Label = "Use Clipped Needle",
             HelpText = "Clip Transparent region on Needle rather than fill the polygon.",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty NeedleClipBaseWidthProperty = new EntityProperty(436, "NeedleClipBaseWidth", "Width - Base", "Needle Clip")
@@ -502,7 +502,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The width of the needle clip at the hub",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty NeedleClipSection1LengthProperty = new EntityProperty(437, "NeedleClipSection1Length", "Length - Inside", "Needle Clip")
@@ -511,7 +511,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The length of the inner needle clip section from the hub to the middle",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty NeedleClipSection2LengthProperty = new EntityProperty(438, "NeedleClipSection2Length", "  - Outside", "Needle Clip")
@@ -520,7 +520,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The length of the outer needle  clip section from the middle to the outer edge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty NeedleClipMiddleWidthProperty = new EntityProperty(439, "NeedleClipMiddleWidth", "  - Middle", "Needle Clip")
@@ -529,7 +529,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The width of the needle clip where section one joins to section two",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty NeedleClipEndWidthProperty = new EntityProperty(440, "NeedleClipEndWidth", "  - End", "Needle Clip")
@@ -538,7 +538,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "The width of the needle clip at the outer edge",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty NeedleClipHubOffsetProperty = new EntityProperty(442, "NeedleClipHubOffset", "Hub Offset", "Needle Clip")
@@ -547,7 +547,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             MaxValue = 9999,
             HelpText = "Clip Offset from Hub",
-            SerializationType = SerializerFormats.v4p0
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public bool NeedleUseClip
@@ -1280,7 +1280,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             {
                 // Under the v4p1 format, only one image entry is offered, and it edits the day
                 // image. Otherwise both day and night entries are listed.
-                if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.v4p1))
+                if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
                 {
                     properties.Add(new PropertyEditInfo()
                     {
@@ -1358,7 +1358,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
 
             //SmartRotary Specific
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.v4p1))
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 //Remove Night Colors and Change Day Colors to base colors
                 if (info.PropertyGroup.Contains("Color"))

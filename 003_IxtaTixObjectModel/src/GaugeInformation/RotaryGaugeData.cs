@@ -23,17 +23,17 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// </summary>
         public static readonly EntityProperty GaugeDataUnitProperty = new EntityProperty(216, "GaugeDataUnit", "Variable Unit", "(Visible Condition)")
         {
-            SerializationType = SerializerFormats.Database
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         /// <summary>
         /// Written only for P200 and Firmware, and left out of change notification because
         /// SerializationStarted overwrites it before every such write.
         /// </summary>
-        public static readonly EntityProperty GaugeDataMultiplyProperty = new EntityProperty(218, "GaugeDataMultiply", SerializerFormats.P200 | SerializerFormats.Firmware)
+        public static readonly EntityProperty GaugeDataMultiplyProperty = new EntityProperty(218, "GaugeDataMultiply", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat)
         {
             IgnoreInChangeNotification = true
         };
-        public static readonly EntityProperty GaugeDataPostAddProperty = new EntityProperty(219, "GaugeDataPostAdd", SerializerFormats.P200 | SerializerFormats.Firmware)
+        public static readonly EntityProperty GaugeDataPostAddProperty = new EntityProperty(219, "GaugeDataPostAdd", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat)
         {
             IgnoreInChangeNotification = true
         };
@@ -44,20 +44,20 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Day",
             Group = "Image",
             HelpText = "The image to display when Day/Night is set to day and data is being received by the gauge",
-            SerializationType = SerializerFormats.Database
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         public static readonly EntityImageIdProperty NightImageProperty = new EntityImageIdProperty(223, "NightImage")
         {
             Label = "Night",
             Group = "Image",
             HelpText = "The image to display when Day/Night is set to night and data is being received by the gauge",
-            SerializationType = SerializerFormats.Database
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
-        public static readonly EntityProperty MajorsProperty = new EntityProperty(225, "Majors", SerializerFormats.Database);
-        public static readonly EntityProperty MinorsProperty = new EntityProperty(226, "Minors", SerializerFormats.Database);
-        public static readonly EntityProperty TickStartValueProperty = new EntityProperty(227, "TickStartValue", SerializerFormats.Database);
-        public static readonly EntityProperty TickEndValueProperty = new EntityProperty(228, "TickEndValue", SerializerFormats.Database);
-        public static readonly EntityProperty UnitLabelStringProperty = new EntityProperty(229, "UnitLabelString", SerializerFormats.Database);
+        public static readonly EntityProperty MajorsProperty = new EntityProperty(225, "Majors", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty MinorsProperty = new EntityProperty(226, "Minors", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty TickStartValueProperty = new EntityProperty(227, "TickStartValue", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty TickEndValueProperty = new EntityProperty(228, "TickEndValue", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty UnitLabelStringProperty = new EntityProperty(229, "UnitLabelString", SerializerFormats.ConfigToolFormat);
 
         #endregion
 
@@ -362,8 +362,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             base.SerializationStarted(serializer);
 
-            if (serializer.Format == SerializerFormats.P200 ||
-                serializer.Format == SerializerFormats.Firmware)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat ||
+                serializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 // Cleared first, so an unmapped gauge is written with multiplier 0 and add 0,
                 // while a mapped gauge with no conversion is written as identity (1, 0).

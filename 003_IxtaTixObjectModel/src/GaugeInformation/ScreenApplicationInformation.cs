@@ -28,16 +28,16 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 		public static readonly EntityProperty TimePMStringProperty = new EntityProperty(310, "TimePMString");
 		public static readonly EntityProperty TimeSeparatorStringProperty = new EntityProperty(311, "TimeSeparatorString");
 
-		public static readonly EntityProperty RotateBootLogoProperty = new EntityProperty(312, "RotateBootLogo", SerializerFormats.Legacy);
-		public static readonly EntityProperty RotateBootLogoMSProperty = new EntityProperty(313, "RotateBootLogoMS", SerializerFormats.Legacy);
-		public static readonly EntityProperty RunToCompleteProperty = new EntityProperty(314, "RunToComplete", SerializerFormats.Legacy);
-		public static readonly EntityProperty RotateBootLogoCollectionProperty = new EntityProperty(315, "RotateBootLogoCollection", SerializerFormats.Legacy);
-		public static readonly EntityProperty UseJPEGImagesProperty = new EntityProperty(316, "UseJPEGImages", SerializerFormats.Legacy);
-		public static readonly EntityProperty ReservedGlyphsStringProperty = new EntityProperty(317, "ReservedGlyphsString", SerializerFormats.Legacy);
-		public static readonly EntityProperty BootLogoStartDelayProperty = new EntityProperty(318, "BootLogoStartDelayMS", SerializerFormats.Legacy);
+		public static readonly EntityProperty RotateBootLogoProperty = new EntityProperty(312, "RotateBootLogo", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+		public static readonly EntityProperty RotateBootLogoMSProperty = new EntityProperty(313, "RotateBootLogoMS", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+		public static readonly EntityProperty RunToCompleteProperty = new EntityProperty(314, "RunToComplete", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+		public static readonly EntityProperty RotateBootLogoCollectionProperty = new EntityProperty(315, "RotateBootLogoCollection", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+		public static readonly EntityProperty UseJPEGImagesProperty = new EntityProperty(316, "UseJPEGImages", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+		public static readonly EntityProperty ReservedGlyphsStringProperty = new EntityProperty(317, "ReservedGlyphsString", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+		public static readonly EntityProperty BootLogoStartDelayProperty = new EntityProperty(318, "BootLogoStartDelayMS", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		public static readonly EntityProperty DpiProperty = new EntityProperty(319, "Dpi");
-		public static readonly EntityProperty JPEGCompressionLevelProperty = new EntityProperty(320, "JPEGCompressionLevel", SerializerFormats.Legacy);
+		public static readonly EntityProperty JPEGCompressionLevelProperty = new EntityProperty(320, "JPEGCompressionLevel", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		/// <summary>
 		/// Boolean control for performing the JPEG image type conversion.

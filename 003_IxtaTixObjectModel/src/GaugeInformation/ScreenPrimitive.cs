@@ -17,13 +17,13 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 		/// </summary>
 		public static readonly DrawingModeProperty DrawingModeProperty = new DrawingModeProperty(101, nameof(DrawingMode))
 		{ 
-			SerializationType = SerializerFormats.Persisted | SerializerFormats.Management,
+			SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
 			Label = "Drawing Mode",
 			Group = "(Visible)",
 			HelpText = "Specify if primitive shows during night or day or both."
 		};
-		public static readonly EntityProperty AnimatorsProperty = new EntityProperty(103, nameof(Animators), SerializerFormats.Persisted | SerializerFormats.Management);
-		public static readonly EntityProperty RotationProperty = new EntityProperty(104, nameof(Rotation), SerializerFormats.Persisted | SerializerFormats.Management)
+		public static readonly EntityProperty AnimatorsProperty = new EntityProperty(103, nameof(Animators), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+		public static readonly EntityProperty RotationProperty = new EntityProperty(104, nameof(Rotation), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			Label = "Rotation",
 			Group = "(Rotation)",
@@ -31,7 +31,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			MinValue = 0,
 			HelpText = "Rotate the entire Screen Object the specified amount"
 		};
-		public static readonly EntityProperty RotationPinXProperty = new EntityProperty(105, nameof(RotationPinX), SerializerFormats.Persisted | SerializerFormats.Management)
+		public static readonly EntityProperty RotationPinXProperty = new EntityProperty(105, nameof(RotationPinX), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			Label = "Rotation Pin X",
 			Group = "(Rotation)",
@@ -39,7 +39,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			MinValue = 0,
 			HelpText = "Rotate the entire Screen Object about the specified coordinate"
 		};
-		public static readonly EntityProperty RotationPinYProperty = new EntityProperty(106, nameof(RotationPinY), SerializerFormats.Persisted | SerializerFormats.Management)
+		public static readonly EntityProperty RotationPinYProperty = new EntityProperty(106, nameof(RotationPinY), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			Label = "Rotation Pin Y",
 			Group = "(Rotation)",
@@ -47,9 +47,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			MinValue = 0,
 			HelpText = "Rotate the entire Screen Object about the specified coordinate"
 		};
-		public static readonly EntityProperty LanguageProperty = new EntityProperty(108, nameof(Language), SerializerFormats.Management);
-		public static readonly EntityProperty LanguageIdProperty = new EntityProperty(109, nameof(LanguageId), SerializerFormats.Persisted | SerializerFormats.Management);
-		public static readonly EntityProperty TouchModeProperty = new EntityProperty(110, nameof(TouchMode), SerializerFormats.Management)
+		public static readonly EntityProperty LanguageProperty = new EntityProperty(108, nameof(Language), SerializerFormats.ConfigToolFormat);
+		public static readonly EntityProperty LanguageIdProperty = new EntityProperty(109, nameof(LanguageId), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+		public static readonly EntityProperty TouchModeProperty = new EntityProperty(110, nameof(TouchMode), SerializerFormats.ConfigToolFormat)
 		{
 			Label = "Touch Mode",
 			Group = "(Visible)",
@@ -233,7 +233,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			{
 				throw new ArgumentNullException(nameof(serializer));
 			}
-			if (serializer.Format == SerializerFormats.Management)
+			if (serializer.Format == SerializerFormats.ConfigToolFormat)
 			{
 				return base.GetValue(entity, serializer);
 			}

@@ -17,10 +17,10 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
         //Smart Widget related properties
         public static readonly VariableMappingProperty WidgetSelectorProperty = new VariableMappingProperty(402, nameof(WidgetSelector));
-        public static readonly EntityProperty GaugeDataValuesProperty = new EntityProperty(500, "GaugeDataValues", "Smart Data Items", "Advanced Features") { SerializationType = SerializerFormats.Default, DisplayOrdinal = 0, HelpText = "Allows you to specify more than one data variable to show in the gauge." };
-        public static readonly EntityProperty GaugeDataValuesPackedProperty = new EntityProperty(501, nameof(GaugeDataValuesPacked), SerializerFormats.AllDevices);
+        public static readonly EntityProperty GaugeDataValuesProperty = new EntityProperty(500, "GaugeDataValues", "Smart Data Items", "Advanced Features") { SerializationType = SerializerFormats.ConfigToolFormat, DisplayOrdinal = 0, HelpText = "Allows you to specify more than one data variable to show in the gauge." };
+        public static readonly EntityProperty GaugeDataValuesPackedProperty = new EntityProperty(501, nameof(GaugeDataValuesPacked), SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
-        public static readonly EntityProperty ListBindingProperty = new EntityProperty(502, nameof(ListBinding)) { IsAdvanced = true, DisplayOrdinal = 1, Label = "List Binding", Group = "Advanced Features", HelpText = "Bind this control to a list item.", SerializationType = SerializerFormats.Device };
+        public static readonly EntityProperty ListBindingProperty = new EntityProperty(502, nameof(ListBinding)) { IsAdvanced = true, DisplayOrdinal = 1, Label = "List Binding", Group = "Advanced Features", HelpText = "Bind this control to a list item.", SerializationType = SerializerFormats.LargeDeviceFormat };
 
         public int CurrentSelectorID
         {
@@ -52,8 +52,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             // Day and night image properties of the base widget are only serialized for the
             // IxtaTix format, because the per-selector images in GaugeDataValues replace them.
-            SmartTextWidgetClass.AddPropertyFilterProperty(NightImageProperty, SerializerFormats.IxtaTix);
-            SmartTextWidgetClass.AddPropertyFilterProperty(DayImageProperty, SerializerFormats.IxtaTix);
+            SmartTextWidgetClass.AddPropertyFilterProperty(NightImageProperty, SerializerFormats.ConfigToolFormat);
+            SmartTextWidgetClass.AddPropertyFilterProperty(DayImageProperty, SerializerFormats.ConfigToolFormat);
         }
         #endregion Static Constructor
 
@@ -178,7 +178,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             // Only the DeviceCSharp format packs the selector IDs, one byte each, in
             // GaugeDataValues order; IDs above 255 or below 0 wrap when cast to byte.
-            if (serializer.Format == SerializerFormats.DeviceCSharp)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat)
             {
                 List<byte> bytes = new List<byte>();
                 foreach (ImageWidgetData data in GaugeDataValues)
@@ -193,7 +193,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             // The packed bytes are cleared after every format except Default, so they do not
             // linger on the model between exports.
-            if (entityDataSerializer.Format == SerializerFormats.Default)
+            if (entityDataSerializer.Format == SerializerFormats.ConfigToolFormat)
                 return;
             GaugeDataValuesPacked = null;
         }

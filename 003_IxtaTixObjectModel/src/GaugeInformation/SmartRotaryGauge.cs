@@ -25,7 +25,7 @@ public class SmartRotaryGauge : RotaryGaugeBase, ISmartObject
     public new static readonly EntityProperty GaugeDataValuesProperty =
         new EntityProperty(501, "GaugeDataValues", "Smart Data Items", "Advanced Features")
         {
-            SerializationType = SerializerFormats.XML,
+            SerializationType = SerializerFormats.ConfigToolFormat,
             DisplayOrdinal = 99,
             HelpText = "Allows you to specify more than one data variable to show in the gauge."
         };
@@ -37,7 +37,7 @@ public class SmartRotaryGauge : RotaryGaugeBase, ISmartObject
     /// </summary>
     public static readonly EntityProperty GaugeDataValuesPackedProperty =
         new EntityProperty(502, "GaugeDataValuesPacked",
-        SerializerFormats.Binary | SerializerFormats.BXML);
+        SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
 
     #endregion
@@ -49,17 +49,17 @@ public class SmartRotaryGauge : RotaryGaugeBase, ISmartObject
     /// </summary>
     static SmartRotaryGauge()
     {
-        SmartRotaryGaugeClass.AddPropertyFilterProperty(Gauge.MinimumGaugeValueProperty, SerializerFormats.XML | SerializerFormats.BXML);
-        SmartRotaryGaugeClass.AddPropertyFilterProperty(Gauge.MaximumGaugeValueProperty, SerializerFormats.XML | SerializerFormats.BXML);
-        SmartRotaryGaugeClass.AddPropertyFilterProperty(Gauge.ConversionMultiplyProperty, SerializerFormats.XML | SerializerFormats.BXML);
-        SmartRotaryGaugeClass.AddPropertyFilterProperty(Gauge.ConversionPostAddProperty, SerializerFormats.XML | SerializerFormats.BXML);
-        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.UnitLabelStringProperty, SerializerFormats.XML | SerializerFormats.Binary | SerializerFormats.BXML);
-        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.MajorsProperty, SerializerFormats.XML | SerializerFormats.Binary | SerializerFormats.BXML);
-        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.MinorsProperty, SerializerFormats.XML | SerializerFormats.Binary | SerializerFormats.BXML);
-        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.TickStartValueProperty, SerializerFormats.XML | SerializerFormats.Binary | SerializerFormats.BXML);
-        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.TickEndValueProperty, SerializerFormats.XML | SerializerFormats.Binary | SerializerFormats.BXML);
-        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.DayImageProperty, SerializerFormats.XML | SerializerFormats.Binary | SerializerFormats.BXML);
-        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.NightImageProperty, SerializerFormats.XML | SerializerFormats.Binary | SerializerFormats.BXML);
+        SmartRotaryGaugeClass.AddPropertyFilterProperty(Gauge.MinimumGaugeValueProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.SmallDeviceFormat);
+        SmartRotaryGaugeClass.AddPropertyFilterProperty(Gauge.MaximumGaugeValueProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.SmallDeviceFormat);
+        SmartRotaryGaugeClass.AddPropertyFilterProperty(Gauge.ConversionMultiplyProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.SmallDeviceFormat);
+        SmartRotaryGaugeClass.AddPropertyFilterProperty(Gauge.ConversionPostAddProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.SmallDeviceFormat);
+        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.UnitLabelStringProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.MajorsProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.MinorsProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.TickStartValueProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.TickEndValueProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.DayImageProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        SmartRotaryGaugeClass.AddPropertyFilterProperty(RotaryGaugeBase.NightImageProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
     }
 
 
@@ -547,7 +547,7 @@ public class SmartRotaryGauge : RotaryGaugeBase, ISmartObject
         Arg.ValidateNotNull(nameof(serializer), serializer);
         base.SerializationStarted(serializer);
         // Only Binary and BXML saves get the packed bytes; XML saves the collection itself.
-        if (serializer.Format == SerializerFormats.BXML || serializer.Format == SerializerFormats.Binary)
+        if (serializer.Format == SerializerFormats.SmallDeviceFormat || serializer.Format == (SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat))
         {
             List<Byte> packedValues = PackValues(serializer, GaugeDataValues);
             GaugeDataValuesPacked = packedValues.ToArray();
@@ -557,7 +557,7 @@ public class SmartRotaryGauge : RotaryGaugeBase, ISmartObject
     public override void SerializationCompleted(EntityDataSerializer entityDataSerializer)
     {
         base.SerializationCompleted(entityDataSerializer);
-        if (entityDataSerializer.Format == SerializerFormats.BXML || entityDataSerializer.Format == SerializerFormats.Binary)
+        if (entityDataSerializer.Format == SerializerFormats.SmallDeviceFormat || entityDataSerializer.Format == (SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat))
         {
             // Clears the packed copy so it does not stay in memory or go out of step with later
             // edits to the collection.

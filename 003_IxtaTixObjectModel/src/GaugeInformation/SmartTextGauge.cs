@@ -20,12 +20,12 @@ public class SmartTextGauge : TextGaugeBase
 
 	public static readonly EntityProperty GaugeDataValuesProperty = new EntityProperty(400, "GaugeDataValues", "Smart Data Items", "Advanced Features")
 	{
-		SerializationType = SerializerFormats.XML,
+		SerializationType = SerializerFormats.ConfigToolFormat,
 		DisplayOrdinal = 0,
 		HelpText = "Allows you to specify more than one data variable to show in the gauge."
 	};
 
-	public static readonly EntityProperty GaugeDataValuesPackedProperty = new EntityProperty(401, "GaugeDataValuesPacked", SerializerFormats.BinaryClient | SerializerFormats.BinaryServer);
+	public static readonly EntityProperty GaugeDataValuesPackedProperty = new EntityProperty(401, "GaugeDataValuesPacked", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
 	public static readonly VariableMappingProperty GaugeDataSelectorProperty = new VariableMappingProperty(402, "GaugeDataSelector");
 
@@ -257,11 +257,11 @@ public class SmartTextGauge : TextGaugeBase
 	{
 		// Range and conversion values are kept only in XML and client binary, and the unit label
 		// is kept out of every format.
-		SmartTextGaugeClass.AddPropertyFilterProperty(Gauge.MinimumGaugeValueProperty, SerializerFormats.XML | SerializerFormats.BinaryClient);
-		SmartTextGaugeClass.AddPropertyFilterProperty(Gauge.MaximumGaugeValueProperty, SerializerFormats.XML | SerializerFormats.BinaryClient);
-		SmartTextGaugeClass.AddPropertyFilterProperty(Gauge.ConversionMultiplyProperty, SerializerFormats.XML | SerializerFormats.BinaryClient);
-		SmartTextGaugeClass.AddPropertyFilterProperty(Gauge.ConversionPostAddProperty, SerializerFormats.XML | SerializerFormats.BinaryClient);
-		SmartTextGaugeClass.AddPropertyFilterProperty(TextGaugeBase.UnitLabelStringProperty, SerializerFormats.All);
+		SmartTextGaugeClass.AddPropertyFilterProperty(Gauge.MinimumGaugeValueProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.SmallDeviceFormat);
+		SmartTextGaugeClass.AddPropertyFilterProperty(Gauge.MaximumGaugeValueProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.SmallDeviceFormat);
+		SmartTextGaugeClass.AddPropertyFilterProperty(Gauge.ConversionMultiplyProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.SmallDeviceFormat);
+		SmartTextGaugeClass.AddPropertyFilterProperty(Gauge.ConversionPostAddProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.SmallDeviceFormat);
+		SmartTextGaugeClass.AddPropertyFilterProperty(TextGaugeBase.UnitLabelStringProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 	}
 
 	public override void AddFonts(FontsList fonts)
@@ -363,7 +363,7 @@ public class SmartTextGauge : TextGaugeBase
 		base.SerializationStarted(serializer);
 		// Before binary serialization the collection is packed into bytes, because only the packed
 		// property carries the binary formats.
-		if (serializer.Format == SerializerFormats.BinaryServer || serializer.Format == SerializerFormats.BinaryClient)
+		if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
 		{
 			List<byte> list = EntityBase.PackValues(serializer, GaugeDataValues);
 			GaugeDataValuesPacked = list.ToArray();
@@ -373,7 +373,7 @@ public class SmartTextGauge : TextGaugeBase
 	public override void SerializationCompleted(EntityDataSerializer entityDataSerializer)
 	{
 		base.SerializationCompleted(entityDataSerializer);
-		if (entityDataSerializer.Format == SerializerFormats.BinaryServer || entityDataSerializer.Format == SerializerFormats.BinaryClient)
+		if (entityDataSerializer.Format == SerializerFormats.LargeDeviceFormat || entityDataSerializer.Format == SerializerFormats.SmallDeviceFormat)
 		{
 			// The packed copy exists only for the duration of a binary write and is cleared
 			// afterwards.

@@ -27,7 +27,7 @@ public class SmartTextWidget : TextWidgetBase, IListBinding
 		Label = "List Binding",
 		Group = "Advanced Features",
 		HelpText = "Bind this control to a list item.",
-		SerializationType = SerializerFormats.XML | SerializerFormats.BinaryServer
+		SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
 	};
 
 	/// <summary>
@@ -133,8 +133,8 @@ public class SmartTextWidget : TextWidgetBase, IListBinding
 	{
 		// The base string properties are kept out of every format, since the text comes from the
 		// selector variable's enumerations.
-		SmartTextWidgetClass.AddPropertyFilterProperty(TextWidgetBase.StringProperty, SerializerFormats.All);
-		SmartTextWidgetClass.AddPropertyFilterProperty(TextWidgetBase.ReservedStringProperty, SerializerFormats.All);
+		SmartTextWidgetClass.AddPropertyFilterProperty(TextWidgetBase.StringProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+		SmartTextWidgetClass.AddPropertyFilterProperty(TextWidgetBase.ReservedStringProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 	}
 
 	public override void NotifyPropertyChanged(EntityProperty entityProperty, object value, object previousValue, object reference = null)

@@ -77,7 +77,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "List Binding",
             Group = "Advanced Features",
             HelpText = "Bind this control to a list item.",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityClass TextGaugeClass = new("TextGauge");
 

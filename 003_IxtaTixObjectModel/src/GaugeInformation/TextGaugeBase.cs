@@ -17,13 +17,13 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             DisplayOrdinal = 5,
             HelpText = "Color to display the data when Day/Night is set to Day and data is being received by this gauge",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         public static readonly EntityProperty IndicatorColorActiveNightProperty = new(302, "IndicatorColor_ActiveNight", "Night", "Display Text")
         {
             DisplayOrdinal = 6,
             HelpText = "Color to display the data when Day/Night is set to Night and data is being received by this gauge",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty IndicatorSmallestIncrementProperty = new(308, "IndicatorSmallestIncrement", "Smallest Increment", "Data")
@@ -63,7 +63,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MaxValue = 10m,
             DisplayOrdinal = 5,
             HelpText = "Number of digits to show to the right of the decimal",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty IndicatorDivisorProperty = new(312, "IndicatorDivisor", "Divided By", "Data")
@@ -74,7 +74,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MaxValue = decimal.MaxValue,
             DisplayOrdinal = 99,
             HelpText = "Divide the gauge value by this divisor.  For example, if RPM = 6000, with a 100 divisor, you would get 60 displayed.",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty FontHeightProperty = new(317, "FontHeight", "Font Height", "Display Text")
@@ -84,28 +84,28 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 4m,
             MaxValue = 999m,
             HelpText = "The Font Height to use when displaying text",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly FontGroupProperty FontGroupProperty = new FontGroupProperty(318, "FontGroup", "Font Group", "Display Text")
         {
             DisplayOrdinal = 1,
             HelpText = "The Font Group which specifies the font to display for the current language",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty VerticalTextAlignmentProperty = new(320, "VerticalTextAlignment", "Vertical Alignment", "Display Text")
         {
             DisplayOrdinal = 3,
             HelpText = "Alignment of the text top to bottom",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty HorizontalTextAlignmentProperty = new(321, "HorizontalTextAlignment", "Horizontal Alignment", "Display Text")
         {
             DisplayOrdinal = 4,
             HelpText = "Alignment of the text left to right",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty LeadingZeroProperty = new(322, "LeadingZero", "Leading Zeros", "Data")
@@ -115,7 +115,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MaxValue = 16m,
             DisplayOrdinal = 99,
             HelpText = "Number of digits to show on the left of the decimal point",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty TextFormatProperty = new(323, "TextFormat", "Display Format", "Data")
@@ -123,7 +123,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             IsAdvanced = true,
             DisplayOrdinal = 99,
             HelpText = "Specifies how the number text is displayed.  For time assumes an integer value in seconds.",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty UnitLabelDayColorProperty = new(324, "UnitLabelColorDay")
@@ -132,7 +132,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Day Color",
             Group = "Unit Text",
             HelpText = "The color of the label when Day/Night is set to day and data is being received by the gauge",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty UnitLabelNightColorProperty = new(325, "UnitLabelColorNight")
@@ -141,7 +141,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Night Color",
             Group = "Unit Text",
             HelpText = "The color of the label when Day/Night is set to night and data is being received by the gauge",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty UnitLabelFontHeightProperty = new(326, "UnitLabelFontHeight")
@@ -153,7 +153,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MaxValue = 999m,
             MinValue = 4m,
             HelpText = "The Font Height to use when displaying the label",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly FontGroupProperty UnitLabelFontGroupProperty = new FontGroupProperty(327, "UnitLabelFontGroup")
@@ -162,7 +162,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Font Group",
             Group = "Unit Text",
             HelpText = "The Font Group to use when displaying the label",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty UnitLabelStringProperty = new(328, "UnitLabelString")
@@ -171,7 +171,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Text String",
             Group = "Unit Text",
             HelpText = "The Multi-Language text to display as the gauges label.",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty ShowDropShadowProperty = new(329, "ShowDropShadow", "Show Shadow", "Drop Shadow")
@@ -179,7 +179,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             IsAdvanced = true,
             DisplayOrdinal = 1,
             HelpText = "Shows a drop shadow under the text",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty ShadowColorProperty = new(330, "ShadowColor", "Shadow Color", "Drop Shadow")
@@ -187,7 +187,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             IsAdvanced = true,
             DisplayOrdinal = 3,
             HelpText = "Color of Drop Shadow",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty ShadowXProperty = new(331, "ShadowX", "Shadow X Offset", "Drop Shadow")
@@ -195,7 +195,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             IsAdvanced = true,
             DisplayOrdinal = 3,
             HelpText = "X Offset Of Drop Shadow",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty ShadowYProperty = new(332, "ShadowY", "Shadow Y Offset", "Drop Shadow")
@@ -203,7 +203,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             IsAdvanced = true,
             DisplayOrdinal = 3,
             HelpText = "Y Offset Of Drop Shadow",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
 
@@ -642,7 +642,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             if (info is null) return false;
 
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Xml))
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat))
             {
                 if (info.PropertyName == SamplesProperty.PropertyName)
                     return false;
@@ -650,7 +650,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                     return false;
             }
 
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Xml) && info.PropertyGroup == ShowDropShadowProperty.Group)
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat) && info.PropertyGroup == ShowDropShadowProperty.Group)
                 return false;
 
             if (info.PropertyName == VerticalTextAlignmentProperty.PropertyName)
@@ -694,7 +694,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 };
                 info.UpdateDropDownValues(properties);
             }
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Xml) && info.PropertyGroup.Contains("Color"))
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat) && info.PropertyGroup.Contains("Color"))
             {
                 if (info.PropertyName.Contains("Night") || info.PropertyName.Contains("InActive"))
                     return false;

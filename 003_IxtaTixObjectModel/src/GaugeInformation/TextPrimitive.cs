@@ -305,12 +305,12 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// <summary>
         /// NumericOnlyProperty
         /// </summary>
-        public static readonly EntityProperty NumericOnlyProperty = new EntityProperty(312, "NumericOnly", SerializerFormats.Skip);
+        public static readonly EntityProperty NumericOnlyProperty = new EntityProperty(312, "NumericOnly", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// ProgrammingTextProperty
         /// </summary>
-        public static readonly EntityProperty ProgrammingTextProperty = new EntityProperty(313, "ProgrammingText", SerializerFormats.Skip);
+        public static readonly EntityProperty ProgrammingTextProperty = new EntityProperty(313, "ProgrammingText", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// WordWrapDisabledProperty
@@ -339,7 +339,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             DisplayOrdinal = 1,
             HelpText = "Shows a drop shadow under the text",
-            SerializationType = SerializerFormats.Yes
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>
@@ -349,7 +349,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             DisplayOrdinal = 3,
             HelpText = "Color of Drop Shadow",
-            SerializationType = SerializerFormats.Yes
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>
@@ -359,7 +359,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             DisplayOrdinal = 3,
             HelpText = "X Offset Of Drop Shadow",
-            SerializationType = SerializerFormats.Yes
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>
@@ -369,13 +369,13 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             DisplayOrdinal = 3,
             HelpText = "Y Offset Of Drop Shadow",
-            SerializationType = SerializerFormats.Yes
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>
         /// SelectorIDProperty
         /// </summary>
-        public static readonly EntityProperty SelectorIDProperty = new EntityProperty(333, "SelectorID", SerializerFormats.Number);
+        public static readonly EntityProperty SelectorIDProperty = new EntityProperty(333, "SelectorID", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// CursorBlinkRateProperty
@@ -387,7 +387,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             DisplayOrdinal = 2,
             HelpText = "Indicates that the cursor should blink ever X miliseconds",
-            SerializationType = SerializerFormats.Yes
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>
@@ -398,7 +398,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             IsAdvanced = true,
             DisplayOrdinal = 3,
             HelpText = "Color of cursor if shown",
-            SerializationType = SerializerFormats.Yes
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>
@@ -409,7 +409,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             IsAdvanced = true,
             DisplayOrdinal = 4,
             HelpText = "Width of cursor, if shown",
-            SerializationType = SerializerFormats.Yes
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             IsAdvanced = true,
             DisplayOrdinal = 5,
             HelpText = "Height of cursor, if shown",
-            SerializationType = SerializerFormats.Yes
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>

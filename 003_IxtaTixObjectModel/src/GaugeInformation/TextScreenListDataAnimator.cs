@@ -13,12 +13,12 @@ namespace IxtaTix.ObjectModel.GaugeInformation
     public class TextScreenListDataAnimator : ScreenPrimitiveAnimator
     {
         public static readonly EntityClass TextScreenListDataAnimatorClass = new EntityClass("TextScreenListDataAnimator");
-        public static readonly EntityProperty ListNameProperty = new EntityProperty(402, "ListName") { SerializationType = SerializerFormats.XmlElement | SerializerFormats.XmlCustomSerializerAttribute };
-        public static readonly EntityProperty ListColumnProperty = new EntityProperty(403, "ListColumn") { SerializationType = SerializerFormats.XmlElement | SerializerFormats.XmlCustomSerializerAttribute };
-        public static readonly EntityProperty ListColumnTypeProperty = new EntityProperty(404, "ListColumnType") { SerializationType = SerializerFormats.XmlElement | SerializerFormats.XmlCustomSerializerAttribute };
-        public static readonly EntityProperty OffsetProperty = new EntityProperty(405, "Offset") { SerializationType = SerializerFormats.XmlElement | SerializerFormats.XmlCustomSerializerAttribute };
-        public static readonly EntityProperty RelativeOffsetProperty = new EntityProperty(406, "RelativeOffset") { SerializationType = SerializerFormats.XmlElement | SerializerFormats.XmlCustomSerializerAttribute };
-        public static readonly EntityProperty RowsOnPageProperty = new EntityProperty(407, "RowsOnPage") { SerializationType = SerializerFormats.XmlElement | SerializerFormats.XmlCustomSerializerAttribute };
+        public static readonly EntityProperty ListNameProperty = new EntityProperty(402, "ListName") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+        public static readonly EntityProperty ListColumnProperty = new EntityProperty(403, "ListColumn") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+        public static readonly EntityProperty ListColumnTypeProperty = new EntityProperty(404, "ListColumnType") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+        public static readonly EntityProperty OffsetProperty = new EntityProperty(405, "Offset") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+        public static readonly EntityProperty RelativeOffsetProperty = new EntityProperty(406, "RelativeOffset") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+        public static readonly EntityProperty RowsOnPageProperty = new EntityProperty(407, "RowsOnPage") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
         
         /// <summary>
         /// Changing the list resets ListColumn to 0, because a column index chosen for the old list

@@ -100,7 +100,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "List Binding",
             Group = "Advanced Features",
             HelpText = "Bind this control to a list item.",
-            SerializationType = SerializerFormats.GaugeFormat
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
     }
 }

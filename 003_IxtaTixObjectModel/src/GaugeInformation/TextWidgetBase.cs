@@ -216,12 +216,12 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             // IPicture platforms have only one colour, so Night properties are hidden and the Day
             // property is labelled just "Color".
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.IPicture) && info.PropertyGroup.Contains("Color"))
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat) && info.PropertyGroup.Contains("Color"))
             {
                 if (info.PropertyName.Contains("Night")) return false;
                 else info.PropertyLabel = "Color";
             }
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.IPicture) && info.PropertyGroup == ShowDropShadowProperty.Group)
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat) && info.PropertyGroup == ShowDropShadowProperty.Group)
             {
                 return false;
             }
@@ -374,25 +374,25 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             DisplayOrdinal = 99,
             HelpText = "Text color when Day/Night is set to Day",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty ColorSetNightProperty = new EntityProperty(303, "ColorSet_Night", "Night Color", "Display Text")
         {
             DisplayOrdinal = 99,
             HelpText = "Text color when Day/Night is set to Night",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty VerticalTextAlignmentProperty = new EntityProperty(309, "VerticalTextAlignment", "Vertical Alignment", "Display Text")
         {
             DisplayOrdinal = 3,
             HelpText = "Alignment of the text top to bottom",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty HorizontalTextAlignmentProperty = new EntityProperty(310, "HorizontalTextAlignment", "Horizontal Alignment", "Display Text")
         {
             DisplayOrdinal = 4,
             HelpText = "Alignment of the text from left to right",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FontHeightProperty = new EntityProperty(311, "FontHeight")
         {
@@ -403,7 +403,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MaxValue = 999,
             MinValue = 4,
             HelpText = "The Font Height to use when displaying the label",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         /// <summary>
         /// Font group is stored as a GUID string and resolved against the culture configuration's
@@ -415,7 +415,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Font Group",
             Group = "Display Text",
             HelpText = "The Font Group to use when displaying the label",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
 
         };
         public static readonly EntityProperty StringProperty = new EntityProperty(323, "String")
@@ -424,7 +424,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Text String",
             Group = "Display Text",
             HelpText = "The Multi-Language text to display as the gauges label.",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly ReservedStringProperty ReservedStringProperty = new ReservedStringProperty(314, "ReservedString")
         {
@@ -433,7 +433,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Override String",
             Group = "Advanced Features",
             HelpText = "The String Variable to display in this widget.  Overrides System Text value",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty WordWrapProperty = new EntityProperty(315, "WordWrap")
         {
@@ -441,7 +441,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Word Wrap",
             Group = "Display Text",
             HelpText = "Enable or disable word wrapping.",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
 
         };
         public static readonly EntityProperty ClipTextProperty = new EntityProperty(316, "ClipText")
@@ -450,49 +450,49 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Clip",
             Group = "Display Text",
             HelpText = "Enable or disable text clipping.",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty ShowDropShadowProperty = new EntityProperty(329, "ShowDropShadow", "Show Shadow", "Drop Shadow")
         {
             IsAdvanced = true,
             DisplayOrdinal = 1,
             HelpText = "Shows a drop shadow under the text",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty ShadowColorProperty = new EntityProperty(330, "ShadowColor", "Shadow Color", "Drop Shadow")
         {
             IsAdvanced = true,
             DisplayOrdinal = 3,
             HelpText = "Color of Drop Shadow",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty ShadowXProperty = new EntityProperty(331, "ShadowX", "Shadow X Offset", "Drop Shadow")
         {
             IsAdvanced = true,
             DisplayOrdinal = 3,
             HelpText = "X Offset Of Drop Shadow",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty ShadowYProperty = new EntityProperty(332, "ShadowY", "Shadow Y Offset", "Drop Shadow")
         {
             IsAdvanced = true,
             DisplayOrdinal = 3,
             HelpText = "Y Offset Of Drop Shadow",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty ScrollTextProperty = new EntityProperty(334, "ScrollText", "AutoScroll Text", "Display Text")
         {
             IsAdvanced = true,
             DisplayOrdinal = 9,
             HelpText = "If Clipped, the Text will scroll when larger than the widget boundry.",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty ShowCursorProperty = new EntityProperty(335, "ShowCursor", "Show Cursor", "Show Cursor")
         {
             IsAdvanced = true,
             DisplayOrdinal = 1,
             HelpText = "Indicates if the text should show a trailing cursor",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         /// <summary>
         /// The range is 0 to 5000 ms. A negative value is only ever set on the primitive, to mean
@@ -505,28 +505,28 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             MinValue = 0,
             DisplayOrdinal = 2,
             HelpText = "Indicates that the cursor should blink every X miliseconds",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty CursorColorProperty = new EntityProperty(337, "CursorColor", "Cursor Color", "Show Cursor")
         {
             IsAdvanced = true,
             DisplayOrdinal = 3,
             HelpText = "Color of cursor, if shown",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty CursorWidthProperty = new EntityProperty(338, "CursorWidth", "Cursor Width", "Show Cursor")
         {
             IsAdvanced = true,
             DisplayOrdinal = 4,
             HelpText = "Width of cursor, if shown",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty CursorHeightProperty = new EntityProperty(339, "CursorHeight", "Cursor Height", "Show Cursor")
         {
             IsAdvanced = true,
             DisplayOrdinal = 5,
             HelpText = "Height of cursor, if shown",
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public override void PrepareForExport(ExportPackage package, ValidationItemCollection validationitems)
         {

@@ -124,7 +124,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                             Group="Outline",                            
                             MaxValue = 10,
                             MinValue = 0,
-                            SerializationType = SerializerFormats.Native
+                            SerializationType = SerializerFormats.ConfigToolFormat
                         };
         /// <summary>
         /// Gets the Outline Color
@@ -134,7 +134,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The outline color",
             Label = "Color",
             Group = "Outline",
-            SerializationType = SerializerFormats.Native
+            SerializationType = SerializerFormats.ConfigToolFormat
         };  
         /// <summary>
         /// Gets the Fill Color Begin Property.  
@@ -145,7 +145,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Start Color",
             Group = "Fill",
             HelpText = "The color used for solid fills and the start color for gradient and radial fills",
-            SerializationType = SerializerFormats.Native
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         /// <summary>
         /// Gets the Fill Color End Property.  
@@ -156,7 +156,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "End Color",
             Group="Fill",
             HelpText = "The end color used for gradient and radial fills",
-            SerializationType = SerializerFormats.Native
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         /// <summary>
         /// Gets the Fill Angle Property.  
@@ -169,7 +169,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The angle used for gradient fills.",
             MaxValue = 90,
             MinValue = 0,
-            SerializationType = SerializerFormats.Native
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         /// <summary>
         /// Gets the Brush Style Property.  
@@ -180,7 +180,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Style",
             Group = "Fill",
             HelpText = "The fill style used when drawing this shape.",
-            SerializationType = SerializerFormats.Native
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The corner radius of this rectangle.",
             MaxValue = 30,
             MinValue = 0,
-            SerializationType = SerializerFormats.Native
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         /// <summary>
         /// Gets the X Offset which represents the distance from the Radial Fill center to the Pixel
@@ -207,7 +207,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The X Offset from the center of the radial fill where the start color will begin the fill.",
             MaxValue = 800,
             MinValue = -800,
-            SerializationType = SerializerFormats.Native
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         /// <summary>
         /// Gets the Y Offset, which represents the distance from the Radial Fill center to the Pixel
@@ -221,7 +221,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The Y Offset from the center of the radial fill where the start color will begin the fill.",
             MaxValue = 800,
             MinValue = -800,
-            SerializationType = SerializerFormats.Native
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         /// <summary>
         /// Gets the Fill Center X property.  
@@ -234,7 +234,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The X Position of the center of the circle for a radial fill.",
             MaxValue = 800,
             MinValue = -800,
-            SerializationType = SerializerFormats.Native
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         /// <summary>
         /// Gets the Fill Center Y Property. 
@@ -247,7 +247,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The Y Position of the center of the circle for a radial fill.",
             MaxValue = 800,
             MinValue = -800,
-            SerializationType = SerializerFormats.Native
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         /// <summary>
         /// Gets the Fill Radius Property.  
@@ -260,7 +260,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             HelpText = "The Radius of the circle for a radial fill.",
             MaxValue = 1200,
             MinValue = -1200,
-            SerializationType = SerializerFormats.Native
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
         #endregion
         #region Overridden Methods
@@ -352,7 +352,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 return false;
             // On EFF platforms these six properties are hidden from the editor, leaving only a
             // solid fill with outline width and color.
-            if(ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.EFF))
+            if(ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 if (info.PropertyName == VectorWidget.CornerRadiusProperty.PropertyName ||
                     info.PropertyName == VectorWidget.FillAngleProperty.PropertyName ||

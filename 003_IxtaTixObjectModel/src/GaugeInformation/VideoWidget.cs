@@ -22,7 +22,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// </summary>
         public static readonly EntityProperty VideoTypeProperty = new EntityProperty(301, "VideoType", "Type", CameraConfigurationGroup)
         {
-            SerializationType = SerializerFormats.GaugeFormat,
+            SerializationType = SerializerFormats.ConfigToolFormat,
             HelpText = "Indicates if the widget is SIZED to display PAL or NTSC video inputs.  To change the input type, set Screen.VideoMode and reboot."
         };
 
@@ -32,7 +32,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         /// </summary>
         public static readonly EntityProperty VideoTypeEnumProperty = new EntityProperty(302, "VideoTypeEnum")
         {
-            SerializationType = SerializerFormats.BinaryFormat,
+            SerializationType = SerializerFormats.LargeDeviceFormat,
             HelpText = "Indicates if the widget is SIZED to display PAL or NTSC video inputs.  To change the input type, set Screen.VideoMode and reboot."
         };
 
@@ -383,7 +383,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             base.SerializationStarted(serializer);
             // Binary Serialization tweaks for Playback
-            if (serializer.Format == SerializerFormats.GaugeFormat)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 return;
             }

@@ -21,7 +21,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             Label = "Cloned Widget",
             Group = "Misc",
             HelpText = "The widget that is being cloned here.",
-            SerializationType = SerializerFormats.BinaryFormat | SerializerFormats.GaugeFormat
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         /// <summary>

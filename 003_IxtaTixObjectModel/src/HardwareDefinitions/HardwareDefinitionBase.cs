@@ -162,7 +162,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         public virtual string DefinitionDescription => this.HardwareModel.DefinitionDescription;
         public HardwareFamilyType DeviceFamily => this.HardwareModel.OTP.OtpHardwareFamily;
         public bool OnlyInAllRelease { get => this.HardwareModel.OnlyInAllRelease; set => this.HardwareModel.OnlyInAllRelease = value; }
-        public SerializerFormats PlatformSerializerFormat => SerializerFormats.Protobuf;
+        public SerializerFormats PlatformSerializerFormat => SerializerFormats.LargeDeviceFormat;
         public string Group { get => this.HardwareModel.Group; set => this.HardwareModel.Group = value; }
         public string InspectorName => this.HardwareModel.InspectedBy;
 

@@ -145,7 +145,7 @@ ToItem.CanPortId).FirstOrDefault();
 
           // Copies every M2 property except identity, type, variable and ownership, which were
           // already set or belong to the new port.
-          foreach (EntityProperty curProp in EntityClass.GetEntityClass(originPort.GetType()).GetEntityProperties(SerializerFormats.M2).Values) {
+          foreach (EntityProperty curProp in EntityClass.GetEntityClass(originPort.GetType()).GetEntityProperties(SerializerFormats.ConfigToolFormat).Values) {
             if (!ReferenceEquals(curProp, InputOutputPortBase.IgnoreInBinaryFormatsProperty) &&
                 !ReferenceEquals(curProp, InputOutputPortBase.OwnsVariableProperty) &&
                 !ReferenceEquals(curProp, InputOutputPortBase.PortIdProperty) &&

@@ -70,7 +70,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         protected override void OnCreateInstallPackage(IxtaTixPackageTypes installType, string path, System.Threading.CancellationTokenSource cancellationTokenSource = null)
         {
             using Stream stream = File.Create(path);
-            EntityDataSerializer ser = new EntityDataSerializer(SerializerFormats.BinaryTar);
+            EntityDataSerializer ser = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
             // Other package types write nothing to the stream.
             if (installType == IxtaTixPackageTypes.ConfigurationFull || installType == IxtaTixPackageTypes.Configuration)
             {
@@ -170,7 +170,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             string workingPath = ConfigurationService.CurrentConfiguration.HardwareDefinition.GetInstallWorkingFilePath(modelObject);
             if (fileName.EndsWith("tar.gz"))
             {
-                EntityDataSerializer ser = new EntityDataSerializer(SerializerFormats.BinaryTar);
+                EntityDataSerializer ser = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
                 using (var file = new FileStream(workingPath, FileMode.Open))
                 {
                     var message = ser.DeserializeEntity<LoadMessage>(file);

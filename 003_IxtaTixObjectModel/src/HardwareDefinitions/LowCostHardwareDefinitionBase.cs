@@ -250,7 +250,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 
         protected virtual byte[] OnCreateConfigurationFile(bool buildFullInstall)
         {
-            return new EntityDataSerializer(BinCompressed, true).SerializeEntity(ConfigurationService.CurrentConfiguration).ToArray();
+            return new EntityDataSerializer(SmallDeviceFormat, true).SerializeEntity(ConfigurationService.CurrentConfiguration).ToArray();
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 
         public override void LoadInstall(Stream fileStream)
         {
-            var serializer = new EntityDataSerializer(BIN);
+            var serializer = new EntityDataSerializer(LargeDeviceFormat);
             Message message = serializer.DeserializeEntity<Message>(fileStream);
 
             // Bootloader and full-install packages are checked against the connected device name.
@@ -316,7 +316,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             var message = new LoadBootloaderFileMessage();
             message.Data = OnCreateBootloaderFile();
 
-            var serializer = new EntityDataSerializer(BIN);
+            var serializer = new EntityDataSerializer(LargeDeviceFormat);
             serializer.SerializeToStream(message, outputStream);
         }
 
@@ -331,7 +331,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             Stopwatch timer = new Stopwatch();
             timer.Start();
 
-            var configurationSerializer = new EntityDataSerializer(BinCompressed, true);
+            var configurationSerializer = new EntityDataSerializer(SmallDeviceFormat, true);
             byte[] configurationBuffer = configurationSerializer.SerializeEntity(config).ToArray();
 
             //Check sizes
@@ -434,7 +434,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                     var message = new LoadApplicationFileMessage();
                     message.Data = collector.ToArray();
 
-                    var serializer = new EntityDataSerializer(BIN);
+                    var serializer = new EntityDataSerializer(LargeDeviceFormat);
                     serializer.SerializeToStream(message, outputStream);
                 }
                 else
@@ -442,7 +442,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                     var message = new LoadConfigurationFileMessage();
                     message.Data = collector.ToArray();
 
-                    var serializer = new EntityDataSerializer(BIN);
+                    var serializer = new EntityDataSerializer(LargeDeviceFormat);
                     serializer.SerializeToStream(message, outputStream);
                 }
             }

@@ -73,7 +73,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 {
                     FileName = "configuration.manifest",
                     TarPath = "/configurationInfo/",
-                    File = CreateManifestData(SerializerFormats.ProtoBuf).ToArray()
+                    File = CreateManifestData(SerializerFormats.ConfigToolFormat).ToArray()
                 };
                 results.Add(file);
 

@@ -67,7 +67,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 {
                     FileName = "configuration.manifest",
                     TarPath = "/configurationInfo/",
-                    File = HardwareDefinitionBase.CreateManifestData(SerializerFormats.Protobuf).ToArray()
+                    File = HardwareDefinitionBase.CreateManifestData(SerializerFormats.LargeDeviceFormat).ToArray()
                 };
                 files.Add(manifestFile);
                 AddManifestItems(files);

@@ -82,7 +82,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 // ppu/hmi will have whole shebang
                 FileDefinition file = new();
 
-                var serializer = new EntityDataSerializer(SerializerFormats.ProgramConfiguration, true);
+                var serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat, true);
                 string tempProgFileName = ConfigurationPath.GetTempFileName();
                 // The uncompressed length is stored as a 4-byte int, so a serialized configuration
                 // of 2 GiB or more would not fit.

@@ -14,7 +14,7 @@ public class ApplicationAction : EntityBase, IHasHelpText, ICacheable
 {
     public static readonly EntityClass ApplicationActionClass = new EntityClass("ApplicationAction") { LegacyName = "Application Action" };
     public static readonly EntityProperty ActionNameProperty = new EntityProperty(100, "ActionName");
-    public static readonly EntityProperty ActionDescriptionProperty = new EntityProperty(101, "ActionDescription", SerializerFormats.Save);
+    public static readonly EntityProperty ActionDescriptionProperty = new EntityProperty(101, "ActionDescription", SerializerFormats.ConfigToolFormat);
     public static readonly EntityProperty ActionDataProperty = new EntityProperty(102, "ActionData");
     public static readonly EntityProperty ActionEnumerationValueProperty = new EntityProperty(105, "ActionEnumerationValue");
 

@@ -10,7 +10,7 @@ public class ApplicationEvent : EventMappingEntityBase
 {
     public static readonly EntityClass ApplicationEventClass = new EntityClass("ApplicationEvent") { LegacyName = "Application Event" };
     public static readonly EntityProperty EventDeviceNameProperty = new EntityProperty(104, "EventDeviceName");
-    public static readonly EntityProperty EventEnumerationValueProperty = new EntityProperty(105, "EventEnumerationValue", SerializerFormats.Definition);
+    public static readonly EntityProperty EventEnumerationValueProperty = new EntityProperty(105, "EventEnumerationValue", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
     /// <summary>
     /// Index of EventDeviceName among the hardware event keys; returns the last index when none

@@ -17,19 +17,19 @@ namespace IxtaTix.ObjectModel.Programming
             LegacyName = "Application"
         };
         public static readonly EntityProperty ApplicationNameProperty = new EntityProperty(100, "ApplicationName");
-        public static readonly EntityProperty ApplicationDescriptionProperty = new EntityProperty(101, "ApplicationDescription", SerializerFormats.Xml);
-        public static readonly EntityProperty ApplicationLockedProperty = new EntityProperty(102, "ApplicationLocked", SerializerFormats.Xml);
+        public static readonly EntityProperty ApplicationDescriptionProperty = new EntityProperty(101, "ApplicationDescription", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty ApplicationLockedProperty = new EntityProperty(102, "ApplicationLocked", SerializerFormats.ConfigToolFormat);
         public static readonly EntityProperty AppActionsProperty = new EntityProperty(103, "AppActions");
-        public static readonly EntityProperty VariablesProperty = new EntityProperty(105, "Variables", SerializerFormats.ProtoBuf);
-        public static readonly EntityProperty VariablesPackedProperty = new EntityProperty(106, "VariablesPacked", SerializerFormats.PersistentStorage);
-        public static readonly EntityProperty GaugeObjectsProperty = new EntityProperty(107, "GaugeObjects", SerializerFormats.ProtoBuf);
-        public static readonly EntityProperty EventsProperty = new EntityProperty(109, "Events", SerializerFormats.ProtoBuf);
-        public static readonly EntityProperty EventsPackedProperty = new EntityProperty(110, "EventsPacked", SerializerFormats.PersistentStorage);
+        public static readonly EntityProperty VariablesProperty = new EntityProperty(105, "Variables", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty VariablesPackedProperty = new EntityProperty(106, "VariablesPacked", SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty GaugeObjectsProperty = new EntityProperty(107, "GaugeObjects", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty EventsProperty = new EntityProperty(109, "Events", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty EventsPackedProperty = new EntityProperty(110, "EventsPacked", SerializerFormats.LargeDeviceFormat);
         public static readonly EntityProperty ApplicationDataEntityProperty = new EntityProperty(111, "ApplicationDataEntity");
-        public static readonly EntityProperty SupportsApplicationWidgetProperty = new EntityProperty(112, "SupportsApplicationWidget", SerializerFormats.Xml);
-        public static readonly EntityProperty ReservedStringsProperty = new EntityProperty(113, "ReservedStrings", SerializerFormats.ProtoBuf);
-        public static readonly EntityProperty ReservedStringsPackedProperty = new EntityProperty(114, "ReservedStringsPacked",SerializerFormats.PersistentStorage);
-        public static readonly EntityProperty ApplicationListsProperty = new EntityProperty(115, "ApplicationLists", SerializerFormats.Xml);
+        public static readonly EntityProperty SupportsApplicationWidgetProperty = new EntityProperty(112, "SupportsApplicationWidget", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty ReservedStringsProperty = new EntityProperty(113, "ReservedStrings", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty ReservedStringsPackedProperty = new EntityProperty(114, "ReservedStringsPacked",SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty ApplicationListsProperty = new EntityProperty(115, "ApplicationLists", SerializerFormats.ConfigToolFormat);
 
 
         public HardwareApplication HardwareApplication
@@ -172,7 +172,7 @@ namespace IxtaTix.ObjectModel.Programming
             base.SerializationStarted(serializer);
             // Packing runs only for persistent storage; the packed arrays are written in that
             // format alone, while other formats carry the full collections.
-            if (serializer.Format == SerializerFormats.PersistentStorage)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat)
             {
                 //Programming event, variables only exist at region (application) scope
                 //but will be referenced from different apps
@@ -226,7 +226,7 @@ namespace IxtaTix.ObjectModel.Programming
         public override void SerializationCompleted(EntityDataSerializer entityDataSerializer)
         {
             base.SerializationCompleted(entityDataSerializer);
-            if (entityDataSerializer.Format == SerializerFormats.PersistentStorage)
+            if (entityDataSerializer.Format == SerializerFormats.LargeDeviceFormat)
             {
                 //Once serialization has completed, these fields are no longer going to be used
                 //So, we can remove them

@@ -18,7 +18,7 @@ namespace IxtaTix.ObjectModel.Programming
 		{
 			// initialize
 			this.PropertyType = typeof(string);
-			this.SerializationType = SerializerFormats.DebugXML;
+			this.SerializationType = SerializerFormats.ConfigToolFormat;
 		}
 
 		public override object GetValue(EntityBase entity, EntityDataSerializer serializer)
@@ -31,7 +31,7 @@ namespace IxtaTix.ObjectModel.Programming
 			// For XML-with-children output, the identifier is kept only if the event is flagged
 			// for debug, or a script mentions its identifier or name. Otherwise null is returned
 			// so the identifier is omitted.
-			if (serializer.Format.HasFlag(SerializerFormats.XMLWithChildren) && retVal != null)
+			if (serializer.Format.HasFlag(SerializerFormats.SmallDeviceFormat) && retVal != null)
 			{
 				if (entity is ConfigurationEventBase)
 				{

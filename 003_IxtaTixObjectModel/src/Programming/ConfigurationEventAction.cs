@@ -67,7 +67,7 @@ namespace IxtaTix.ObjectModel.Programming
         {
             ThrowsOnCacheMiss = false
         };
-        public static readonly EntityProperty OrderProperty = new(104, "Order", SerializerFormats.Xml);
+        public static readonly EntityProperty OrderProperty = new(104, "Order", SerializerFormats.ConfigToolFormat);
         public static readonly EntityPointerProperty ActionDataEntityProperty = new(105, "ActionDataEntity")
         {
             ThrowsOnCacheMiss = false

@@ -17,19 +17,19 @@ namespace IxtaTix.ObjectModel.Programming
 	public abstract class ConfigurationEventBase : EntityBase, IProgrammingItem, IHasGroup
 	{
 		#region Entity program properties
-		public static readonly EntityProperty EventNameProperty = new EntityProperty((int)EntityPropertyOrdinals.EventNameProperty, "Name", SerializerFormats.XML) 
+		public static readonly EntityProperty EventNameProperty = new EntityProperty((int)EntityPropertyOrdinals.EventNameProperty, "Name", SerializerFormats.ConfigToolFormat) 
 		{ Label = "Name" };
-		public static readonly EntityProperty ReceiveDataTypeProperty = new EntityProperty((int)EntityPropertyOrdinals.ReceiveDataTypeProperty, "ReceiveDataType", SerializerFormats.XML);
-		public static readonly EntityProperty EventDescriptionProperty = new EntityProperty((int)EntityPropertyOrdinals.EventDescriptionProperty, "EventDescription", SerializerFormats.XML);
+		public static readonly EntityProperty ReceiveDataTypeProperty = new EntityProperty((int)EntityPropertyOrdinals.ReceiveDataTypeProperty, "ReceiveDataType", SerializerFormats.ConfigToolFormat);
+		public static readonly EntityProperty EventDescriptionProperty = new EntityProperty((int)EntityPropertyOrdinals.EventDescriptionProperty, "EventDescription", SerializerFormats.ConfigToolFormat);
 		public static readonly EntityProperty TimersProperty = new EntityProperty((int)EntityPropertyOrdinals.TimersProperty, "Timers");
-		public static readonly EntityProperty EventActionsProperty = new EntityProperty((int)EntityPropertyOrdinals.EventActionsProperty, "EventActions", SerializerFormats.XML);
-		public static readonly EntityProperty EventActionsPackedProperty = new EntityProperty((int)EntityPropertyOrdinals.EventActionsPackedProperty, "EventActionsPacked", SerializerFormats.PackedBinary);
+		public static readonly EntityProperty EventActionsProperty = new EntityProperty((int)EntityPropertyOrdinals.EventActionsProperty, "EventActions", SerializerFormats.ConfigToolFormat);
+		public static readonly EntityProperty EventActionsPackedProperty = new EntityProperty((int)EntityPropertyOrdinals.EventActionsPackedProperty, "EventActionsPacked", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 		public static readonly ConditionalEventIdentifierProperty NameIdentifierProperty = new ConditionalEventIdentifierProperty((int)EntityPropertyOrdinals.NameIdentifierProperty, "NameIdentifier") 
-		{ SerializationType = SerializerFormats.DebugXML, Label = "Name" };
-		public static readonly EntityProperty GroupNameProperty = new EntityProperty((int)EntityPropertyOrdinals.GroupName, "GroupName", SerializerFormats.XML) { Label = "Group Name" };
-		public static readonly EntityProperty OwnerProperty = new EntityProperty((int)EntityPropertyOrdinals.OwnerProperty, "Owner", SerializerFormats.XML);
-		public static readonly EntityProperty IncludeInDebugProperty = new EntityProperty((int)EntityPropertyOrdinals.IncludeInDebugProperty, "IncludeInDebug", SerializerFormats.XML);
-		public static readonly EntityProperty IncludeInAPIProperty = new EntityProperty((int)EntityPropertyOrdinals.IncludeInAPIProperty, "IncludeInAPI", SerializerFormats.XML);
+		{ SerializationType = SerializerFormats.ConfigToolFormat, Label = "Name" };
+		public static readonly EntityProperty GroupNameProperty = new EntityProperty((int)EntityPropertyOrdinals.GroupName, "GroupName", SerializerFormats.ConfigToolFormat) { Label = "Group Name" };
+		public static readonly EntityProperty OwnerProperty = new EntityProperty((int)EntityPropertyOrdinals.OwnerProperty, "Owner", SerializerFormats.ConfigToolFormat);
+		public static readonly EntityProperty IncludeInDebugProperty = new EntityProperty((int)EntityPropertyOrdinals.IncludeInDebugProperty, "IncludeInDebug", SerializerFormats.ConfigToolFormat);
+		public static readonly EntityProperty IncludeInAPIProperty = new EntityProperty((int)EntityPropertyOrdinals.IncludeInAPIProperty, "IncludeInAPI", SerializerFormats.ConfigToolFormat);
 		public static readonly EntityProperty CountProperty = new EntityProperty((int)EntityPropertyOrdinals.CountProperty, "Count");
 		public static readonly EntityProperty CcmBlockDurationProperty = new EntityProperty((int)EntityPropertyOrdinals.CcmBlockDurationProperty, "CcmBlockDuration");
 
@@ -627,7 +627,7 @@ namespace IxtaTix.ObjectModel.Programming
 
 			// The packed binary copy of the actions is dropped after debug or XML-with-children
 			// output, so the two forms cannot go out of step.
-			if (entityDataSerializer.Format == SerializerFormats.DebugXML || entityDataSerializer.Format == SerializerFormats.XMLWithChildren)
+			if (entityDataSerializer.Format == SerializerFormats.ConfigToolFormat || entityDataSerializer.Format == SerializerFormats.SmallDeviceFormat)
 			{
 				this.EventActionsPacked = null;
 			}

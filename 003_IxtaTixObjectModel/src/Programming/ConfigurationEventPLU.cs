@@ -17,7 +17,7 @@ namespace IxtaTix.ObjectModel.Programming
 		public static readonly ExpressionEntityProperty EquationProperty = new ExpressionEntityProperty((int)EntityPropertyOrdinals.EquationProperty, "Equation");
 		public static readonly EntityPointerProperty OutputObjectProperty = new EntityPointerProperty((int)EntityPropertyOrdinals.OutputObjectProperty, "PLUOutputObject") 
 		{ Label = "Expression Output" };
-		public static readonly EntityProperty IsStringExpressionProperty = new EntityProperty((int)EntityPropertyOrdinals.IsStringExpressionProperty, "IsStringExpression", SerializerFormats.XML);
+		public static readonly EntityProperty IsStringExpressionProperty = new EntityProperty((int)EntityPropertyOrdinals.IsStringExpressionProperty, "IsStringExpression", SerializerFormats.ConfigToolFormat);
 
 		#endregion
 		#region Entity constructors

@@ -12,7 +12,7 @@ namespace IxtaTix.ObjectModel.Programming
     public abstract class EventMappingEntityBase : EntityBase, IHasName
     {
         public static readonly EntityPointerProperty EventProperty = new(102, "MappedEvent") { Label = "Mapped Event" };
-        public static readonly EntityProperty OwnsEventProperty = new(103, "OwnsEvent", SerializerFormats.Xml) { Label = "Owns Event" };
+        public static readonly EntityProperty OwnsEventProperty = new(103, "OwnsEvent", SerializerFormats.ConfigToolFormat) { Label = "Owns Event" };
 
         public virtual string Name
         {

@@ -33,7 +33,7 @@ namespace IxtaTix.ObjectModel.Programming
             {
                 throw new ArgumentNullException("serializer");
             }
-            if (serializer.Format == SerializerFormats.Xml)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 return base.GetValue(entity, serializer);
             }
@@ -60,7 +60,7 @@ namespace IxtaTix.ObjectModel.Programming
 
             // Values from non-XML formats are dropped, since those formats hold only a derived
             // pointer.
-            if (serializer.Format == SerializerFormats.Xml)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 base.SetValue(entity, value, serializer);
             }

@@ -29,12 +29,12 @@ namespace IxtaTix.ObjectModel.Programming
             Label = "Timer Type",
         };
 
-        public static readonly EntityProperty HighSpeedTimerProperty = new EntityProperty(304, "HighSpeedTimer", SerializerFormats.Ade);
+        public static readonly EntityProperty HighSpeedTimerProperty = new EntityProperty(304, "HighSpeedTimer", SerializerFormats.ConfigToolFormat);
  
 
         public static readonly EntityProperty DurationConstantProperty = new EntityProperty(305, "DurationConstant");
 
-        public static readonly EntityProperty HighSpeedTimerNameProperty = new EntityProperty(306, "HighSpeedTimerName", SerializerFormats.Ade);
+        public static readonly EntityProperty HighSpeedTimerNameProperty = new EntityProperty(306, "HighSpeedTimerName", SerializerFormats.ConfigToolFormat);
         /// <summary>Gets or sets the name.</summary>
         /// <value>
         /// The name.

@@ -13,7 +13,7 @@ namespace IxtaTix.ObjectModel.Programming
     public class Expression : EntityBase, IExpression, IExpressionConstants
     {
         public static readonly EntityClass ExpressionClass = new("Expression");
-        public static readonly EntityProperty DescriptionProperty = new(101, "Description", SerializerFormats.Xml);
+        public static readonly EntityProperty DescriptionProperty = new(101, "Description", SerializerFormats.ConfigToolFormat);
         public static readonly ExpressionEntityProperty EquationProperty = new(111, "Equation");
 
         public string Description

@@ -17,7 +17,7 @@ namespace IxtaTix.ObjectModel.Programming
             get
             {
                 // Treated as a pointer only on platforms that don't use the binary format.
-                return !ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Binary);
+                return !ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
             }
         }
 
@@ -33,13 +33,13 @@ namespace IxtaTix.ObjectModel.Programming
                 throw new ArgumentNullException("serializer");
             }
 
-            if (serializer.Format.HasFlag(SerializerFormats.Json))
+            if (serializer.Format.HasFlag(SerializerFormats.SmallDeviceFormat))
             {
                 // The entity may be the expression itself or hold one in this property.
                 return ExpressionManagement.GetRPNString(entity as IExpression ?? base.GetValue(entity, serializer) as IExpression);
             }
 
-            if (serializer.Format.HasFlag(SerializerFormats.Binary))
+            if (serializer.Format.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat))
             {
                 IExpression exp = entity as IExpression ?? base.GetValue(entity, serializer) as IExpression;
                 string exprString = ExpressionManagement.GetRPNString(exp);
@@ -60,7 +60,7 @@ namespace IxtaTix.ObjectModel.Programming
 
         public override byte[] GetByteValue(EntityDataSerializer serializer, EntityBase entity)
         {
-            if (serializer.Format.HasFlag(SerializerFormats.Json))
+            if (serializer.Format.HasFlag(SerializerFormats.SmallDeviceFormat))
             {
                 string str = (string)GetValue(entity, serializer);
                 return Encoding.UTF8.GetBytes(str);

@@ -58,7 +58,7 @@ namespace IxtaTix.ObjectModel.Programming
         /// </summary>
         public static readonly EntityProperty MenuSecurityProperty = new EntityProperty(202, "MenuSecurity")
         {
-            SerializationType = SerializerFormats.Native
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
 
         #endregion
@@ -93,7 +93,7 @@ namespace IxtaTix.ObjectModel.Programming
         {
             base.SerializationStarted(serializer);
 
-            if (serializer.Format != SerializerFormats.Native)
+            if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 //Extract the MenuData from the MenuItemData
                 int Data = this.MenuItemData;

@@ -31,7 +31,7 @@ public class ProgrammingConfiguration : EntityBase, IUndoManager
     /// <summary>
     /// The log files property
     /// </summary>
-    public static readonly EntityProperty LogFilesProperty = new EntityProperty(100, "LogFiles", SerializerFormats.Text);
+    public static readonly EntityProperty LogFilesProperty = new EntityProperty(100, "LogFiles", SerializerFormats.ConfigToolFormat);
 
     /// <summary>
     /// The applications property
@@ -46,7 +46,7 @@ public class ProgrammingConfiguration : EntityBase, IUndoManager
     /// <summary>
     /// The scripts property
     /// </summary>
-    public static readonly EntityProperty ScriptsProperty = new EntityProperty(103, "Scripts", SerializerFormats.Text);
+    public static readonly EntityProperty ScriptsProperty = new EntityProperty(103, "Scripts", SerializerFormats.ConfigToolFormat);
 
     /// <summary>
     /// The state machines property
@@ -71,7 +71,7 @@ public class ProgrammingConfiguration : EntityBase, IUndoManager
     /// <summary>
     /// The action data property
     /// </summary>
-    public static readonly EntityProperty ActionDataProperty = new EntityProperty(111, "ActionData", SerializerFormats.TextOptimized);
+    public static readonly EntityProperty ActionDataProperty = new EntityProperty(111, "ActionData", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
     /// <summary>
     /// The activities property
@@ -81,7 +81,7 @@ public class ProgrammingConfiguration : EntityBase, IUndoManager
     /// <summary>
     /// The lists
     /// </summary>
-    public static readonly EntityProperty ListsProperty = new EntityProperty(113, "Lists", SerializerFormats.Binary);
+    public static readonly EntityProperty ListsProperty = new EntityProperty(113, "Lists", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 
     /// <summary>
@@ -945,7 +945,7 @@ public class ProgrammingConfiguration : EntityBase, IUndoManager
 
         // Packing only happens for XML and JSON output. For other formats the packed byte arrays
         // are left as they were.
-        if(serializer.Format == SerializerFormats.Xml || serializer.Format == SerializerFormats.Json)
+        if(serializer.Format == SerializerFormats.ConfigToolFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
         {
             //Serialize Events and State
             var dataSerializer = new EntityDataSerializer(serializer.Format, serializer.OptimizedFormat)
@@ -1015,7 +1015,7 @@ public class ProgrammingConfiguration : EntityBase, IUndoManager
                 // variables created by the serializer do not claim ordinals before the saved ones
                 // are known. It is switched back on before InitOrdinal runs on each variable.
                 Variable.OrdinalInitEnabled = false;
-                var serializer = new EntityDataSerializer(SerializerFormats.Text, upgradeReportItems);
+                var serializer = new EntityDataSerializer(SerializerFormats.ConfigToolFormat, upgradeReportItems);
                 programmingConfig = serializer.DeserializeEntity<ProgrammingConfiguration>(stream);
                 Variable.OrdinalInitEnabled = true;
                 // The highest ordinal already stored is read before any new ones are handed out,

@@ -20,27 +20,27 @@ namespace IxtaTix.ObjectModel.Programming
 	{
 		public static readonly EntityClass ReservedStringClass = new EntityClass("ReservedString");
 
-		public static readonly EntityProperty NameProperty = new EntityProperty(100, "Name") { Label = "Name", SerializationType = SerializerFormats.Xml };
+		public static readonly EntityProperty NameProperty = new EntityProperty(100, "Name") { Label = "Name", SerializationType = SerializerFormats.ConfigToolFormat };
 		
-		public static readonly EntityProperty GroupNameProperty = new EntityProperty(101, "GroupName") { Label = "Group Name", SerializationType = SerializerFormats.Xml };
+		public static readonly EntityProperty GroupNameProperty = new EntityProperty(101, "GroupName") { Label = "Group Name", SerializationType = SerializerFormats.ConfigToolFormat };
 		
 		public static readonly EntityProperty StringLengthProperty = new EntityProperty(104, "StringLength") { Label = "String Length" };
 		
-		public static readonly EntityProperty DescriptionProperty = new EntityProperty(105, "Description", SerializerFormats.Xml);
+		public static readonly EntityProperty DescriptionProperty = new EntityProperty(105, "Description", SerializerFormats.ConfigToolFormat);
 		
-		public static readonly EntityProperty SystemStringProperty = new EntityProperty(106, "StringInstance", SerializerFormats.Custom | SerializerFormats.McpBinary);
+		public static readonly EntityProperty SystemStringProperty = new EntityProperty(106, "StringInstance", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 		
 		public static readonly EntityProperty DefaultValueProperty = new EntityProperty(107, "DefaultValue");
 		
-		public static readonly EntityProperty NameIdentifierProperty = new EntityProperty(108, "NameIdentifier", SerializerFormats.Xml | SerializerFormats.Custom) { Label = "Name" };
+		public static readonly EntityProperty NameIdentifierProperty = new EntityProperty(108, "NameIdentifier", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { Label = "Name" };
 
-		public static readonly EntityProperty OwnerProperty = new EntityProperty(109, "Owner", SerializerFormats.Xml);
+		public static readonly EntityProperty OwnerProperty = new EntityProperty(109, "Owner", SerializerFormats.ConfigToolFormat);
 
-		public static readonly EntityProperty IncludeInAPIProperty = new EntityProperty(110, "IncludeInAPI", SerializerFormats.Xml);
+		public static readonly EntityProperty IncludeInAPIProperty = new EntityProperty(110, "IncludeInAPI", SerializerFormats.ConfigToolFormat);
 
-		public static readonly EntityProperty APIGroupNameProperty = new EntityProperty(111, "APIGroupName", SerializerFormats.Xml);
+		public static readonly EntityProperty APIGroupNameProperty = new EntityProperty(111, "APIGroupName", SerializerFormats.ConfigToolFormat);
 		
-		public static readonly EntityProperty PersistenceEnumProperty = new EntityProperty(112, "PersistenceEnum", SerializerFormats.Xml | SerializerFormats.Custom);
+		public static readonly EntityProperty PersistenceEnumProperty = new EntityProperty(112, "PersistenceEnum", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		/// <summary>
 		/// GetMaxReservedStringLength returns this when the platform format has the McpBinary flag.
@@ -168,7 +168,7 @@ namespace IxtaTix.ObjectModel.Programming
 
 				// Platforms with the McpBinary flag cap the reported length at 128, while the
 				// stored value keeps what was set, e.g. a stored 200 reads as 128.
-				if (ConfigurationService.CurrentConfiguration.HardwareDefinition != null && ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.McpBinary))
+				if (ConfigurationService.CurrentConfiguration.HardwareDefinition != null && ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.SmallDeviceFormat))
 				{
 					return Math.Min(128, GetValue<int>(StringLengthProperty));
 				}
@@ -312,7 +312,7 @@ namespace IxtaTix.ObjectModel.Programming
 
 			// Xml output stores values as they are; other formats need every language padded to
 			// the fixed length.
-			if (serializer.Format != SerializerFormats.Xml)
+			if (serializer.Format != SerializerFormats.ConfigToolFormat)
 			{
 				CreateStrings();
 			}
@@ -320,7 +320,7 @@ namespace IxtaTix.ObjectModel.Programming
 
 		public int GetMaxReservedStringLength()
 		{
-			if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.McpBinary))
+			if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.SmallDeviceFormat))
 			{
 				return ReservedString.MaxLengthLCPReservedString;
 			}

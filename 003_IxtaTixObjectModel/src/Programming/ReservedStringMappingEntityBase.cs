@@ -15,7 +15,7 @@ namespace IxtaTix.ObjectModel.Programming
 
         public static readonly EntityPointerProperty ReservedStringProperty = new EntityPointerProperty(102, "MappedReservedString");
 
-        public static readonly EntityProperty OwnsReservedStringProperty = new EntityProperty(103, "OwnsReservedString", SerializerFormats.Xml);
+        public static readonly EntityProperty OwnsReservedStringProperty = new EntityProperty(103, "OwnsReservedString", SerializerFormats.ConfigToolFormat);
 
         public virtual string Name
         {

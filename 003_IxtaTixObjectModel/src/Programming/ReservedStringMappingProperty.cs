@@ -37,7 +37,7 @@ namespace IxtaTix.ObjectModel.Programming
                 throw new ArgumentNullException("serializer");
             }
 
-            if (serializer.Format == SerializerFormats.Xml)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 return base.GetValue(entity, serializer);
             }
@@ -68,7 +68,7 @@ namespace IxtaTix.ObjectModel.Programming
                 throw new ArgumentNullException("serializer");
             }
 
-            if (serializer.Format == SerializerFormats.Xml)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 // Reads in other formats are ignored, because an ID cannot be mapped back to an
                 // entity.

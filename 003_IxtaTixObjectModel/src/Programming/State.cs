@@ -34,25 +34,25 @@ public class State : EntityBase, IHasName, IDiagramShapeEntity
 	///     Static reference for the <see cref="EntityProperty" /> <c>StateName</c>.
 	/// </summary>
 	public static readonly EntityProperty StateNameProperty = new EntityProperty(100, "StateName",
-		SerializerFormats.BinarySerialized);
+		SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 	/// <summary>
 	///     Static reference for the <see cref="EntityProperty" /> <c>StateDescription</c>.
 	/// </summary>
 	public static readonly EntityProperty StateDescriptionProperty = new EntityProperty(101, "StateDescription",
-		SerializerFormats.BinarySerialized);
+		SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 	/// <summary>
 	///     Static reference for the <see cref="EntityProperty" /> <c>StateActions</c>.
 	/// </summary>
 	public static readonly EntityProperty StateActionsProperty = new EntityProperty(102, "StateActions",
-		SerializerFormats.BinarySerialized);
+		SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 	/// <summary>
 	///     Static reference for the <see cref="EntityProperty" /> <c>StateActionsPacked</c>.
 	/// </summary>
 	public static readonly EntityProperty StateActionsPackedProperty = new EntityProperty(103, "StateActionsPacked",
-		SerializerFormats.BinaryChildEntity | SerializerFormats.BinaryChildEntityCollection);
+		SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
 	/// <summary>
 	///     Static reference for the <see cref="EntityProperty" /> <c>StateTransitions</c>.
@@ -63,7 +63,7 @@ public class State : EntityBase, IHasName, IDiagramShapeEntity
 	///     Static reference for the <see cref="EntityProperty" /> <c>Location</c>.
 	/// </summary>
 	public static readonly EntityProperty LocationProperty = new EntityProperty(105, "Location",
-		SerializerFormats.BinarySerialized);
+		SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 	#endregion
 
@@ -249,7 +249,7 @@ public class State : EntityBase, IHasName, IDiagramShapeEntity
 							ConfigListItem dataitem = item.CreateActionDataList().FindByKeyValue(data);
 							// In child-entity format each data section is length-prefixed, so a
 							// fixed length of 4 precedes the single int key that follows.
-							if (serializer.Format == SerializerFormats.BinaryChildEntity)
+							if (serializer.Format == SerializerFormats.LargeDeviceFormat)
 							{
 								byteData.AddRange(BitConverter.GetBytes(4));
 							}
@@ -279,7 +279,7 @@ public class State : EntityBase, IHasName, IDiagramShapeEntity
 	/// </summary>
 	private static void BuildObjectData(EntityDataSerializer serializer, List<byte> byteData, string data, ApplicationDataBase entity, EntityDataSerializer childSerializer)
 	{
-		if (serializer.Format == SerializerFormats.BinaryChildEntity)
+		if (serializer.Format == SerializerFormats.LargeDeviceFormat)
 		{
 			using (MemoryStream stream = childSerializer.SerializeEntity(entity))
 			{
@@ -305,8 +305,8 @@ public class State : EntityBase, IHasName, IDiagramShapeEntity
 		base.SerializationCompleted(entityDataSerializer);
 		// After a child-entity serialization the packed buffer is dropped so stale bytes are not
 		// kept on the state between runs.
-		if (entityDataSerializer.Format == SerializerFormats.BinaryChildEntity ||
-			entityDataSerializer.Format == SerializerFormats.BinaryChildEntityCollection)
+		if (entityDataSerializer.Format == SerializerFormats.LargeDeviceFormat ||
+			entityDataSerializer.Format == SerializerFormats.SmallDeviceFormat)
 		{
 			StateActionsPacked = null;
 		}

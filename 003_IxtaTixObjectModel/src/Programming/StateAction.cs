@@ -62,7 +62,7 @@ public class StateAction : EntityBase, IComparer<StateAction>, IHasName, ISystem
 	///     Static reference for the <see cref="EntityProperty" /> <c>Order</c>.
 	/// </summary>
 	public static readonly EntityProperty OrderProperty = new EntityProperty(104, "Order",
-		SerializerFormats.BinarySerialized);
+		SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 	/// <summary>
 	///     Static reference for the <see cref="EntityProperty" /> <c>ActionName</c>.

@@ -30,7 +30,7 @@ public class StateMachine : EntityBase, IProgrammingItem, IHasGroup, IHasDiagram
 		/// <summary>
 		///     Static reference for the <see cref="EntityProperty" /> <c>Name</c>.
 		/// </summary>
-		public static readonly EntityProperty NameProperty = new EntityProperty(100, "Name", SerializerFormats.BinarySerialized)
+		public static readonly EntityProperty NameProperty = new EntityProperty(100, "Name", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			Label = "Name"
 		};
@@ -39,7 +39,7 @@ public class StateMachine : EntityBase, IProgrammingItem, IHasGroup, IHasDiagram
 		///     Static reference for the <see cref="EntityProperty" /> <c>StateMachineDescription</c>.
 		/// </summary>
 		public static readonly EntityProperty StateMachineDescriptionProperty =
-			new EntityProperty(101, "StateMachineDescription", SerializerFormats.BinarySerialized);
+			new EntityProperty(101, "StateMachineDescription", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		/// <summary>
 		///     Static reference for the <see cref="EntityProperty" /> <c>InitialState</c>.
@@ -57,7 +57,7 @@ public class StateMachine : EntityBase, IProgrammingItem, IHasGroup, IHasDiagram
 		/// <summary>
 		///     Static reference for the <see cref="EntityProperty" /> <c>GroupName</c>.
 		/// </summary>
-		public static readonly EntityProperty GroupNameProperty = new EntityProperty(104, "GroupName", SerializerFormats.BinarySerialized)
+		public static readonly EntityProperty GroupNameProperty = new EntityProperty(104, "GroupName", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
 		{
 			Label = "Group Name"
 		};
@@ -65,7 +65,7 @@ public class StateMachine : EntityBase, IProgrammingItem, IHasGroup, IHasDiagram
 		/// <summary>
 		///     Static reference for the <see cref="EntityProperty">Notes</see> property.
 		/// </summary>
-		public static readonly EntityProperty NotesProperty = new EntityProperty(105, "Notes", SerializerFormats.BinarySerialized);
+		public static readonly EntityProperty NotesProperty = new EntityProperty(105, "Notes", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		#endregion
 		#region · Instance Members · ·

@@ -37,37 +37,37 @@ public class StateTransition : EventMappingEntityBase, IHasName, IDiagramTransit
 		///     Static reference for the <see cref="EntityProperty" /> <c>ControlPoint1</c>.
 		/// </summary>
 		public static readonly EntityProperty ControlPoint1Property = new EntityProperty(201, "ControlPoint1",
-			SerializerFormats.BinarySerialized);
+			SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		/// <summary>
 		///     Static reference for the <see cref="EntityProperty" /> <c>ControlPoint2</c>.
 		/// </summary>
 		public static readonly EntityProperty ControlPoint2Property = new EntityProperty(202, "ControlPoint2",
-			SerializerFormats.BinarySerialized);
+			SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		/// <summary>
 		///     Static reference for the <see cref="EntityProperty" /> <c>ControlPoint3</c>.
 		/// </summary>
 		public static readonly EntityProperty ControlPoint3Property = new EntityProperty(203, "ControlPoint3",
-			SerializerFormats.BinarySerialized);
+			SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		/// <summary>
 		///     Static reference for the <see cref="EntityProperty" /> <c>ControlPoint4</c>.
 		/// </summary>
 		public static readonly EntityProperty ControlPoint4Property = new EntityProperty(204, "ControlPoint4",
-			SerializerFormats.BinarySerialized);
+			SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		/// <summary>
 		///     Static reference for the <see cref="EntityProperty" /> <c>OriginAnchor</c>.
 		/// </summary>
 		public static readonly EntityProperty OriginAnchorProperty = new EntityProperty(205, "OriginAnchor",
-			SerializerFormats.BinarySerialized);
+			SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		/// <summary>
 		///     Static reference for the <see cref="EntityProperty" /> <c>DestinationAnchor</c>.
 		/// </summary>
 		public static readonly EntityProperty DestinationAnchorProperty = new EntityProperty(206, "DestinationAnchor",
-			SerializerFormats.BinarySerialized);
+			SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 		#endregion
 		#region · Instance Members · ·
 

@@ -24,17 +24,17 @@ namespace IxtaTix.ObjectModel.Programming
 
         #region __Properties___
 
-        public static readonly EntityProperty TriggerDescriptionProperty = new EntityProperty(100, "TriggerDescription", SerializerFormats.Ade);
+        public static readonly EntityProperty TriggerDescriptionProperty = new EntityProperty(100, "TriggerDescription", SerializerFormats.ConfigToolFormat);
 
-        public static readonly EntityProperty TriggerNameProperty = new EntityProperty(101, "TriggerName", SerializerFormats.Ade);
+        public static readonly EntityProperty TriggerNameProperty = new EntityProperty(101, "TriggerName", SerializerFormats.ConfigToolFormat);
 
         public static readonly EntityProperty TriggerKeyCodeProperty = new EntityProperty(102, "TriggerKeyCode");
 
-        public static readonly EntityProperty DeviceDefinedProperty = new EntityProperty(103, "DeviceDefined", SerializerFormats.Ade);
+        public static readonly EntityProperty DeviceDefinedProperty = new EntityProperty(103, "DeviceDefined", SerializerFormats.ConfigToolFormat);
 
         public static readonly EntityProperty KeyPressTypeProperty = new EntityProperty(104, "KeyPressType");
 
-        public static readonly EntityProperty KeyIdProperty = new EntityProperty(105, "KeyId", SerializerFormats.Legacy);
+        public static readonly EntityProperty KeyIdProperty = new EntityProperty(105, "KeyId", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>Gets or sets the name of the trigger.</summary>
         /// <value>
@@ -165,7 +165,7 @@ namespace IxtaTix.ObjectModel.Programming
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
             // Ade output skips the legacy KeyId refresh below.
-            if (serializer.Format == SerializerFormats.Ade)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 return;
             }

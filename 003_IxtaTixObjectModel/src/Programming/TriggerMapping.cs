@@ -14,13 +14,13 @@ namespace IxtaTix.ObjectModel.Programming;
 public class TriggerMapping : EventMappingEntityBase, IHasName
 {
     public static readonly EntityClass TriggerMappingClass = new EntityClass("TriggerMapping");
-    public static readonly EntityProperty TriggerMapNameProperty = new EntityProperty(100, "TriggerMapName", SerializerFormats.Save);
+    public static readonly EntityProperty TriggerMapNameProperty = new EntityProperty(100, "TriggerMapName", SerializerFormats.ConfigToolFormat);
     public static readonly EntityPointerProperty MappedTriggerProperty = new EntityPointerProperty(101, "MappedTrigger") { ThrowsOnCacheMiss = false };
     public static readonly EntityPointerProperty MappedViewProperty = new EntityPointerProperty(104, "MappedView");
     public static readonly EntityProperty RepeatRateProperty = new EntityProperty(105, "RepeatRate");
     public static readonly EntityProperty RepeatDelayProperty = new EntityProperty(106, "RepeatDelay");
-    public static readonly EntityProperty KeyCodeProperty = new EntityProperty(107, "KeyCode", SerializerFormats.Update);
-    public static readonly EntityProperty KeyPressTypeProperty = new EntityProperty(108, "KeyPressType", SerializerFormats.Update);
+    public static readonly EntityProperty KeyCodeProperty = new EntityProperty(107, "KeyCode", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+    public static readonly EntityProperty KeyPressTypeProperty = new EntityProperty(108, "KeyPressType", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
     public const string UndefinedText = "(Undefined)";
 
@@ -202,7 +202,7 @@ public class TriggerMapping : EventMappingEntityBase, IHasName
         base.SerializationStarted(serializer);
 
         // Not needed on save
-        if (serializer.Format == SerializerFormats.Save)
+        if (serializer.Format == SerializerFormats.ConfigToolFormat)
         {
             return;
         }

@@ -51,27 +51,27 @@ namespace IxtaTix.ObjectModel.Programming
         #region Serialization Fields
 
         public static readonly EntityClass VariableClass = new EntityClass("Variable") { LegacyName = "Variable" };
-        public static readonly EntityProperty NameProperty = new EntityProperty(201, "Name", SerializerFormats.Design) { Label = "Name" };
-        public static readonly EntityProperty DataTypeProperty = new EntityProperty(202, "DataType") { Label = "Data Type", SerializationType = SerializerFormats.Design };
-        public static readonly EntityProperty DescriptionProperty = new EntityProperty(206, "Description", SerializerFormats.Design);
+        public static readonly EntityProperty NameProperty = new EntityProperty(201, "Name", SerializerFormats.ConfigToolFormat) { Label = "Name" };
+        public static readonly EntityProperty DataTypeProperty = new EntityProperty(202, "DataType") { Label = "Data Type", SerializationType = SerializerFormats.ConfigToolFormat };
+        public static readonly EntityProperty DescriptionProperty = new EntityProperty(206, "Description", SerializerFormats.ConfigToolFormat);
         public static readonly EntityProperty InitialValueProperty = new EntityProperty(207, "InitialValue") { Label = "Initial Value" };
-        public static readonly EntityProperty SimulationMinProperty = new EntityProperty(208, "SimulationMin") { Label = "Simulation Minimum", SerializationType = SerializerFormats.Design | SerializerFormats.IxtaTixNetRuntime };
-        public static readonly EntityProperty SimulationMaxProperty = new EntityProperty(209, "SimulationMax") { Label = "Simulation Maximum", SerializationType = SerializerFormats.Design | SerializerFormats.IxtaTixNetRuntime };
-        public static readonly EntityProperty SimulationStepProperty = new EntityProperty(210, "SimulationStep") { Label = "Simulation Step", SerializationType = SerializerFormats.Design | SerializerFormats.IxtaTixNetRuntime };
-        public static readonly EntityProperty OwnerProperty = new EntityProperty(211, "Owner", SerializerFormats.Design);
-        public static readonly EntityProperty GroupNameProperty = new EntityProperty(213, "GroupName", SerializerFormats.Design) { Label = "Group Name" };
-        public static readonly EntityProperty EnumerationsProperty = new EntityProperty(214, "Enumerations", SerializerFormats.Design);
-        public static readonly EntityProperty EnumerationsPackedProperty = new EntityProperty(215, "EnumerationsPacked", SerializerFormats.IxtaTixNetRuntime | SerializerFormats.Deploy);
-        public static readonly ConditionalEventIdentifierProperty NameIdentifierProperty = new ConditionalEventIdentifierProperty(216, "NameIdentifier") { Label = "Name", SerializationType = SerializerFormats.Design | SerializerFormats.IxtaTixNetRuntime };
-        public static readonly EntityProperty SharedEnumerationsProperty = new EntityProperty(218, "SharedEnumerations", SerializerFormats.Design);
-        public static readonly EntityProperty SupportsValidChecksProperty = new EntityProperty(219, "SupportsValidChecks", SerializerFormats.Design);
-        public static readonly EntityProperty ClientStartValueProperty = new EntityProperty(220, "ClientStartValue", SerializerFormats.Design);
-        public static readonly EntityProperty IncludeInDebugProperty = new EntityProperty(221, "IncludeInDebug", SerializerFormats.Design);
+        public static readonly EntityProperty SimulationMinProperty = new EntityProperty(208, "SimulationMin") { Label = "Simulation Minimum", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+        public static readonly EntityProperty SimulationMaxProperty = new EntityProperty(209, "SimulationMax") { Label = "Simulation Maximum", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+        public static readonly EntityProperty SimulationStepProperty = new EntityProperty(210, "SimulationStep") { Label = "Simulation Step", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+        public static readonly EntityProperty OwnerProperty = new EntityProperty(211, "Owner", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty GroupNameProperty = new EntityProperty(213, "GroupName", SerializerFormats.ConfigToolFormat) { Label = "Group Name" };
+        public static readonly EntityProperty EnumerationsProperty = new EntityProperty(214, "Enumerations", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty EnumerationsPackedProperty = new EntityProperty(215, "EnumerationsPacked", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly ConditionalEventIdentifierProperty NameIdentifierProperty = new ConditionalEventIdentifierProperty(216, "NameIdentifier") { Label = "Name", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+        public static readonly EntityProperty SharedEnumerationsProperty = new EntityProperty(218, "SharedEnumerations", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty SupportsValidChecksProperty = new EntityProperty(219, "SupportsValidChecks", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty ClientStartValueProperty = new EntityProperty(220, "ClientStartValue", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty IncludeInDebugProperty = new EntityProperty(221, "IncludeInDebug", SerializerFormats.ConfigToolFormat);
         public static readonly EntityProperty CombinedValuesProperty = new EntityProperty(222, "CombinedValues");
-        public static readonly EntityProperty IsTimerVariableProperty = new EntityProperty(223, "IsTimerVariable", SerializerFormats.Design);
-        public static readonly EntityProperty APIGroupNameProperty = new EntityProperty(224, "APIGroupName", SerializerFormats.Design);
-        public static readonly EntityProperty IncludeInAPIProperty = new EntityProperty(225, "IncludeInAPI", SerializerFormats.Design);
-        public static readonly EntityProperty TimeOutProperty = new EntityProperty(226, "TimeOut", SerializerFormats.Design | SerializerFormats.IxtaTixNetRuntime);
+        public static readonly EntityProperty IsTimerVariableProperty = new EntityProperty(223, "IsTimerVariable", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty APIGroupNameProperty = new EntityProperty(224, "APIGroupName", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty IncludeInAPIProperty = new EntityProperty(225, "IncludeInAPI", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty TimeOutProperty = new EntityProperty(226, "TimeOut", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         #endregion
         
@@ -838,7 +838,7 @@ namespace IxtaTix.ObjectModel.Programming
 
             // Packed enumerations are built only for runtime and deploy output; the design format
             // keeps the structured list.
-            if (serializer.Format == SerializerFormats.Design)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 return;
             }
@@ -848,7 +848,7 @@ namespace IxtaTix.ObjectModel.Programming
             // instead.
             if (string.IsNullOrEmpty(SharedEnumerations) || SharedEnumerationsVariableName == EnumerationOverride)
             {
-                if (serializer.Format == SerializerFormats.IxtaTixNetRuntime)
+                if (serializer.Format == SerializerFormats.LargeDeviceFormat)
                 {
                     List<byte> packedItems = new List<byte>();
 
@@ -858,7 +858,7 @@ namespace IxtaTix.ObjectModel.Programming
                     EnumerationsPacked = packedItems.ToArray();
                   
                 }
-                else if (serializer.Format == SerializerFormats.Deploy)
+                else if (serializer.Format == SerializerFormats.SmallDeviceFormat)
                 {
                     List<byte> packedItems = new List<byte>();
                     // Deploy layout: one byte holding SupportsValidChecks, then for each
@@ -893,7 +893,7 @@ namespace IxtaTix.ObjectModel.Programming
         public override void SerializationCompleted(EntityDataSerializer entityDataSerializer)
         {
             base.SerializationCompleted(entityDataSerializer);
-            if (entityDataSerializer.Format == SerializerFormats.IxtaTixNetRuntime || entityDataSerializer.Format == SerializerFormats.Deploy)
+            if (entityDataSerializer.Format == SerializerFormats.LargeDeviceFormat || entityDataSerializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 // The packed bytes exist only for the length of one runtime or deploy
                 // serialization, so they are dropped afterwards.

@@ -7,7 +7,7 @@ public class VariableEnumeration : VariableMappingEntityBase, IHasName, ICacheab
 {
     public static readonly EntityProperty ValueProperty = new EntityProperty(201, "Value") { Label = "Value" };
 
-    public static readonly EntityProperty DescriptionProperty = new EntityProperty(202, "Description", SerializerFormats.Application)
+    public static readonly EntityProperty DescriptionProperty = new EntityProperty(202, "Description", SerializerFormats.ConfigToolFormat)
     {
         Label = "Description"
     };
@@ -19,7 +19,7 @@ public class VariableEnumeration : VariableMappingEntityBase, IHasName, ICacheab
 
 
     public static readonly ExpressionEntityProperty VisibleExpressionProperty =
-        new ExpressionEntityProperty(302, "VisibleExpression") { SerializationType = SerializerFormats.Application };
+        new ExpressionEntityProperty(302, "VisibleExpression") { SerializationType = SerializerFormats.ConfigToolFormat };
 
 
     /// <summary>

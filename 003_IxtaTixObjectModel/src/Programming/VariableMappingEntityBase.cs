@@ -18,7 +18,7 @@ public abstract class VariableMappingEntityBase : EntityBase, IHasName
     {
     };
 
-    public static readonly EntityProperty OwnsVariableProperty = new EntityProperty(103, "OwnsVariable", SerializerFormats.Application)
+    public static readonly EntityProperty OwnsVariableProperty = new EntityProperty(103, "OwnsVariable", SerializerFormats.ConfigToolFormat)
     {
     };
 

@@ -40,7 +40,7 @@ public class VariableMappingProperty : EntityProperty
             throw new ArgumentNullException("serializer");
         }
 
-        if (serializer.Format == SerializerFormats.Application)
+        if (serializer.Format == SerializerFormats.ConfigToolFormat)
         {
             return base.GetValue(entity, serializer);
         }
@@ -63,7 +63,7 @@ public class VariableMappingProperty : EntityProperty
         }
 
         // Values are written only in Application format; in other formats they are ignored.
-        if (serializer.Format == SerializerFormats.Application)
+        if (serializer.Format == SerializerFormats.ConfigToolFormat)
         {
             base.SetValue(entity, value, serializer);
         }

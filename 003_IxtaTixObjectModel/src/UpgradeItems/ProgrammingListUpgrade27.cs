@@ -92,7 +92,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
         {
             // Column count, widths and offsets all come from the Text serializer layout, so the
             // order of the properties decides the offsets.
-            var infoProperties = classInfo.GetEntityProperties(SerializerFormats.Text);
+            var infoProperties = classInfo.GetEntityProperties(SerializerFormats.ConfigToolFormat);
             listItem.Add(new XElement("ColumnCount", infoProperties.Count().ToString()));
 
             var xColumnDefinitions = new XElement("ColumnDefinitions");
@@ -114,7 +114,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                     xListDefinitionColumn.Add(new XElement("ColumnWidth", item.Value.FixedSizeProperty));
                 }
 
-                xListDefinitionColumn.Add(new XElement("ColumnOffset", classInfo.CalculateOffset(SerializerFormats.Text, item.Value)));
+                xListDefinitionColumn.Add(new XElement("ColumnOffset", classInfo.CalculateOffset(SerializerFormats.ConfigToolFormat, item.Value)));
                 xListDefinitionColumn.Add(new XElement("HiddenInScript", item.Value.HideInScripting));
 
                 // A fixed size property becomes a char array column whatever its type. Other types

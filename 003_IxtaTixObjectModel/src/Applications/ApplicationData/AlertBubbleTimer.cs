@@ -18,7 +18,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// "Friendly" name of this instance.
         /// </summary>
-        public static readonly EntityProperty NameProperty = new EntityProperty(99, "Name", SerializerFormats.StringWithoutJson);
+        public static readonly EntityProperty NameProperty = new EntityProperty(99, "Name", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// The status variable that is used to signal how long to we should keep a shown bubble on screen.

@@ -44,7 +44,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// "Friendly" name of this instance.
         /// </summary>
-        public static readonly EntityProperty NameProperty = new EntityProperty(99, "Name", SerializerFormats.StringWithoutJson);
+        public static readonly EntityProperty NameProperty = new EntityProperty(99, "Name", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// Identifier used by the Push Alerts application to reference this Alert Function

@@ -27,7 +27,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// </summary>
         public static readonly EntityImageIdProperty ImageProperty = new(404, "Image")
         {
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
             HelpText = "Image showing north."
         };
 
@@ -224,17 +224,17 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         {
             DisplayOrdinal = 99,
             HelpText = "Text color ",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty LineColorProperty = new(403, nameof(LineColor), "Line Color", "Display")
         {
             DisplayOrdinal = 99,
             HelpText = "Line color ",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
-        public static readonly EntityProperty FontHeightProperty = new(406, nameof(FontHeight), SerializerFormats.Binary)
+        public static readonly EntityProperty FontHeightProperty = new(406, nameof(FontHeight), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             Label = "Font Height",
             Group = "Scaling Font",
@@ -246,34 +246,34 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
 
         public static readonly FontGroupProperty FontGroupProperty = new(407, nameof(FontGroup))
         {
-            SerializationType = SerializerFormats.Binary,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
             Label = "Font Group",
             Group = "Scaling Font",
             HelpText = "Font Height to use for drawing the scaling text"
         };
 
-        public static readonly EntityProperty ScalingLineWidthProperty = new(412, nameof(ScalingLineWidth), SerializerFormats.Binary)
+        public static readonly EntityProperty ScalingLineWidthProperty = new(412, nameof(ScalingLineWidth), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             Label = "Scaling Line Width",
             Group = "Scaling",
             HelpText = "Width of the the scaling bar lines"
         };
 
-        public static readonly EntityProperty ScalingLabelTextProperty = new(415, nameof(ScalingLabelText), SerializerFormats.Binary)
+        public static readonly EntityProperty ScalingLabelTextProperty = new(415, nameof(ScalingLabelText), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             Label = "Scaling Label",
             Group = "Scaling",
             HelpText = "Multi-Language text value to display under tje scaling bar"
         };
 
-        public static readonly EntityProperty DecimalsProperty = new(418, nameof(Decimals), SerializerFormats.Binary)
+        public static readonly EntityProperty DecimalsProperty = new(418, nameof(Decimals), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             Label = "Decimals",
             Group = "Scaling",
             HelpText = "Number of decimal places to show in scaling display"
         };
 
-        public static readonly EntityProperty ScalingUnitIDProperty = new(424, nameof(ScalingUnitID), SerializerFormats.Binary)
+        public static readonly EntityProperty ScalingUnitIDProperty = new(424, nameof(ScalingUnitID), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             Label = "Scaling Units",
             Group = "Scaling"
@@ -284,9 +284,9 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// formats. SerializationStarted recomputes them from the unit for those formats, so they
         /// are never user settings.
         /// </summary>
-        public static readonly EntityProperty ConversionMultiplyProperty = new(437, nameof(ConversionMultiply), SerializerFormats.ServiceClient | SerializerFormats.ConfigTool);
+        public static readonly EntityProperty ConversionMultiplyProperty = new(437, nameof(ConversionMultiply), SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
-        public static readonly EntityProperty ConversionPostAddProperty = new(438, nameof(ConversionPostAdd), SerializerFormats.ServiceClient | SerializerFormats.ConfigTool);
+        public static readonly EntityProperty ConversionPostAddProperty = new(438, nameof(ConversionPostAdd), SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
 
         public static readonly EntityProperty ShowDropShadowProperty = new(439, nameof(ShowDropShadow), "Show Shadow", "Drop Shadow")
@@ -294,7 +294,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             IsAdvanced = true,
             DisplayOrdinal = 1,
             HelpText = "Shows a drop shadow under the text",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty ShadowColorProperty = new(440, nameof(ShadowColor), "Shadow Color", "Drop Shadow")
@@ -302,7 +302,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             IsAdvanced = true,
             DisplayOrdinal = 3,
             HelpText = "Color of Drop Shadow",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty ShadowXProperty = new(441, nameof(ShadowX), "Shadow X Offset", "Drop Shadow")
@@ -310,7 +310,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             IsAdvanced = true,
             DisplayOrdinal = 3,
             HelpText = "X Offset Of Drop Shadow",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public static readonly EntityProperty ShadowYProperty = new(442, nameof(ShadowY), "Shadow Y Offset", "Drop Shadow")
@@ -318,7 +318,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             IsAdvanced = true,
             DisplayOrdinal = 3,
             HelpText = "Y Offset Of Drop Shadow",
-            SerializationType = SerializerFormats.Binary
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
 
         public Color TextColor
@@ -706,8 +706,8 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             base.SerializationStarted(serializer);
             // The conversion values are worked out just before the ServiceClient and ConfigTool
             // formats write them out, so they always match the selected unit at save time.
-            if (serializer.Format == SerializerFormats.ServiceClient ||
-                serializer.Format == SerializerFormats.ConfigTool)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat ||
+                serializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 ConversionMultiply = 0;
                 ConversionPostAdd = 0;

@@ -58,8 +58,8 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// The interface choice and the audio output choice have entity property ids, but their
         /// accessors read and write program variables rather than values stored on this object.
         /// </summary>
-        public static readonly EntityProperty CommunicationInterfaceProperty = new EntityProperty(123, nameof(CommunicationInterface), SerializerFormats.Sentence);
-        public static readonly EntityProperty AudioOutputProperty = new EntityProperty(124, nameof(AudioOutput), SerializerFormats.Sentence);
+        public static readonly EntityProperty CommunicationInterfaceProperty = new EntityProperty(123, nameof(CommunicationInterface), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty AudioOutputProperty = new EntityProperty(124, nameof(AudioOutput), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// Id 125 follows the caller ID event at 122 and the interface and audio output ids at 123

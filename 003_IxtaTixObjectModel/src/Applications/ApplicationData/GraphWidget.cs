@@ -24,14 +24,14 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             Group = "Graph Layout",
             MinValue = 1,
             MaxValue = 100,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty TickColorProperty = new EntityProperty(401, "TickColor")
         {
             HelpText = "The color of the tick marks",
             Label = "Tick Mark Color",
             Group = "Graph Layout",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty TickLengthProperty = new EntityProperty(402, "TickLength")
         {
@@ -39,7 +39,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             Label = "Tick Mark Length",
             Group = "Graph Layout",
             MinValue = 0,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty TickWidthProperty = new EntityProperty(403, "TickWidth")
         {
@@ -47,7 +47,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             Label = "Tick Mark Width",
             Group = "Graph Layout",
             MinValue = 0,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         /// <summary>
         /// NumberOfPoints both caps the length of the simulation buffer and sets the wrap point of
@@ -60,7 +60,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             Group = "Graph Layout",
             MinValue = 1,
             MaxValue = 1000,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         /// <summary>
         /// MinimumValue and MaximumValue together set the Y scale for series paths, animators and
@@ -71,21 +71,21 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             HelpText = "The minimum value on the Y-axis",
             Label = "Minimum Value",
             Group = "Graph Layout",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty MaximumValueProperty = new EntityProperty(406, "MaximumValue")
         {
             HelpText = "The maximum value on the Y-axis",
             Label = "Maximum Value",
             Group = "Graph Layout",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty XAxisColorProperty = new EntityProperty(407, "XAxisColor")
         {
             HelpText = "The color of the x-axis",
             Label = "X-Axis Color",
             Group = "Graph Layout",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty XAxisWidthProperty = new EntityProperty(408, "XAxisWidth")
         {
@@ -94,14 +94,14 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             Group = "Graph Layout",
             MinValue = 0,
             MaxValue = 100,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty YAxisColorProperty = new EntityProperty(409, "YAxisColor")
         {
             HelpText = "The color of the y-axis",
             Label = "Y-Axis Color",
             Group = "Graph Layout",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty YAxisWidthProperty = new EntityProperty(410, "YAxisWidth")
         {
@@ -110,7 +110,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             Group = "Graph Layout",
             MinValue = 0,
             MaxValue = 100,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty PaddingProperty = new EntityProperty(411, "Padding")
         {
@@ -118,7 +118,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             Label = "Padding",
             Group = "Graph Layout",
             MinValue = 0,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         /// <summary>
         /// The four DataSeries properties get DisplayOrdinal values 450, 460, 470 and 480, ten
@@ -131,7 +131,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             DisplayOrdinal = 450,
             Label = "Series 1",
             Group = "Series 1",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty DataSeries2Property = new EntityProperty(413, "DataSeries2")
         {
@@ -139,7 +139,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             DisplayOrdinal = 460,
             Label = "Series 2",
             Group = "Series 2",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty DataSeries3Property = new EntityProperty(414, "DataSeries3")
         {
@@ -147,7 +147,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             DisplayOrdinal = 470,
             Label = "Series 3",
             Group = "Series 3",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty DataSeries4Property = new EntityProperty(415, "DataSeries4")
         {
@@ -155,7 +155,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             DisplayOrdinal = 480,
             Label = "Series 4",
             Group = "Series 4",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty OutlineWidthProperty = new EntityProperty(416, "OutlineWidth")
         {
@@ -164,14 +164,14 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             Group = "Background Outline",
             MinValue = 0,
             MaxValue = 10,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty OutlineColorProperty = new EntityProperty(417, "OutlineColor")
         {
             HelpText = "The outline color",
             Label = "Outline Color",
             Group = "Background Outline",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillColorBeginProperty = new EntityProperty(418, "FillColorBegin")
         {
@@ -179,7 +179,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             Label = "Start Color",
             Group = "Background Fill",
             HelpText = "The color used for solid fills and the start color for gradient and radial fills",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillColorEndProperty = new EntityProperty(419, "FillColorEnd")
         {
@@ -187,7 +187,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             Label = "End Color",
             Group = "Background Fill",
             HelpText = "The end color used for gradient and radial fills",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillAngleProperty = new EntityProperty(420, "FillAngle")
         {
@@ -197,7 +197,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             HelpText = "The angle used for gradient fills",
             MinValue = 0,
             MaxValue = 90,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillBrushStyleProperty = new EntityProperty(421, "FillBrushStyle")
         {
@@ -205,7 +205,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             Label = "Style",
             Group = "Background Fill",
             HelpText = "The fill style used when drawing the background",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty CornerRadiusProperty = new EntityProperty(422, "CornerRadius")
         {
@@ -214,7 +214,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             HelpText = "The corner radius of this rectangle.",
             MinValue = 0,
             MaxValue = 30,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillXOffsetProperty = new EntityProperty(423, "FillXOffset")
         {
@@ -225,7 +225,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             HelpText = "The X Offset from the center of the radial fill where the start color will begin the fill.",
             MaxValue = 800,
             MinValue = -800,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillYOffsetProperty = new EntityProperty(424, "FillYOffset")
         {
@@ -236,7 +236,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             HelpText = "The Y Offset from the center of the radial fill where the start color will begin the fill.",
             MaxValue = 800,
             MinValue = -800,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillCenterXProperty = new EntityProperty(425, "FillCenterX")
         {
@@ -247,7 +247,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             HelpText = "The X Position of the center of the circle for a radial fill.",
             MaxValue = 800,
             MinValue = -800,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillCenterYProperty = new EntityProperty(426, "FillCenterY")
         {
@@ -258,7 +258,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             HelpText = "The Y Position of the center of the circle for a radial fill.",
             MaxValue = 800,
             MinValue = -800,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty FillRadiusProperty = new EntityProperty(427, "FillRadius")
         {
@@ -269,14 +269,14 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             HelpText = "The Radius of the circle for a radial fill.",
             MaxValue = 1200,
             MinValue = -1200,
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         public static readonly EntityProperty GraphStyleProperty = new EntityProperty(428, "GraphStyle")
         {
             Label = "Graph Style",
             Group = "Graph Layout",
             HelpText = "The style of graph to display",
-            SerializationType = SerializerFormats.Persist,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         /// <summary>
         /// Unlike the other properties, Mirror is also written to presets and device configuration,
@@ -287,7 +287,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             Label = "Mirror",
             Group = "Graph Layout",
             HelpText = "Controls whether new data fills in from the left or right",
-            SerializationType = SerializerFormats.Persist | SerializerFormats.Preset | SerializerFormats.DeviceConfig,
+            SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat,
         };
 
         /// <summary>
@@ -585,7 +585,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             // properties are hidden from the editor. Returning false here keeps them from being
             // offered. FillColorBegin and the radial center and radius properties are still
             // offered.
-            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.DeviceConfig))
+            if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 //remove these, because these entity property types are not supported
                 if (info.PropertyName == CornerRadiusProperty.PropertyName ||

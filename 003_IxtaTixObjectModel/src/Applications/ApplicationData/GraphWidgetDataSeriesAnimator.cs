@@ -21,7 +21,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// Property for the <see cref="ListName"/> property.
         /// </summary>
-        public static readonly EntityProperty ListNameProperty = new EntityProperty(100, "ListName") { SerializationType = SerializerFormats.Program_V8_5_2_9 };
+        public static readonly EntityProperty ListNameProperty = new EntityProperty(100, "ListName") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
 
         /// <summary>
         /// Lists that this support animation.
@@ -44,7 +44,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// Property for the <see cref="ListColumn"/> property.
         /// </summary>
-        public static readonly EntityProperty ListColumnProperty = new EntityProperty(101, "ListColumn") {SerializationType = SerializerFormats.Program_V8_5_2_9};
+        public static readonly EntityProperty ListColumnProperty = new EntityProperty(101, "ListColumn") {SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat};
 
         /// <summary>
         /// The column the list is bound to.
@@ -64,7 +64,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// Property for the <see cref="ListColumnType"/> property.
         /// </summary>
-        public static readonly EntityProperty ListColumnTypeProperty = new EntityProperty(102, "ListColumnType") {SerializationType = SerializerFormats.Program_V8_5_2_9};
+        public static readonly EntityProperty ListColumnTypeProperty = new EntityProperty(102, "ListColumnType") {SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat};
 
         /// <summary>
         /// Type of variable bound to the list column.
@@ -84,7 +84,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// Property for <see cref="IsAreaStyle"/>
         /// </summary>
-        public static readonly EntityProperty IsAreaStyleProperty = new EntityProperty(103, "IsAreaStyle") { SerializationType = SerializerFormats.Program_V8_5_2_9 };
+        public static readonly EntityProperty IsAreaStyleProperty = new EntityProperty(103, "IsAreaStyle") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
 
         /// <summary>
         /// Determines whether the series is drawn in area style.
@@ -104,7 +104,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// Property for <see cref="NumberOfPoints"/>.
         /// </summary>
-        public static readonly EntityProperty NumberOfPointsProperty = new EntityProperty(104, "NumberOfPoints") { SerializationType = SerializerFormats.Program_V8_5_2_9 };
+        public static readonly EntityProperty NumberOfPointsProperty = new EntityProperty(104, "NumberOfPoints") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
         /// <summary>
         /// The maximum number of points in the graph.
         /// </summary>
@@ -123,7 +123,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// Property for the <see cref="MinimumValue"/> property.
         /// </summary>
-        public static readonly EntityProperty MinimumValueProperty = new EntityProperty(105, "MinimumValue") { SerializationType = SerializerFormats.Program_V8_5_2_9 };
+        public static readonly EntityProperty MinimumValueProperty = new EntityProperty(105, "MinimumValue") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
         /// <summary>
         /// The value to represent the minimum.
         /// </summary>
@@ -142,7 +142,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// Property for the <see cref="MaximumValue"/> property.
         /// </summary>
-        public static readonly EntityProperty MaximumValueProperty = new EntityProperty(106, "MaximumValue") { SerializationType = SerializerFormats.Program_V8_5_2_9 };
+        public static readonly EntityProperty MaximumValueProperty = new EntityProperty(106, "MaximumValue") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
         /// <summary>
         /// The value to represent the maximum.
         /// </summary>

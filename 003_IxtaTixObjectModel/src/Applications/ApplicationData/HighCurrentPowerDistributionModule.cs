@@ -50,7 +50,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
                 SetValue(InstanceNumberProperty, value);
             }
         }
-        public static readonly EntityProperty NameProperty = new EntityProperty(104, "Name", SerializerFormats.Configuration);
+        public static readonly EntityProperty NameProperty = new EntityProperty(104, "Name", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public override string Name
         {

@@ -57,7 +57,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// DataSource is only serialized in the configuration format.
         /// </summary>
-        public static readonly EntityProperty DataSourceProperty = new EntityProperty(103, "DataSource", SerializerFormats.Configuration);
+        public static readonly EntityProperty DataSourceProperty = new EntityProperty(103, "DataSource", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public string DataSource
         {

@@ -11,7 +11,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
     {
         public readonly static EntityClass LogViewEventInfoClass = new EntityClass("LogViewEventConfiguration");
         public static readonly EntityProperty ResourceDescriptionProperty =
-          new EntityProperty(100, "ResourceDescription", SerializerFormats.Text | SerializerFormats.TextXml);
+          new EntityProperty(100, "ResourceDescription", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public static readonly EntityProperty EventTypeProperty = new EntityProperty(101, "EventType");
 

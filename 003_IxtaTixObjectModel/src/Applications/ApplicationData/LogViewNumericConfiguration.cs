@@ -20,7 +20,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// The unit description is written only in the text and text XML formats.
         /// </summary>
         public static readonly EntityProperty UnitDescriptionProperty =
-          new EntityProperty(204, "UnitDescription", SerializerFormats.Text | SerializerFormats.TextXml);
+          new EntityProperty(204, "UnitDescription", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public int ParseDataType
         {

@@ -13,7 +13,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         public readonly static EntityClass LogViewStringInfoClass = new EntityClass("LogViewStringConfiguration");
 
         public static readonly EntityProperty ResourceDescriptionProperty =
-          new EntityProperty(200, "ResourceDescription", SerializerFormats.Text | SerializerFormats.TextXml);
+          new EntityProperty(200, "ResourceDescription", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public string ResourceDescription
         {

@@ -614,7 +614,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData {
         /// <param name="ordinal"></param>
         /// <param name="propertyName"></param>
         public InstanceNumberEntityProperty(int ordinal, string propertyName)
-            : base(ordinal, propertyName, SerializerFormats.Binary | SerializerFormats.Xml) {
+            : base(ordinal, propertyName, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) {
             // The value is computed from the entity's position and is not stored, so this property
             // only needs a type for serialization.
             this.PropertyType = typeof(int);
@@ -670,7 +670,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData {
         /// <param name="ordinal"></param>
         /// <param name="propertyName"></param>
         public VariableCountEntityProperty(int ordinal, string propertyName)
-            : base(ordinal, propertyName, SerializerFormats.Binary | SerializerFormats.Xml) {
+            : base(ordinal, propertyName, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) {
             // The value is derived from Variables.Count at read time, so the count always matches
             // the current list.
             this.PropertyType = typeof(int);

@@ -33,7 +33,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData {
         /// <summary>
         /// Whether to show this variable in the simplified UI.
         /// </summary>
-        public static readonly EntityProperty ShowInSimplifiedUIProperty = new EntityProperty(102, "ShowInSimplifiedUI", SerializerFormats.Clipboard);
+        public static readonly EntityProperty ShowInSimplifiedUIProperty = new EntityProperty(102, "ShowInSimplifiedUI", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// Fully qualified variable name.
@@ -78,7 +78,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData {
         /// <param name="ordinal">The ordinal value used for serialization.</param>
         /// <param name="propertyName">The property name of the underlying CLR object.</param>
         public VariableNameEntityProperty(int ordinal, string propertyName)
-            : base(ordinal, propertyName, SerializerFormats.Xml) {
+            : base(ordinal, propertyName, SerializerFormats.ConfigToolFormat) {
             // Serialized only to XML. The name is looked up from the GUID, so it always reflects
             // the variable's current name.
             this.PropertyType = typeof(string);

@@ -30,17 +30,17 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// Property for the <see cref="PanningSymbol"/> property.
         /// </summary>
-        public static readonly EntityImageIdProperty PanningSymbolProperty = new EntityImageIdProperty(402, "PanningSymbol") { SerializationType = SerializerFormats.Export_V1 };
+        public static readonly EntityImageIdProperty PanningSymbolProperty = new EntityImageIdProperty(402, "PanningSymbol") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
 
         /// <summary>
         /// Property for the <see cref="NavigationIconImage"/> property.
         /// </summary>
-        public static readonly EntityImageIdProperty NavigationIconImageProperty = new EntityImageIdProperty(403, "NavigationIconImage") { SerializationType = SerializerFormats.Export_V1 };
+        public static readonly EntityImageIdProperty NavigationIconImageProperty = new EntityImageIdProperty(403, "NavigationIconImage") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
 
         /// <summary>
         /// Image of the waypoint when selected; exported by id like the other images.
         /// </summary>
-        public static readonly EntityImageIdProperty SelectedWayPointImageProperty = new EntityImageIdProperty(409, "SelectedWayPointImage") { SerializationType = SerializerFormats.Export_V1 };
+        public static readonly EntityImageIdProperty SelectedWayPointImageProperty = new EntityImageIdProperty(409, "SelectedWayPointImage") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
 
         /// <summary>
         /// Offsets are reset to half the navigation image size whenever that image changes.
@@ -52,7 +52,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// Property for the <see cref="IconList"/> property.
         /// </summary>
-        public static readonly EntityProperty IconListProperty = new EntityProperty(444, "IconList", "Icon List...", "Icons") { SerializationType = SerializerFormats.Export_V1 };
+        public static readonly EntityProperty IconListProperty = new EntityProperty(444, "IconList", "Icon List...", "Icons") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
 
         /// <summary>
         /// Property for <see cref="WayPointIconCount"/>.

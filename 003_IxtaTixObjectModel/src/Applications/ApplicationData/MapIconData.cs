@@ -22,7 +22,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// Property definition for the <see cref="Image"/>.
         /// </summary>
-        public static readonly EntityImageIdProperty ImageProperty = new EntityImageIdProperty(222, "Image") { Label = "Image", Group = "Image", SerializationType = SerializerFormats.Export_V1 };
+        public static readonly EntityImageIdProperty ImageProperty = new EntityImageIdProperty(222, "Image") { Label = "Image", Group = "Image", SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
 
         /// <summary>
         /// Type of icon

@@ -116,12 +116,12 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// Definition of the units that the scaling display uses
         /// </summary>
-        public static readonly EntityProperty ScalingUnitIDProperty = new EntityProperty(424, "ScalingUnitID", SerializerFormats.ApplicationXml) { Label = "Scaling Units", Group = "Scaling" };
+        public static readonly EntityProperty ScalingUnitIDProperty = new EntityProperty(424, "ScalingUnitID", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { Label = "Scaling Units", Group = "Scaling" };
 
         /// <summary>
         /// Definition of the Depth unit property
         /// </summary>
-        public static readonly EntityProperty DepthUnitIDProperty = new EntityProperty(425, "DepthUnitID", SerializerFormats.ApplicationXml) { Label = "Depth Units", Group = "Depth" };
+        public static readonly EntityProperty DepthUnitIDProperty = new EntityProperty(425, "DepthUnitID", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { Label = "Depth Units", Group = "Depth" };
         #endregion
 
         #region Navigation Symbol
@@ -581,22 +581,22 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// <summary>
         /// Definition for the export multiply property
         /// </summary>
-        public static readonly EntityProperty ConversionMultiplyProperty = new EntityProperty(437, "ConversionMultiply", SerializerFormats.ConfigurationXml | SerializerFormats.Instance);
+        public static readonly EntityProperty ConversionMultiplyProperty = new EntityProperty(437, "ConversionMultiply", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
         /// <summary>
         /// Definition for the export postadd property
         /// </summary>
-        public static readonly EntityProperty ConversionPostAddProperty = new EntityProperty(438, "ConversionPostAdd", SerializerFormats.ConfigurationXml | SerializerFormats.Instance);
+        public static readonly EntityProperty ConversionPostAddProperty = new EntityProperty(438, "ConversionPostAdd", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
         /// <summary>
         /// Definition for the export multiply property
         /// </summary>
-        public static readonly EntityProperty DepthMultiplyProperty = new EntityProperty(440, "DepthMultiply", SerializerFormats.ConfigurationXml | SerializerFormats.Instance);
+        public static readonly EntityProperty DepthMultiplyProperty = new EntityProperty(440, "DepthMultiply", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
         /// <summary>
         /// Definition for the export postadd property
         /// </summary>
-        public static readonly EntityProperty DepthPostAddProperty = new EntityProperty(441, "DepthPostAdd", SerializerFormats.ConfigurationXml | SerializerFormats.Instance);
+        public static readonly EntityProperty DepthPostAddProperty = new EntityProperty(441, "DepthPostAdd", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
         #endregion
 
         #region Methods
@@ -927,7 +927,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             // The conversion factors are only recomputed for the two formats those properties
             // serialize under, ConfigurationXml and Instance. They are derived from the unit IDs
             // at save time rather than edited directly.
-            if (serializer.Format == SerializerFormats.ConfigurationXml || serializer.Format == SerializerFormats.Instance)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 // Clear them out
                 this.ConversionMultiply = 0.0F;

@@ -28,7 +28,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// not used here, and reusing or changing a number would change how stored profiles map to
         /// properties.
         /// </summary>
-        public static readonly EntityProperty NetworkNameProperty = new EntityProperty(100, "NetworkName", SerializerFormats.DescriptionOnly);
+        public static readonly EntityProperty NetworkNameProperty = new EntityProperty(100, "NetworkName", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public static readonly EntityProperty DefaultNetworkProperty = new EntityProperty(101, "DefaultNetwork");
 
@@ -43,20 +43,20 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         public static readonly EntityProperty WiFiSetupProperty = new EntityProperty(106, "WiFiSetup");
 
         public static readonly EntityProperty GatewaySetupProperty = new EntityProperty(107, "GatewaySetup");
-        public static readonly EntityProperty ClientIPExpandedProperty = new EntityProperty(108, "ClientIPExpanded", SerializerFormats.DescriptionOnly);
-        public static readonly EntityProperty WifiExpandedProperty = new EntityProperty(109, "WifiExpanded", SerializerFormats.DescriptionOnly);
-        public static readonly EntityProperty GatewayExpandedProperty = new EntityProperty(110, "GatewayExpanded", SerializerFormats.DescriptionOnly);
+        public static readonly EntityProperty ClientIPExpandedProperty = new EntityProperty(108, "ClientIPExpanded", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty WifiExpandedProperty = new EntityProperty(109, "WifiExpanded", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty GatewayExpandedProperty = new EntityProperty(110, "GatewayExpanded", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         /// <summary>
         /// Serialized in both description and binary form, unlike the other view-only flags, so the
         /// selected interface is part of what the controller receives.
         /// </summary>
-        public static readonly EntityProperty SupportedInterfaceProperty = new EntityProperty(111, "SupportedInterface", SerializerFormats.DescriptionOnly | SerializerFormats.BinaryOnly);
+        public static readonly EntityProperty SupportedInterfaceProperty = new EntityProperty(111, "SupportedInterface", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         /// <summary>
         /// The user-entered override is kept in description form only; the binary output carries
         /// MACAddressOverrideFormatted instead, which SerializationStarted rebuilds each time.
         /// </summary>
-        public static readonly EntityProperty MACAddressOverrideProperty = new EntityProperty(112, "MACAddressOverride", SerializerFormats.DescriptionOnly);
-        public static readonly EntityProperty MACAddressOverrideFormattedProperty = new EntityProperty(113, "MACAddressOverrideFormatted", SerializerFormats.BinaryOnly);
+        public static readonly EntityProperty MACAddressOverrideProperty = new EntityProperty(112, "MACAddressOverride", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty MACAddressOverrideFormattedProperty = new EntityProperty(113, "MACAddressOverrideFormatted", SerializerFormats.LargeDeviceFormat);
         public string MACAddressOverride
         {
             get => GetValue<string>(MACAddressOverrideProperty);

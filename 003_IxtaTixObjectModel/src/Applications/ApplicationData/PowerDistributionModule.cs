@@ -25,7 +25,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// </summary>
         public static readonly EntityProperty ModuleTypeProperty = new EntityProperty(100, nameof(ModuleType));
         public static readonly EntityProperty InstanceNumberProperty = new EntityProperty(101, nameof(InstanceNumber));
-        public static readonly EntityProperty NameProperty = new EntityProperty(104, nameof(Name),SerializerFormats.BinaryAndXml);
+        public static readonly EntityProperty NameProperty = new EntityProperty(104, nameof(Name),SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
         public static readonly EntityProperty SourceAddressProperty = new EntityProperty(105, nameof(SourceAddress));
         public static readonly EntityProperty InputsOutputsProperty = new EntityProperty(106, nameof(InputsOutputs));
         public static readonly EntityProperty CANPortProperty = new EntityProperty(107, nameof(CANPort));

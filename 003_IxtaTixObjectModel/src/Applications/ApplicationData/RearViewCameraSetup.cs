@@ -15,22 +15,22 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
     {
         public static readonly EntityClass RearViewCameraClass = new EntityClass(nameof(RearViewCameraSetup));
         
-        public static readonly EntityProperty CanPortProperty = new EntityProperty(100, nameof(CanPort), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty CanIDProperty = new EntityProperty(102, nameof(CanID), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty CanIDMaskProperty = new EntityProperty(103, nameof(CanIDMask), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty StartBitProperty = new EntityProperty(104, nameof(StartBit), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty EndBitProperty = new EntityProperty(105, nameof(EndBit), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty MatchValueProperty = new EntityProperty(106, nameof(MatchValue), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty MirrorProperty = new EntityProperty(107, nameof(Mirror), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty FlipProperty = new EntityProperty(108, nameof(Flip), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty RotationProperty = new EntityProperty(109, nameof(Rotation), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty VideoModeProperty = new EntityProperty(110, nameof(VideoMode), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty VideoChannelProperty = new EntityProperty(111, nameof(VideoChannel), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty XProperty = new EntityProperty(112, nameof(X), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty YProperty = new EntityProperty(113, nameof(Y), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty WidthProperty = new EntityProperty(114, nameof(Width), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty HeightProperty = new EntityProperty(115, nameof(Height), SerializerFormats.BinaryAndXml);
-        public static readonly EntityProperty ResistorProperty = new EntityProperty(116, nameof(Resistor), SerializerFormats.BinaryAndXml);
+        public static readonly EntityProperty CanPortProperty = new EntityProperty(100, nameof(CanPort), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty CanIDProperty = new EntityProperty(102, nameof(CanID), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty CanIDMaskProperty = new EntityProperty(103, nameof(CanIDMask), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty StartBitProperty = new EntityProperty(104, nameof(StartBit), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty EndBitProperty = new EntityProperty(105, nameof(EndBit), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty MatchValueProperty = new EntityProperty(106, nameof(MatchValue), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty MirrorProperty = new EntityProperty(107, nameof(Mirror), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty FlipProperty = new EntityProperty(108, nameof(Flip), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty RotationProperty = new EntityProperty(109, nameof(Rotation), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty VideoModeProperty = new EntityProperty(110, nameof(VideoMode), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty VideoChannelProperty = new EntityProperty(111, nameof(VideoChannel), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty XProperty = new EntityProperty(112, nameof(X), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty YProperty = new EntityProperty(113, nameof(Y), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty WidthProperty = new EntityProperty(114, nameof(Width), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty HeightProperty = new EntityProperty(115, nameof(Height), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+        public static readonly EntityProperty ResistorProperty = new EntityProperty(116, nameof(Resistor), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
 
         public CanPortId CanPort 
         {

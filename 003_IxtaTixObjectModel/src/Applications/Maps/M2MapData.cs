@@ -26,17 +26,17 @@ namespace IxtaTix.ObjectModel.Applications.Maps
 		/// <summary>
 		/// The static attribute <c>EntityProperty</c> for property <c>MapEngine</c>.
 		/// </summary>
-		public static readonly EntityProperty MapEngineProperty = new EntityProperty( 100, "MapEngine", SerializerFormats.All );
+		public static readonly EntityProperty MapEngineProperty = new EntityProperty( 100, "MapEngine", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat );
 
 		/// <summary>
 		/// The static attribute <c>EntityProperty</c> for property <c>NavionicsMapData</c>.
 		/// </summary>
-		public static readonly EntityProperty NavionicsMapDataProperty = new EntityProperty( 101, "NavionicsMapData", SerializerFormats.All );
+		public static readonly EntityProperty NavionicsMapDataProperty = new EntityProperty( 101, "NavionicsMapData", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat );
 
 		/// <summary>
 		/// The static attribute <c>EntityProperty</c> for property <c>DealerCategoryName</c>.
 		/// </summary>
-		public static readonly EntityProperty DealerCategoryNameProperty = new EntityProperty( 102, "DealerCategoryName", SerializerFormats.All );
+		public static readonly EntityProperty DealerCategoryNameProperty = new EntityProperty( 102, "DealerCategoryName", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat );
 
 		/// <summary>
 		/// The static attribute <c>ImageEntityProperty</c> for property <c>TrackStartImage</c>.
@@ -56,7 +56,7 @@ namespace IxtaTix.ObjectModel.Applications.Maps
 		/// <summary>
 		/// The static attribute <c>EntityProperty</c> for property <c>SlippyMapTileSize</c>.
 		/// </summary>
-		public static readonly EntityProperty SlippyMapTileSizeProperty = new EntityProperty( 106, "SlippyMapTileSize", SerializerFormats.All );
+		public static readonly EntityProperty SlippyMapTileSizeProperty = new EntityProperty( 106, "SlippyMapTileSize", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat );
 
 		/// <summary>
 		/// The static attribute <c>EntityProperty</c> for property <c>NavigationEnabled</c>.
@@ -253,7 +253,7 @@ namespace IxtaTix.ObjectModel.Applications.Maps
 		/// </summary>
 		public bool NavigationEnabled
 		{
-			// This property is registered without SerializerFormats.All, unlike the other
+			// This property is registered without all three SerializerFormats, unlike the other
 			// M2MapData properties, so which formats persist it depends on the EntityProperty
 			// default. Every new instance starts from ConfigurationService.IsInternal.
 			get { return this.GetValue<bool>( NavigationEnabledProperty ); }

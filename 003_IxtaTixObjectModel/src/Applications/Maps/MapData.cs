@@ -44,12 +44,12 @@ namespace IxtaTix.ObjectModel.Applications.Maps
         /// <summary>
         /// Links to the default scale.
         /// </summary>
-        public static readonly EntityProperty DefaultScaleProperty = new EntityProperty(105, "DefaultScale", SerializerFormats.StringWithoutJson);
+        public static readonly EntityProperty DefaultScaleProperty = new EntityProperty(105, "DefaultScale", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// Links to the lock minimum.
         /// </summary>
-        public static readonly EntityProperty LockedMinimumProperty = new EntityProperty(106, "LockedMinimum", SerializerFormats.StringWithoutJson);
+        public static readonly EntityProperty LockedMinimumProperty = new EntityProperty(106, "LockedMinimum", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         /// <summary>
         /// Persisted under the key "FontGroup"; the value is the GuidAsString of a font group, set

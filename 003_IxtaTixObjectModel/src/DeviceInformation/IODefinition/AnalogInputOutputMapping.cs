@@ -18,15 +18,15 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
         /// IODefinitions is kept only in the database, while the packed index form below is written
         /// only to the package.
         /// </summary>
-        public static readonly EntityProperty IODefinitionsProperty = new EntityProperty(200, "IODefinitions", SerializerFormats.Database);
+        public static readonly EntityProperty IODefinitionsProperty = new EntityProperty(200, "IODefinitions", SerializerFormats.ConfigToolFormat);
         public static readonly EntityProperty IODefinitionsPackedProperty = new EntityProperty(201, "IODefinitionsPacked",
-           SerializerFormats.Package);
-        public static readonly EntityProperty DefaultDefinitionProperty = new EntityProperty(202, "DefaultDefinition", SerializerFormats.Database);
+           SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty DefaultDefinitionProperty = new EntityProperty(202, "DefaultDefinition", SerializerFormats.ConfigToolFormat);
         /// <summary>
         /// Both indicator mappings are serialized to database and package alike.
         /// </summary>
-        public static readonly VariableMappingProperty FunctionIndicatorProperty = new VariableMappingProperty(203, "FunctionIndicator") { SerializationType = SerializerFormats.Both };
-        public static readonly VariableMappingProperty ActionIndicatorProperty = new VariableMappingProperty(204, "ActionIndicator") { SerializationType = SerializerFormats.Both };
+        public static readonly VariableMappingProperty FunctionIndicatorProperty = new VariableMappingProperty(203, "FunctionIndicator") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat };
+        public static readonly VariableMappingProperty ActionIndicatorProperty = new VariableMappingProperty(204, "ActionIndicator") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat };
 
         public VariableMappingEntityBaseSingle FunctionIndicator
         {
@@ -136,7 +136,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
             base.SerializationStarted(serializer);
             // The packed indexes are rebuilt before every non-database serialization so they match
             // the current IODefinitions order.
-            if (serializer.Format != SerializerFormats.Database)
+            if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 PackIODefinitions(this);
             }
@@ -159,7 +159,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
         public override void SerializationCompleted(EntityDataSerializer entityDataSerializer)
         {
             base.SerializationCompleted(entityDataSerializer);
-            if (entityDataSerializer.Format != SerializerFormats.Database)
+            if (entityDataSerializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 // The packed bytes only live for the duration of one package serialization and are
                 // cleared afterwards.

@@ -19,24 +19,24 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
         #endregion
 
         #region Properties
-        public readonly static EntityProperty NameProperty = new EntityProperty(200, nameof(Name), SerializerFormats.AllConfigurationFiles);
-        public readonly static EntityProperty GroupProperty = new EntityProperty(201, nameof(Group), SerializerFormats.AllConfigurationFiles);
+        public readonly static EntityProperty NameProperty = new EntityProperty(200, nameof(Name), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public readonly static EntityProperty GroupProperty = new EntityProperty(201, nameof(Group), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public readonly static EntityProperty CurveSelectorIDProperty = new EntityProperty(202, nameof(CurveSelectorID));
         public readonly static EntityProperty Coefficient3Property = new EntityProperty(203, nameof(Coefficient3));
         public readonly static EntityProperty Coefficient2Property = new EntityProperty(204, nameof(Coefficient2));
         public readonly static EntityProperty Coefficient1Property = new EntityProperty(205, nameof(Coefficient1));
         public readonly static EntityProperty Coefficient0Property = new EntityProperty(206, nameof(Coefficient0));       
-        public readonly static EntityProperty InputUnitProperty = new EntityProperty(209, nameof(InputUnit), SerializerFormats.AllConfigurationFiles);
-        public readonly static EntityProperty OutputUnitProperty = new EntityProperty(210, nameof(OutputUnit), SerializerFormats.AllConfigurationFiles);
+        public readonly static EntityProperty InputUnitProperty = new EntityProperty(209, nameof(InputUnit), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public readonly static EntityProperty OutputUnitProperty = new EntityProperty(210, nameof(OutputUnit), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         /// <summary>
         /// These two factors are recomputed in SerializationStarted. They are kept out of change
         /// notification so that recomputing them does not mark the configuration as edited.
         /// </summary>
-        public readonly static EntityProperty ConversionMultiplyProperty = new EntityProperty(212, nameof(ConversionMultiply), SerializerFormats.ClientOnly) { IgnoreInChangeNotification = true };
-        public readonly static EntityProperty ConversionPostAddProperty = new EntityProperty(213, nameof(ConversionPostAdd), SerializerFormats.ClientOnly) { IgnoreInChangeNotification = true };
-        public readonly static EntityProperty CurveFitDataProperty = new EntityProperty(214, nameof(CurveFitData), SerializerFormats.SentToDevice);
-        public readonly static EntityProperty PolynomialOrderProperty = new EntityProperty(215, nameof(PolynomialOrder), SerializerFormats.SentToDevice);
-        public readonly static ExpressionEntityProperty ExpressionOverrideProperty = new ExpressionEntityProperty(216, nameof(ExpressionOverride)) { SerializationType = SerializerFormats.SentToDevice };
+        public readonly static EntityProperty ConversionMultiplyProperty = new EntityProperty(212, nameof(ConversionMultiply), SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat) { IgnoreInChangeNotification = true };
+        public readonly static EntityProperty ConversionPostAddProperty = new EntityProperty(213, nameof(ConversionPostAdd), SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat) { IgnoreInChangeNotification = true };
+        public readonly static EntityProperty CurveFitDataProperty = new EntityProperty(214, nameof(CurveFitData), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public readonly static EntityProperty PolynomialOrderProperty = new EntityProperty(215, nameof(PolynomialOrder), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public readonly static ExpressionEntityProperty ExpressionOverrideProperty = new ExpressionEntityProperty(216, nameof(ExpressionOverride)) { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
 
         public override string ToString()
         {
@@ -183,7 +183,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
             }            
 
             //client side or config file
-            if (serializer.Format == SerializerFormats.DeviceConfiguration || serializer.Format == SerializerFormats.ClientConfiguration)
+            if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 //calculate multiply and post add values
                 this.ConversionMultiply = 0;

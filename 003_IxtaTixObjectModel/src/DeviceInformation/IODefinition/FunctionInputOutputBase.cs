@@ -20,13 +20,13 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
         /// reuse 305 to 307. These three are written to every configuration file and to the client
         /// configuration.
         /// </summary>
-        public readonly static VariableMappingProperty FunctionIndicatorProperty = new VariableMappingProperty(305, nameof(FunctionIndicator)) { SerializationType = SerializerFormats.AllConfigurationFiles | SerializerFormats.ClientConfiguration };
+        public readonly static VariableMappingProperty FunctionIndicatorProperty = new VariableMappingProperty(305, nameof(FunctionIndicator)) { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat };
         public VariableMappingEntityBaseSingle FunctionIndicator { get => GetValue<VariableMappingEntityBaseSingle>(FunctionIndicatorProperty); set => SetValue(FunctionIndicatorProperty, value); }
 
-        public readonly static VariableMappingProperty ActiveIndicatorProperty = new VariableMappingProperty(306, nameof(ActiveIndicator)) { SerializationType = SerializerFormats.AllConfigurationFiles | SerializerFormats.ClientConfiguration };
+        public readonly static VariableMappingProperty ActiveIndicatorProperty = new VariableMappingProperty(306, nameof(ActiveIndicator)) { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat };
         public VariableMappingEntityBaseSingle ActiveIndicator { get => GetValue<VariableMappingEntityBaseSingle>(ActiveIndicatorProperty); set => SetValue(ActiveIndicatorProperty, value); }
 
-        public readonly static VariableMappingProperty ActionIndicatorProperty = new VariableMappingProperty(307, nameof(ActionIndicator)) { SerializationType = SerializerFormats.AllConfigurationFiles | SerializerFormats.ClientConfiguration };
+        public readonly static VariableMappingProperty ActionIndicatorProperty = new VariableMappingProperty(307, nameof(ActionIndicator)) { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat };
         public VariableMappingEntityBaseSingle ActionIndicator { get => GetValue<VariableMappingEntityBaseSingle>(ActionIndicatorProperty); set => SetValue(ActionIndicatorProperty, value); }
 
         #endregion

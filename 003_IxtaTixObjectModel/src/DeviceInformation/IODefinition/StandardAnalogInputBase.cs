@@ -25,7 +25,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
         public readonly static EntityProperty SampleRateProperty = new EntityProperty(301, nameof(SampleRate));
         public readonly static EntityProperty OperationModeProperty = new EntityProperty(303, nameof(OperationMode));
         public readonly static EntityPointerProperty SelectedCurveProperty = new EntityPointerProperty(305, nameof(SelectedCurve));
-        public readonly static EntityProperty OutputUnitTypeProperty = new EntityProperty(306, nameof(OutputUnitType)) { SerializationType = SerializerFormats.AllConfigurationFiles | SerializerFormats.DeviceConfiguration };
+        public readonly static EntityProperty OutputUnitTypeProperty = new EntityProperty(306, nameof(OutputUnitType)) { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
         /// <summary>
         /// The allowed modes come from the hardware definition, keyed by the port type with its
         /// mapping bit cleared. This gives null when no configuration is loaded or the type has no

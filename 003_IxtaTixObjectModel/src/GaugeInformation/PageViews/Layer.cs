@@ -13,14 +13,14 @@ namespace IxtaTix.ObjectModel.GaugeInformation.PageViews
         public static readonly EntityProperty PageViewsProperty = new EntityProperty(100, "PageViews");
         public static readonly EntityProperty RememberViewProperty = new EntityProperty(101, "RememberView");
         public static readonly EntityProperty LayerIndexProperty = new EntityProperty(102, "LayerIndex");
-        public static readonly EntityProperty NameProperty = new EntityProperty(103, "Name", SerializerFormats.GaugeFormat | SerializerFormats.BinaryFormat);
+        public static readonly EntityProperty NameProperty = new EntityProperty(103, "Name", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         /// <summary>
         /// Saved only in binary format; its contents come from PrepareForSerialization rather than
         /// direct edits.
         /// </summary>
-        public static readonly EntityProperty TouchActionsProperty = new EntityProperty(105, "TouchActions", SerializerFormats.BinaryFormat);
-        public static readonly EntityProperty PagesProperty = new EntityProperty(106, "Pages", SerializerFormats.BinaryFormat | SerializerFormats.GaugeFormat | SerializerFormats.DesignerFormat);
-        public static readonly EntityProperty ReservedProperty = new EntityProperty(107, "Reserved", SerializerFormats.BinaryFormat);
+        public static readonly EntityProperty TouchActionsProperty = new EntityProperty(105, "TouchActions", SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty PagesProperty = new EntityProperty(106, "Pages", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty ReservedProperty = new EntityProperty(107, "Reserved", SerializerFormats.LargeDeviceFormat);
 
         public bool ShowLayerInDesigner { get; set; }
 

@@ -19,12 +19,12 @@ namespace IxtaTix.ObjectModel.GaugeInformation.PageViews
         /// serialized data refers to them.
         /// </summary>
         public static readonly EntityPointerProperty TriggerMapProperty = new EntityPointerProperty(100, "TriggerMap");
-        public static readonly EntityProperty NameProperty = new EntityProperty(101, "Name") { Label = "Name", SerializationType = SerializerFormats.Xml };
+        public static readonly EntityProperty NameProperty = new EntityProperty(101, "Name") { Label = "Name", SerializationType = SerializerFormats.ConfigToolFormat };
 
         public static readonly EntityProperty StartupViewProperty = new EntityProperty(102, "StartupView") { Label = "Startup View" };
 
-        public static readonly EntityPointerProperty PageProperty = new EntityPointerProperty(103, "Page") { SerializationType = SerializerFormats.Binary };
-        public static readonly EntityProperty GaugesProperty = new EntityProperty(104, "Gauges", SerializerFormats.Binary);
+        public static readonly EntityPointerProperty PageProperty = new EntityPointerProperty(103, "Page") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
+        public static readonly EntityProperty GaugesProperty = new EntityProperty(104, "Gauges", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public static readonly EntityProperty EventsProperty = new EntityProperty(105, "Events");
         public static readonly EntityProperty GaugeViewDataProperty = new EntityProperty(106, "GaugeViewData");
 
@@ -191,7 +191,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation.PageViews
             // The page itself is counted when its own guid is among the gauges, and then each
             // child whose guid is listed. For example, a page with id 7 and children with ids 8
             // and 9, of which only 9 is a gauge here, gives [9].
-            if (serializer.Format == SerializerFormats.Binary || serializer.Format == SerializerFormats.BinaryContentManager)
+            if (serializer.Format == (SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) || serializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 // This assumes the parent is a Layer when the format is binary.
                 foreach (Page page in (Parent as Layer).Pages)
@@ -219,7 +219,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation.PageViews
         public override void SerializationCompleted(EntityDataSerializer entityDataSerializer)
         {
             base.SerializationCompleted(entityDataSerializer);
-            if (entityDataSerializer.Format == SerializerFormats.Binary || entityDataSerializer.Format == SerializerFormats.BinaryContentManager)
+            if (entityDataSerializer.Format == (SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) || entityDataSerializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 // GaugeViewData is only kept for the length of a binary pass and is cleared once
                 // it completes.

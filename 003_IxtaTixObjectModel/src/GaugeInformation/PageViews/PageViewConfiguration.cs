@@ -17,8 +17,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation.PageViews
 
         public static readonly EntityProperty LayersProperty = new EntityProperty(101, "Layers");
         public static readonly EntityProperty TriggerMapsProperty = new EntityProperty(102, "TriggerMaps");
-        public static readonly EntityProperty ContainerWidgetDefinitionsProperty = new EntityProperty(304, "ContainerWidgetDefinitions", SerializerFormats.Binary);
-        public static readonly EntityProperty ToolboxGroupsProperty = new EntityProperty(305, "ToolboxGroups", SerializerFormats.Binary);
+        public static readonly EntityProperty ContainerWidgetDefinitionsProperty = new EntityProperty(304, "ContainerWidgetDefinitions", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty ToolboxGroupsProperty = new EntityProperty(305, "ToolboxGroups", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public EntityCollection<ContainerWidget> ContainerWidgetDefinitions
         {

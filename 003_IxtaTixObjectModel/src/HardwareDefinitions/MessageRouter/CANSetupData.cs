@@ -31,7 +31,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// Property id 100 is saved only in the project configuration format and does not raise
         /// change notifications.
         /// </summary>
-        public static readonly EntityProperty CCPStationAddressProperty = new EntityProperty(100, "CCPStationAddress", SerializerFormats.ProjectConfiguration)
+        public static readonly EntityProperty CCPStationAddressProperty = new EntityProperty(100, "CCPStationAddress", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat)
         {
             IgnoreInChangeNotification = true
         };

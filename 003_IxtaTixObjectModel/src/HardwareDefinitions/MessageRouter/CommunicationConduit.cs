@@ -285,7 +285,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 
             // Serialize the load application message
 
-            var serializer = new EntityDataSerializer(SerializerFormats.Protocol, null);
+            var serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat, null);
             // A 4-byte placeholder makes the serialized header end with 4 bytes that are
             // overwritten later with the data length.
             loadAppMessage.Data = new byte[4];

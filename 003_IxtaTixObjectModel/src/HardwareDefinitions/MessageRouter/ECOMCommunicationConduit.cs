@@ -345,7 +345,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 
         protected virtual MessageReceipt TranslateMessage(CANManager.CANProcessContext context)
         {
-            var serializer = new EntityDataSerializer(SerializerFormats.Protobuf);
+            var serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
             // Only the first received message is deserialized into the receipt.
             MessageReceipt messageReceipt = serializer.DeserializeEntity<MessageReceipt>(context.ReceiveMessages[0]);
 
@@ -360,7 +360,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <param name="dataToTransmit">Data to transmit.</param>
         protected virtual void PrepareData(Message message, out IEntitySerializer serializer, out MemoryStream dataToTransmit)
         {
-            serializer = new EntityDataSerializer(SerializerFormats.Protobuf);
+            serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
 
             //Serialize the message
             dataToTransmit = serializer.SerializeEntity(message);

@@ -35,7 +35,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// </summary>
         byte[] CreateBitmap()
         {
-            if (ConfigurationService.CurrentConfiguration != null && ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.Qix))
+            if (ConfigurationService.CurrentConfiguration != null && ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 using (MemoryStream memoryStream = new MemoryStream(Image))
                 {

@@ -352,7 +352,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         {
             //output
             MessageReceipt msgReceipt;
-            var deserializer = new EntityDataSerializer(SerializerFormats.BinaryFormat);
+            var deserializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
             // Only the first received buffer is deserialized; an empty ReceiveMessages throws
             // ArgumentOutOfRangeException.
             msgReceipt = deserializer.DeserializeEntity<MessageReceipt>(context.ReceiveMessages[0]);
@@ -368,7 +368,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         protected virtual void PrepareData(Message message, out IEntitySerializer serializer, out MemoryStream dataToTransmit)
         {
             //serialize
-            serializer = new EntityDataSerializer(SerializerFormats.BinaryFormat);
+            serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
             dataToTransmit = serializer.SerializeEntity(message);
         }
 

@@ -15,7 +15,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// Serialized as XML, unlike the other properties, and shares id 200 with properties of
         /// other message types.
         /// </summary>
-        public static readonly EntityProperty ConfigInfoProperty = new EntityProperty(200, "ConfigurationInfo", SerializerFormats.Xml);
+        public static readonly EntityProperty ConfigInfoProperty = new EntityProperty(200, "ConfigurationInfo", SerializerFormats.ConfigToolFormat);
 
         public ConfigurationInfo ConfigurationInfo
         {

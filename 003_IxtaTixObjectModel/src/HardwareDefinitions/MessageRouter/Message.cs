@@ -16,7 +16,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Id 101 and binary format; MethodName identifies the message kind on serialization.
         /// </summary>
-        public static readonly EntityProperty NameProperty = new EntityProperty(101, "MethodName", SerializerFormats.Binary);
+        public static readonly EntityProperty NameProperty = new EntityProperty(101, "MethodName", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public bool CanCancel { get; set; }
 

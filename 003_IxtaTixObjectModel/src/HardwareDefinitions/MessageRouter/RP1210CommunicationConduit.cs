@@ -353,7 +353,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                                 //  (2) Loop until completed
                                 //      (a) Execute one network step, forwarded to HostGroup, returns false on complete or abort
                                 //create context from stream
-                                IEntitySerializer serializer = new EntityDataSerializer(SerializerFormats.Protobuf);
+                                IEntitySerializer serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
                                 // The whole request is serialized as the ECOM conduit does. The state machine
                                 // streams those bytes to the device, and the device's reply is
                                 // written into ReceiveMessages[0].
@@ -379,7 +379,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                                     }
 
                                     //deserialize the result
-                                    IEntitySerializer se = new EntityDataSerializer(SerializerFormats.Protobuf);
+                                    IEntitySerializer se = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
                                     MessageReceipt receipt = se.DeserializeEntity<MessageReceipt>(context.ReceiveMessages[0]);
                                
                                     

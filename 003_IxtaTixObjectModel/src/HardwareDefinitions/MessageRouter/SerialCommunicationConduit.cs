@@ -161,7 +161,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 #endregion
 
                 //Serialize the entire message
-                var enc = new EntityDataSerializer(SerializerFormats.Protobuf);
+                var enc = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
 
                 // A new port is created and disposed on every message, so the port stays closed
                 // between messages.

@@ -10,10 +10,10 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 	public class TcpipSetupData : EntityBase
 	{
 		public static readonly EntityClass TcpipSetupDataClass = new EntityClass("TcpipSetupData");
-		public static readonly EntityProperty ConfigUseDiscoveryProperty = new EntityProperty(100, "ConfigUseDiscovery", SerializerFormats.XML);
-		public static readonly EntityProperty ConfigUseAutoIPDiscoveryAddressProperty = new EntityProperty(101, "ConfigUseAutoIPDiscoveryAddress", SerializerFormats.XML);
-		public static readonly EntityProperty ConfigIPAddressProperty = new EntityProperty(103, "ConfigIPAddress", SerializerFormats.XML);
-		public static readonly EntityProperty ConfigSubnetMaskProperty = new EntityProperty(104, "ConfigSubnetMask", SerializerFormats.XML);
+		public static readonly EntityProperty ConfigUseDiscoveryProperty = new EntityProperty(100, "ConfigUseDiscovery", SerializerFormats.ConfigToolFormat);
+		public static readonly EntityProperty ConfigUseAutoIPDiscoveryAddressProperty = new EntityProperty(101, "ConfigUseAutoIPDiscoveryAddress", SerializerFormats.ConfigToolFormat);
+		public static readonly EntityProperty ConfigIPAddressProperty = new EntityProperty(103, "ConfigIPAddress", SerializerFormats.ConfigToolFormat);
+		public static readonly EntityProperty ConfigSubnetMaskProperty = new EntityProperty(104, "ConfigSubnetMask", SerializerFormats.ConfigToolFormat);
 
 		public override bool IgnoreInChangeNotification
 		{

@@ -139,7 +139,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                     byte[] OutputReport = new byte[USBInterface.OutputReportByteLength];    // write to device; 0 = report id 0x00, 1..n = data, padded with 0xFF when not full
                     byte[] InputReport = new byte[USBInterface.InputReportByteLength];      // read from device;
 
-                    var serializer = new EntityDataSerializer(SerializerFormats.BinaryFormat);
+                    var serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
 
                     using (MemoryStream stream = serializer.SerializeEntity(message))
                     {

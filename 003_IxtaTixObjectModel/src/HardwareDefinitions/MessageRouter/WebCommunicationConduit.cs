@@ -140,7 +140,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 			lock (syncRoot)
 			{
 				EntityDataSerializer serializer = new EntityDataSerializer(
-					 SerializerFormats.JSON, null);
+					 SerializerFormats.LargeDeviceFormat, null);
 
 				// Install payloads are not serialized entities and must go through OnSendInstall.
 				if (message is LoadApplicationFileMessage ||
@@ -305,7 +305,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 				using (var httpResponse = (HttpWebResponse)this.webRequest.GetResponse())
 				using (var responseStream = httpResponse.GetResponseStream())
 				{
-					var serializer = new EntityDataSerializer(SerializerFormats.JSON, null);
+					var serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat, null);
 
 					if (responseStream != null && responseStream.CanRead)
 					{

@@ -22,11 +22,11 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 
         #region Public static entity properties
 
-        public static readonly EntityProperty ActionsProperty = new EntityProperty(301, "EventActions", SerializerFormats.IxtaTix);
+        public static readonly EntityProperty ActionsProperty = new EntityProperty(301, "EventActions", SerializerFormats.ConfigToolFormat);
         /// <summary>
         /// Binary-only copy of the actions, filled just for a non-IxtaTix export.
         /// </summary>
-        public static readonly EntityProperty ActionsPackedProperty = new EntityProperty(302, "EventActionsPacked", SerializerFormats.Binary);
+        public static readonly EntityProperty ActionsPackedProperty = new EntityProperty(302, "EventActionsPacked", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         #endregion
 
@@ -105,7 +105,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
             base.SerializationStarted(serializer);
 
             // The IxtaTix format stores EventActions directly, so no packing is needed.
-            if (serializer.Format == SerializerFormats.IxtaTix)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
                 return;
 
             // A separate serializer that keeps the main serializer's entity table intact while
@@ -128,7 +128,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         {
             base.SerializationCompleted(entityDataSerializer);
 
-            if (entityDataSerializer.Format == SerializerFormats.IxtaTix)
+            if (entityDataSerializer.Format == SerializerFormats.ConfigToolFormat)
                 return;
 
             // The packed buffer exists only for the length of one export, so it is never kept in

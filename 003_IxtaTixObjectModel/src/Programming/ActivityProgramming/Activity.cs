@@ -23,7 +23,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 
         #region Public static entity properties
 
-        public static readonly EntityProperty NameProperty = new EntityProperty(100, "Name", SerializerFormats.IxtaTix );
+        public static readonly EntityProperty NameProperty = new EntityProperty(100, "Name", SerializerFormats.ConfigToolFormat );
 
         /// <summary>
         /// Exported as the destination's object id rather than as an object pointer; see
@@ -31,7 +31,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         /// </summary>
         public static readonly FlowTransitionProperty DefaultOutputProperty = new FlowTransitionProperty(102, "DefaultOutput");
 
-        public static readonly EntityProperty DescriptionProperty = new EntityProperty(103, "Description", SerializerFormats.IxtaTix);
+        public static readonly EntityProperty DescriptionProperty = new EntityProperty(103, "Description", SerializerFormats.ConfigToolFormat);
 
         #endregion
 

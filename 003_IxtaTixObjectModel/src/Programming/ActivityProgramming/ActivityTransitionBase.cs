@@ -9,15 +9,15 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
     /// </summary>
     public class ActivityTransitionBase : EntityBase, IDiagramTransitionEntity, IHasDescription
     {
-        public static readonly EntityProperty DestinationProperty = new EntityProperty(100, "Destination", SerializerFormats.IxtaTix);
+        public static readonly EntityProperty DestinationProperty = new EntityProperty(100, "Destination", SerializerFormats.ConfigToolFormat);
 
-        public static readonly EntityProperty ControlPoint1Property = new EntityProperty(201, "ControlPoint1", SerializerFormats.IxtaTix);
-        public static readonly EntityProperty ControlPoint2Property = new EntityProperty(202, "ControlPoint2", SerializerFormats.IxtaTix);
-        public static readonly EntityProperty ControlPoint3Property = new EntityProperty(203, "ControlPoint3", SerializerFormats.IxtaTix);
-        public static readonly EntityProperty ControlPoint4Property = new EntityProperty(204, "ControlPoint4", SerializerFormats.IxtaTix);
+        public static readonly EntityProperty ControlPoint1Property = new EntityProperty(201, "ControlPoint1", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty ControlPoint2Property = new EntityProperty(202, "ControlPoint2", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty ControlPoint3Property = new EntityProperty(203, "ControlPoint3", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty ControlPoint4Property = new EntityProperty(204, "ControlPoint4", SerializerFormats.ConfigToolFormat);
 
-        public static readonly EntityProperty OriginAnchorProperty = new EntityProperty(205, "OriginAnchor", SerializerFormats.IxtaTix);
-        public static readonly EntityProperty DestinationAnchorProperty = new EntityProperty(206, "DestinationAnchor", SerializerFormats.IxtaTix);
+        public static readonly EntityProperty OriginAnchorProperty = new EntityProperty(205, "OriginAnchor", SerializerFormats.ConfigToolFormat);
+        public static readonly EntityProperty DestinationAnchorProperty = new EntityProperty(206, "DestinationAnchor", SerializerFormats.ConfigToolFormat);
         public int OriginAnchor
         {
             get

@@ -22,7 +22,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         #endregion
 
         #region Entity Property Fields
-        public static readonly EntityProperty ListTypeProperty = new EntityProperty(300, "ListType") { SerializationType = SerializerFormats.Neither | SerializerFormats.Text }; //Type: ListManagerType
+        public static readonly EntityProperty ListTypeProperty = new EntityProperty(300, "ListType") { SerializationType = SerializerFormats.ConfigToolFormat }; //Type: ListManagerType
         public static readonly EntityProperty AutoDeleteProperty = new EntityProperty(301, "AutoDelete");
         public static readonly EntityProperty ColumnMappingsProperty = new EntityProperty(302, "ColumnMappings"); //Type: EntityCollection<AddListItemActivityColumnMapping>
         #endregion

@@ -24,12 +24,12 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         #endregion
 
         #region Entity Property Fields
-        public static readonly EntityProperty ListBindingProperty = new EntityProperty(100, "ListBinding") { SerializationType = SerializerFormats.Flatbuffer }; //Type: ListBinding
+        public static readonly EntityProperty ListBindingProperty = new EntityProperty(100, "ListBinding") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat }; //Type: ListBinding
         public static readonly EntityProperty ColumnOffsetProperty = new EntityProperty(101, "ColumnOffset"); //Type: int
         public static readonly EntityProperty ColumnTypeProperty = new EntityProperty(102, "ColumnType"); //Type: ListColumnType
-        public static readonly VariableMappingProperty NumericVariableProperty = new VariableMappingProperty(103, "NumericVariable") { SerializationType = SerializerFormats.Flatbuffer }; //Type: VariableMapping
-        public static readonly ReservedStringMappingProperty StringVariableProperty = new ReservedStringMappingProperty(104, "StringVariable") { SerializationType = SerializerFormats.Flatbuffer }; //Type: VariableMapping
-        public static readonly EntityProperty MappedVariableProperty = new EntityProperty(105, "MappedVariable") { SerializationType = SerializerFormats.Binary }; //Type: int
+        public static readonly VariableMappingProperty NumericVariableProperty = new VariableMappingProperty(103, "NumericVariable") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat }; //Type: VariableMapping
+        public static readonly ReservedStringMappingProperty StringVariableProperty = new ReservedStringMappingProperty(104, "StringVariable") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat }; //Type: VariableMapping
+        public static readonly EntityProperty MappedVariableProperty = new EntityProperty(105, "MappedVariable") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat }; //Type: int
         public static readonly EntityProperty ColumnSizeProperty = new EntityProperty(106, "ColumnSize"); //Type: int
         #endregion
         #region Properties
@@ -235,7 +235,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
             base.SerializationStarted(serializer);
-            if (serializer.Format != SerializerFormats.FlatbufferDBImport)
+            if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 //Push it into variables
                 if (ColumnType == ListColumnType.CharArray)

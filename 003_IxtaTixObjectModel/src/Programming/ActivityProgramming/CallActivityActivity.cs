@@ -25,11 +25,11 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 
         #region Entity Property Fields
         public static readonly EntityPointerProperty CallChildActivityProperty = new EntityPointerProperty(302, "ChildActivity"); //Type: string
-        public static readonly EntityProperty TitlePrefixProperty = new EntityProperty(303, "TitlePrefix", SerializerFormats.Flatbuffer); //Type: string
+        public static readonly EntityProperty TitlePrefixProperty = new EntityProperty(303, "TitlePrefix", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat); //Type: string
         /// <summary>
         /// Property names keep their existing spelling because they are part of the stored format.
         /// </summary>
-        public static readonly EntityProperty MappedArguementsProperty = new EntityProperty(304, "MappedArguements", SerializerFormats.Flatbuffer); //Type: EntityCollection<CallActivityItem>
+        public static readonly EntityProperty MappedArguementsProperty = new EntityProperty(304, "MappedArguements", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat); //Type: EntityCollection<CallActivityItem>
         public static readonly EntityProperty MappedArguementsPackedProperty = new EntityProperty(305, "MappedArguementsPacked"); //Type: byte[]
         #endregion
         #region Properties
@@ -210,7 +210,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
             // Unlike other steps, base.SerializationStarted is not called here.
-            if (serializer.Format != SerializerFormats.FlatbufferDBImport)
+            if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 List<byte> packedData = new List<byte>();
                 foreach(var arguement in MappedArguements)

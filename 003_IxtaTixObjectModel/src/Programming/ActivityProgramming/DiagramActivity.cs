@@ -21,7 +21,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 
         #region Public static entity properties
 
-        public static readonly EntityProperty LocationProperty = new EntityProperty(201, "Location", SerializerFormats.IxtaTix);
+        public static readonly EntityProperty LocationProperty = new EntityProperty(201, "Location", SerializerFormats.ConfigToolFormat);
 
 
         #endregion

@@ -18,12 +18,12 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         /// <summary>
         /// The set variables for the activity
         /// </summary>
-        public static readonly EntityProperty PanelPropertiesProperty = new EntityProperty(301, "PanelProperties", SerializerFormats.Editor);
+        public static readonly EntityProperty PanelPropertiesProperty = new EntityProperty(301, "PanelProperties", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The panel help
         /// </summary>
-        public static readonly EntityProperty PanelHelpProperty = new EntityProperty(302, "PanelHelp", SerializerFormats.Editor);
+        public static readonly EntityProperty PanelHelpProperty = new EntityProperty(302, "PanelHelp", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The form name for the DisplayPanel
@@ -33,12 +33,12 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         /// <summary>
         /// The background image name to be used to replace reference image
         /// </summary>
-        public static readonly EntityProperty BackgroundImageProperty = new EntityProperty(305, "BackgroundImage", SerializerFormats.Editor);
+        public static readonly EntityProperty BackgroundImageProperty = new EntityProperty(305, "BackgroundImage", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The validations for the panel
         /// </summary>
-        public static readonly EntityProperty PanelValidationsProperty = new EntityProperty(306, "PanelValidations", SerializerFormats.Editor);
+        public static readonly EntityProperty PanelValidationsProperty = new EntityProperty(306, "PanelValidations", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// Component Type.

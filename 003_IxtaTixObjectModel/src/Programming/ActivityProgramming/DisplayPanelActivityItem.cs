@@ -18,47 +18,47 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         /// <summary>
         /// The Label that display of variable
         /// </summary>
-        public static readonly EntityProperty LabelProperty = new EntityProperty(301, "Label", SerializerFormats.Editor);
+        public static readonly EntityProperty LabelProperty = new EntityProperty(301, "Label", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The Group Name that display of variable
         /// </summary>
-        public static readonly EntityProperty GroupProperty = new EntityProperty(302, "Group", SerializerFormats.Editor);
+        public static readonly EntityProperty GroupProperty = new EntityProperty(302, "Group", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The style name that display of variable
         /// </summary>
-        public static readonly EntityProperty DisplayStyleProperty = new EntityProperty(303, "DisplayStyle", SerializerFormats.Editor);
+        public static readonly EntityProperty DisplayStyleProperty = new EntityProperty(303, "DisplayStyle", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The default value that display of variable
         /// </summary>
-        public static readonly EntityProperty DefaultValueProperty = new EntityProperty(304, "DefaultValue", SerializerFormats.Editor);
+        public static readonly EntityProperty DefaultValueProperty = new EntityProperty(304, "DefaultValue", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The max value that display of variable
         /// </summary>
-        public static readonly EntityProperty MaxProperty = new EntityProperty(306, "Max", SerializerFormats.Editor);
+        public static readonly EntityProperty MaxProperty = new EntityProperty(306, "Max", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The min value that display of variable
         /// </summary>
-        public static readonly EntityProperty MinProperty = new EntityProperty(305, "Min", SerializerFormats.Editor);
+        public static readonly EntityProperty MinProperty = new EntityProperty(305, "Min", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The visible condition
         /// </summary>
-        public static readonly ExpressionEntityProperty VisibleConditionProperty = new ExpressionEntityProperty(307, "VisibleCondition") { SerializationType = SerializerFormats.Editor };
+        public static readonly ExpressionEntityProperty VisibleConditionProperty = new ExpressionEntityProperty(307, "VisibleCondition") { SerializationType = SerializerFormats.ConfigToolFormat };
 
         /// <summary>
         /// The EditorUnit
         /// </summary>
-        public static readonly EntityProperty EditorUnitProperty = new EntityProperty(309, "EditorUnit") { SerializationType = SerializerFormats.Editor };
+        public static readonly EntityProperty EditorUnitProperty = new EntityProperty(309, "EditorUnit") { SerializationType = SerializerFormats.ConfigToolFormat };
 
         /// <summary>
         /// The Decimals
         /// </summary>
-        public static readonly EntityProperty DecimalsProperty = new EntityProperty(310, "Decimals", SerializerFormats.Editor);
+        public static readonly EntityProperty DecimalsProperty = new EntityProperty(310, "Decimals", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         ///     The label text that display of variable

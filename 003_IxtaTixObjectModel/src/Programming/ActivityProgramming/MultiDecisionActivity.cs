@@ -20,7 +20,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         /// <summary>
         /// The collection of outputs
         /// </summary>
-        public static readonly EntityProperty OutputsProperty = new EntityProperty(301, "Outputs", SerializerFormats.Editor);
+        public static readonly EntityProperty OutputsProperty = new EntityProperty(301, "Outputs", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The implementation packed bytes.
@@ -31,7 +31,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         /// <summary>
         /// The switch variable's index in Variable Entry.
         /// </summary>
-        public static readonly VariableMappingProperty SwitchVariableProperty = new VariableMappingProperty(303, "SwitchVariable") { SerializationType = SerializerFormats.Editor };
+        public static readonly VariableMappingProperty SwitchVariableProperty = new VariableMappingProperty(303, "SwitchVariable") { SerializationType = SerializerFormats.ConfigToolFormat };
         public override string ComponentType
         {
             get
@@ -73,7 +73,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         /// <summary>
         /// The embedded SwitchVariable object
         /// </summary>
-        public static readonly EntityProperty SwitchVariableEmbeddedProperty = new EntityProperty(304, "SwitchVariableEmbedded") { SerializationType = SerializerFormats.Primary | SerializerFormats.Importer };
+        public static readonly EntityProperty SwitchVariableEmbeddedProperty = new EntityProperty(304, "SwitchVariableEmbedded") { SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat };
 
         /// <summary>
         ///     The implementation packed bytes.
@@ -160,7 +160,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         {
             // Only formats other than Editor get the packed table; the Editor format keeps the
             // structured Outputs and mapping.
-            if (serializer.Format != SerializerFormats.Editor)
+            if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 // When no variable is mapped, the embedded id is 0, which the packed entries below
                 // use to decide between expressions and constants.

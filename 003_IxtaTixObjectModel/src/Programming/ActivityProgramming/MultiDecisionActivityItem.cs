@@ -27,7 +27,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         /// <summary>
         /// The description.
         /// </summary>
-        public static readonly EntityProperty DescriptionProperty = new EntityProperty(303, "Description", SerializerFormats.Editor);
+        public static readonly EntityProperty DescriptionProperty = new EntityProperty(303, "Description", SerializerFormats.ConfigToolFormat);
 
         /// <summary>
         /// The ConstantValue

@@ -27,17 +27,17 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         public static readonly EntityProperty ChildrenProperty = new EntityProperty(199, "Children")
         {
         };
-        public static readonly EntityProperty GroupNameProperty = new EntityProperty(200, "GroupName", SerializerFormats.V09g);
+        public static readonly EntityProperty GroupNameProperty = new EntityProperty(200, "GroupName", SerializerFormats.ConfigToolFormat);
 
         public static readonly EventMappingProperty FireOnEventProperty = new(201, "FireOnEvent");
-        public static readonly EntityProperty ActivityTypeProperty = new EntityProperty(202, "ActivityType", SerializerFormats.V09g);
+        public static readonly EntityProperty ActivityTypeProperty = new EntityProperty(202, "ActivityType", SerializerFormats.ConfigToolFormat);
 
-        public static readonly EntityProperty LocalVariablesProperty = new EntityProperty(308, "LocalVariables", SerializerFormats.V09g);
+        public static readonly EntityProperty LocalVariablesProperty = new EntityProperty(308, "LocalVariables", SerializerFormats.ConfigToolFormat);
         /// <summary>
         /// Binary-format counterpart of LocalVariables; it is filled only while a non-V09g
         /// serialization is running and cleared again afterwards.
         /// </summary>
-        public static readonly EntityProperty LocalVariablesPackedProperty = new EntityProperty(309, "LocalVariablesPacked", SerializerFormats.Binary);
+        public static readonly EntityProperty LocalVariablesPackedProperty = new EntityProperty(309, "LocalVariablesPacked", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public EntityCollection<Activity> Children
         {
@@ -120,7 +120,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
             Children = new EntityCollection<Activity>();
             FireOnEvent = new EventMappingEntitySingle();            
             LocalVariables =  new EntityCollection<Variable>();            
-            ActivityType = ActivityType.RealTime;
+            ActivityType = ActivityType.EmbeddedProgrammingActivity;
         }
 
         public override void DeserializationComplete(EntityDataSerializer entityDataSerializer, XElement element)
@@ -152,7 +152,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
             // For any format other than V09g, local variables are packed as fixed-size records of
             // ObjectId followed by ClientStartValue in BitConverter's native byte order. An empty
             // LocalVariables gives an empty array, not null.
-            if (serializer.Format != SerializerFormats.V09g)
+            if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
 
                 var buffer = new List<byte>();
@@ -170,7 +170,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         public override void SerializationCompleted(EntityDataSerializer entityDataSerializer)
         {
             base.SerializationCompleted(entityDataSerializer);
-            if (entityDataSerializer.Format == SerializerFormats.V09g)
+            if (entityDataSerializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 return;
             }

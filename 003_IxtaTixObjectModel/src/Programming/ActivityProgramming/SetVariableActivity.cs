@@ -17,7 +17,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 
         public static readonly VariableMappingProperty MappedVariablesProperty = new(303, "MappedVariables")
         {
-            SerializationType = SerializerFormats.V09g
+            SerializationType = SerializerFormats.ConfigToolFormat
         };
 
         public static readonly EntityProperty MappedVariablesPackedProperty = new(304, "MappedVariablesPacked");
@@ -45,7 +45,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         {
             // Each packed record is the variable's ObjectId, or -1 when the mapped variable cannot
             // be found, followed by the expression's byte encoding.
-            if (serializer.Format != SerializerFormats.V09g)
+            if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 var buffer = new ByteBuilder();
 
@@ -70,7 +70,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
             // Clear out packed variables if not V09g
 
             base.SerializationCompleted(entityDataSerializer);
-            if (entityDataSerializer.Format == SerializerFormats.V09g)
+            if (entityDataSerializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 return;
             }

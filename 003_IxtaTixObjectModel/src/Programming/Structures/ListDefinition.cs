@@ -60,18 +60,18 @@ namespace IxtaTix.ObjectModel.Programming.Structures
     {
         public static readonly EntityClass ListDefinitionClass = new EntityClass("ListDefinition");
 
-        public static readonly EntityProperty NameProperty = new EntityProperty(100, "Name", SerializerFormats.Export);
+        public static readonly EntityProperty NameProperty = new EntityProperty(100, "Name", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public static readonly EntityProperty ListManagerTypeProperty = new EntityProperty(101, "ListManagerType");
         public static readonly EntityProperty RowCountProperty = new EntityProperty(102, "RowCount");
-        public static readonly EntityProperty ColumnCountProperty = new EntityProperty(103, "ColumnCount", SerializerFormats.Export);
+        public static readonly EntityProperty ColumnCountProperty = new EntityProperty(103, "ColumnCount", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public static readonly EntityProperty ColumnWidthProperty = new EntityProperty(104, "ColumnWidth");
-        public static readonly EntityProperty ColumnDefinitionsProperty = new EntityProperty(105, "ColumnDefinitions", SerializerFormats.Export);
-        public static readonly EntityProperty GroupNameProperty = new EntityProperty(107, "GroupName", SerializerFormats.Export);
-        public static readonly EntityProperty OwnerProperty = new EntityProperty(113, "Owner", SerializerFormats.Export);
-        public static readonly EntityProperty HeaderTextProperty = new EntityProperty(114, "HeaderText", SerializerFormats.Platform);
-        public static readonly EntityProperty ColumnDefinitionsPackedProperty = new EntityProperty(115, "ColumnDefinitionsPacked", SerializerFormats.Platform);
-        public static readonly EntityProperty SurvivesUpgradeProperty = new EntityProperty(116, "SurvivesUpgrade", SerializerFormats.PackageExport);
-        public static readonly EntityProperty IncludeInAPIProperty = new EntityProperty(117, "IncludeInAPI", SerializerFormats.Export);
+        public static readonly EntityProperty ColumnDefinitionsProperty = new EntityProperty(105, "ColumnDefinitions", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty GroupNameProperty = new EntityProperty(107, "GroupName", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty OwnerProperty = new EntityProperty(113, "Owner", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty HeaderTextProperty = new EntityProperty(114, "HeaderText", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty ColumnDefinitionsPackedProperty = new EntityProperty(115, "ColumnDefinitionsPacked", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty SurvivesUpgradeProperty = new EntityProperty(116, "SurvivesUpgrade", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
+        public static readonly EntityProperty IncludeInAPIProperty = new EntityProperty(117, "IncludeInAPI", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
         public bool IncludeInAPI
         {
@@ -603,7 +603,7 @@ namespace IxtaTix.ObjectModel.Programming.Structures
         {
             base.SerializationStarted(serializer);
 
-            if (serializer.Format == SerializerFormats.JSONStorage)
+            if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 return;
             }
@@ -639,7 +639,7 @@ namespace IxtaTix.ObjectModel.Programming.Structures
             base.SerializationCompleted(entityDataSerializer);
 
 
-            if (entityDataSerializer.Format == SerializerFormats.JSONStorage)
+            if (entityDataSerializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 return;
             }

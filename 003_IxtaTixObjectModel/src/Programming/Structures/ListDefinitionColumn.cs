@@ -21,15 +21,15 @@ namespace IxtaTix.ObjectModel.Programming.Structures
 
         #region Public static entity properties
 
-        public static readonly EntityProperty NameProperty = new EntityProperty( 100, "Name", SerializerFormats.IxtaTix );
+        public static readonly EntityProperty NameProperty = new EntityProperty( 100, "Name", SerializerFormats.ConfigToolFormat );
 
-        public static readonly EntityProperty ColumnTypeProperty = new EntityProperty(101, "ColumnType", SerializerFormats.IxtaTix);
+        public static readonly EntityProperty ColumnTypeProperty = new EntityProperty(101, "ColumnType", SerializerFormats.ConfigToolFormat);
 
-        public static readonly EntityProperty ColumnWidthProperty = new EntityProperty(103, "ColumnWidth", SerializerFormats.IxtaTix);
+        public static readonly EntityProperty ColumnWidthProperty = new EntityProperty(103, "ColumnWidth", SerializerFormats.ConfigToolFormat);
 
-        public static readonly EntityProperty ColumnOffsetProperty = new EntityProperty(104, "ColumnOffset", SerializerFormats.IxtaTix);
+        public static readonly EntityProperty ColumnOffsetProperty = new EntityProperty(104, "ColumnOffset", SerializerFormats.ConfigToolFormat);
 
-        public static readonly EntityProperty HiddenInScriptProperty = new EntityProperty(105, "HiddenInScript", SerializerFormats.IxtaTix);
+        public static readonly EntityProperty HiddenInScriptProperty = new EntityProperty(105, "HiddenInScript", SerializerFormats.ConfigToolFormat);
 
         #endregion
 

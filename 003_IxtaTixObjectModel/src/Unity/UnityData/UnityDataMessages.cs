@@ -32,7 +32,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
         /// </summary>
         public virtual Stream GetMessageStream()
         {
-            var serializer = new EntityDataSerializer(SerializerFormats.Unity);
+            var serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
             return serializer.SerializeEntity(this);
         }
     }
@@ -75,7 +75,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
 
         public virtual Stream GetMessageStream()
         {
-            var serializer = new EntityDataSerializer(SerializerFormats.Unity);
+            var serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
             return serializer.SerializeEntity(this);
         }
     }

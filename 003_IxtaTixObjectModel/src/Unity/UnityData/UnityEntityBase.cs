@@ -25,9 +25,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
         public static void RemoveEntityProperties(EntityClass entityClass)
         {
             entityClass.AddPropertyFilterProperty(EntityBase.GuidProperty,
-                SerializerFormats.Binary |
-                SerializerFormats.Unity |
-                SerializerFormats.Xml);
+                SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         }
         #endregion
     }

@@ -27,8 +27,8 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
         /// </summary>
         public static void RemoveEntityProperties(EntityClass entityClass)
         {
-            entityClass.AddPropertyFilterProperty(EntityBase.GuidProperty, SerializerFormats.All);
-            entityClass.AddPropertyFilterProperty(Message.NameProperty, SerializerFormats.All);
+            entityClass.AddPropertyFilterProperty(EntityBase.GuidProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+            entityClass.AddPropertyFilterProperty(Message.NameProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
         }
     }
 }

@@ -19,8 +19,8 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
 
         public static void RemoveEntityProperties(EntityClass entityClass)
         {
-            entityClass.AddPropertyFilterProperty(EntityBase.GuidProperty, SerializerFormats.All);
-            entityClass.AddPropertyFilterProperty(MessageReceipt.StatusProperty, SerializerFormats.All);
+            entityClass.AddPropertyFilterProperty(EntityBase.GuidProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
+            entityClass.AddPropertyFilterProperty(MessageReceipt.StatusProperty, SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat);
         }
     }
 }

@@ -86,7 +86,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
             }
             // Fields carry no tags and are written in the order GetEntityProperties returns them,
             // so the reader must walk the same order.
-            foreach (var entityProperty in entityClass.GetEntityProperties(SerializerFormats.Unity).Values)
+            foreach (var entityProperty in entityClass.GetEntityProperties(SerializerFormats.LargeDeviceFormat).Values)
             {
                 if (entityProperty.PropertyType.IsValueType)
                 {
@@ -296,7 +296,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
 			
 			var theEntity = ClassLoader.CreateType(theEntityClass.DeclaringType) as EntityBase;
             
-			foreach (var entityProperty in theEntityClass.GetEntityProperties(SerializerFormats.Unity).Values)
+			foreach (var entityProperty in theEntityClass.GetEntityProperties(SerializerFormats.LargeDeviceFormat).Values)
 			{
 				if (entityProperty.PropertyType.IsValueType)
 				{

@@ -59,7 +59,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
             var masterAudios = ConfigurationService.CurrentConfiguration.GatherEntities<IxtaTix.ObjectModel.Framework.ListBinding>(false, true);
             // The column definitions of the new list are built first, so their GUIDs exist before
             // the translation below uses them.
-            def2899.UpdateRowDefinitions(SerializerFormats.Xml, masterAudios); 
+            def2899.UpdateRowDefinitions(SerializerFormats.ConfigToolFormat, masterAudios); 
 
             // use master audio type id
             if (masterAudioTranslation != null)

@@ -42,7 +42,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
                     EntityProperty prop = null;
                     // Leaves whose names are not serialized properties of the entity class stay as
                     // elements.
-                    if (entityClass.GetEntityProperties(SerializerFormats.XML).TryGetValue(element.Name.LocalName, out prop))
+                    if (entityClass.GetEntityProperties(SerializerFormats.ConfigToolFormat).TryGetValue(element.Name.LocalName, out prop))
                     {
                         // Entities, lists, colors and custom-serialized data keep element form.
                         // Only scalar-like values become attributes.
@@ -89,7 +89,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
                 {
                     EntityProperty prop = null;
                     // Elements whose name maps to no entity class are left unchanged.
-                    if (entityClass != null && entityClass.GetEntityProperties(SerializerFormats.XML).TryGetValue(elem.Name.LocalName, out prop))
+                    if (entityClass != null && entityClass.GetEntityProperties(SerializerFormats.ConfigToolFormat).TryGetValue(elem.Name.LocalName, out prop))
                     {
                         if (!typeof(EntityBase).IsAssignableFrom(prop.PropertyType) && 
                             !typeof(System.Collections.IList).IsAssignableFrom(prop.PropertyType) && 

@@ -38,7 +38,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
                 else
                 {
                     EntityProperty prop = null;
-                    if (entityClass.GetEntityProperties(SerializerFormats.XML).TryGetValue(element.Name.LocalName, out prop))
+                    if (entityClass.GetEntityProperties(SerializerFormats.ConfigToolFormat).TryGetValue(element.Name.LocalName, out prop))
                     {
                         // Only scalar-like property types turn into attributes. Entity, list,
                         // color and custom-serialized values keep element form.
@@ -85,7 +85,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
                     EntityProperty prop = null;
                     // An element name with no entity class leaves that subtree's leaves as
                     // elements.
-                    if (entityClass != null && entityClass.GetEntityProperties(SerializerFormats.XML).TryGetValue(elem.Name.LocalName, out prop))
+                    if (entityClass != null && entityClass.GetEntityProperties(SerializerFormats.ConfigToolFormat).TryGetValue(elem.Name.LocalName, out prop))
                     {
                         if (!typeof(EntityBase).IsAssignableFrom(prop.PropertyType) &&
                             !typeof(System.Collections.IList).IsAssignableFrom(prop.PropertyType) &&

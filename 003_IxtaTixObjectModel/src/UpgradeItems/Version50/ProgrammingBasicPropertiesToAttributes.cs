@@ -42,7 +42,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
                 else
                 {
                     // The property retrieval will work off a Type with many properties in one convenient place.
-                    var entityClassProps = entityClass.GetEntityProperties(SerializerFormats.XML);
+                    var entityClassProps = entityClass.GetEntityProperties(SerializerFormats.ConfigToolFormat);
                     // A leaf whose name is not a known XML property of the root class keeps its
                     // element form.
                     EntityProperty property = null;
@@ -112,7 +112,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
                     // elements.
                     if (entityClass != null)
                     {
-                        var entityClassProps = entityClass.GetEntityProperties(SerializerFormats.XML);
+                        var entityClassProps = entityClass.GetEntityProperties(SerializerFormats.ConfigToolFormat);
                         // Check if its in the application config to _be_ moved to an Attribute
                         // or to remain as an element.
                         if (entityClassProps.TryGetValue(elementNode.Name.LocalName, out property))

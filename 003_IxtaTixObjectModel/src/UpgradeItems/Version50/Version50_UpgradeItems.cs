@@ -42,7 +42,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
 					EntityProperty outEp = null;
 					// Elements whose name is not a known property of the root entity class are
 					// left untouched as elements.
-					if (ec.GetEntityProperties(SerializerFormats.All).TryGetValue(d.Name.LocalName, out outEp))
+					if (ec.GetEntityProperties(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat).TryGetValue(d.Name.LocalName, out outEp))
 					{
 						// Only scalar properties become attributes. Entities, lists, colours and
 						// generic collections stay as child elements because a single attribute
@@ -96,7 +96,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
 					EntityProperty outEp = null;
 					// A nested element whose name maps to no entity class is skipped for its
 					// scalar children, but its nested children are still walked.
-					if (ec != null && ec.GetEntityProperties(SerializerFormats.All).TryGetValue(d.Name.LocalName, out outEp))
+					if (ec != null && ec.GetEntityProperties(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat).TryGetValue(d.Name.LocalName, out outEp))
 					{
 						if (	!typeof(EntityBase).IsAssignableFrom(outEp.PropertyType) &&
 								!typeof(System.Collections.IList).IsAssignableFrom(outEp.PropertyType) &&
@@ -150,7 +150,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
 				else
 				{
 					EntityProperty outEp = null;
-					if (ec.GetEntityProperties(SerializerFormats.All).TryGetValue(d.Name.LocalName, out outEp))
+					if (ec.GetEntityProperties(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat).TryGetValue(d.Name.LocalName, out outEp))
 					{
 						if (	!typeof(EntityBase).IsAssignableFrom(outEp.PropertyType) &&
 								!typeof(System.Collections.IList).IsAssignableFrom(outEp.PropertyType) &&
@@ -189,7 +189,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
 				else
 				{
 					EntityProperty outEp = null;
-					if (ec != null && ec.GetEntityProperties(SerializerFormats.All).TryGetValue(d.Name.LocalName, out outEp))
+					if (ec != null && ec.GetEntityProperties(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat).TryGetValue(d.Name.LocalName, out outEp))
 					{
 						if (	!typeof(EntityBase).IsAssignableFrom(outEp.PropertyType) &&
 								!typeof(System.Collections.IList).IsAssignableFrom(outEp.PropertyType) &&
@@ -283,7 +283,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
 				else
 				{
 					EntityProperty outEp = null;
-					if (ec.GetEntityProperties(SerializerFormats.All).TryGetValue(d.Name.LocalName, out outEp))
+					if (ec.GetEntityProperties(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat).TryGetValue(d.Name.LocalName, out outEp))
 					{
 						if (	!typeof(EntityBase).IsAssignableFrom(outEp.PropertyType) &&
 								!typeof(System.Collections.IList).IsAssignableFrom(outEp.PropertyType) &&
@@ -323,7 +323,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
 				else
 				{
 					EntityProperty outEp = null;
-					if (ec != null && ec.GetEntityProperties(SerializerFormats.All).TryGetValue(d.Name.LocalName, out outEp))
+					if (ec != null && ec.GetEntityProperties(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat).TryGetValue(d.Name.LocalName, out outEp))
 					{
 						if (	!typeof(EntityBase).IsAssignableFrom(outEp.PropertyType) &&
 								!typeof(System.Collections.IList).IsAssignableFrom(outEp.PropertyType) &&

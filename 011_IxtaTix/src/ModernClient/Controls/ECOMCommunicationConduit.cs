@@ -276,7 +276,7 @@ namespace IxtaTix.ModernClient.Controls
 
         protected virtual MessageReceipt TranslateMessage(CANManager.CANProcessContext context)
         {
-            EntityDataSerializer serializer = new EntityDataSerializer(SerializerFormats.Binary, null);
+            EntityDataSerializer serializer = new EntityDataSerializer(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat, null);
             // Only the first received message is decoded, so ReceiveMessages must hold at least
             // one entry.
             return serializer.DeserializeEntity<MessageReceipt>(context.ReceiveMessages[0]);
@@ -285,7 +285,7 @@ namespace IxtaTix.ModernClient.Controls
         protected virtual void PrepareData(Message message, out IEntitySerializer serializer, out MemoryStream dataToTransmit)
         {
             // General binary serializer here
-            serializer = new EntityDataSerializer(SerializerFormats.Binary, null);
+            serializer = new EntityDataSerializer(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat, null);
             // SerializeEntity returns a Stream
             dataToTransmit = serializer.SerializeEntity(message);
             // Overwrites the 4 bytes at offset 8 of the serialized message with the connected app

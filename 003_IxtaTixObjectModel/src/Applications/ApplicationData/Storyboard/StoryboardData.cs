@@ -19,10 +19,10 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard
 			new EntityProperty(100, "StoryboardEvents");
 
 		public static readonly EntityProperty StoryboardProjectLocationProperty =
-			new EntityProperty(101, "StoryboardProjectLocation", SerializerFormats.Attribute);
+			new EntityProperty(101, "StoryboardProjectLocation", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		public static readonly EntityProperty StoryboardExeLocationProperty =
-			new EntityProperty(102, "StoryboardExeLocation", SerializerFormats.Attribute);
+			new EntityProperty(102, "StoryboardExeLocation", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		public static readonly EntityProperty StoryboardStartupArgumentsProperty =
 			new EntityProperty(103, "StoryboardStartupArguments");   

@@ -23,10 +23,10 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard
 			new EntityProperty(100, "Name");
 
 		public static readonly EntityProperty DescriptionProperty =
-			new EntityProperty(101, "Description", SerializerFormats.Attribute);
+			new EntityProperty(101, "Description", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		public static readonly EntityProperty GroupNameProperty =
-			new EntityProperty(102, "GroupName", SerializerFormats.Attribute);
+			new EntityProperty(102, "GroupName", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		public static readonly EventMappingProperty MappedEventProperty =
 			new EventMappingProperty(103, "MappedEvent");
@@ -35,7 +35,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard
 			new EntityProperty(104, "EventType");
 
 		public static readonly EntityProperty PreferredSyncActionProperty =
-			new EntityProperty(105, "PreferredSyncAction", SerializerFormats.Attribute);
+			new EntityProperty(105, "PreferredSyncAction", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		public static readonly EntityProperty FieldsProperty =
 			new EntityProperty(106, "Fields");

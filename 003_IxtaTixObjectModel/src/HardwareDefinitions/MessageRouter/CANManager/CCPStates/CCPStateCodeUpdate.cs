@@ -95,7 +95,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.CCPSt
                         Status=MessageReceiptStatus.Success
                     };
             }
-            using (MemoryStream data = new EntityDataSerializer(SerializerFormats.EFF).SerializeEntity(response))
+            using (MemoryStream data = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat).SerializeEntity(response))
             {
                 // ReceiveMessages must hold at least one stream.
                 canProcessContext.ReceiveMessages[0].Write(data.ToArray(), 0, (int)data.Length);

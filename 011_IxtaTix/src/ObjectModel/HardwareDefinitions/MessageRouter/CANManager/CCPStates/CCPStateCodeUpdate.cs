@@ -75,13 +75,13 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.CCPSt
                 {
                 //Send the response message
                 LoadBootloaderFileMessageReceipt messageReceipt = new LoadBootloaderFileMessageReceipt() { Status = MessageReceiptStatus.Success };
-                using (var stream = new EntityDataSerializer(SerializerFormats.EntityXML, null).SerializeEntity(messageReceipt))
+                using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat, null).SerializeEntity(messageReceipt))
                     canProcessContext.ReceiveMessages[0].Write(stream.ToArray(), 0, (int)stream.Length);
                 }
             else
                 {
                 LoadDataMessageReceipt messageReceipt = new LoadDataMessageReceipt() { Status = MessageReceiptStatus.Success };
-                using (var stream = new EntityDataSerializer(SerializerFormats.EntityXML, null).SerializeEntity(messageReceipt))
+                using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat, null).SerializeEntity(messageReceipt))
                     canProcessContext.ReceiveMessages[0].Write(stream.ToArray(), 0, (int)stream.Length);
                 }
 
