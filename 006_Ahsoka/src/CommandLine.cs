@@ -99,8 +99,8 @@ public static class CommandLine
     /// </summary>
     private static bool ExecuteCommand(string command, string[] commandArgs)
     {
-        var l = GetCommands();
-        if (l.TryGetValue(command, out CommandInfo value))
+        var commands = GetCommands();
+        if (commands.TryGetValue(command, out CommandInfo value))
         {
             var parameters = value.Method.GetParameters();
             var invokeArgs = new object[parameters.Length];

@@ -252,13 +252,13 @@ namespace Ahsoka.ServiceFramework
     {
       // Inserts an underscore before every capital except the first, then uppercases, e.g.
       // GetStatus becomes GET_STATUS.
-      string guid = Regex.Replace(transportId.ToString(), "(?<=.)([A-Z])", "_$0", RegexOptions.Compiled).ToUpperInvariant();
-      string type2 = type.FullName.Replace("+", "_");
+      string upperSnakeId = Regex.Replace(transportId.ToString(), "(?<=.)([A-Z])", "_$0", RegexOptions.Compiled).ToUpperInvariant();
+      string flatFullName = type.FullName.Replace("+", "_");
       // Nested enum types use '+' in FullName; with the namespace removed, Outer+Ids becomes
       // Outer_Ids, so the result is Outer_Ids_GET_STATUS.
-      string type3 = type2.Replace(type.Namespace + ".", "");
+      string enumPrefix = flatFullName.Replace(type.Namespace + ".", "");
 
-      return type3 + "_" + guid;
+      return enumPrefix + "_" + upperSnakeId;
     }
 
     private static string ProcessNameSpace(string name)

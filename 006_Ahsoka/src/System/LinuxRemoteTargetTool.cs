@@ -554,13 +554,13 @@ namespace Ahsoka.System
             string startPath = info.TargetPathInfo.GetRootPaths(RootPaths.FactoryRoot) + "/start.sh";
             string text = Ahsoka.Properties.Resources.Ahsoka_Installer_Start;
             string exe = Path.GetFileName(info.TargetPathInfo.GetInstallerPath(InstallerPaths.InstallerUIExecutablePath));
-            string filedisplay = info.TargetPathInfo.GetInstallerPath(InstallerPaths.InstallerUIRoot);
+            string factoryInstallerFolder = info.TargetPathInfo.GetInstallerPath(InstallerPaths.InstallerUIRoot);
             // Passing false selects the field variant of the installer UI folder, which fills
             // ${FieldInstallerFolder}; the other path fills ${FactoryInstallerFolder}.
-            string fielddisplay = info.TargetPathInfo.GetInstallerPath(InstallerPaths.InstallerUIRoot, false);
+            string fieldInstallerFolder = info.TargetPathInfo.GetInstallerPath(InstallerPaths.InstallerUIRoot, false);
             text = text.Replace("${ExecCommand}", exe);
-            text = text.Replace("${FieldInstallerFolder}", fielddisplay);
-            text = text.Replace("${FactoryInstallerFolder}", filedisplay);
+            text = text.Replace("${FieldInstallerFolder}", fieldInstallerFolder);
+            text = text.Replace("${FactoryInstallerFolder}", factoryInstallerFolder);
 
             using(MemoryStream stream = new MemoryStream(Encoding.ASCII.GetBytes(text)))
             {

@@ -436,15 +436,15 @@ namespace Ahsoka.Installer.Components;
                 // Packaging reads from the "publish" folder of the generated build through
                 // GetPackagingPath.
                 overridePath = Path.Combine(tempPath, "publish");
-                IProgress<Ahsoka.Utility.CommandOutput> withIn = new Progress<Ahsoka.Utility.CommandOutput>((Ahsoka.Utility.CommandOutput data) =>
+                IProgress<Ahsoka.Utility.CommandOutput> commandOutputProgress = new Progress<Ahsoka.Utility.CommandOutput>((Ahsoka.Utility.CommandOutput data) =>
                 {
-                    string data2 = data.Data?.TrimStart();
-                    if (!string.IsNullOrEmpty(data2))
+                    string trimmedOutput = data.Data?.TrimStart();
+                    if (!string.IsNullOrEmpty(trimmedOutput))
                     {
                         progress.Report(new PackageProgressInfo() { Message = "      " + data.Data.TrimStart() });
                     }
                 });
-                Ahsoka.System.Extensions.CreateAhsokaCommandLine(info, withIn, tempPath);
+                Ahsoka.System.Extensions.CreateAhsokaCommandLine(info, commandOutputProgress, tempPath);
                 returnValue = base.OnCreateFilePackageStream(buildLocation, info, additionalFiles, installerPlugins, progress);
                 progress.Report(new PackageProgressInfo() { Message = " " });
                 // The temp build folder is removed only after base packaging has read from it.

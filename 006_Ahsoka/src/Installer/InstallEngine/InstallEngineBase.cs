@@ -418,8 +418,8 @@ namespace Ahsoka.Installer.InstallEngine
                         if (item.ComponentType == CommandLineComponent.CommandLineComponentType) {
                             continue;
                         }
-                        var complement = this.Components.Where(x => x.ComponentType == item.ComponentType).FirstOrDefault();
-                        var componentResult = complement.InstallComponent(context, item);
+                        var engineComponent = this.Components.Where(x => x.ComponentType == item.ComponentType).FirstOrDefault();
+                        var componentResult = engineComponent.InstallComponent(context, item);
                         if (componentResult != InstallResult.Success) {
                             result = componentResult;
                             break;

@@ -54,11 +54,11 @@ internal class TIServiceImplementation : DeviceServiceImplementation
 
 	public double GetCPUTemp()
 	{
-		const string seroutputPath = "/sys/devices/virtual/thermal/thermal_zone0/temp";
+		const string cpuTemperaturePath = "/sys/devices/virtual/thermal/thermal_zone0/temp";
 
-		if (File.Exists(seroutputPath))
+		if (File.Exists(cpuTemperaturePath))
 		{
-			int tempInMilliCelcius = int.Parse(File.ReadAllText(seroutputPath));
+			int tempInMilliCelcius = int.Parse(File.ReadAllText(cpuTemperaturePath));
 
 			return (double)tempInMilliCelcius / 1000.0;
 		}

@@ -182,8 +182,8 @@ namespace Ahsoka.Services.Spark
                 //if it has found an empty subscription, auto provision the device
                 if (string.IsNullOrEmpty(subscription.ChannelName))
                 {
-                    var autoProvisionDTO = AutoProvisionDeviceDTO();
-                    if (autoProvisionDTO == null)
+                    var autoProvisionedSubscription = AutoProvisionDevice();
+                    if (autoProvisionedSubscription == null)
                     {
                         AhsokaLogging.LogMessage(AhsokaVerbosity.High,
                             "Could not retrieve Auto-Provisioning Info.");
@@ -250,7 +250,7 @@ namespace Ahsoka.Services.Spark
         }
 
 
-        private SparkSubscription AutoProvisionDeviceDTO()
+        private SparkSubscription AutoProvisionDevice()
         {
             var factoryInfo = SystemInfo.HardwareInfo.FactoryInfo;
             if (!SystemInfo.ValidatePlatform())

@@ -299,11 +299,11 @@ namespace Ahsoka.Services.System
         }
         void HandleGetServiceInfo(AhsokaServiceRequest message)
         {
-            var replay = new ServiceInfo();
+            var reply = new ServiceInfo();
             foreach (var info in this.GetServiceInfo())
-                replay.ServiceStats.Add(info);
+                reply.ServiceStats.Add(info);
 
-            this.SendResponse(message, replay);
+            this.SendResponse(message, reply);
         }
 
         void HandleEchoValue(AhsokaServiceRequest message)

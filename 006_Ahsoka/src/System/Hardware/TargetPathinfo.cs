@@ -42,13 +42,13 @@ public class TargetPathInfo
     {
         // The signing key, command line and default paths always resolve under factory; only the
         // installer UI entries honour the factory flag.
-        var fp = GetRootPaths(RootPaths.FactoryRoot);
-        var fdp = GetRootPaths(RootPaths.FieldRoot);
+        var factoryRoot = GetRootPaths(RootPaths.FactoryRoot);
+        var fieldRoot = GetRootPaths(RootPaths.FieldRoot);
 
         switch (path)
         {
             case InstallerPaths.ApplicationSigningKeyPath:
-                return fp + "/signing_key.appcert";
+                return factoryRoot + "/signing_key.appcert";
             case InstallerPaths.WatchFolder:
                 // GetAhsokaPath never returns null, so the fallback never applies.
                 return GetAhsokaPath("watcher")??"";
@@ -56,23 +56,23 @@ public class TargetPathInfo
             {
                 if( factory)
                 {
-                    return fp + "/installerui";
+                    return factoryRoot + "/installerui";
                 }
 
-                return fdp + "/installerui";
+                return fieldRoot + "/installerui";
             }
             case InstallerPaths.InstallerUIExecutablePath:
             {
 
                 if (factory)
                 {
-                    return fp + "/installerui/Ahsoka.Installer.UI";
+                    return factoryRoot + "/installerui/Ahsoka.Installer.UI";
                 }
 
-                return fdp + "/installerui/Ahsoka.Installer.UI";
+                return fieldRoot + "/installerui/Ahsoka.Installer.UI";
             }
-            case InstallerPaths.CommandLineRoot: return fp + "/commandline";
-            case InstallerPaths.CommandLineExecutablePath: return fp + "/commandline/Ahsoka.CommandLine";
+            case InstallerPaths.CommandLineRoot: return factoryRoot + "/commandline";
+            case InstallerPaths.CommandLineExecutablePath: return factoryRoot + "/commandline/Ahsoka.CommandLine";
             case InstallerPaths.BootLogoFileName:
 
                 // Windows keeps the splash under the Ahsoka root; everywhere else uses the fixed
@@ -95,16 +95,16 @@ public class TargetPathInfo
             {
                 if( factory)
                 {
-                    return fp + "/installerui/InstallerVersion.txt";
+                    return factoryRoot + "/installerui/InstallerVersion.txt";
                 }
-                 return fdp + "/installerui/InstallerVersion.txt";
+                 return fieldRoot + "/installerui/InstallerVersion.txt";
             }
             // Absolute path, independent of RootPath.
             case InstallerPaths.FirmwareUpgradePath: return "/usr/local/Ahsoka/upgrade";
         }
 
         // Unhandled values return the factory root.
-        return fp;
+        return factoryRoot;
     }
 
     /// <summary>

@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Threading.Tasks;
-using ahDS=Ahsoka.Dispatch;
-using ahSF=Ahsoka.ServiceFramework;
 
 namespace Ahsoka.Utility.WiFi
 {
@@ -49,7 +47,7 @@ namespace Ahsoka.Utility.WiFi
             // Without one, they come straight from the client event.
             if (dispatcher != null)
             {
-                ahDS.Dispatcher.Default.RegisterCallback(HandleDataMessage, wifiClient);
+                Dispatcher.Default.RegisterCallback(HandleDataMessage, wifiClient);
             }
             else
             {

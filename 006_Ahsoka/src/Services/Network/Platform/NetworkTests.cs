@@ -70,14 +70,14 @@ namespace Ahsoka.Services.Network.Platform
                 if (SSID != "")
                 {
                     Console.WriteLine($"Enter password for {SSID}:");
-                    string dP = Console.ReadLine() ?? "";
+                    string passKey = Console.ReadLine() ?? "";
                     Console.WriteLine();
                     Console.WriteLine("Connecting to Network:" + SSID);
                     WirelessConnectionRequest connectionRequest = new WirelessConnectionRequest()
                     {
                         AdapterId = wirelessAdapter.AdapterId,
                         Ssid = SSID,
-                        PassKey = dP,
+                        PassKey = passKey,
                         Remember = true,
                         Encrypted = false,
                         WaitForIPAddressSeconds = 30
@@ -118,7 +118,7 @@ namespace Ahsoka.Services.Network.Platform
 
         private static string ChooseAP(WirelessNetworkInfoList apList)
         {
-            string iD = "";
+            string ssid = "";
             Console.WriteLine("Please enter the number of the AP to connect: ");
             string? selectedAP = Console.ReadLine() ?? "";
             if (int.TryParse(selectedAP, out int numSelected))
@@ -127,12 +127,12 @@ namespace Ahsoka.Services.Network.Platform
                 {
 
                     WirelessNetworkInfo network = apList.Networks[numSelected - 1];
-                    iD = network.Ssid;
+                    ssid = network.Ssid;
                 }
 
             }
 
-            return iD;
+            return ssid;
         }
 
         private static void Client_NotificationReceived(object? sender, NotificationEventArgs<WiFiClientMessageTypes.Ids> e)

@@ -72,9 +72,9 @@ internal abstract class ImplementationBase
         return configResult;
     }
     
-    internal NetworkProfilesList GetProfiles(ProfileRequest adapterId) 
+    internal NetworkProfilesList GetProfiles(ProfileRequest profileRequest) 
     {
-        return OnGetProfiles(adapterId);
+        return OnGetProfiles(profileRequest);
     }
 
     internal void SetProfiles(NetworkProfilesList profilesList) 

@@ -17,11 +17,11 @@ namespace Ahsoka.Services.Network.Platform.ESPWifi
 
         internal static InteropLock AquireInterop( string adapterId)
         {
-            interfaceList.TryGetValue(adapterId, out var losdInterface);
+            interfaceList.TryGetValue(adapterId, out var interopData);
 
-            if( losdInterface != null)
+            if( interopData != null)
             {
-               var locker = losdInterface.CreateLock();
+               var locker = interopData.CreateLock();
                 locker.Lock();
                 return locker;
             }
