@@ -97,11 +97,11 @@ namespace LanbeTro.Core.Client
         /// The secret is turned into a plain string for the request body, so it exists unprotected
         /// in memory for the call.
         /// </summary>
-        public virtual AuthorizationDTO LoginToSpark(string baseAddress, SparkEndPointType requestedEndPoint, SecurityGroopType groop, string identification, SecureString secret, LogoutCompleteEvent logoutEvent = null, string client = null)
+        public virtual AuthorizationDTO LoginToSpark(string baseAddress, SparkEndPointType requestedEndPoint, SecurityGroopType securityGroup, string identification, SecureString secret, LogoutCompleteEvent logoutEvent = null, string client = null)
         {
             var authRequest = new AuthorizationRequestDTO()
             {
-                SecurityGroupType = groop,
+                SecurityGroupType = securityGroup,
                 Identification = identification,
                 Secret = SecureLocalStrings.ToInsecureString(secret),
                 Audience = GetEndpointAddress(baseAddress, requestedEndPoint),
