@@ -122,7 +122,7 @@ namespace Ahsoka.Installer
                     //Log where in the process we are
                     var percentComplete = (int)((currentPosition / (float)uncompressedSize) * 100);
                     if (log != null) log.Report(new InstallLogInfo() { LogMessage = $"   Extracted {entry.FullName}", LogMessageType = LogMessageType.Information });
-                    if (progress != null) progress.Report(new InstallProgressInfo() { UpdatePercentOnly = true, PercentComplete = (int)percentComplete });
+                    if (progress != null) progress.Report(new InstallProgressInfo() { UpdatePercentOnly = true, PercentComplete = percentComplete });
 
                 }
             }

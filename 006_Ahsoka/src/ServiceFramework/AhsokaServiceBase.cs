@@ -199,9 +199,7 @@ namespace Ahsoka.ServiceFramework
                 return -1;
             }
 
-            var i = IServiceEvent.Default.SendEvent(serviceEvent, state);
-
-            return i;
+            return IServiceEvent.Default.SendEvent(serviceEvent, state);
         }
 
         void IAhsokaServiceEndPoint.HandleServiceRequest(IAhsokaServiceSocket serviceSocket, AhsokaServiceMessage message)

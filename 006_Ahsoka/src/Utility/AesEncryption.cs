@@ -45,11 +45,10 @@ internal class AesEncryption
     var ids = new List<byte>();
     ids.AddRange(guid.ToByteArray());
     ids.AddRange(guid.ToByteArray().Reverse());
-    var tbytes = ids;
     byte[] key = new byte[32];
     byte[] iv = new byte[16];
 
-    var arrayBytes = tbytes.ToArray();
+    var arrayBytes = ids.ToArray();
     Array.Copy(arrayBytes, key, 32);
     Array.Copy(arrayBytes, 8, iv, 0, 8);
     Array.Copy(arrayBytes, 0, iv, 8, 8);

@@ -363,7 +363,7 @@ namespace LanbeTro.Core.Client
                                     {
                                         TitleText = string.Format("Container Upload {0}% Complete", percentComplete),
                                         Description = "Uploading " + fileToAdd.Key,
-                                        Percent = (int)(percentComplete),
+                                        Percent = percentComplete,
                                     });
                                 }
                             }

@@ -65,14 +65,11 @@ namespace LanbeTro.Core.Framework
             var rsaFactory = new RsaFactory();
             // Keep this name the same as the one passed in DecryptToken.
             var myRsa = rsaFactory.CreateRsaW("RefreshToken");
-            byte[] encry;
-
             try
             {
                 // A null token throws here, before Protect runs.
                 var localLength = token.Length;
-                encry = myRsa.Protect(token);
-                return encry;
+                return myRsa.Protect(token);
             }
             catch (Exception e)
             {
@@ -83,14 +80,14 @@ namespace LanbeTro.Core.Framework
             }
         }
 
-        public static string DecryptToken(byte[] encry)
+        public static string DecryptToken(byte[] encryptedToken)
         {
             var rsaFactory = new RsaFactory();
             var myRsa = rsaFactory.CreateRsaW("RefreshToken");
 
             try
             {
-                return myRsa.UnProtect(encry);
+                return myRsa.UnProtect(encryptedToken);
             }
             catch (Exception e)
             {

@@ -45,7 +45,7 @@ namespace Ahsoka.Installer.InstallEngine
             Progress = new LocalProgress<InstallProgressInfo>((info) =>
             {
                 //Add percentages accurately to create a loading bar and protect from overflows
-                var newValue = (double)percentComplete + (percentStep * (info.PercentComplete / 100.0));
+                var newValue = percentComplete + (percentStep * (info.PercentComplete / 100.0));
                 info.PercentComplete = (int)(newValue);
 
                 service.SendInstallProgress(info);

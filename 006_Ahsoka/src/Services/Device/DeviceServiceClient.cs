@@ -23,9 +23,7 @@ public class DeviceServiceClient : AhsokaClientBase<DeviceMessageTypes.Ids>
 
 	public UsbInfo GetUsbInfo()
 	{
-		UsbInfo info = SendMessageWithResponse<UsbInfo>(DeviceMessageTypes.Ids.GetUsbInfo, null);
-
-		return info;
+		return SendMessageWithResponse<UsbInfo>(DeviceMessageTypes.Ids.GetUsbInfo, null);
 	}
 
 	public void SetUsbInfo(UsbInfo usbInfo)

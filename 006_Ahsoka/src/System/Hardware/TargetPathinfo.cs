@@ -207,7 +207,6 @@ public class TargetPathInfo
         // RootPath may contain environment variables such as %HOME%; a null RootPath makes this
         // throw.
         var expanded = Environment.ExpandEnvironmentVariables(hardwareInformation.FactoryInfo.RootPath);
-        var result = expanded + "/" + path;
-        return result;
+        return expanded + "/" + path;
     }
 }

@@ -31,15 +31,12 @@ namespace Ahsoka.Services.Network.AP.Implementation
         /// </summary>
         protected override AdapterResult OnStartAccessPoint(AdapterRequest adapterRequest)
         {
-            AdapterResult res = new AdapterResult();
-
-            return res;
+            return new AdapterResult();
         }
 
         protected override AdapterResult OnStopAccessPoint(AdapterRequest adapterRequest)
         {
-            AdapterResult res = new AdapterResult();
-            return res;
+            return new AdapterResult();
         }
 
         protected override void OnUpdateConfiguration(AccessPointServiceConfiguration adapterConfiguration)
@@ -48,8 +45,7 @@ namespace Ahsoka.Services.Network.AP.Implementation
 
         protected override AccessPointClientList OnGetClientList(AdapterRequest adapterRequest)
         {
-            AccessPointClientList clients = new AccessPointClientList();
-            return clients;
+            return new AccessPointClientList();
         }
     }
 }
