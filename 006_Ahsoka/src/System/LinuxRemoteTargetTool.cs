@@ -809,7 +809,7 @@ namespace Ahsoka.System
                 string addModuleInCore = $"modules=screen-share.so\n\n";
 
                 string addRDP = $"command=/usr/bin/weston --backend=rdp-backend.so --rdp-tls-cert=/etc/freerdp/keys/openview.crt --rdp-tls-key=/etc/freerdp/keys/openview.key " +
-                    $"--shell=fullscreen-shell.so --port=5999 --address=127.0.0.1 --no-clients-resize\nstart-on-startup=true\n";
+                    $"--shell=fullscreen-shell.so --port={IRemoteTargetTool.DefaultRdpPort} --address=127.0.0.1 --no-clients-resize\nstart-on-startup=true\n";
 
                 List<int> indexList = new();
 

@@ -90,12 +90,12 @@ namespace Ahsoka.Services.Network.ESPWifi
         /// Inline buffer of 32 chars including the terminator, so at most 31 characters survive
         /// marshalling.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.SSID_LENGTH)]
         public string ssid;
         /// <summary>
         /// Inline buffer of 64 chars; a 64-character value is cut to 63 by the terminator.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.PASSWORD_LENGTH)]
         public string password;
         public int channel;
         /// <summary>
@@ -117,15 +117,15 @@ namespace Ahsoka.Services.Network.ESPWifi
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
     internal struct ESPHostedStationConfig
     {
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.SSID_LENGTH)]
         public string ssid;
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.PASSWORD_LENGTH)]
         public string password;
         /// <summary>
         /// 17 chars hold a colon-separated MAC of 16 visible characters plus terminator, e.g.
         /// "aa:bb:cc:dd:ee:f" is as far as it goes.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 17)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.BSSID_LENGTH)]
         public string bssid;
         /// <summary>
         /// Marshalled as a single byte so it matches a one-byte native flag.
@@ -139,7 +139,7 @@ namespace Ahsoka.Services.Network.ESPWifi
         /// <summary>
         /// Status text is truncated to 13 characters by the fixed 14-char buffer.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 14)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.STATUS_LENGTH)]
         public string status;
     }
     /// <summary>
@@ -149,7 +149,7 @@ namespace Ahsoka.Services.Network.ESPWifi
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
     internal struct ESPHostedWifiConnectedStationsList
     {
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 17)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.BSSID_LENGTH)]
         public string bssid;
         public int rssi;
     }
@@ -160,9 +160,9 @@ namespace Ahsoka.Services.Network.ESPWifi
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
     internal struct ESPHostedWifiScanList
     {
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.SSID_LENGTH)]
         public string ssid;
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 17)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.BSSID_LENGTH)]
         public string bssid;
         public int rssi;
         public int channel;
@@ -176,7 +176,7 @@ namespace Ahsoka.Services.Network.ESPWifi
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
     internal struct MacString
     {
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 17)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = Constants.MAC_LENGTH)]
         public string mac;
     }
   
