@@ -1221,34 +1221,34 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             }
 
             using BinaryWriter writer = new BinaryWriter(stream, Encoding.UTF8, true);
-            using var firstStream = new MemoryStream();
-            using var secondStream = new MemoryStream();
-            using var thirdStream = new MemoryStream();
+            using var logoConfigurationStream = new MemoryStream();
+            using var startDataStream = new MemoryStream();
+            using var framedStartDataStream = new MemoryStream();
 
-            Serializer.Serialize(firstStream, logoConfiguration);
-            Serializer.Serialize(secondStream, startData);
+            Serializer.Serialize(logoConfigurationStream, logoConfiguration);
+            Serializer.Serialize(startDataStream, startData);
 
             // totalSize is the worst-case slot size: 8 bytes of length and crc framing plus the
             // protobuf size of the same variables with every value at Double.MaxValue. A later
             // write with real values then still fits the slot the header declares.
             int totalSize = 8;
-            using (var fourthStream = new MemoryStream())
+            using (var maxValueDataStream = new MemoryStream())
             {
-                Serializer.Serialize(fourthStream, lowestData);
-                totalSize = totalSize + (int)fourthStream.Length;
+                Serializer.Serialize(maxValueDataStream, lowestData);
+                totalSize = totalSize + (int)maxValueDataStream.Length;
             }
 
             // Framing of one startup-variable copy: a 4-byte little-endian length, the protobuf
             // bytes, then a 4-byte crc of those bytes.
-            thirdStream.Write(BitConverter.GetBytes((uint)secondStream.Length), 0, 4);
-            thirdStream.Write(secondStream.ToArray(), 0, (int)secondStream.Length);
-            var crc = Crc32.CalculateCrc32((Stream)secondStream);
-            thirdStream.Write(BitConverter.GetBytes(crc), 0, 4);
+            framedStartDataStream.Write(BitConverter.GetBytes((uint)startDataStream.Length), 0, 4);
+            framedStartDataStream.Write(startDataStream.ToArray(), 0, (int)startDataStream.Length);
+            var crc = Crc32.CalculateCrc32((Stream)startDataStream);
+            framedStartDataStream.Write(BitConverter.GetBytes(crc), 0, 4);
 
             uint internalCrc;
             using (var secondComponent = new MemoryStream())
             {
-                secondComponent.Write(thirdStream.ToArray(), 0, (int)thirdStream.Length);
+                secondComponent.Write(framedStartDataStream.ToArray(), 0, (int)framedStartDataStream.Length);
 
                 // The copy is padded with 0xff to totalSize before the crc is taken. On flash each
                 // copy is also followed by 0xff padding, so the declared length and crc describe
@@ -1277,8 +1277,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             // after the padded header.
             int offset = 0x10000;
             int size = offset;
-            int length = (int)firstStream.Length;
-            uint dataCrc = Crc32.CalculateCrc32((Stream)firstStream);
+            int length = (int)logoConfigurationStream.Length;
+            uint dataCrc = Crc32.CalculateCrc32((Stream)logoConfigurationStream);
             writer.Write(type);
             writer.Write(size);
             writer.Write(length);
@@ -1339,7 +1339,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             writer.Write(Enumerable.Repeat((byte)0xff, offset - (int)writer.BaseStream.Length).ToArray());
 
             // First Copy Logo Data
-            writer.Write(firstStream.ToArray());
+            writer.Write(logoConfigurationStream.ToArray());
             long bytesToAdd = offset * ((writer.BaseStream.Length / offset) + 1);
             writer.Write(Enumerable.Repeat((byte)0xff, (int)bytesToAdd - (int)writer.BaseStream.Length).ToArray());
 
@@ -1347,7 +1347,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             bytesToAdd = offset * ((writer.BaseStream.Length / offset) + 1);
             writer.Write(Enumerable.Repeat((byte)0xff, (int)bytesToAdd - (int)writer.BaseStream.Length).ToArray());
 
-            var bytesToWrite = thirdStream.ToArray();
+            var bytesToWrite = framedStartDataStream.ToArray();
             writer.Write(bytesToWrite);
             bytesToAdd = offset * ((writer.BaseStream.Length / offset) + 1);
             writer.Write(Enumerable.Repeat((byte)0xff, (int)bytesToAdd - (int)writer.BaseStream.Length).ToArray());

@@ -128,8 +128,8 @@ public class ApplicationAction : EntityBase, IHasHelpText, ICacheable
             var lst = new ConfigListItemCollection();
             for (var x = list.Count - 1; x >= 0; x--)
             {
-                FreeFormCanMessage guy = list[x].Tag as FreeFormCanMessage;
-                if (guy.CanMessageType != null && guy.CanMessageType.Contains("Standard"))
+                FreeFormCanMessage freeFormMessage = list[x].Tag as FreeFormCanMessage;
+                if (freeFormMessage.CanMessageType != null && freeFormMessage.CanMessageType.Contains("Standard"))
                 {
                     lst.Add(list[x]);
                 }
@@ -143,8 +143,8 @@ public class ApplicationAction : EntityBase, IHasHelpText, ICacheable
             var lst = new ConfigListItemCollection();
             for (var x = list.Count - 1; x >= 0; x--)
             {
-                FreeFormCanMessage guy = list[x].Tag as FreeFormCanMessage;
-                if (guy.CanMessageType != null && guy.CanMessageType.Contains("Extended"))
+                FreeFormCanMessage freeFormMessage = list[x].Tag as FreeFormCanMessage;
+                if (freeFormMessage.CanMessageType != null && freeFormMessage.CanMessageType.Contains("Extended"))
                 {
                     lst.Add(list[x]);
                 }

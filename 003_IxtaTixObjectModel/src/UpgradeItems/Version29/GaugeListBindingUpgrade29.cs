@@ -49,7 +49,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
                 masterAudioTranslation = upgradeData as Dictionary<string, string>;
             }
 
-            IxtaTix.ObjectModel.Programming.Structures.ListDefinition def2899 = new Programming.Structures.ListDefinition()
+            IxtaTix.ObjectModel.Programming.Structures.ListDefinition masterAudioListDefinition = new Programming.Structures.ListDefinition()
             {
                 ListManagerType = ListManagerType.MasterAudioType,
                 Name = "MasterAudioType",
@@ -59,7 +59,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
             var masterAudios = ConfigurationService.CurrentConfiguration.GatherEntities<IxtaTix.ObjectModel.Framework.ListBinding>(false, true);
             // The column definitions of the new list are built first, so their GUIDs exist before
             // the translation below uses them.
-            def2899.UpdateRowDefinitions(SerializerFormats.ConfigToolFormat, masterAudios); 
+            masterAudioListDefinition.UpdateRowDefinitions(SerializerFormats.ConfigToolFormat, masterAudios); 
 
             // use master audio type id
             if (masterAudioTranslation != null)
@@ -67,7 +67,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
                 // This rewrites the map in place from column name to that column's GUID string.
                 // For example, key "A" mapped to "Volume" becomes "A" mapped to the GUID of the
                 // Volume column.
-                foreach (var column in def2899.ColumnDefinitions)
+                foreach (var column in masterAudioListDefinition.ColumnDefinitions)
                 {
                     foreach(var avt in masterAudioTranslation)
                     {
@@ -81,7 +81,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
             }
 
             // The definition goes into the in-memory configuration, not into this document.
-            ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.Add(def2899);
+            ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.Add(masterAudioListDefinition);
 
             // replace ZoneStatus with ZoneAudio and remove columns not present
             foreach (XElement element in document.Descendants("ListName"))
