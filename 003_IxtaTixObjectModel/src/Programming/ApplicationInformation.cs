@@ -264,6 +264,6 @@ namespace IxtaTix.ObjectModel.Programming
     }
     public class ApplicationDataEmpty : ApplicationDataBase
     {
-        public static readonly EntityClass ApplicationInformationClass = new EntityClass("ApplicationDataEmpty");
+        public static readonly EntityClass ApplicationDataEmptyClass = new EntityClass("ApplicationDataEmpty");
     }
 }

@@ -265,7 +265,7 @@ namespace IxtaTix.ObjectModel.Programming
 	/// </summary>
 	public class ConfigurationEventPLUEvent : ConfigurationEventPLU
 	{
-		public static readonly EntityClass ConfigurationEventPLUClass = new EntityClass("ConfigurationEventPLUEvent");
+		public static readonly EntityClass ConfigurationEventPLUEventClass = new EntityClass("ConfigurationEventPLUEvent");
 
 		#region Basic Entity overrides 
 
@@ -307,7 +307,7 @@ namespace IxtaTix.ObjectModel.Programming
 	/// </summary>
 	public class ConfigurationEventPLUVariable : ConfigurationEventPLU
 	{
-		public static readonly EntityClass ConfigurationEventPLUClass = new EntityClass("ConfigurationEventPLUVariable");
+		public static readonly EntityClass ConfigurationEventPLUVariableClass = new EntityClass("ConfigurationEventPLUVariable");
 
 		#region Basic Entity overrides 
 

@@ -9,6 +9,6 @@ namespace IxtaTix.ObjectModel.Programming
 	/// </summary>
 	public class ConfigurationEventTransition : ConfigurationEventBase
 	{
-		public static readonly EntityClass ConfigurationEventPLUClass = new EntityClass("ConfigurationEventTransition");
+		public static readonly EntityClass ConfigurationEventTransitionClass = new EntityClass("ConfigurationEventTransition");
 	}
 }

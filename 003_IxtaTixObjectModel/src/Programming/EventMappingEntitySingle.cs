@@ -7,7 +7,7 @@ namespace IxtaTix.ObjectModel.Programming
     /// </summary>
     public class EventMappingEntitySingle : EventMappingEntityBase
     {
-        public static readonly EntityClass ConfigurationRootClass = new("EventMappingEntitySingle");
+        public static readonly EntityClass EventMappingEntitySingleClass = new("EventMappingEntitySingle");
 
         public EventMappingEntitySingle()
         {

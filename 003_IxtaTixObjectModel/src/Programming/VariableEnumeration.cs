@@ -2,7 +2,7 @@ using IxtaTix.ObjectModel.Framework;
 
 namespace IxtaTix.ObjectModel.Programming;
 
-[EntityMap(Class = nameof(VariableClass), DefaultPropertyOrder = [nameof(ValueProperty), nameof(DescriptionProperty), nameof(DisplayValueProperty)])]
+[EntityMap(Class = nameof(VariableEnumerationClass), DefaultPropertyOrder = [nameof(ValueProperty), nameof(DescriptionProperty), nameof(DisplayValueProperty)])]
 public class VariableEnumeration : VariableMappingEntityBase, IHasName, ICacheable
 {
     public static readonly EntityProperty ValueProperty = new EntityProperty(201, "Value") { Label = "Value" };
@@ -80,7 +80,7 @@ public class VariableEnumeration : VariableMappingEntityBase, IHasName, ICacheab
         }
     }
 
-    public static readonly EntityClass VariableClass = new EntityClass("VariableEnumeration");
+    public static readonly EntityClass VariableEnumerationClass = new EntityClass("VariableEnumeration");
     string nameIdentifier = string.Empty;
 
     public string NameIdentifier

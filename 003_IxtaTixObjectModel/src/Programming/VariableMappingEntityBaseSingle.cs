@@ -2,10 +2,10 @@ using IxtaTix.ObjectModel.Framework;
 
 namespace IxtaTix.ObjectModel.Programming;
 
-[EntityMap(Class = nameof(ConfigurationRootClass))]
+[EntityMap(Class = nameof(VariableMappingEntityBaseSingleClass))]
 public class VariableMappingEntityBaseSingle : VariableMappingEntityBase
 {
-    public static readonly EntityClass ConfigurationRootClass = new EntityClass("VariableMappingEntityBaseSingle");
+    public static readonly EntityClass VariableMappingEntityBaseSingleClass = new EntityClass("VariableMappingEntityBaseSingle");
  
     /// <summary>
     /// Reads and writes the mapped variable's initial value; with no mapping it reads 0 and writes

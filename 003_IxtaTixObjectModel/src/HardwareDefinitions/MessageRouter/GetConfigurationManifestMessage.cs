@@ -7,11 +7,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
     /// </summary>
     public class GetConfigurationManifestMessage : Message
     {
-        /// <summary>
-        /// "new" hides a field of the same name inherited from Message, so that this class
-        /// registers its own entity class.
-        /// </summary>
-        public static readonly new EntityClass GetDataMessageClass = new(nameof(GetConfigurationManifestMessage));
+        public static readonly EntityClass GetConfigurationManifestMessageClass = new(nameof(GetConfigurationManifestMessage));
 
         /// <summary>
         /// Creates a new instance of the data message object

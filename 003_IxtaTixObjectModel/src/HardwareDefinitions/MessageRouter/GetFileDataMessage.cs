@@ -79,7 +79,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
     /// </summary>
     public class GetFileDataMessageReceipt : MessageReceipt
     {
-        public static readonly EntityClass GetDataMessageReceiptClass = new EntityClass("GetFileDataMessageReceipt");
+        public static readonly EntityClass GetFileDataMessageReceiptClass = new EntityClass("GetFileDataMessageReceipt");
         /// <summary>
         /// This property uses id 193, unlike the 301 used by GetDataMessageReceipt.Data.
         /// </summary>

@@ -13,7 +13,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         /// <summary>
         /// Carries the device details gathered by GetHardwareInfoMessage.
         /// </summary>
-        public static readonly EntityClass GetHardwareInfoMessageClass = new EntityClass("GetHardwareInfoMessageReceipt");
+        public static readonly EntityClass GetHardwareInfoMessageReceiptClass = new EntityClass("GetHardwareInfoMessageReceipt");
         public static readonly EntityProperty ConfigurationInfoProperty = new EntityProperty(201, "ConfigurationInfo");
 
         /// <summary>

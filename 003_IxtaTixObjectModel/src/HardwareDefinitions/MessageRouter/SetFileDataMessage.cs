@@ -13,7 +13,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
     public class SetFileDataMessage : Message
     {
         #region Properties
-        public static readonly EntityClass GetFileDataMessageClass = new EntityClass("SetFileDataMessage");
+        public static readonly EntityClass SetFileDataMessageClass = new EntityClass("SetFileDataMessage");
         public static readonly EntityProperty FilePathProperty = new EntityProperty(190, "FilePath");
         public static readonly EntityProperty DataProperty = new EntityProperty(194, "Data");
         public static readonly EntityProperty ActionProperty = new EntityProperty(195, "Action");
@@ -94,6 +94,6 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
     /// </summary>
     public class SetFileDataMessageReceipt : MessageReceipt
     {
-        public static readonly EntityClass GetDataMessageReceiptClass = new EntityClass("SetFileDataMessageReceipt");
+        public static readonly EntityClass SetFileDataMessageReceiptClass = new EntityClass("SetFileDataMessageReceipt");
     }
 }

@@ -20,7 +20,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         /// The stored class name differs from the field name; it must stay "CallActivityActivity"
         /// to match saved data.
         /// </summary>
-        public static readonly EntityClass CallChildActivityClass = new EntityClass("CallActivityActivity");
+        public static readonly EntityClass CallActivityActivityClass = new EntityClass("CallActivityActivity");
         #endregion
 
         #region Entity Property Fields

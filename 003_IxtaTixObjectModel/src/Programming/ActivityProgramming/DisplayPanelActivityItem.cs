@@ -13,7 +13,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         /// <summary>
         /// The class name.
         /// </summary>
-        public static readonly EntityClass DisplayPanelActivityClass = new EntityClass("DisplayPanelActivityItem");
+        public static readonly EntityClass DisplayPanelActivityItemClass = new EntityClass("DisplayPanelActivityItem");
 
         /// <summary>
         /// The Label that display of variable

@@ -12,7 +12,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         /// <summary>
         /// The class name.
         /// </summary>
-        public static readonly EntityClass SetVariableActivityItemClass = new EntityClass("DisplayPanelActivityValidationItem");
+        public static readonly EntityClass DisplayPanelActivityValidationItemClass = new EntityClass("DisplayPanelActivityValidationItem");
 
         /// <summary>
         /// The expression

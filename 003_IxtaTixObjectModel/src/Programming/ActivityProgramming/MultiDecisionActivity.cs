@@ -15,7 +15,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         /// <summary>
         ///     The component name.
         /// </summary>
-        public static readonly EntityClass DecisionActivityClass = new EntityClass("MultiDecisionActivity");
+        public static readonly EntityClass MultiDecisionActivityClass = new EntityClass("MultiDecisionActivity");
 
         /// <summary>
         /// The collection of outputs

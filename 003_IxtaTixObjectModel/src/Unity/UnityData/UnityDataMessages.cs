@@ -17,7 +17,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
         /// Class number 32767 is also used by the other classes in this file and by CANProperty;
         /// only the type name differs.
         /// </summary>
-        public static readonly EntityClass UnityDeviceInfoResponseClass = new EntityClass(typeof(UnityBackupMessage).Name, 32767);
+        public static readonly EntityClass UnityBackupMessageClass = new EntityClass(typeof(UnityBackupMessage).Name, 32767);
 
         public UnityBackupMessage()
             : base("UnityBackup")
@@ -45,7 +45,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
     {
         #region Property Fields
 
-        public static readonly EntityClass UnityDeviceInfoResponseClass = new EntityClass(typeof(UnityRestoreMessage).Name, 32767);
+        public static readonly EntityClass UnityRestoreMessageClass = new EntityClass(typeof(UnityRestoreMessage).Name, 32767);
 
         /// <summary>
         /// Ids 203 and 204 match DeviceInfo and UnityEntities on UnityBackupMessageReceipt, so the
@@ -86,7 +86,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
     public class UnityBackupMessageReceipt : MessageReceipt
     {
         #region Property Fields
-        public static readonly EntityClass GetDataMessageReceiptClass = new EntityClass(typeof(UnityBackupMessageReceipt).Name, 32767);
+        public static readonly EntityClass UnityBackupMessageReceiptClass = new EntityClass(typeof(UnityBackupMessageReceipt).Name, 32767);
 
         public static readonly EntityProperty DeviceInfoProperty = new EntityProperty(203, "DeviceInfo");
         public UnityDeviceInfo DeviceInfo
