@@ -1373,7 +1373,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 {
                     if (!this.ScreenCapabilities.SupportedGauges.Contains(child.GetType()))
                     {
-                        (group.Children as ICollection<PositionedObject>).Remove(child as PositionedObject);
+                        (group.Children as ICollection<PositionedObject>).Remove(child);
                     }
                 }
             }
@@ -1384,7 +1384,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 {
                     if (!this.ScreenCapabilities.SupportedGauges.Contains(child.GetType()))
                     {
-                        (group.Children as ICollection<PositionedObject>).Remove(child as PositionedObject);
+                        (group.Children as ICollection<PositionedObject>).Remove(child);
                     }
                 }
             }
@@ -1401,7 +1401,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             {
                 if (!this.ScreenCapabilities.SupportedGauges.Contains(child.GetType()))
                 {
-                    container.Children.Remove(child as PositionedObject);
+                    container.Children.Remove(child);
 
                     foreach (var view in layer.PageViews)
                     {

@@ -1242,7 +1242,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             // bytes, then a 4-byte crc of those bytes.
             framedStartDataStream.Write(BitConverter.GetBytes((uint)startDataStream.Length), 0, 4);
             framedStartDataStream.Write(startDataStream.ToArray(), 0, (int)startDataStream.Length);
-            var crc = Crc32.CalculateCrc32((Stream)startDataStream);
+            var crc = Crc32.CalculateCrc32(startDataStream);
             framedStartDataStream.Write(BitConverter.GetBytes(crc), 0, 4);
 
             uint internalCrc;
@@ -1256,7 +1256,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 int spare = totalSize - (int)secondComponent.Length;
                 secondComponent.Write(Enumerable.Repeat((byte)0xff, spare).ToArray(), 0, spare);
 
-                internalCrc = Crc32.CalculateCrc32((Stream)secondComponent);
+                internalCrc = Crc32.CalculateCrc32(secondComponent);
             }
 
 
@@ -1278,7 +1278,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             int offset = 0x10000;
             int size = offset;
             int length = (int)logoConfigurationStream.Length;
-            uint dataCrc = Crc32.CalculateCrc32((Stream)logoConfigurationStream);
+            uint dataCrc = Crc32.CalculateCrc32(logoConfigurationStream);
             writer.Write(type);
             writer.Write(size);
             writer.Write(length);
@@ -1328,7 +1328,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             type = 5;
             size += offset * ((length / offset) + 1);
             length = (int)logoImagesStream.Length;
-            dataCrc = Crc32.CalculateCrc32((Stream)logoImagesStream);
+            dataCrc = Crc32.CalculateCrc32(logoImagesStream);
             writer.Write(type);
             writer.Write(size);
             writer.Write(length);
@@ -1828,7 +1828,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             rnd.NextBytes(signature);
 
             // Update crc part of signature section
-            var crc = BitConverter.GetBytes(Crc32.CalculateCrc32(loaderBytes, 0, (int)loaderBytes.Length, startOffset, startOffset + sectionLength));
+            var crc = BitConverter.GetBytes(Crc32.CalculateCrc32(loaderBytes, 0, loaderBytes.Length, startOffset, startOffset + sectionLength));
             signature[113] = crc[0];
             signature[89] = crc[1];
             signature[55] = crc[2];

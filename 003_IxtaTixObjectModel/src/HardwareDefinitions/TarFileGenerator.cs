@@ -253,7 +253,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 // screenInfo is three 4-byte ints: orientation, then the day brightness written
                 // twice, with 100 used for both when the variable is missing.
                 List<byte> screenInfoData = new List<byte>();
-                screenInfoData.AddRange(BitConverter.GetBytes((int)screenApp.Orientation));
+                screenInfoData.AddRange(BitConverter.GetBytes(screenApp.Orientation));
 
                 // Add Backlights
                 Variable backlight = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.FindByName("Brightness.Day") as Variable;

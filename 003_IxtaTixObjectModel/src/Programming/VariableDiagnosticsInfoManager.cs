@@ -25,7 +25,7 @@ public class VariableDiagnosticsInfoManager
     {
         foreach (var variable in ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables)
         {
-            variableDictionary[(int)variable.Ordinal] = variable;
+            variableDictionary[variable.Ordinal] = variable;
         }
     }
 

@@ -54,19 +54,19 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 							widget.Remove();
 							pageChildren.Add(widget);
 						}
-						var touchWidget = widget as XElement;
+						var touchWidget = widget;
 						if (touchWidget.Name == "TouchWidget")
 						{
 							touchWidget.Remove();
 							pageChildren.Add(touchWidget);
 						}
-						var keyboardWidget = widget as XElement;
+						var keyboardWidget = widget;
 						if (keyboardWidget.Name == "KeyboardWidget")
 						{
 							keyboardWidget.Remove();
 							pageChildren.Add(keyboardWidget);
 						}
-						var mapWidget = widget as XElement;
+						var mapWidget = widget;
 						if (mapWidget.Name == "MapWidget")
 						{
 							mapWidget.Remove();

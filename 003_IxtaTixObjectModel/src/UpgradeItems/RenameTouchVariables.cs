@@ -16,7 +16,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 		public override void UpgradeData(XDocument document, System.Collections.Generic.Dictionary<string,object> context)
 		{
 			//UIApp.TouchSensitivity -> Touch.TouchSensitivity
-			var variable = document.Descendants("Variable").FirstOrDefault(x => (string)x.Element("Name").Value == "UIApp.TouchSensitivity");
+			var variable = document.Descendants("Variable").FirstOrDefault(x => x.Element("Name").Value == "UIApp.TouchSensitivity");
 			if (variable != null)
 			{
 				variable.Element("Name").Value = "Touch.TouchSensitivity";
@@ -30,7 +30,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 			}
 			
 			//UIApp.GripSuppressionTop -> Touch.GripSuppressionTop
-			variable = document.Descendants("Variable").FirstOrDefault(x => (string)x.Element("Name").Value == "UIApp.GripSuppressionTop");
+			variable = document.Descendants("Variable").FirstOrDefault(x => x.Element("Name").Value == "UIApp.GripSuppressionTop");
 			if (variable != null)
 			{
 				variable.Element("Name").Value = "Touch.GripSuppressionTop";

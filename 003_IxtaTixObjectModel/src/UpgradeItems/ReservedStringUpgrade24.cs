@@ -19,7 +19,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 		{
 			Arg.ValidateNotNull("document", document);
 			// No validation collection is passed to the serializer.
-			var serializer = new EntityDataSerializer(SerializerFormats.ConfigToolFormat, (ValidationItemCollection)null);
+			var serializer = new EntityDataSerializer(SerializerFormats.ConfigToolFormat, null);
 			foreach (var element in document.Descendants("ReservedString"))
 			{
 				// Only ReservedString elements directly under a ReservedStrings list are loaded.

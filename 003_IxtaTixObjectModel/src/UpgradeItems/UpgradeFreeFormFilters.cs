@@ -46,7 +46,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                     var selectorAsInt = ((ulong)highWord << 32) | lowWord;
                     // Substring keeps the leading digits. When the value has more digits than
                     // SelectorLength/4, the low digits are dropped rather than the high ones.
-                    var selectorString = selectorAsInt.ToString("X").PadLeft((int)selectorLength / 4, '0').Substring(0, selectorLength / 4);
+                    var selectorString = selectorAsInt.ToString("X").PadLeft(selectorLength / 4, '0').Substring(0, selectorLength / 4);
 
                     // For LCP devices sending a message, the byte order of the 64-bit value is
                     // reversed and padded to 16 digits, so the leading hex digits are the low
@@ -82,7 +82,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems
                     }
 
                     selectorAsInt = ((ulong)highWord << 32) | lowWord;
-                    selectorString = selectorAsInt.ToString("X").PadLeft((int)selectorLength / 4, '0').Substring(0, selectorLength / 4);
+                    selectorString = selectorAsInt.ToString("X").PadLeft(selectorLength / 4, '0').Substring(0, selectorLength / 4);
 
                     if (HardwareApplication.AllLCPHardwareList != null && HardwareApplication.AllLCPHardwareList.Contains(ConfigurationService.CurrentConfiguration.ConfigurationInformation.DeviceName) && canMessageType.Contains("Send"))
                     {

@@ -409,7 +409,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                     {
                         // Progress counts packets sent, not replies confirmed. For example, with
                         // 400 packets and 100 left to send, it shows 75.
-                        int percent = (int)(100f * ((float)(numTransmitPackets - txMessages.Count) / (float)numTransmitPackets));
+                        int percent = (int)(100f * ((float)(numTransmitPackets - txMessages.Count) / numTransmitPackets));
                         // Only even percentages that have changed are shown, because each status
                         // update slows the transfer.
                         if (percent != displayedStatusPercent && percent % 2 == 0)    //skips some because the display is noticably slowing the algorithm
@@ -588,8 +588,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 
             // The low byte of the 29-bit ID is compared with our own address; the next 16 bits
             // hold the type/destination field.
-            UInt32 destinationSourcePriorityValue = (UInt32)message.ID & (UInt32)0x000000ff;
-            UInt32 destinationSource = ((UInt32)message.ID >> 8) & (UInt32)0x0000ffff;
+            UInt32 destinationSourcePriorityValue = message.ID & 0x000000ff;
+            UInt32 destinationSource = (message.ID >> 8) & 0x0000ffff;
             if (destinationSource >> 8 == 236u)
             {//Upstream global (broadcast) messages will be converted to the destination address (last 3 bytes without control byte)
                 // For a 236 announce packet, data bytes 6-7 are read little-endian as the real

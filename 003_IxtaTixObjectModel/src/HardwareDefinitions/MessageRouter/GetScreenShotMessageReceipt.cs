@@ -47,7 +47,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                         // whatever format the decoder produced.
                         using (var DestinationBitmap = new System.Drawing.Bitmap(old.Width, old.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
                         {
-                            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage((System.Drawing.Image)DestinationBitmap))
+                            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(DestinationBitmap))
                             { 
                                 g.DrawImage(old, System.Drawing.Point.Empty);
                             }

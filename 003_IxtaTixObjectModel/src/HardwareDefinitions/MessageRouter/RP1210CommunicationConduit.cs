@@ -510,7 +510,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                     // odd and so skipped until 76.
                     if (workItemCount > 100)
                     {
-                        int PercentCompletion = ((int)(100f * ((float)(workItemCount - (responses.Count)) / (float)workItemCount)));
+                        int PercentCompletion = ((int)(100f * ((float)(workItemCount - (responses.Count)) / workItemCount)));
                         if (PercentCompletion != PercentCompleted && PercentCompletion % 2 == 0)
                         {
                             PercentCompleted = PercentCompletion;

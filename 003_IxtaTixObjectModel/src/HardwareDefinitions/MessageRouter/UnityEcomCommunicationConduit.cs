@@ -162,7 +162,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         protected override void PrepareData(Message message, out IEntitySerializer serializer, out MemoryStream dataToTransmit)
         {
             serializer = new UnitySerializer();
-            dataToTransmit = serializer.SerializeEntity((EntityBase)message);
+            dataToTransmit = serializer.SerializeEntity(message);
         }
 
         UnitySerializer accumulator = new UnityHeaders.UnitySerializer();

@@ -1532,7 +1532,7 @@ namespace IxtaTix.API
                 {
                     var session = mapQueue.WaitForSession();
                     // Upload progress covers 0-90%. For example, 300 MB done of 600 MB gives 45.
-                    var percent = (int)((float)fileCount / (float)fileTotal * 90);
+                    var percent = (int)((float)fileCount / fileTotal * 90);
                     progressInfo.Report(new ProgressStatusInfo() { Description = $"{percent}% = Upload File {item.FileName} Started ", Percent = percent });
 
                     var remoteFilePath = mapRoot + item.FileName.Replace(@"\", "/");
@@ -1573,7 +1573,7 @@ namespace IxtaTix.API
                         fileCount += item.SizeInBytes;
                     }
 
-                    percent = (int)((float)fileCount / (float)fileTotal * 90);
+                    percent = (int)((float)fileCount / fileTotal * 90);
                     progressInfo.Report(new ProgressStatusInfo() { Description = $"{percent}% = Upload File {item.FileName} Complete ", Percent = percent });
 
                     mapQueue.AddSession(session);

@@ -98,9 +98,9 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
             {
                 VariableMappingEntityBaseSingle var = GetValue<VariableMappingEntityBaseSingle>(NumericVariableProperty);
                 // Defaults are refreshed on every read from the owning activity's parent; this
-                // assumes the mapping sits in an activity whose parent implements IHasGroup,
+                // assumes the mapping sits in an activity whose parent is an IProgrammingItem,
                 // otherwise the cast result is null and reading GroupName throws.
-                var.DefaultGroupName = ((IHasGroup)(Parent.Parent as IProgrammingItem)).GroupName;
+                var.DefaultGroupName = (Parent.Parent as IProgrammingItem).GroupName;
                 // Suggested name for a newly created variable, e.g. list "Alarms" and column
                 // "Code" give "Alarms.Code".
                 var.DefaultVariableName = ListBinding.ListNameDescription + "." + ColumnName;
@@ -116,7 +116,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
             get
             {
                 ReservedStringMappingEntityBaseSingle var = GetValue<ReservedStringMappingEntityBaseSingle>(StringVariableProperty);
-                var.DefaultGroupName = ((IHasGroup)(Parent.Parent as IProgrammingItem)).GroupName;
+                var.DefaultGroupName = (Parent.Parent as IProgrammingItem).GroupName;
                 var.DefaultReservedStringName = ListBinding.ListNameDescription + "." + ColumnName;
                 return var;
             }

@@ -156,12 +156,12 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
                     // Example: size 8 and "abc" give 3 bytes plus 5 zeros, which the reader trims
                     // off again.
                     if (propertyBytes.Length >= entityProperty.FixedSizeProperty)
-                        memStream.Write(propertyBytes, 0, (int)entityProperty.FixedSizeProperty);
+                        memStream.Write(propertyBytes, 0, entityProperty.FixedSizeProperty);
                     else{
                         memStream.Write(propertyBytes, 0, propertyBytes.Length);
                         //pad with 0's to the fixed size
                         for (int i = propertyBytes.Length; i < entityProperty.FixedSizeProperty; i++)
-                            memStream.WriteByte((byte)0);
+                            memStream.WriteByte(0);
                     }
                 }
                 else
@@ -543,7 +543,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
 				headerBytes[2] = (byte)(i >> 8);
                 // The remaining size is derived from the segments already built, so the last one
                 // gets the remainder.
-                int sizeToCopy = (int)bytesLeftToTransmit - (dataToSend.Count * messageSize);
+                int sizeToCopy = bytesLeftToTransmit - (dataToSend.Count * messageSize);
                 if (sizeToCopy > messageSize)
                     sizeToCopy = messageSize;
                 var dataToCopy = new byte[sizeToCopy];

@@ -18,7 +18,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version40
 
         public override void UpgradeData(XDocument document, Dictionary<string, Object> context)
         {
-            XElement componentElement = document.Descendants("DeviceName").FirstOrDefault() as XElement;
+            XElement componentElement = document.Descendants("DeviceName").FirstOrDefault();
             // The PV check runs first, and the method returns after one replacement.
             if (componentElement != null && componentElement.Value.Contains("PV550"))
             {

@@ -15,7 +15,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version40
         public override void UpgradeData(XDocument document, Dictionary<string, Object> context)
         {
             // With no DeviceName element the null checks below skip every rename.
-            XElement element = document.Descendants("DeviceName").FirstOrDefault() as XElement;
+            XElement element = document.Descendants("DeviceName").FirstOrDefault();
             // Each branch returns once a rename is made, so at most one rename is applied.
             if (element != null && (element.Value == "PV780-10K" || element.Value == "PV780-10K-T"))
             {

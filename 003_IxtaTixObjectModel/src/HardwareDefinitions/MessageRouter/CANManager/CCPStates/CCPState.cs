@@ -52,7 +52,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.CCPSt
             {
                 // Writes as many bytes as byte 0 of the sent upload requested, which must be at
                 // most 5.
-                stream.Write(dto.DataPacket, 0, (int)expectedCro.CommandData[0]);
+                stream.Write(dto.DataPacket, 0, expectedCro.CommandData[0]);
             }
             return response;
         }

@@ -19,7 +19,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.CCPSt
             //Address Extension
             set_memory.CommandData[0] = 0;
             //Align to Word boundary 2 bytes
-            set_memory.CommandData[1] = (byte)(0);
+            set_memory.CommandData[1] = 0;
             //Address to Write To
             set_memory.CommandData[2] = (byte)(programAddress >> 24);
             set_memory.CommandData[3] = (byte)(programAddress >> 16);

@@ -18,7 +18,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.CCPSt
             //Address Extension
             set_memory.CommandData[0] = 0;
             //Align to Word boundary 2 bytes
-            set_memory.CommandData[1] = (byte)(0);
+            set_memory.CommandData[1] = 0;
             //Address to Write To
             set_memory.CommandData[2] = (byte)(address >> 24);
             // The address is sent big-endian in bytes 2..5, so 0x00012340 goes out as 00 01 23 40.

@@ -54,7 +54,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.CCPSt
             CommandReceiveObject prepare_to_transfer = new CommandReceiveObject();
             // Set before PrepareCommand, which only touches the code and counter, so the zero
             // count is kept.
-            prepare_to_transfer.CommandData[0] = (byte)0;
+            prepare_to_transfer.CommandData[0] = 0;
             PrepareCommand(prepare_to_transfer, (byte)CCPActionTypes.CCPCommandCompressed);
             WorkItems.Add(PrepareCRO(prepare_to_transfer));
             return WorkItems;

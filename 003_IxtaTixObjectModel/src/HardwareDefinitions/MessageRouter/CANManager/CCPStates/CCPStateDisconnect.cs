@@ -16,7 +16,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.CCPSt
         {
             CommandReceiveObject disconnect_cro = new CommandReceiveObject();
             PrepareCommand(disconnect_cro, (byte)CCPActionTypes.CCPCommandDisconnect);
-            disconnect_cro.CommandData[0] = (byte)1;
+            disconnect_cro.CommandData[0] = 1;
 
             WorkItems.Add(PrepareCRO(disconnect_cro));
             return WorkItems;

@@ -71,8 +71,8 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.Unity
                 // Length goes low byte first: 21 gives data2 0x15 and data3 0x00.
                 Message.data2 = (byte)(sizeOfMessageData & 0xFF);
                 Message.data3 = (byte)(sizeOfMessageData >> 8); ;
-                Message.data4 = (byte)packetCount;
-                Message.data5 = (byte)queueSize;
+                Message.data4 = packetCount;
+                Message.data5 = queueSize;
                 Message.data6 = UnityCANState.UnityPGNBytes[0];
                 Message.data7 = UnityCANState.UnityPGNBytes[1];
                 Message.data8 = 0;
@@ -95,14 +95,14 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.Unity
                 // Zero-fills bytes past the message so all eight data fields can be read.
                 Array.Resize(ref buffer, 8);
 
-                Message.data1 = (byte)buffer[0];
-                Message.data2 = (byte)buffer[1];
-                Message.data3 = (byte)(buffer[2]);
-                Message.data4 = (byte)buffer[3];
-                Message.data5 = (byte)buffer[4];
-                Message.data6 = (byte)(buffer[5]);
-                Message.data7 = (byte)(buffer[6]);
-                Message.data8 = (byte)(buffer[7]);
+                Message.data1 = buffer[0];
+                Message.data2 = buffer[1];
+                Message.data3 = buffer[2];
+                Message.data4 = buffer[3];
+                Message.data5 = buffer[4];
+                Message.data6 = buffer[5];
+                Message.data7 = buffer[6];
+                Message.data8 = buffer[7];
                 this.WorkItems.Add(Message);
             }
 
