@@ -955,8 +955,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             {
                 if (line.StartsWith(versionKey))
                 {
-                    string val = line.Substring(versionKey.Length).Replace("_M2", "").Trim();
-                    return val;
+                    return line.Substring(versionKey.Length).Replace("_M2", "").Trim();
                 }
             }
             return string.Empty;

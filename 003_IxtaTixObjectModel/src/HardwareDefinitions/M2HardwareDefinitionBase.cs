@@ -810,9 +810,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
             IProgress<ProgressStatusInfo> progressIndicator =
                 new Progress<ProgressStatusInfo>((progress => { ConfigurationService.DisplayStatus(progress.Percent, progress.Description); }));
 
-            bool success = IxtaTixSparkService.DownloadFirmwareRelease("PowerView Display Firmware", progressIndicator);
-
-            return success;
+            return IxtaTixSparkService.DownloadFirmwareRelease("PowerView Display Firmware", progressIndicator);
         }
 
         /// <summary>

@@ -352,8 +352,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 
             // This always asks the cloud service for the firmware release, without the
             // version-file check that DownloadIfNeeded uses.
-            var result = IxtaTixSparkService.DownloadFirmwareRelease("OpenView Display Firmware", progress);
-            return result;
+            return IxtaTixSparkService.DownloadFirmwareRelease("OpenView Display Firmware", progress);
         }
 
         /// <summary>

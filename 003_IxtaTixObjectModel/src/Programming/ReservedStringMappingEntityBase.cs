@@ -225,8 +225,7 @@ namespace IxtaTix.ObjectModel.Programming
 
         public ReservedString GetReservedString()
         {
-            ReservedString rstr = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.ReservedStrings.FirstOrDefault(x => x.GuidAsString == this.MappedReservedString);
-            return rstr;
+            return ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.ReservedStrings.FirstOrDefault(x => x.GuidAsString == this.MappedReservedString);
         }
 
 

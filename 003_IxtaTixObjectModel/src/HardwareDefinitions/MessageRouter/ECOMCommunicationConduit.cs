@@ -347,9 +347,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         {
             var serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
             // Only the first received message is deserialized into the receipt.
-            MessageReceipt messageReceipt = serializer.DeserializeEntity<MessageReceipt>(context.ReceiveMessages[0]);
-
-            return messageReceipt;
+            return serializer.DeserializeEntity<MessageReceipt>(context.ReceiveMessages[0]);
         }
 
         /// <summary>

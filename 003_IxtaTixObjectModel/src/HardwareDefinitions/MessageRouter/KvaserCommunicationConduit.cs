@@ -198,8 +198,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                     }
                     else
                     {
-                        KeyPressMessageReceipt receipt = new KeyPressMessageReceipt() { Status = MessageReceiptStatus.Failure };
-                        return receipt;
+                        return new KeyPressMessageReceipt() { Status = MessageReceiptStatus.Failure };
                     }
                 }
 
@@ -350,14 +349,10 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 
         protected virtual MessageReceipt TranslateMessage(CANProcessContext context)
         {
-            //output
-            MessageReceipt msgReceipt;
             var deserializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
             // Only the first received buffer is deserialized; an empty ReceiveMessages throws
             // ArgumentOutOfRangeException.
-            msgReceipt = deserializer.DeserializeEntity<MessageReceipt>(context.ReceiveMessages[0]);
-
-            return msgReceipt;
+            return deserializer.DeserializeEntity<MessageReceipt>(context.ReceiveMessages[0]);
         }
 
         /// <summary>

@@ -37,8 +37,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.CCPSt
 
         public override bool VerifyWorkItem(CANProcessContext canProcessContext, EFFMessage message)
         {
-            bool valid = base.VerifyWorkItem(canProcessContext, message);
-            return valid;
+            return base.VerifyWorkItem(canProcessContext, message);
         }
     }
 }
