@@ -1,5 +1,6 @@
 using System;
 using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.Unity.UnityHeaders;
 
 namespace IxtaTix.ObjectModel.Unity.UnityData
 {
@@ -9,7 +10,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
     public class UnityAnalogInput : UnityIOBase, IUnityDataProvider
     {
         #region Property Fields
-        public static readonly EntityClass UnityAnalogInputClass = new EntityClass(typeof(UnityAnalogInput).Name, 1250) { Label = "Unity Analog Input" };
+        public static readonly EntityClass UnityAnalogInputClass = new EntityClass(typeof(UnityAnalogInput).Name, (int)UnityType.UnityAnalogInput) { Label = "Unity Analog Input" };
         /// <summary>
         /// Keeps the Guid out of Binary, Unity and Xml output for this class.
         /// </summary>

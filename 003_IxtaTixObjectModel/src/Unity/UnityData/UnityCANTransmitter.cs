@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.Unity.UnityHeaders;
 using System.Globalization;
 
 namespace IxtaTix.ObjectModel.Unity.UnityData
@@ -56,7 +57,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
     public class UnityCANTransmitter : UnityEntityBase
     {
         #region Property Fields
-        public static readonly EntityClass UnityCANTransmitterClass = new EntityClass(typeof(UnityCANTransmitter).Name, 262) { Label = "Unity CAN Transmitter" };
+        public static readonly EntityClass UnityCANTransmitterClass = new EntityClass(typeof(UnityCANTransmitter).Name, (int)UnityType.UnityCANTranmitter) { Label = "Unity CAN Transmitter" };
 
         public static readonly EntityProperty DescriptionProperty = new EntityProperty(302, "Description");
         public String Description

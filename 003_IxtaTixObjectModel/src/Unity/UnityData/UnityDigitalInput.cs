@@ -1,5 +1,6 @@
 using System;
 using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.Unity.UnityHeaders;
 using System.Globalization;
 
 namespace IxtaTix.ObjectModel.Unity.UnityData
@@ -15,7 +16,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
             UnityEntityBase.RemoveEntityProperties(UnityDigitalInputClass);
         }
         #region Property Fields
-        public static readonly EntityClass UnityDigitalInputClass = new EntityClass(typeof(UnityDigitalInput).Name, 1251) { Label = "Unity Digital Input" };
+        public static readonly EntityClass UnityDigitalInputClass = new EntityClass(typeof(UnityDigitalInput).Name, (int)UnityType.UnityDigitalInput) { Label = "Unity Digital Input" };
 
         /// <summary>
         /// Computed, not stored: IOValueID 4 gives "Digital Input 4".

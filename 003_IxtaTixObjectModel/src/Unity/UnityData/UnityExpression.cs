@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.Unity.UnityHeaders;
 using IxtaTix.ObjectModel.Framework.ExpressionEngine;
 
 namespace IxtaTix.ObjectModel.Unity.UnityData
@@ -8,7 +9,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
     public class UnityExpression : UnityEntityBase, IUnityDataProvider
     {
         #region Property Fields
-        public static readonly EntityClass UnityExpressionClass = new EntityClass(typeof(UnityExpression).Name, 260) { Label = "Unity Expression" };
+        public static readonly EntityClass UnityExpressionClass = new EntityClass(typeof(UnityExpression).Name, (int)UnityType.UnityExpression) { Label = "Unity Expression" };
         static UnityExpression()
         {
             UnityEntityBase.RemoveEntityProperties(UnityExpressionClass);

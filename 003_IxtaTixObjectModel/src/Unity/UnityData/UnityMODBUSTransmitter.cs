@@ -1,5 +1,6 @@
 using System;
 using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.Unity.UnityHeaders;
 
 namespace IxtaTix.ObjectModel.Unity.UnityData
 {
@@ -15,7 +16,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
             UnityEntityBase.RemoveEntityProperties(UnityMODBUSTransmitterClass);
         }
         #region Property Fields
-        public static readonly EntityClass UnityMODBUSTransmitterClass = new EntityClass(typeof(UnityMODBUSTransmitter).Name, 263) { Label = "Unity Modbus Transmitter" };
+        public static readonly EntityClass UnityMODBUSTransmitterClass = new EntityClass(typeof(UnityMODBUSTransmitter).Name, (int)UnityType.UnityModbusTranmitter) { Label = "Unity Modbus Transmitter" };
 
         public static readonly EntityProperty DescriptionProperty = new EntityProperty(302, "Description");
         public String Description
@@ -84,14 +85,15 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
         }
 
         /// <summary>
-        /// False for Coils and for the unset value 0; true for every other table type.
+        /// False for Coils and for Discrete Inputs (0, also the unset value); true for every other
+        /// table type.
         /// </summary>
         public bool QuantityVisibleBoolean
         {
             get
             {
                 return (TableTypeEnum != ModbusTableTypeEnum.Coils &&
-                TableTypeEnum != 0);
+                TableTypeEnum != ModbusTableTypeEnum.DescretesInput);
             }
         }
         #endregion

@@ -1,5 +1,6 @@
 using System;
 using IxtaTix.ObjectModel.Framework;
+using IxtaTix.ObjectModel.Unity.UnityHeaders;
 
 namespace IxtaTix.ObjectModel.Unity.UnityData
 {
@@ -9,7 +10,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
     public class UnityValue : UnityEntityBase, IUnityDataProvider
     {
         #region Property Fields
-        public static readonly EntityClass UnityValueClass = new EntityClass(typeof(UnityValue).Name, 261) { Label = "Unity Variable Value" };
+        public static readonly EntityClass UnityValueClass = new EntityClass(typeof(UnityValue).Name, (int)UnityType.UnityValue) { Label = "Unity Variable Value" };
         static UnityValue()
         {
             UnityEntityBase.RemoveEntityProperties(UnityValueClass);

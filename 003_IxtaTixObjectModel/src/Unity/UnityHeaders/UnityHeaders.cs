@@ -7,7 +7,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
 {
     public class UnityDiscoveryRequest : UnityMessage
     {
-        public static readonly EntityClass UnityDiscoveryRequestClass = new EntityClass("UnityDiscoveryRequest", 0);
+        public static readonly EntityClass UnityDiscoveryRequestClass = new EntityClass("UnityDiscoveryRequest", (int)UnityType.UnityDiscoveryRequest);
 
         public static readonly EntityProperty ECIdentifierProperty = new EntityProperty(207, "ECIdentifier");
         public static readonly EntityProperty UnityControllerIDProperty = new EntityProperty(208, "UnityControllerID");
@@ -38,7 +38,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
     /// </summary>
     public class UnityDiscoveryResponse : UnityMessageReceipt
     {
-        public static readonly EntityClass UnityDiscoveryResponseClass = new EntityClass("UnityDiscoveryResponse", 1);
+        public static readonly EntityClass UnityDiscoveryResponseClass = new EntityClass("UnityDiscoveryResponse", (int)UnityType.UnityDiscoveryResponse);
 
         public static readonly EntityProperty NetworkNodeProperty = new EntityProperty(202, "NetworkNode");
         public static readonly EntityProperty AddressProperty = new EntityProperty(203, "Address");
@@ -77,7 +77,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
 
     public class UnityObjectRequest : UnityMessage
     {
-        public static readonly EntityClass UnityObjectQueryClass = new EntityClass("UnityObjectRequest", 2);
+        public static readonly EntityClass UnityObjectQueryClass = new EntityClass("UnityObjectRequest", (int)UnityType.UnityObjectRequest);
 
         public static readonly EntityProperty NextSegmentProperty = new EntityProperty(201, "NextSegment");
         public static readonly EntityProperty UnityTypeIDProperty = new EntityProperty(202, "UnityTypeID");

@@ -14,7 +14,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
         {
             // Type ID 6 is the single leading byte on the wire. After it the int controller ID
             // takes 4 bytes and the Int16 node ID takes 2.
-            UnityNetworkUpdateRequestClass = new EntityClass("UnityNetworkUpdateRequest", 6);
+            UnityNetworkUpdateRequestClass = new EntityClass("UnityNetworkUpdateRequest", (int)UnityType.UnityNetworkUpdateRequest);
             UnityControllerIDProperty = new EntityProperty(201, "UnityControllerID");
             NetworkNodeIDProperty = new EntityProperty(202, "NetworkNodeID");
             RemoveEntityProperties(UnityNetworkUpdateRequestClass);

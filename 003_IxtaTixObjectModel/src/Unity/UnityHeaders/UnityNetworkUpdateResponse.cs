@@ -12,7 +12,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
 
             // Type ID 7 must differ from every other Unity class, because the reader picks the
             // first class whose ID matches the leading byte.
-            UnityNetworkUpdateResponseClass = new EntityClass("UnityNetworkUpdateResponse", 7);
+            UnityNetworkUpdateResponseClass = new EntityClass("UnityNetworkUpdateResponse", (int)UnityType.UnityNetworkUpdateResponse);
             UnityStatusProperty = new EntityProperty(201, "UnityStatus");
             RemoveEntityProperties(UnityNetworkUpdateResponseClass);
         }

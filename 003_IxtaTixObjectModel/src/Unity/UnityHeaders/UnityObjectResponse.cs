@@ -25,7 +25,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
 
             // Type ID 3 is the single byte that opens this reply on the wire. The reader takes the
             // first class whose ID matches, so the ID must stay unique.
-            UnityObjectQueryResponseClass = new EntityClass("UnityObjectResponse", 3);
+            UnityObjectQueryResponseClass = new EntityClass("UnityObjectResponse", (int)UnityType.UnityObjectResponse);
             CurrentSegmentProperty = new EntityProperty(201, "CurrentSegment");
             SegmentCountProperty = new EntityProperty(202, "SegmentCount");
             UnityEntityProperty = new EntityProperty(203, "UnityEntity");

@@ -24,7 +24,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
         static UnityObjectUpdateRequest()
         {
 
-            UnityObjectUpdateClass = new EntityClass("UnityObjectUpdateRequest", 4);
+            UnityObjectUpdateClass = new EntityClass("UnityObjectUpdateRequest", (int)UnityType.UnityObjectUpdateRequest);
             // The segmenting code rewrites bytes 1–2 as the current segment and bytes 3–4 as the
             // count. These two fields must therefore be written first, in this order.
             CurrentSegmentProperty = new EntityProperty(201, "CurrentSegment");

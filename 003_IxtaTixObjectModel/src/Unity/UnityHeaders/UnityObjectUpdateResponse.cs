@@ -15,7 +15,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
 
             // Type ID 5 opens this reply on the wire. Property IDs restart at 201 in each class
             // and only need to be unique within it.
-            UnityObjectUpdateResponseClass = new EntityClass("UnityObjectUpdateResponse", 5);
+            UnityObjectUpdateResponseClass = new EntityClass("UnityObjectUpdateResponse", (int)UnityType.UnityObjectUpdateResponse);
             NextSegmentProperty = new EntityProperty(201, "NextSegment");
             // The status is an enum, so its width on the wire follows the enum's underlying type.
             UnityStatusProperty = new EntityProperty(202, "UnityStatus");
