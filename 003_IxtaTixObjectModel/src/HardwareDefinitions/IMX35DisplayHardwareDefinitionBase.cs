@@ -131,10 +131,10 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
         {
             fileStream.Seek(0, SeekOrigin.Begin);
             var br = new BinaryReader(fileStream);
-            int first4 = br.ReadInt32();
+            int typeIdentifier = br.ReadInt32();
             // These two signatures are first converted to an upload file through the conduit.
             // Message identifiers are sent as they are.
-            if (first4 == 559903 || first4 == 1315423700)
+            if (typeIdentifier == 559903 || typeIdentifier == NextGenPackageUtility.BinaryIdentifierInstallPackage)
             {
                 string tempfile = ConfigurationPath.GetTempFileName();
 
@@ -148,7 +148,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 // Runs after the using block so the temp file is closed before it is deleted.
                 File.Delete(tempfile);
             }
-            else if (first4 == LoadApplicationFileMessage.LoadApplicationFileMessageClass.BinaryIdentifier || first4 == LoadConfigurationFileMessage.LoadConfigurationFileMessageClass.BinaryIdentifier)
+            else if (typeIdentifier == LoadApplicationFileMessage.LoadApplicationFileMessageClass.BinaryIdentifier || typeIdentifier == LoadConfigurationFileMessage.LoadConfigurationFileMessageClass.BinaryIdentifier)
             {
                 ConfigurationService.CurrentConfiguration.HardwareDefinition.SelectedCommuncationConduit.SendInstall(fileStream);
             }

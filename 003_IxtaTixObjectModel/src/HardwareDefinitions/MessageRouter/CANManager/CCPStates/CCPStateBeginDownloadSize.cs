@@ -18,7 +18,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.CCPSt
             //prepare a CCP Command Return Object
             CommandReceiveObject CROBject = new CommandReceiveObject();
             // Requests a 4-byte upload.
-            PrepareCommand(CROBject, 4);
+            PrepareCommand(CROBject, (byte)CCPActionTypes.CCPCommandUpload);
             
             //define the expected return type to be 4 bytes
             CROBject.CommandData[0] = 4;

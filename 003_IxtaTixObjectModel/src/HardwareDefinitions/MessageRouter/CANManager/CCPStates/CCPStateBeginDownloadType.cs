@@ -19,7 +19,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.CCPSt
             canProcessContext.ReceiveIndex = 0;                       
             //prepare a CCP Command Return Object  
             CommandReceiveObject CROBject = new CommandReceiveObject();
-            PrepareCommand(CROBject, 4);
+            PrepareCommand(CROBject, (byte)CCPActionTypes.CCPCommandUpload);
             CROBject.CommandData[0] = 4;
 
             WorkItems.Add(PrepareCRO(CROBject));
