@@ -943,8 +943,8 @@ public class ProgrammingConfiguration : EntityBase, IUndoManager
     {
         base.SerializationStarted(serializer);
 
-        // Packing only happens for XML and JSON output. For other formats the packed byte arrays
-        // are left as they were.
+        // Packing only happens for ConfigToolFormat (XML) and small device output. For other
+        // formats the packed byte arrays are left as they were.
         if(serializer.Format == SerializerFormats.ConfigToolFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
         {
             //Serialize Events and State

@@ -43,7 +43,8 @@ namespace IxtaTix.ObjectModel.Programming
 		public static readonly EntityProperty PersistenceEnumProperty = new EntityProperty(112, "PersistenceEnum", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
 		/// <summary>
-		/// GetMaxReservedStringLength returns this when the platform format has the McpBinary flag.
+		/// GetMaxReservedStringLength returns this when the platform format has the
+		/// SmallDeviceFormat flag.
 		/// </summary>
 		public static int MaxLengthLCPReservedString = 100;
 
@@ -166,8 +167,8 @@ namespace IxtaTix.ObjectModel.Programming
 		public int StringLength {
 			get {
 
-				// Platforms with the McpBinary flag cap the reported length at 128, while the
-				// stored value keeps what was set, e.g. a stored 200 reads as 128.
+				// Platforms with the SmallDeviceFormat flag cap the reported length at 128, while
+				// the stored value keeps what was set, e.g. a stored 200 reads as 128.
 				if (ConfigurationService.CurrentConfiguration.HardwareDefinition != null && ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.SmallDeviceFormat))
 				{
 					return Math.Min(128, GetValue<int>(StringLengthProperty));

@@ -164,7 +164,7 @@ namespace IxtaTix.ObjectModel.Programming
    
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
-            // Ade output skips the legacy KeyId refresh below.
+            // ConfigToolFormat output skips the legacy KeyId refresh below.
             if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 return;

@@ -861,7 +861,7 @@ namespace IxtaTix.ObjectModel.Programming
                 else if (serializer.Format == SerializerFormats.SmallDeviceFormat)
                 {
                     List<byte> packedItems = new List<byte>();
-                    // Deploy layout: one byte holding SupportsValidChecks, then for each
+                    // Small device layout: one byte holding SupportsValidChecks, then for each
                     // enumeration in value order: its value cast to a single byte, its display
                     // value as 2 bytes, and, when valid checks are on, the variable reference
                     // bytes.

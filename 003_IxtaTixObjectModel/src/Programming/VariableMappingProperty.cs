@@ -25,7 +25,7 @@ public class VariableMappingProperty : EntityProperty
     }
 
     /// <summary>
-    /// Application format keeps the whole mapping entity; every other format yields only the mapped
+    /// ConfigToolFormat keeps the whole mapping entity; every other format yields only the mapped
     /// variable's GUID string.
     /// </summary>
     public override object GetValue(EntityBase entity, EntityDataSerializer serializer)
@@ -62,7 +62,7 @@ public class VariableMappingProperty : EntityProperty
             throw new ArgumentNullException("serializer");
         }
 
-        // Values are written only in Application format; in other formats they are ignored.
+        // Values are written only in ConfigToolFormat; in other formats they are ignored.
         if (serializer.Format == SerializerFormats.ConfigToolFormat)
         {
             base.SetValue(entity, value, serializer);

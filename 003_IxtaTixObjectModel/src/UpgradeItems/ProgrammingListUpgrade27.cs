@@ -90,8 +90,8 @@ namespace IxtaTix.ObjectModel.UpgradeItems
 
         private static void AddNewListItem(XElement listItem, EntityClass classInfo)
         {
-            // Column count, widths and offsets all come from the Text serializer layout, so the
-            // order of the properties decides the offsets.
+            // Column count, widths and offsets all come from the ConfigToolFormat serializer
+            // layout, so the order of the properties decides the offsets.
             var infoProperties = classInfo.GetEntityProperties(SerializerFormats.ConfigToolFormat);
             listItem.Add(new XElement("ColumnCount", infoProperties.Count().ToString()));
 

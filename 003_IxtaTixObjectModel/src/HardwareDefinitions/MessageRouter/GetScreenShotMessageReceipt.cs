@@ -29,9 +29,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
         }
 
         /// <summary>
-        /// For platforms using the Qix format, the image is decoded with FastBitmap and re-encoded
-        /// as a 32bpp ARGB BMP. Otherwise, or when decoding yields no bitmap, the raw image bytes
-        /// are returned unchanged.
+        /// For platforms using the large device format, the image is decoded with FastBitmap and
+        /// re-encoded as a 32bpp ARGB BMP. Otherwise, or when decoding yields no bitmap, the raw
+        /// image bytes are returned unchanged.
         /// </summary>
         byte[] CreateBitmap()
         {

@@ -9,9 +9,9 @@ using System.Net;
 namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 {
 	/// <summary>
-	/// Conduit that posts JSON-serialized entity messages to the device's ProcessMessage.htm page,
-	/// and install packages as raw POST bodies. Each request reports upload progress and checks for
-	/// cancellation.
+	/// Conduit that posts entity messages serialized in the large device format to the device's
+	/// ProcessMessage.htm page, and install packages as raw POST bodies. Each request reports
+	/// upload progress and checks for cancellation.
 	/// </summary>
 	public class WebCommunicationConduit : CommunicationConduit, IDisposable
 	{

@@ -104,7 +104,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 
             base.SerializationStarted(serializer);
 
-            // The IxtaTix format stores EventActions directly, so no packing is needed.
+            // The ConfigToolFormat (XML) stores EventActions directly, so no packing is needed.
             if (serializer.Format == SerializerFormats.ConfigToolFormat)
                 return;
 
@@ -132,7 +132,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
                 return;
 
             // The packed buffer exists only for the length of one export, so it is never kept in
-            // memory or saved with the IxtaTix format.
+            // memory or saved with the ConfigToolFormat (XML).
             EventActionsPacked = null;
         }
 

@@ -158,8 +158,8 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 
 		public override void SerializationStarted(EntityDataSerializer serializer)
         {
-            // Only formats other than Editor get the packed table; the Editor format keeps the
-            // structured Outputs and mapping.
+            // Only formats other than ConfigToolFormat get the packed table; the ConfigToolFormat
+            // (XML) keeps the structured Outputs and mapping.
             if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 // When no variable is mapped, the embedded id is 0, which the packed entries below

@@ -34,8 +34,8 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 
         public static readonly EntityProperty LocalVariablesProperty = new EntityProperty(308, "LocalVariables", SerializerFormats.ConfigToolFormat);
         /// <summary>
-        /// Binary-format counterpart of LocalVariables; it is filled only while a non-V09g
-        /// serialization is running and cleared again afterwards.
+        /// Binary-format counterpart of LocalVariables; it is filled only while a
+        /// non-ConfigToolFormat serialization is running and cleared again afterwards.
         /// </summary>
         public static readonly EntityProperty LocalVariablesPackedProperty = new EntityProperty(309, "LocalVariablesPacked", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
@@ -149,9 +149,9 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
 
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
-            // For any format other than V09g, local variables are packed as fixed-size records of
-            // ObjectId followed by ClientStartValue in BitConverter's native byte order. An empty
-            // LocalVariables gives an empty array, not null.
+            // For any format other than ConfigToolFormat, local variables are packed as fixed-size
+            // records of ObjectId followed by ClientStartValue in BitConverter's native byte order.
+            // An empty LocalVariables gives an empty array, not null.
             if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
 
@@ -175,8 +175,8 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
                 return;
             }
 
-            // The packed bytes are needed only while writing, so they are dropped once a non-V09g
-            // serialization finishes.
+            // The packed bytes are needed only while writing, so they are dropped once a
+            // non-ConfigToolFormat serialization finishes.
             LocalVariablesPacked = null;
         }
 

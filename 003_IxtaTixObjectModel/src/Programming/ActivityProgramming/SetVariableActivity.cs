@@ -67,7 +67,7 @@ namespace IxtaTix.ObjectModel.Programming.ActivityProgramming
         }
        public override void SerializationCompleted(EntityDataSerializer entityDataSerializer)
         {
-            // Clear out packed variables if not V09g
+            // Clear out packed variables if not ConfigToolFormat
 
             base.SerializationCompleted(entityDataSerializer);
             if (entityDataSerializer.Format == SerializerFormats.ConfigToolFormat)

@@ -596,8 +596,8 @@ namespace IxtaTix.ObjectModel.Programming.Structures
             UpdateSize();
         }
         /// <summary>
-        /// Fills the platform-only fields just before writing. JSONStorage is skipped, so those
-        /// fields are never built for it.
+        /// Fills the platform-only fields just before writing. ConfigToolFormat is skipped, so
+        /// those fields are never built for it.
         /// </summary>
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
@@ -632,7 +632,7 @@ namespace IxtaTix.ObjectModel.Programming.Structures
 
         /// <summary>
         /// Clears the platform-only fields again after writing, so they hold values only while a
-        /// non-JSONStorage serialization is running.
+        /// non-ConfigToolFormat serialization is running.
         /// </summary>
         public override void SerializationCompleted(EntityDataSerializer entityDataSerializer)
         {

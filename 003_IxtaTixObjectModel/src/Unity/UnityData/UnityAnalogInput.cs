@@ -12,7 +12,7 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
         #region Property Fields
         public static readonly EntityClass UnityAnalogInputClass = new EntityClass(typeof(UnityAnalogInput).Name, (int)UnityType.UnityAnalogInput) { Label = "Unity Analog Input" };
         /// <summary>
-        /// Keeps the Guid out of Binary, Unity and Xml output for this class.
+        /// Keeps the Guid out of ConfigToolFormat (XML) and large device output for this class.
         /// </summary>
         static UnityAnalogInput()
         {

@@ -8,8 +8,8 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
     #region GetData Messages
 
     /// <summary>
-    /// Request to back up the device; the whole message is serialized in the Unity format and can
-    /// be cancelled.
+    /// Request to back up the device; the whole message is serialized in the large device format
+    /// and can be cancelled.
     /// </summary>
     public class UnityBackupMessage : Message
     {
@@ -27,8 +27,8 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
         }
 
         /// <summary>
-        /// The Unity serializer writes this message and all its properties into the returned
-        /// stream.
+        /// An EntityDataSerializer in the large device format writes this message and all its
+        /// properties into the returned stream.
         /// </summary>
         public virtual Stream GetMessageStream()
         {

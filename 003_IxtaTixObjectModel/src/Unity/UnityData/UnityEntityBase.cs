@@ -20,7 +20,8 @@ namespace IxtaTix.ObjectModel.Unity.UnityData
         #region Methods
         /// <summary>
         /// Each subclass calls this from its static constructor with its own class, so
-        /// EntityBase.GuidProperty is left out of Binary, Unity and Xml output for that class.
+        /// EntityBase.GuidProperty is left out of ConfigToolFormat (XML) and large device output
+        /// for that class.
         /// </summary>
         public static void RemoveEntityProperties(EntityClass entityClass)
         {

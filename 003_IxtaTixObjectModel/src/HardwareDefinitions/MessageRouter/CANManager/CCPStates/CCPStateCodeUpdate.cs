@@ -74,8 +74,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter.CANManager.CCPSt
         }
 
         /// <summary>
-        /// Reports success into the first receive stream as an EFF-serialized receipt. The receipt
-        /// type follows the context action, and the next state always disconnects.
+        /// Reports success into the first receive stream as a receipt serialized in the large
+        /// device format. The receipt type follows the context action, and the next state always
+        /// disconnects.
         /// </summary>
         public override CANProcessState GetNextState(CANProcessContext canProcessContext)
         {
