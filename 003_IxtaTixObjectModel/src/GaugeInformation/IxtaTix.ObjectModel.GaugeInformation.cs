@@ -74,11 +74,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         DisableChanges = 1 << 5,
         Generator = 1 << 6,
         BootImage = 1 << 7,
-        // Never matches no mode; All/DayAndNight/Default show in day and night.
-        Never = None,
-        DayAndNight = Day | Night,
-        All = DayAndNight,
-        Default = DayAndNight
+        DayAndNight = Day | Night
     }
 
     public enum DrawingPlatform

@@ -282,9 +282,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             : base()
         {
             SupportsTouch = true;
-            // DrawMode starts as All, so a new rectangle shows in both day and night modes until
+            // DrawMode starts as DayAndNight, so a new rectangle shows in both day and night modes until
             // the user narrows it.
-            DrawMode = DrawingMode.All;
+            DrawMode = DrawingMode.DayAndNight;
         }
 
         /// <summary>
@@ -365,7 +365,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 // allow the users to select the mode that the widget will show up in
                 ConfigListItemCollection items = new ConfigListItemCollection()
                 {
-                    new ConfigListItem("All Modes", DrawingMode.All),
+                    new ConfigListItem("All Modes", DrawingMode.DayAndNight),
                     new ConfigListItem("Day Only", DrawingMode.Day),
                     new ConfigListItem("Night Only", DrawingMode.Night),
                 };

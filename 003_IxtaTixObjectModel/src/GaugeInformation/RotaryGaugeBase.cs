@@ -1519,7 +1519,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public override void OnGenerateDrawingPrimitives(DrawingMode modes, int currentFrame)
         {
             //Draw Background (Back plate/Outline/Ticks) if Backplate is enabled
-            if (BackPlateEnabled && modes != DrawingMode.Never)
+            if (BackPlateEnabled && modes != DrawingMode.None)
             {
                 //Create Backplate
                 CreateBackplate(modes);
@@ -1539,7 +1539,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             // The hub is added after the needle so that it sits over the needle's base. It is only
             // drawn when the backplate is enabled.
-            if (BackPlateEnabled && modes != DrawingMode.Never)
+            if (BackPlateEnabled && modes != DrawingMode.None)
             {
                 //Create Central Hub
                 DrawingPath hubPath = DrawingServices.Builders.CreateCirclePath(GaugeRadius, GaugeRadius, HubRadius);

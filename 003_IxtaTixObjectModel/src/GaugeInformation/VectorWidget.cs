@@ -383,7 +383,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public override void OnGenerateDrawingPrimitives(DrawingMode modes, int currentFrame)
         {
             base.OnGenerateDrawingPrimitives(modes, currentFrame);
-            if (modes != DrawingMode.Default)
+            if (modes != DrawingMode.DayAndNight)
             {
                 // Create the BitmapImage.
                 System.Uri UriSource = new Uri("d:\\Desktop\\Example.svg");
