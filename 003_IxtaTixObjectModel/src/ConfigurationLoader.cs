@@ -343,8 +343,8 @@ namespace IxtaTix.ObjectModel
         }
 
         // Save Binary data.
-        var swbd = new System.Diagnostics.Stopwatch();
-        swbd.Start();
+        var stopwatch = new System.Diagnostics.Stopwatch();
+        stopwatch.Start();
         foreach (var item in BinaryFileManager.Current.GetSaveFilesList())
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
@@ -360,11 +360,11 @@ namespace IxtaTix.ObjectModel
             StoreFile(ResourcesPrefix + (item).Path, item.Data, config);
           }
         }
-        swbd.Stop();
-        Console.WriteLine("Save Binary Cache " + swbd.ElapsedMilliseconds);
+        stopwatch.Stop();
+        Console.WriteLine("Save Binary Cache " + stopwatch.ElapsedMilliseconds);
 
         // Save the Culture Data
-        swbd.Restart();
+        stopwatch.Restart();
         using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).SerializeEntity(configuration.CultureConfiguration))
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
@@ -376,11 +376,11 @@ namespace IxtaTix.ObjectModel
             StoreFile("CultureConfiguration/CultureConfiguration.xml", stream.ToArray(), config);
           }
         }
-        swbd.Stop();
-        Console.WriteLine("Save Culture Configuration " + swbd.ElapsedMilliseconds);
+        stopwatch.Stop();
+        Console.WriteLine("Save Culture Configuration " + stopwatch.ElapsedMilliseconds);
 
         // Save the CAN Data
-        swbd.Restart();
+        stopwatch.Restart();
         using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).SerializeEntity(configuration.CANConfiguration))
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
@@ -392,11 +392,11 @@ namespace IxtaTix.ObjectModel
             StoreFile(CANConfiguration.CANConfigFilePath, stream.ToArray(), config);
           }
         }
-        swbd.Stop();
-        Console.WriteLine("Save Device Configuration " + swbd.ElapsedMilliseconds);
+        stopwatch.Stop();
+        Console.WriteLine("Save Device Configuration " + stopwatch.ElapsedMilliseconds);
 
         //  Save the Gauge data
-        swbd.Restart();
+        stopwatch.Restart();
         using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).SerializeEntity(configuration.GaugeAppConfiguration))
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
@@ -408,11 +408,11 @@ namespace IxtaTix.ObjectModel
             StoreFile("GaugeAppConfiguration/GaugeApp.xml", stream.ToArray(), config);
           }
         }
-        swbd.Stop();
-        Console.WriteLine("Save Gauge Configuration Data " + swbd.ElapsedMilliseconds);
+        stopwatch.Stop();
+        Console.WriteLine("Save Gauge Configuration Data " + stopwatch.ElapsedMilliseconds);
 
         // Save the Device data
-        swbd.Restart();
+        stopwatch.Restart();
         using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).SerializeEntity(configuration.DeviceConfiguration))
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
@@ -424,11 +424,11 @@ namespace IxtaTix.ObjectModel
             StoreFile(DeviceConfiguration.DeviceConfigurationPath, stream.ToArray(), config);
           }
         }
-        swbd.Stop();
-        Console.WriteLine("Save Device Configuration " + swbd.ElapsedMilliseconds);
+        stopwatch.Stop();
+        Console.WriteLine("Save Device Configuration " + stopwatch.ElapsedMilliseconds);
 
         // Save the Programming data
-        swbd.Restart();
+        stopwatch.Restart();
         using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).SerializeEntity(configuration.ProgrammingConfiguration))
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
@@ -440,11 +440,11 @@ namespace IxtaTix.ObjectModel
             StoreFile("ProgrammingConfiguration/ProgrammingConfiguration.xml", stream.ToArray(), config);
           }
         }
-        swbd.Stop();
-        Console.WriteLine("Save Programming Configuration " + swbd.ElapsedMilliseconds);
+        stopwatch.Stop();
+        Console.WriteLine("Save Programming Configuration " + stopwatch.ElapsedMilliseconds);
 
         // Save configuration info
-        swbd.Restart();
+        stopwatch.Restart();
         using (var stream = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).SerializeEntity(configuration.ConfigurationInformation))
         {
           if (configuration.ConfigurationInformation.IsProjectConfiguration)
@@ -461,8 +461,8 @@ namespace IxtaTix.ObjectModel
             StoreFile(ConfigInfoPath, stream.ToArray(), config);
           }
         }
-        swbd.Stop();
-        Console.WriteLine("Save Configuration Info " + swbd.ElapsedMilliseconds);
+        stopwatch.Stop();
+        Console.WriteLine("Save Configuration Info " + stopwatch.ElapsedMilliseconds);
 
         // The archive has to be disposed before the move, because disposing it is what writes the
         // zip central directory and releases the file handle on the ".partial" file.

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using IxtaTix.ObjectModel.Applications.ApplicationData;
-using fpp = IxtaTix.ObjectModel.Framework.EntityProperty;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.HardwareDefinitions;

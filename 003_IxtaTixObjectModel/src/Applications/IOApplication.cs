@@ -148,10 +148,10 @@ public class IOApplication : HardwareApplication
 
             // PortType is compared as stored here, without ClearMappingBit, so only a value equal
             // to FrequencyOut matches.
-            var ioFrigPorts = ConfigurationService.CurrentConfiguration.DeviceConfiguration.DevicePortInformation.InputOutputDefinition.InputOutputChannels.Where(
+            var ioFreqPorts = ConfigurationService.CurrentConfiguration.DeviceConfiguration.DevicePortInformation.InputOutputDefinition.InputOutputChannels.Where(
                 ioPort => ioPort.PortType == InputOutputPortType.FrequencyOut && !string.IsNullOrEmpty(ioPort.MappedVariable)).ToList();
 
-            foreach (var ioFreqPort in ioFrigPorts)
+            foreach (var ioFreqPort in ioFreqPorts)
             {
                 list.Add(ioFreqPort.ToString(), Script.CreateIdentifier(ioFreqPort.ToString()), ioFreqPort.GuidAsString, ioFreqPort.ObjectId);
             }

@@ -125,19 +125,19 @@ namespace IxtaTix.ObjectModel.Applications
 			});
 			// This lookup must follow the Add that registers "RTC_Month". Keys run from 1 to 12,
 			// so months are numbered from 1, not 0.
-			var rt = Variables["RTC_Month"].EnumerationValues;
-			rt.Add(1, "Jan");
-			rt.Add(2, "Feb");
-			rt.Add(3, "Mar");
-			rt.Add(4, "Apr");
-			rt.Add(5, "May");
-			rt.Add(6, "Jun");
-			rt.Add(7, "Jul");
-			rt.Add(8, "Aug");
-			rt.Add(9, "Sep");
-			rt.Add(10, "Oct");
-			rt.Add(11, "Nov");
-			rt.Add(12, "Dec");
+			var rtcMonthEnumeration = Variables["RTC_Month"].EnumerationValues;
+			rtcMonthEnumeration.Add(1, "Jan");
+			rtcMonthEnumeration.Add(2, "Feb");
+			rtcMonthEnumeration.Add(3, "Mar");
+			rtcMonthEnumeration.Add(4, "Apr");
+			rtcMonthEnumeration.Add(5, "May");
+			rtcMonthEnumeration.Add(6, "Jun");
+			rtcMonthEnumeration.Add(7, "Jul");
+			rtcMonthEnumeration.Add(8, "Aug");
+			rtcMonthEnumeration.Add(9, "Sep");
+			rtcMonthEnumeration.Add(10, "Oct");
+			rtcMonthEnumeration.Add(11, "Nov");
+			rtcMonthEnumeration.Add(12, "Dec");
 			// Lookups such as Variables["RTC_Month"] go by the dictionary key, such as "A1_Conv",
 			// not by the name given to HardwareVariable, such as "AI CONV 1".
 			Variables.Add("A1_Conv", new HardwareVariable("AI CONV 1") { IncludedHardware = PowerCoreHardwareList });
@@ -151,13 +151,13 @@ namespace IxtaTix.ObjectModel.Applications
 			Variables.Add("A7_Conv", new HardwareVariable("AI CONV 7") { IncludedHardware = "MPC20 MPC20-Advanced MPC20.r2 MPC20.r2-Advanced CXM110 CXM110.r2 PowerCore PowerCore-Advanced PowerCore.r2 PowerCore.r2-Advanced" });
 			Variables.Add("A8_Conv", new HardwareVariable("AI CONV 8") { IncludedHardware = "MPC20 MPC20-Advanced MPC20.r2 MPC20.r2-Advanced CXM110 CXM110.r2 PowerCore PowerCore-Advanced PowerCore.r2 PowerCore.r2-Advanced" });
 			Variables.Add("Beep_Enable", new HardwareVariable("Beeper Enable",0, true) { IncludedHardware = PowerCoreHardwareList });
-			var bni = Variables["Beep_Enable"].EnumerationValues;
-			bni.Add(0, "Beeper OFF");
-			bni.Add(1, "Beeper ON");
+			var beepEnableEnumeration = Variables["Beep_Enable"].EnumerationValues;
+			beepEnableEnumeration.Add(0, "Beeper OFF");
+			beepEnableEnumeration.Add(1, "Beeper ON");
 			Variables.Add("Key_Sens", new HardwareVariable("Key Sensitivity") { IncludedHardware = PowerCoreHardwareList });
-			var bnr = Variables["Key_Sens"].EnumerationValues;
-			bnr.Add(0, "NORMAL");
-			bnr.Add(1, "HIGH");
+			var keySensEnumeration = Variables["Key_Sens"].EnumerationValues;
+			keySensEnumeration.Add(0, "NORMAL");
+			keySensEnumeration.Add(1, "HIGH");
 			Variables.Add("config.1", new HardwareVariable("Version.Config.1"));
 			Variables.Add("config.2", new HardwareVariable("Version.Config.2"));
 			Variables.Add("config.3", new HardwareVariable("Version.Config.3"));
@@ -172,13 +172,13 @@ namespace IxtaTix.ObjectModel.Applications
             Variables.Add("CAN 0 Enable", new HardwareVariable("CAN 0 Enable", 1, false));
 			// Each CAN port gets its own labels, 0 for Disable and 1 for Enable. The 1 passed when
 			// each port is added is the key labelled Enable.
-			var bou = Variables["CAN 0 Enable"].EnumerationValues;
-			bou.Add(0, "Disable");
-			bou.Add(1, "Enable");
+			var can0EnableEnumeration = Variables["CAN 0 Enable"].EnumerationValues;
+			can0EnableEnumeration.Add(0, "Disable");
+			can0EnableEnumeration.Add(1, "Enable");
 			Variables.Add("CAN 1 Enable", new HardwareVariable("CAN 1 Enable", 1, false));
-			var bol = Variables["CAN 1 Enable"].EnumerationValues;
-			bol.Add(0, "Disable");
-			bol.Add(1, "Enable");
+			var can1EnableEnumeration = Variables["CAN 1 Enable"].EnumerationValues;
+			can1EnableEnumeration.Add(0, "Disable");
+			can1EnableEnumeration.Add(1, "Enable");
 			// PartNumber, like EmergencyStopState below, is limited to the MPC10 models.
 			// SerialNumber sets no model list.
 			ReservedStrings.Add("PartNumber", new HardwareReservedString("System.PartNumber") { IncludedHardware = "MPC10 MPC10-Advanced" });

@@ -241,14 +241,14 @@ namespace IxtaTix.ObjectModel.Applications
         /// </summary>
         private void LoadVectorCANRawData(VectorCANData vcd)
         {
-            EntityCollection<MappedVariableItem> delMap = vcd.MappedVariables;
-            EntityCollection<MappedStringItem> delMap2 = vcd.MappedStrings;
+            EntityCollection<MappedVariableItem> mappedVariables = vcd.MappedVariables;
+            EntityCollection<MappedStringItem> mappedStrings = vcd.MappedStrings;
 
             foreach (var item in vcd.VectorCANRawSignals)
             {
                 if (item.Value.Unit.Contains("ASCII"))
                 {
-                    var gotItem = delMap2.Where(n => n.RawSignalName == item.Value.Name).FirstOrDefault();
+                    var gotItem = mappedStrings.Where(n => n.RawSignalName == item.Value.Name).FirstOrDefault();
 
                     if (gotItem == null)
                     {
@@ -283,7 +283,7 @@ namespace IxtaTix.ObjectModel.Applications
                 }
                 else
                 {
-                    var gotItem = delMap.Where(n => n.RawSignalName == item.Value.Name).FirstOrDefault();
+                    var gotItem = mappedVariables.Where(n => n.RawSignalName == item.Value.Name).FirstOrDefault();
                     if (gotItem == null)
                     {
                         gotItem = new MappedVariableItem()

@@ -140,20 +140,20 @@ namespace IxtaTix.ObjectModel.DeviceInformation
 
         private void CreateFreeFormHeaderVariable()
         {
-            IxtaTix.ObjectModel.Programming.Variable fairy_variable = IxtaTix.ObjectModel.Programming.Variable.FindVariable(this.FrameIdentifierVariable.MappedVariable);
-            if (fairy_variable == null)
+            IxtaTix.ObjectModel.Programming.Variable variable = IxtaTix.ObjectModel.Programming.Variable.FindVariable(this.FrameIdentifierVariable.MappedVariable);
+            if (variable == null)
             {
                 // Setting OwnsVariable is expected to create the mapped variable, so it is looked
                 // up again afterwards.
                 this.FrameIdentifierVariable.DefaultInitiallyInvalid = false;
                 this.FrameIdentifierVariable.OwnsVariable = true;
-                fairy_variable = IxtaTix.ObjectModel.Programming.Variable.FindVariable(this.FrameIdentifierVariable.MappedVariable);
-                if (fairy_variable != null)
+                variable = IxtaTix.ObjectModel.Programming.Variable.FindVariable(this.FrameIdentifierVariable.MappedVariable);
+                if (variable != null)
                 {
                     // The new variable takes a unique name based on the message name and the
                     // current frame ID as its initial value.
-                    fairy_variable.Name = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.CreateUniqueName(this.Name);
-                    fairy_variable.InitialValue = this.FrameIdentifier;
+                    variable.Name = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.CreateUniqueName(this.Name);
+                    variable.InitialValue = this.FrameIdentifier;
                 }
             }
         }

@@ -103,9 +103,9 @@ public class Unit : EntityBase
             gauge.ToUnitName = "raw";
         }
 
-        var hbgauges = ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.PageViewConfiguration.GatherEntities<SmartTextGauge>(true, false);
+        var smartTextGauges = ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.PageViewConfiguration.GatherEntities<SmartTextGauge>(true, false);
 
-        foreach (var gauge in hbgauges)
+        foreach (var gauge in smartTextGauges)
         {
             foreach (var datagauge in gauge.GaugeDataValues.Where(x => x.GaugeDataUnit == this.UnitAbbr))
             {
@@ -114,9 +114,9 @@ public class Unit : EntityBase
         }
 
 
-        var smgauges = ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.PageViewConfiguration.GatherEntities<SmartRotaryGauge>(true, false);
+        var smartRotaryGauges = ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.PageViewConfiguration.GatherEntities<SmartRotaryGauge>(true, false);
 
-        foreach (var gauge in smgauges)
+        foreach (var gauge in smartRotaryGauges)
         {
             foreach (var datagauge in gauge.GaugeDataValues.Where(x => x.GaugeDataUnit == this.UnitAbbr))
             {
@@ -147,16 +147,16 @@ public class Unit : EntityBase
 
         count += gauges.Where(x => x.ToUnitName == this.UnitAbbr).Count();
 
-        var hbgauges = ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.PageViewConfiguration.GatherEntities<SmartTextGauge>(true, false);
+        var smartTextGauges = ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.PageViewConfiguration.GatherEntities<SmartTextGauge>(true, false);
 
-        foreach (var gauge in hbgauges)
+        foreach (var gauge in smartTextGauges)
         {
             count += gauge.GaugeDataValues.Where(x => x.GaugeDataUnit == this.UnitAbbr).Count();
         }
 
-        var smgauges = ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.PageViewConfiguration.GatherEntities<SmartRotaryGauge>(true, false);
+        var smartRotaryGauges = ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.PageViewConfiguration.GatherEntities<SmartRotaryGauge>(true, false);
 
-        foreach (var gauge in smgauges)
+        foreach (var gauge in smartRotaryGauges)
         {
             count += gauge.GaugeDataValues.Where(x => x.GaugeDataUnit == this.UnitAbbr).Count();
         }

@@ -17,9 +17,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public static readonly EntityClass MenuDataItemClass = new EntityClass("MenuDataItemRoot");
 
         /// <summary>
-        /// The height property
+        /// The items per page property
         /// </summary>
-        public static readonly EntityProperty HeightProperty = new EntityProperty(200, "ItemsPerPage");
+        public static readonly EntityProperty ItemsPerPageProperty = new EntityProperty(200, "ItemsPerPage");
 
         /// <summary>
         /// The menu scroll direction property
@@ -67,13 +67,13 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             get
             {
-                EventMappingEntitySingle eserm = GetValue<EventMappingEntitySingle>(ExitEventProperty);
+                EventMappingEntitySingle exitEvent = GetValue<EventMappingEntitySingle>(ExitEventProperty);
                 // The default group and event names are written onto the stored instance on every
                 // read, so any other values placed there are overwritten the next time this getter
                 // runs.
-                eserm.DefaultGroupName = "Menu Items";
-                eserm.DefaultEventName = "Menu Exit Event";
-                return eserm;
+                exitEvent.DefaultGroupName = "Menu Items";
+                exitEvent.DefaultEventName = "Menu Exit Event";
+                return exitEvent;
             }
             set
             {
@@ -91,11 +91,11 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             get
             {
-                return GetValue<int>(HeightProperty);
+                return GetValue<int>(ItemsPerPageProperty);
             }
             set
             {
-                SetValue(HeightProperty, value);
+                SetValue(ItemsPerPageProperty, value);
             }
         }
 

@@ -417,7 +417,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             {
                 events.Add(nextEvent.GuidAsString, nextEvent);
             }
-            Layer? owingLayer = null;
+            Layer? owningLayer = null;
             foreach (Layer nextLayer in ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.PageViewConfiguration.Layers)
             {
                 foreach (PageView nextView in nextLayer.PageViews)
@@ -426,19 +426,19 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                     // If views of this page sit in several layers, the last layer found wins.
                     if (nextView.Page == GuidAsString)
                     {
-                        owingLayer = nextLayer;
+                        owningLayer = nextLayer;
                     }
                 }
             }
-            // owingLayer stays null when no page view refers to this page, and an empty layer name
+            // owningLayer stays null when no page view refers to this page, and an empty layer name
             // is then stored.
-            ExternalKey = owingLayer?.Name ?? string.Empty;
+            ExternalKey = owningLayer?.Name ?? string.Empty;
             foreach (PositionedObject child in PositionedChildren)
             {
                 child.PrepareForExport(package, validationitems);
             }
-            if (owingLayer != null)
-            foreach (PageView nextView in owingLayer.PageViews)
+            if (owningLayer != null)
+            foreach (PageView nextView in owningLayer.PageViews)
             {
                 if (nextView.Page == GuidAsString)
                 {

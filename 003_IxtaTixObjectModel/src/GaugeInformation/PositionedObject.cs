@@ -655,13 +655,13 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 								var timeZoneAM = ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.ScreenApplicationInfo.TimeAMString;
 								var timeZonePM = ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.ScreenApplicationInfo.TimePMString;
 								var timeZoneSeparator = ConfigurationService.CurrentConfiguration.GaugeAppConfiguration.ScreenApplicationInfo.TimeSeparatorString;
-								Dictionary<string, string> AMPainStrings = new Dictionary<string, string>();
+								Dictionary<string, string> amPmStrings = new Dictionary<string, string>();
 								foreach (var language in ConfigurationService.CurrentConfiguration.CultureConfiguration.Languages)
 								{
-									AMPainStrings[language.Name] = "XxAaBbCcDdEdFf" + timeZoneAM[language.Name].Value + timeZonePM[language.Name].Value + timeZoneSeparator[language.Name].Value;
+									amPmStrings[language.Name] = "XxAaBbCcDdEdFf" + timeZoneAM[language.Name].Value + timeZonePM[language.Name].Value + timeZoneSeparator[language.Name].Value;
 								}
 
-								fonts.Add(fontGroup, textPrimitive.FontHeight, false, AMPainStrings);
+								fonts.Add(fontGroup, textPrimitive.FontHeight, false, amPmStrings);
 							}
 						}
 					}

@@ -243,15 +243,15 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             TextPrimitive textPrimitive = this.Parent as TextPrimitive;
             // The animator's parent is taken to be a TextPrimitive; the grandparent is the object
             // whose primitive list is checked below.
-            PositionedObject poent = textPrimitive.Parent as PositionedObject;
+            PositionedObject grandparent = textPrimitive.Parent as PositionedObject;
 
 
-            if (poent != null)
+            if (grandparent != null)
             {
                 // A transform is pushed only when the grandparent's last primitive ends with a
                 // TextFollowerScreenAnimator. That push must be matched by a pop elsewhere, and
                 // the early return keeps exactly one push in every case.
-                if (poent.Primitives.Last().Animators.LastOrDefault() is TextFollowerScreenAnimator)
+                if (grandparent.Primitives.Last().Animators.LastOrDefault() is TextFollowerScreenAnimator)
                 {
                     if (textPrimitive.StringsToDraw.Count == 0)
                     {

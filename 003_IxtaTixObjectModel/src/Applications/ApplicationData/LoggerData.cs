@@ -94,11 +94,11 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             // The limit comes from the current hardware configuration, so the same set of loggers
             // can pass on one target and fail on another. With a limit of 4, five loggers produce
             // a single error, while four pass.
-            int TSIMPLicenseLimit = ConfigurationService.CurrentConfiguration.HardwareDefinition.SystemCapabilities.DataLoggerInstanceLimit;
-		    if (Instances.Count > TSIMPLicenseLimit){
+            int dataLoggerInstanceLimit = ConfigurationService.CurrentConfiguration.HardwareDefinition.SystemCapabilities.DataLoggerInstanceLimit;
+		    if (Instances.Count > dataLoggerInstanceLimit){
 			    validationItems.Add(new ValidationError(
 				    String.Format("Only {0} data loggers are supported on this hardware.",
-				    TSIMPLicenseLimit), "Data Logger", ErrorLevel.High));
+				    dataLoggerInstanceLimit), "Data Logger", ErrorLevel.High));
             }
         }
 

@@ -14,14 +14,10 @@ public class TrackInfo : EntityBase
         get => GetValue<byte[]>(UIDProperty);
         set => SetValue(UIDProperty, value);
     }
-    /// <summary>
-    /// Reads and writes TrackLoadedProperty, whose stored name is "TrackHidden"; the property name
-    /// and the field name differ, so search for both when tracing this value.
-    /// </summary>
     public bool TrackHidden
     {
-        get => GetValue<bool>(TrackLoadedProperty);
-        set => SetValue(TrackLoadedProperty, value);
+        get => GetValue<bool>(TrackHiddenProperty);
+        set => SetValue(TrackHiddenProperty, value);
     }
     /// <summary>
     /// TrackColor is a System.Drawing.Color here, whereas WayPoint.TrackColor is an int.
@@ -129,10 +125,7 @@ public class TrackInfo : EntityBase
         new (99, "UID") { DisplayOrdinal = 1, FixedSizeProperty = 64 };
     public static readonly EntityProperty TrackColorProperty =
         new(101, "TrackColor") { DisplayOrdinal = 2};
-    /// <summary>
-    /// The field is named TrackLoadedProperty but is registered as "TrackHidden".
-    /// </summary>
-    public static readonly EntityProperty TrackLoadedProperty =
+    public static readonly EntityProperty TrackHiddenProperty =
         new (102, "TrackHidden") { DisplayOrdinal = 3};
     /// <summary>
     /// Id 103 is skipped; ids after this run 104 to 119.

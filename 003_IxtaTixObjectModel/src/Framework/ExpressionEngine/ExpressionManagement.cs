@@ -141,11 +141,9 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
 			{
 				// Variables take their initial values here, not zero, because the result is an
 				// actual evaluation.
-				var tuple = CreateExpressionEvaluator(expression, false);
-				var t = tuple.ProcessEquation(expression.UIExpression);
-				var e = tuple;
-				var val = (double)e.EvaluateExpression(t);
-				return val;
+				var evaluator = CreateExpressionEvaluator(expression, false);
+				var tokens = evaluator.ProcessEquation(expression.UIExpression);
+				return (double)evaluator.EvaluateExpression(tokens);
 			}
 			catch (ExpressionException)
 			{

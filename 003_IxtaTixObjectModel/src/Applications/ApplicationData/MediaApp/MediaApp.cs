@@ -495,12 +495,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp
         public static readonly EntityProperty SourceInfoProperty = new EntityProperty(105, "SourceInfo") { DisplayOrdinal = 6, FixedSizeProperty = 16 };
         public static readonly EntityProperty MixerLevelProperty = new EntityProperty(106, "MixerLevel") { DisplayOrdinal = 7 };
         public static readonly EntityProperty IsConnectedProperty = new EntityProperty(107, "IsConnected") { DisplayOrdinal = 8 };
-        /// <summary>
-        /// The C# field name differs in spelling from the "Reserved0" name string, and the getter
-        /// and setter below use that field name as it stands. The name string and the number 108
-        /// are the values that identify the property.
-        /// </summary>
-        public static readonly EntityProperty Reserved0roperty = new EntityProperty(108, "Reserved0") { DisplayOrdinal = 9 };
+        public static readonly EntityProperty Reserved0Property = new EntityProperty(108, "Reserved0") { DisplayOrdinal = 9 };
         public static readonly EntityProperty Reserved1Property = new EntityProperty(109, "Reserved1") { DisplayOrdinal = 10 };
         public static readonly EntityProperty Reserved2Property = new EntityProperty(110, "Reserved2") { DisplayOrdinal = 11 };
 
@@ -558,8 +553,8 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData.MediaApp
         }
         public bool Reserved0
         {
-            get { return GetValue<bool>(Reserved0roperty); }
-            set { SetValue(Reserved0roperty, value, false); }
+            get { return GetValue<bool>(Reserved0Property); }
+            set { SetValue(Reserved0Property, value, false); }
         }
         public bool Reserved1
         {
