@@ -25,7 +25,7 @@ namespace IxtaTix.ObjectModel.Applications
             ApplicationName = "EngineControlApp";
             // The TSC1 fields below follow the J1939 SPN numbering named in their keys. Each
             // default is the value the field holds until it is configured.
-            Variables.Add("TSC1 Message ID", new HardwareVariable("TSC1 Message ID", (int)0x0C000003, true));
+            Variables.Add("TSC1 Message ID", new HardwareVariable("TSC1 Message ID", 0x0C000003, true));
             Variables.Add("TSC1 Enable", new HardwareVariable("TSC1 Enable", 0, true));
             Dictionary<int, string> tsc1Options = Variables["TSC1 Enable"].EnumerationValues;
             tsc1Options.Add(0, "Disable");

@@ -493,7 +493,7 @@ namespace IxtaTix.ObjectModel.Applications
             // real data object.
             if (foundApp.ApplicationDataEntity.GetType() == typeof(ApplicationDataEmpty))
             {
-                foundApp.ApplicationDataEntity = (ApplicationData.BluetoothDataM2)new ApplicationData.BluetoothDataM2();
+                foundApp.ApplicationDataEntity = new ApplicationData.BluetoothDataM2();
             }
 
             base.Initialize(foundApp);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using IxtaTix.ObjectModel.Applications.ApplicationData.Storyboard;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.HardwareDefinitions;
@@ -67,7 +66,7 @@ namespace IxtaTix.ObjectModel.Applications
 			// cast yields null if the data is not StoryboardData.
 			var storyboard = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Applications.FirstOrDefault(x => x.ApplicationName == ApplicationTypes.Storyboard.ToString()).ApplicationDataEntity as StoryboardData;
 			// Validation runs with no cancellation source, so it cannot be cancelled.
-			storyboard.Validate(validationItems, (CancellationTokenSource)null);
+			storyboard.Validate(validationItems, null);
 		}
 	}
 }

@@ -37,17 +37,17 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         // The old name is read before SetValue at the end, so the ".Name." segment in each
         // variable name can still be found and swapped. Moving SetValue earlier would turn these
         // replacements into no-ops.
-        this.AddressVariableName = this.AddressVariableName.Replace(string.Format(".{0}.", (object) this.Name), string.Format(".{0}.", (object) value));
-        this.PasswordVariableName = this.PasswordVariableName.Replace(string.Format(".{0}.", (object) this.Name), string.Format(".{0}.", (object) value));
-        this.CountVariableName = this.CountVariableName.Replace(string.Format(".{0}.", (object) this.Name), string.Format(".{0}.", (object) value));
+        this.AddressVariableName = this.AddressVariableName.Replace(string.Format(".{0}.", this.Name), string.Format(".{0}.", value));
+        this.PasswordVariableName = this.PasswordVariableName.Replace(string.Format(".{0}.", this.Name), string.Format(".{0}.", value));
+        this.CountVariableName = this.CountVariableName.Replace(string.Format(".{0}.", this.Name), string.Format(".{0}.", value));
         foreach (DMMemoryMappingItem variable in (Collection<DMMemoryMappingItem>) this.Variables)
         {
           // This assumes every item's mapped variable exists; a missing one would fail on the next
           // line.
-          IxtaTix.ObjectModel.Programming.Variable variable1 = IxtaTix.ObjectModel.Programming.Variable.FindVariable(variable.MappedVariable);
-          variable1.Name = variable1.Name.Replace(string.Format(".{0}.", (object) this.Name), string.Format(".{0}.", (object) value));
+          IxtaTix.ObjectModel.Programming.Variable mappedVariable = IxtaTix.ObjectModel.Programming.Variable.FindVariable(variable.MappedVariable);
+          mappedVariable.Name = mappedVariable.Name.Replace(string.Format(".{0}.", this.Name), string.Format(".{0}.", value));
         }
-        this.SetValue(DMMemoryMapping.NameProperty, (object) value, false);
+        this.SetValue(DMMemoryMapping.NameProperty, value, false);
       }
     }
 
@@ -57,7 +57,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<DMAddressType>(DMMemoryMapping.AddressTypeProperty);
       }
       set {
-        this.SetValue(DMMemoryMapping.AddressTypeProperty, (object) value, false);
+        this.SetValue(DMMemoryMapping.AddressTypeProperty, value, false);
       }
     }
 
@@ -67,37 +67,37 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<DMMappingDirection>(DMMemoryMapping.DirectionProperty);
       }
       set {
-        this.SetValue(DMMemoryMapping.DirectionProperty, (object) value, false);
+        this.SetValue(DMMemoryMapping.DirectionProperty, value, false);
       }
     }
 
     public string AddressVariable
     {
       get {
-        return this.GetValue<string>((EntityProperty) DMMemoryMapping.AddressVariableProperty);
+        return this.GetValue<string>(DMMemoryMapping.AddressVariableProperty);
       }
       set {
-        this.SetValue((EntityProperty) DMMemoryMapping.AddressVariableProperty, (object) value, false);
+        this.SetValue(DMMemoryMapping.AddressVariableProperty, value, false);
       }
     }
 
     public string PasswordVariable
     {
       get {
-        return this.GetValue<string>((EntityProperty) DMMemoryMapping.PasswordVariableProperty);
+        return this.GetValue<string>(DMMemoryMapping.PasswordVariableProperty);
       }
       set {
-        this.SetValue((EntityProperty) DMMemoryMapping.PasswordVariableProperty, (object) value, false);
+        this.SetValue(DMMemoryMapping.PasswordVariableProperty, value, false);
       }
     }
 
     public string CountVariable
     {
       get {
-        return this.GetValue<string>((EntityProperty) DMMemoryMapping.CountVariableProperty);
+        return this.GetValue<string>(DMMemoryMapping.CountVariableProperty);
       }
       set {
-        this.SetValue((EntityProperty) DMMemoryMapping.CountVariableProperty, (object) value, false);
+        this.SetValue(DMMemoryMapping.CountVariableProperty, value, false);
       }
     }
 
@@ -193,7 +193,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<EntityCollection<DMMemoryMappingItem>>(DMMemoryMapping.VariablesProperty);
       }
       private set {
-        this.SetValue(DMMemoryMapping.VariablesProperty, (object) value, false);
+        this.SetValue(DMMemoryMapping.VariablesProperty, value, false);
       }
     }
 
@@ -201,7 +201,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
     {
       // The name is written straight to the property because the Name setter would rename
       // variables that do not exist yet.
-      this.SetValue(DMMemoryMapping.NameProperty, (object) "Memory Mapping", false);
+      this.SetValue(DMMemoryMapping.NameProperty, "Memory Mapping", false);
       this.Variables = new EntityCollection<DMMemoryMappingItem>();
       this.Direction = DMMappingDirection.Read;
     }
@@ -211,10 +211,10 @@ namespace IxtaTix.ObjectModel.DeviceInformation
       // The items are cleared first, and then the three owned program variables are removed from
       // the global variable list so they do not outlive the mapping.
       base.OnDelete();
-      ((Collection<DMMemoryMappingItem>) this.Variables).Clear();
-      ((Collection<IxtaTix.ObjectModel.Programming.Variable>) ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables).Remove(DMMemoryMapping.FindVariable(this.CountVariable));
-      ((Collection<IxtaTix.ObjectModel.Programming.Variable>) ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables).Remove(DMMemoryMapping.FindVariable(this.AddressVariable));
-      ((Collection<IxtaTix.ObjectModel.Programming.Variable>) ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables).Remove(DMMemoryMapping.FindVariable(this.PasswordVariable));
+      this.Variables.Clear();
+      ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Remove(DMMemoryMapping.FindVariable(this.CountVariable));
+      ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Remove(DMMemoryMapping.FindVariable(this.AddressVariable));
+      ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Remove(DMMemoryMapping.FindVariable(this.PasswordVariable));
     }
 
     private static IxtaTix.ObjectModel.Programming.Variable FindVariable(string guid)
@@ -229,14 +229,14 @@ namespace IxtaTix.ObjectModel.DeviceInformation
     /// </summary>
     public void CreateVariables()
     {
-      IxtaTix.ObjectModel.Programming.Variable variable = new IxtaTix.ObjectModel.Programming.Variable() { Name = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.CreateUniqueName(string.Format("DM14.{0}.Address", (object) this.Name)), Owner = this.GuidAsString, GroupName = "J1939 Port Manager", DataType = "raw" };
-      ((Collection<IxtaTix.ObjectModel.Programming.Variable>) ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables).Add(variable);
+      IxtaTix.ObjectModel.Programming.Variable variable = new IxtaTix.ObjectModel.Programming.Variable() { Name = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.CreateUniqueName(string.Format("DM14.{0}.Address", this.Name)), Owner = this.GuidAsString, GroupName = "J1939 Port Manager", DataType = "raw" };
+      ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Add(variable);
       this.AddressVariable = variable.GuidAsString;
-      variable = new IxtaTix.ObjectModel.Programming.Variable() { Name = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.CreateUniqueName(string.Format("DM14.{0}.Password", (object) this.Name)), Owner = this.GuidAsString, GroupName = "J1939 Port Manager", DataType = "raw" };
-      ((Collection<IxtaTix.ObjectModel.Programming.Variable>) ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables).Add(variable);
+      variable = new IxtaTix.ObjectModel.Programming.Variable() { Name = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.CreateUniqueName(string.Format("DM14.{0}.Password", this.Name)), Owner = this.GuidAsString, GroupName = "J1939 Port Manager", DataType = "raw" };
+      ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Add(variable);
       this.PasswordVariable = variable.GuidAsString;
-      variable = new IxtaTix.ObjectModel.Programming.Variable() { Name = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.CreateUniqueName(string.Format("DM14.{0}.Count", (object) this.Name)), Owner = this.GuidAsString, GroupName = "J1939 Port Manager", DataType = "raw" };
-      ((Collection<IxtaTix.ObjectModel.Programming.Variable>) ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables).Add(variable);
+      variable = new IxtaTix.ObjectModel.Programming.Variable() { Name = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.CreateUniqueName(string.Format("DM14.{0}.Count", this.Name)), Owner = this.GuidAsString, GroupName = "J1939 Port Manager", DataType = "raw" };
+      ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Add(variable);
       this.CountVariable = variable.GuidAsString;
     }
 
@@ -256,10 +256,10 @@ namespace IxtaTix.ObjectModel.DeviceInformation
     {
       // This looks the variable up in the current configuration directly instead of using
       // FindVariable, and skips it quietly when it is absent.
-      IxtaTix.ObjectModel.Programming.Variable copy = ((IEnumerable<IxtaTix.ObjectModel.Programming.Variable>) ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables).Where<IxtaTix.ObjectModel.Programming.Variable>((Func<IxtaTix.ObjectModel.Programming.Variable, bool>) (n => n.GuidAsString == variableGuid)).FirstOrDefault<IxtaTix.ObjectModel.Programming.Variable>();
+      IxtaTix.ObjectModel.Programming.Variable copy = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Where<IxtaTix.ObjectModel.Programming.Variable>(n => n.GuidAsString == variableGuid).FirstOrDefault<IxtaTix.ObjectModel.Programming.Variable>();
       if (copy == null)
         return;
-      ((Collection<EntityBase>) package.SecondaryItems).Add((EntityBase) copy.CopyDeep<IxtaTix.ObjectModel.Programming.Variable>(false, true));
+      package.SecondaryItems.Add(copy.CopyDeep<IxtaTix.ObjectModel.Programming.Variable>(false, true));
       // The children are added under the original Guid so the export keeps the links that point to
       // it.
       ExportEngine.AddObjectChildren(package, copy.GuidAsString);
@@ -288,11 +288,11 @@ namespace IxtaTix.ObjectModel.DeviceInformation
     /// </summary>
     private void ImportPackagedVariable(string variableGuid, ExportPackage package)
     {
-      IxtaTix.ObjectModel.Programming.Variable copy = (IxtaTix.ObjectModel.Programming.Variable) ((IEnumerable<EntityBase>) package.SecondaryItems).Where<EntityBase>((Func<EntityBase, bool>) (n => n.GuidAsString == variableGuid)).FirstOrDefault<EntityBase>();
+      IxtaTix.ObjectModel.Programming.Variable copy = (IxtaTix.ObjectModel.Programming.Variable) package.SecondaryItems.Where<EntityBase>(n => n.GuidAsString == variableGuid).FirstOrDefault<EntityBase>();
       if (copy == null)
         return;
       copy.Name = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.CreateUniqueName(copy.Name);
-      ((Collection<IxtaTix.ObjectModel.Programming.Variable>) ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables).Add(copy);
+      ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Add(copy);
     }
 
     public override void SerializationStarted(EntityDataSerializer serializer)
@@ -300,7 +300,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
       // Items are sorted by StartBit only for Local and Console output, and the sort runs on the
       // main thread because the bound list may be attached to the UI.
       if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
-        ConfigurationService.CurrentRootInvoker.InvokeOnMainThread((Action) (() => ((SortableBindingList<DMMemoryMappingItem>) this.Variables).Sort((System.Collections.IComparer) new DmMemoryMappingStartBitComparer())), true);
+        ConfigurationService.CurrentRootInvoker.InvokeOnMainThread(() => this.Variables.Sort(new DmMemoryMappingStartBitComparer()), true);
       base.SerializationStarted(serializer);
     }
   }

@@ -22,7 +22,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<int>(DMMemoryMappingItem.StartBitProperty);
       }
       set {
-        this.SetValue(DMMemoryMappingItem.StartBitProperty, (object) value, false);
+        this.SetValue(DMMemoryMappingItem.StartBitProperty, value, false);
       }
     }
 
@@ -32,7 +32,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<int>(DMMemoryMappingItem.EndBitProperty);
       }
       set {
-        this.SetValue(DMMemoryMappingItem.EndBitProperty, (object) value, false);
+        this.SetValue(DMMemoryMappingItem.EndBitProperty, value, false);
       }
     }
 
@@ -44,12 +44,12 @@ namespace IxtaTix.ObjectModel.DeviceInformation
       // variable name.
       string str = string.Empty;
       if (parent != null)
-        str = string.Format("DM16.{0}.", (object) parent.Name) + "Data";
+        str = string.Format("DM16.{0}.", parent.Name) + "Data";
       variable.Name = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.CreateUniqueName(str);
       variable.Owner = this.GuidAsString;
       variable.GroupName = "J1939 Port Manager";
       variable.DataType = "raw";
-      ((Collection<IxtaTix.ObjectModel.Programming.Variable>) ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables).Add(variable);
+      ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Add(variable);
       this.MappedVariable = variable.GuidAsString;
       return variable;
     }

@@ -67,7 +67,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<int>(DTC.DTCSourceAddressProperty);
       }
       set {
-        this.SetValue(DTC.DTCSourceAddressProperty, (object) value, false);
+        this.SetValue(DTC.DTCSourceAddressProperty, value, false);
       }
     }
 
@@ -77,7 +77,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<int>(DTC.SPNCodeProperty);
       }
       set {
-        this.SetValue(DTC.SPNCodeProperty, (object) value, false);
+        this.SetValue(DTC.SPNCodeProperty, value, false);
       }
     }
 
@@ -87,7 +87,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<int>(DTC.FMICodeProperty);
       }
       set {
-        this.SetValue(DTC.FMICodeProperty, (object) value, false);
+        this.SetValue(DTC.FMICodeProperty, value, false);
       }
     }
 
@@ -97,7 +97,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<DTCLight>(DTC.DTCLightProperty);
       }
       set {
-        this.SetValue(DTC.DTCLightProperty, (object) value, false);
+        this.SetValue(DTC.DTCLightProperty, value, false);
       }
     }
 
@@ -107,7 +107,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<DTCLamp>(DTC.DTCLightStandardProperty);
       }
       set {
-        this.SetValue(DTC.DTCLightStandardProperty, (object) value, false);
+        this.SetValue(DTC.DTCLightStandardProperty, value, false);
       }
     }
 
@@ -117,7 +117,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<int>(DTC.DTCLightDataProperty);
       }
       set {
-        this.SetValue(DTC.DTCLightDataProperty, (object) value, false);
+        this.SetValue(DTC.DTCLightDataProperty, value, false);
       }
     }
 
@@ -126,7 +126,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
       get {
         // The four lamp properties toggle single flags in DTCLightStandard and leave the other
         // lamps unchanged.
-        return this.DTCLightStandard.HasFlag((System.Enum) DTCLamp.Malfunction);
+        return this.DTCLightStandard.HasFlag(DTCLamp.Malfunction);
       }
       set {
         if (value)
@@ -139,7 +139,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
     public bool Stop
     {
       get {
-        return this.DTCLightStandard.HasFlag((System.Enum) DTCLamp.Stop);
+        return this.DTCLightStandard.HasFlag(DTCLamp.Stop);
       }
       set {
         if (value)
@@ -152,7 +152,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
     public bool Warning
     {
       get {
-        return this.DTCLightStandard.HasFlag((System.Enum) DTCLamp.Warning);
+        return this.DTCLightStandard.HasFlag(DTCLamp.Warning);
       }
       set {
         if (value)
@@ -165,7 +165,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
     public bool Protect
     {
       get {
-        return this.DTCLightStandard.HasFlag((System.Enum) DTCLamp.Protect);
+        return this.DTCLightStandard.HasFlag(DTCLamp.Protect);
       }
       set {
         if (value)
@@ -181,7 +181,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<StringInstanceSet>(DTC.DTCStringMultiProperty);
       }
       set {
-        this.SetValue(DTC.DTCStringMultiProperty, (object) value, false);
+        this.SetValue(DTC.DTCStringMultiProperty, value, false);
       }
     }
 
@@ -191,7 +191,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<StringInstanceSet>(DTC.DTCActionMultiProperty);
       }
       set {
-        this.SetValue(DTC.DTCActionMultiProperty, (object) value, false);
+        this.SetValue(DTC.DTCActionMultiProperty, value, false);
       }
     }
 
@@ -201,7 +201,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         return this.GetValue<bool>(DTC.DropDTCProperty);
       }
       set {
-        this.SetValue(DTC.DropDTCProperty, (object) value, false);
+        this.SetValue(DTC.DropDTCProperty, value, false);
       }
     }
 
@@ -246,7 +246,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
           foreach (DTCMapping dtcMapping in deviceInstance.DTCMappings.ToArray())
           {
             if (dtcMapping.MappedDTC == this.GuidAsString)
-              ((Collection<DTCMapping>) deviceInstance.DTCMappings).Remove(dtcMapping);
+              deviceInstance.DTCMappings.Remove(dtcMapping);
           }
         }
       }
@@ -260,7 +260,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
     {
       // After the base import, the imported DTC is added to the global DTC list.
       base.ImportItem(package, exportItem, reprocessItems, nameShifts);
-      ((Collection<DTC>) ConfigurationService.CurrentConfiguration.DeviceConfiguration.DTCInformation).Add(this);
+      ConfigurationService.CurrentConfiguration.DeviceConfiguration.DTCInformation.Add(this);
     }
   }
 }

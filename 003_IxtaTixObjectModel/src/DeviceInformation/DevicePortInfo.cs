@@ -21,7 +21,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
     public InputOutputPortDefinitionBase InputOutputDefinition
     {
       get {
-        return (InputOutputPortDefinitionBase) this.GetValue<InputOutputPortDefinitionBase>(DevicePortInfo.InputOutputDefinitionProperty);
+        return this.GetValue<InputOutputPortDefinitionBase>(DevicePortInfo.InputOutputDefinitionProperty);
       }
       set {
         // A null assignment is ignored, so the previous definition stays in place. OnValidate
@@ -29,7 +29,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         // set.
         if (value == null)
           return;
-        this.SetValue(DevicePortInfo.InputOutputDefinitionProperty, (object) value, false);
+        this.SetValue(DevicePortInfo.InputOutputDefinitionProperty, value, false);
       }
     }
 
@@ -41,7 +41,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
       private set {
         if (value == null)
           return;
-        this.SetValue(DevicePortInfo.CanPortsProperty, (object) value, false);
+        this.SetValue(DevicePortInfo.CanPortsProperty, value, false);
       }
     }
 
@@ -53,7 +53,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
       private set {
         if (value == null)
           return;
-        this.SetValue(DevicePortInfo.SerialPortsProperty, (object) value, false);
+        this.SetValue(DevicePortInfo.SerialPortsProperty, value, false);
       }
     }
 
@@ -74,7 +74,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         foreach (CANPort canPort in (Collection<CANPort>) this.CANPorts)
         {
           foreach (DeviceInstance deviceInstance in (Collection<DeviceInstance>) canPort.DeviceInstances)
-            ((Collection<DeviceInstance>) deviceInstanceCollection).Add(deviceInstance);
+            deviceInstanceCollection.Add(deviceInstance);
         }
         return deviceInstanceCollection;
       }
@@ -90,14 +90,14 @@ namespace IxtaTix.ObjectModel.DeviceInformation
       foreach (ModbusInterface serialPort in (Collection<ModbusInterface>) this.SerialPorts)
       {
         if (serialPort.SerialPortProtocol == SerialPortProtocol.ModbusTcpServer)
-          modbusDeviceList.AddRange((System.Collections.Generic.IEnumerable<ModbusDevice>) serialPort.ModbusDevices);
-        serialPort.Validate(validationItems, (System.Threading.CancellationTokenSource) null);
+          modbusDeviceList.AddRange(serialPort.ModbusDevices);
+        serialPort.Validate(validationItems, null);
         // Every pair is visited from both sides, so one duplicate name yields two errors, one for
         // each port. The Guid test keeps a port from matching itself.
         foreach (ModbusInterface modbusInterface in (Collection<ModbusInterface>) this.SerialPorts)
         {
           if (modbusInterface.Name == serialPort.Name && modbusInterface.GuidAsString != serialPort.GuidAsString)
-            ((Collection<ValidationError>) validationItems).Add(new ValidationError(string.Format("Ports \"{0}\" and \"{1}\" have the same name.  Rename one of the ports.", (object) serialPort.Name, (object) modbusInterface.Name), "Validation Error", ErrorLevel.Error, (object) serialPort));
+            validationItems.Add(new ValidationError(string.Format("Ports \"{0}\" and \"{1}\" have the same name.  Rename one of the ports.", serialPort.Name, modbusInterface.Name), "Validation Error", ErrorLevel.Error, serialPort));
         }
       }
       for (int index1 = 0; index1 < modbusDeviceList.Count; ++index1)
@@ -109,23 +109,23 @@ namespace IxtaTix.ObjectModel.DeviceInformation
           // Only PortNumberVariableValue is compared, although the message speaks of IP and port.
           // The error is attached to the later device of the pair.
           if (index1 != index2 && modbusDeviceList[index1].PortNumberVariableValue == modbusDeviceList[index2].PortNumberVariableValue)
-            ((Collection<ValidationError>) validationItems).Add(new ValidationError(string.Format("Modbus TCP Server devices \"{0}:{1}\" and \"{2}:{3}\" have the same IP and port number.", (object) (modbusDeviceList[index1].Parent as ModbusInterface).Name, (object) modbusDeviceList[index1].Name, (object) (modbusDeviceList[index2].Parent as ModbusInterface).Name, (object) modbusDeviceList[index2].Name), "Validation Error", ErrorLevel.Error, (object) modbusDeviceList[index2]));
+            validationItems.Add(new ValidationError(string.Format("Modbus TCP Server devices \"{0}:{1}\" and \"{2}:{3}\" have the same IP and port number.", (modbusDeviceList[index1].Parent as ModbusInterface).Name, modbusDeviceList[index1].Name, (modbusDeviceList[index2].Parent as ModbusInterface).Name, modbusDeviceList[index2].Name), "Validation Error", ErrorLevel.Error, modbusDeviceList[index2]));
         }
       }
       foreach (DeviceInstance allDevicesInstance in (Collection<DeviceInstance>) this.AllDevicesInstances)
       {
         foreach (DTCMapping dtcMapping in (Collection<DTCMapping>) allDevicesInstance.DTCMappings)
-          dtcMapping.Validate(validationItems, (System.Threading.CancellationTokenSource) null);
+          dtcMapping.Validate(validationItems, null);
         foreach (ParameterGroupMapping parameterGroupMapping in (Collection<ParameterGroupMapping>) allDevicesInstance.ParameterGroupMappings)
         {
           foreach (ParameterMapping parameterMapping in (Collection<ParameterMapping>) parameterGroupMapping.ParameterMappings)
-            parameterMapping.Validate(validationItems, (System.Threading.CancellationTokenSource) null);
+            parameterMapping.Validate(validationItems, null);
         }
       }
       foreach (CANPort canPort in (Collection<CANPort>) this.CANPorts)
-        canPort.Validate(validationItems, (System.Threading.CancellationTokenSource) null);
+        canPort.Validate(validationItems, null);
       foreach (InputOutputPortBase inputOutputChannel in (Collection<InputOutputPortBase>) this.InputOutputDefinition.InputOutputChannels)
-        inputOutputChannel.Validate(validationItems, (System.Threading.CancellationTokenSource) null);
+        inputOutputChannel.Validate(validationItems, null);
     }
   }
 }

@@ -125,7 +125,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
                     SelectorDefinitionHWordMask = 0x0;
                     // This relies on SelectorLength being 1 to 32 whenever it is not 64. At 0 the
                     // shift count is 32, which C# masks to 0, so the mask stays unchanged.
-                    SelectorDefinitionLWordMask &= (uint)(0xffffffff >> (32 - parent.SelectorLength));
+                    SelectorDefinitionLWordMask &= 0xffffffff >> (32 - parent.SelectorLength);
                 }
             }
         }

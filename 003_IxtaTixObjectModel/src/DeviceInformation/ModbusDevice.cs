@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -572,7 +571,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
 			// UI-side model.
 			if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
 			{
-				ConfigurationService.CurrentRootInvoker.InvokeOnMainThread(() => Mappings.Sort(new ModbusRegisterMappingAddressComparer() as IComparer), true);
+				ConfigurationService.CurrentRootInvoker.InvokeOnMainThread(() => Mappings.Sort(new ModbusRegisterMappingAddressComparer()), true);
 			}
 		}
 

@@ -149,9 +149,7 @@ namespace IxtaTix.ObjectModel.DrawingEngine
             // Clip contents to widget drawing size
             if (container != null && container.Clip)
             {
-                // Assumes every container that clips also implements IScreenDesignerBackground;
-                // any other clipping container fails this cast.
-                engine.PushClip(0, 0, ((IScreenDesignerBackground)container).DrawingSize.Width, ((IScreenDesignerBackground)container).DrawingSize.Height);
+                engine.PushClip(0, 0, container.DrawingSize.Width, container.DrawingSize.Height);
             }
 
             // Render the contents of the current object

@@ -139,7 +139,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             if (entityProperty == DisplayNameProperty)
             {
                 // Keeps WidgetName equal to the display name on every rename.
-                WidgetName = (string)DisplayName;
+                WidgetName = DisplayName;
             }
         }
 

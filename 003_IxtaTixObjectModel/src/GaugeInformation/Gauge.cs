@@ -517,7 +517,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                     if (endIndex > 0)
                     {
                         var name = this.ExternalKey.Substring(startIndex, endIndex);
-                        var variable = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Where(n => n.Name == name).FirstOrDefault() as Variable;
+                        var variable = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.Where(n => n.Name == name).FirstOrDefault();
 
                         // An unmatched name leaves the GUID unchanged, unlike the branches that
                         // clear it.

@@ -515,8 +515,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             // Matches on the stored id string; if no export entry has that id, the property is
             // left unchanged.
             ExportImageInfo image = package.ImageItems
-                .Where(item => item is ExportImageInfo && ((ExportImageInfo)item).ImageId == v)
-                .FirstOrDefault() as ExportImageInfo;
+                .Where(item => item is ExportImageInfo && item.ImageId == v)
+                .FirstOrDefault();
 
             if (image != null)
             {

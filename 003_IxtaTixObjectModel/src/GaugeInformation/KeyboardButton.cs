@@ -369,7 +369,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             // Covers Character buttons with empty or multi-character data and every other key type
             // except SwapKeyboard, all of which serialize as 32.
-            return (int)32;//spaces are null or 32
+            return 32;//spaces are null or 32
         }
 
         /// <summary>

@@ -66,7 +66,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             // Integer division gives a zero-based page. With 4 items per page, index 5 is on page
             // 1.
-            int oldPage = currentIndex / (int)RootMenu.ItemsPerPage;
+            int oldPage = currentIndex / RootMenu.ItemsPerPage;
             switch (moveType)
             {
                 case MenuMovementType.Next:
@@ -80,7 +80,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                     // NextPage jumps to the first entry of the following page. With 4 per page and
                     // index 5, the new index is 8. If that passes the end, the wrap below sends it
                     // to the first entry.
-                    currentIndex = oldPage * (int)RootMenu.ItemsPerPage;
+                    currentIndex = oldPage * RootMenu.ItemsPerPage;
                     break;
                 case MenuMovementType.PrevPage:
                     oldPage--;
@@ -89,9 +89,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                         // Stepping back from page 0 wraps to Count / ItemsPerPage. With 10 entries
                         // and 4 per page that is page 2 (index 8). With 8 entries it is page 2
                         // (index 8), which is out of range and is then handled by the wrap below.
-                        oldPage = variable.Enumerations.Count / (int)RootMenu.ItemsPerPage;
+                        oldPage = variable.Enumerations.Count / RootMenu.ItemsPerPage;
                     }
-                    currentIndex = oldPage * (int)RootMenu.ItemsPerPage;
+                    currentIndex = oldPage * RootMenu.ItemsPerPage;
                     break;
                 case MenuMovementType.Select:
                 case MenuMovementType.Back:

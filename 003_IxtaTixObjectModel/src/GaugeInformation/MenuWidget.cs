@@ -337,9 +337,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 {
                     selectedPage = 0;
                 }
-                int startIndex = (selectedPage * (int)root.ItemsPerPage);
+                int startIndex = (selectedPage * root.ItemsPerPage);
                 //Find what items are currently visible
-                for (int i = startIndex; i < ((selectedPage * (int)root.ItemsPerPage) + (int)root.ItemsPerPage); i++)
+                for (int i = startIndex; i < ((selectedPage * root.ItemsPerPage) + root.ItemsPerPage); i++)
                 {
                     // A short last page ends the layout early. This is a return, not a break, but
                     // nothing follows the loop anyway.

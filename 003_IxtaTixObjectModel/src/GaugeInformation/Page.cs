@@ -290,7 +290,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 {
                     if (item is PositionedObject)
                     {
-                        children.Add((PositionedObject)item);
+                        children.Add(item);
                     }
                 }
                 return children;
@@ -485,7 +485,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             //attach Page Views
             foreach (PageView od in package.SecondaryItems.Where((item) => item is PageView && ((PageView)item).Page == GuidAsString))
             {
-                currentLayer.PageViews.Add((PageView)od);
+                currentLayer.PageViews.Add(od);
                 // Imported views never replace the existing startup view.
                 od.StartupView = false; //new views are not the startup view initially
                 // When a view moves to another layer, its qualified name "Layer.View" is remapped;

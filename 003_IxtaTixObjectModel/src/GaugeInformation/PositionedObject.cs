@@ -988,7 +988,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
 			// An existing font group with the same name is reused. Otherwise the packaged group is
 			// made to match the first resident group's languages and is then added.
-			var residentFont = ConfigurationService.CurrentConfiguration.CultureConfiguration.FontGroups.Where(n => packagedFontGroup != null && n != null && n.Name == packagedFontGroup.Name).FirstOrDefault() as FontGroup;
+			var residentFont = ConfigurationService.CurrentConfiguration.CultureConfiguration.FontGroups.Where(n => packagedFontGroup != null && n != null && n.Name == packagedFontGroup.Name).FirstOrDefault();
 			if (residentFont != null)
 			{
 				property.SetValue(this, residentFont.GuidAsString, serializer);

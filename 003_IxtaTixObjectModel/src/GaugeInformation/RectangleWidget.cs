@@ -151,8 +151,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public DrawingMode DrawMode
         {
             get => GetValue<DrawingMode>(DrawModeProperty);
-            // The cast to DrawingMode is a no-op, because value already has that type.
-            set => SetValue(DrawModeProperty, (DrawingMode)value);
+            set => SetValue(DrawModeProperty, value);
         }
 
         public float FillCenterX

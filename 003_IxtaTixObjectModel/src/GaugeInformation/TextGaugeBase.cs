@@ -222,7 +222,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(ShowDropShadowProperty, (object)value);
+                SetValue(ShowDropShadowProperty, value);
             }
         }
 
@@ -237,7 +237,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(ShadowColorProperty, (object)value);
+                SetValue(ShadowColorProperty, value);
             }
         }
 
@@ -252,7 +252,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(ShadowXProperty, (object)value);
+                SetValue(ShadowXProperty, value);
             }
         }
 
@@ -267,7 +267,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(ShadowYProperty, (object)value);
+                SetValue(ShadowYProperty, value);
             }
         }
 
@@ -305,7 +305,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(IndicatorColorSetActiveDayProperty, (object)value);
+                SetValue(IndicatorColorSetActiveDayProperty, value);
             }
         }
 
@@ -321,7 +321,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(IndicatorColorActiveNightProperty, (object)value);
+                SetValue(IndicatorColorActiveNightProperty, value);
             }
         }
 
@@ -336,7 +336,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(FontGroupProperty, (object)value);
+                SetValue(FontGroupProperty, value);
             }
         }
 
@@ -351,7 +351,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(FontHeightProperty, (object)value);
+                SetValue(FontHeightProperty, value);
             }
         }
 
@@ -366,7 +366,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(IndicatorSmallestIncrementProperty, (object)value);
+                SetValue(IndicatorSmallestIncrementProperty, value);
             }
         }
 
@@ -383,7 +383,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(IndicatorHysteresisProperty, (object)value);
+                SetValue(IndicatorHysteresisProperty, value);
             }
         }
 
@@ -399,7 +399,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(SamplesProperty, (object)value);
+                SetValue(SamplesProperty, value);
             }
         }
 
@@ -414,7 +414,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(IndicatorDecimalsProperty, (object)value);
+                SetValue(IndicatorDecimalsProperty, value);
             }
         }
 
@@ -429,7 +429,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(IndicatorDivisorProperty, (object)value);
+                SetValue(IndicatorDivisorProperty, value);
             }
         }
 
@@ -444,7 +444,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(UnitLabelDayColorProperty, (object)value);
+                SetValue(UnitLabelDayColorProperty, value);
             }
         }
 
@@ -459,7 +459,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(UnitLabelNightColorProperty, (object)value);
+                SetValue(UnitLabelNightColorProperty, value);
             }
         }
 
@@ -474,7 +474,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(UnitLabelFontGroupProperty, (object)value);
+                SetValue(UnitLabelFontGroupProperty, value);
             }
         }
 
@@ -489,7 +489,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(UnitLabelFontHeightProperty, (object)value);
+                SetValue(UnitLabelFontHeightProperty, value);
             }
         }
 
@@ -504,7 +504,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(UnitLabelStringProperty, (object)value);
+                SetValue(UnitLabelStringProperty, value);
             }
         }
 
@@ -544,7 +544,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(VerticalTextAlignmentProperty, (object)value);
+                SetValue(VerticalTextAlignmentProperty, value);
             }
         }
 
@@ -559,7 +559,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(HorizontalTextAlignmentProperty, (object)value);
+                SetValue(HorizontalTextAlignmentProperty, value);
             }
         }
 
@@ -574,7 +574,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(LeadingZeroProperty, (object)value);
+                SetValue(LeadingZeroProperty, value);
             }
         }
 
@@ -589,7 +589,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             }
             set
             {
-                SetValue(TextFormatProperty, (object)value);
+                SetValue(TextFormatProperty, value);
             }
         }
         #endregion

@@ -32,11 +32,11 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             get
             {
-                return GetValue<string>((EntityProperty)ClonedWidgetProperty);
+                return GetValue<string>(ClonedWidgetProperty);
             }
             set
             {
-                SetValue((EntityProperty)ClonedWidgetProperty, value);
+                SetValue(ClonedWidgetProperty, value);
                 UpdateSize();
             }
         }

@@ -690,7 +690,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData {
             if (instance != null) {
                 count = instance.Variables.Count;
             }
-            return (int)count;
+            return count;
         }
 
         /// <summary>

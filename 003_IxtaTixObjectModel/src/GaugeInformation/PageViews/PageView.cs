@@ -161,7 +161,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation.PageViews
             {
                 // The undo manager is the page on the parent layer whose guid equals Page. It is
                 // null when the view has no layer parent or no page matches.
-                return (IUndoManager)((Layer)this.Parent).Pages.Where(item => item.GuidAsString == this.Page).FirstOrDefault();
+                return ((Layer)this.Parent).Pages.Where(item => item.GuidAsString == this.Page).FirstOrDefault();
             }
             return null;
         }
