@@ -614,9 +614,7 @@ namespace IxtaTix.ObjectModel.Applications
         /// </summary>
         public override ApplicationInformation Verify(ConfigurationRoot configuration)
         {
-            var app = base.Verify(configuration);
-
-            return app;
+            return base.Verify(configuration);
         }
 
         /// <summary>

@@ -363,19 +363,11 @@ namespace IxtaTix.ObjectModel.Framework
 		}
 
 		/// <summary>
-		/// Rebuilds FullDescription from DeviceName, ConfigurationVersion and LoaderVersion. Called
-		/// from each of their setters, so it can run before the other values are set.
+		/// Rebuilds FullDescription from DeviceName and LoaderVersion. Called from their setters and
+		/// from the ConfigurationVersion setter, so it can run before the other values are set.
 		/// </summary>
 		private void CreateDescription()
 		{
-			string version = this.ConfigurationVersion;
-			// A seven-character version is split as 1.1.5 characters, e.g. "1234567" becomes
-			// "1.2.34567". The result is computed but not used in the description.
-			if (version != null && version.Length == 7)
-			{
-				version = version.Substring(0, 1) + "." + version.Substring(1, 1) + "." + version.Substring(2, 5);
-			}
-
 			string loaderVersion = this.LoaderVersion;
 			// The loader version is cut to its first 9 characters before the "0.0" check.
 			if (loaderVersion != null && loaderVersion.Length > 9)

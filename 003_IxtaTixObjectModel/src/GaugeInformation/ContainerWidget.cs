@@ -378,7 +378,6 @@ public class ContainerWidget : PositionedObject, IScreenObjectContainer, IScreen
         var InUseWidth = this.Width;
         var InUseHeight = this.Height;
 
-        var widthUsedInSet = 0;
         var heightUsedInSet = 0;
 
         Dictionary<PositionedObject, System.Drawing.Size> CurrentChildSet = new();

@@ -122,8 +122,6 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             base.SerializationStarted(serializer);
             if(serializer.Format != SerializerFormats.ConfigToolFormat)
             {
-                var menuStorageData = this.MenuData;
-
                 byte now = (byte)MenuSecurity;
 
                 MenuItemData |= (now << 16);

@@ -668,7 +668,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
             // Page is the zero-based page of this item among the parent's visible items. With
             // three items per page, index 4 gives page 1.
-            int offset, index = parentItem.VisibleMenuItems.IndexOf(this), page = index / parentItem.RootMenu.ItemsPerPage;
+            int index = parentItem.VisibleMenuItems.IndexOf(this), page = index / parentItem.RootMenu.ItemsPerPage;
 
             switch (moveType)
             {

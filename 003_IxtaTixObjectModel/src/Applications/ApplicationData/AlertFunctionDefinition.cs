@@ -275,8 +275,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         /// </summary>
         public override string ToString()
         {
-            string val = "Alert: " + Name;
-            return val;
+            return "Alert: " + Name;
         }
 
         #endregion
