@@ -436,7 +436,7 @@ namespace IxtaTix.ObjectModel
                     foreach (ListDefinition entity in this.ProgrammingConfiguration.Lists)
                     {
                         // Only list manager types below 1000 get their row definitions rebuilt.
-                        if ((int)entity.ListManagerType < 1000)
+                        if (entity.ListManagerType < IxtaTix.Core.ProtoConduit.ListManagerType.CustomList000)
                         {
                             entity.UpdateRowDefinitions(ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat, variables);
                         }

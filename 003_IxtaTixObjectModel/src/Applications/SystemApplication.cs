@@ -365,7 +365,7 @@ public class SystemApplication :  HardwareApplication
             {
                 // Only touch types from 1 through 999 are offered. 0 and values of 1000 or more
                 // are left out.
-                if ((int)customTouch > 0 && (int)customTouch < 1000)
+                if (customTouch > CustomTouchFirmwareType.TouchNone && (int)customTouch < 1000)
                     customTouchList.Add(new ConfigListItem(customTouch.GetDescription(), customTouch.ToString(),
                         ((int)customTouch).ToString(), customTouch));
             }
