@@ -30,7 +30,6 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 // locked applications are left out.
                 var list = new ConfigListItemCollection();
                 // Add app names first
-                // PBI 13625 - Use only unlocked apps
                 foreach (var app in ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Applications
                         )
                     if (!app.ApplicationLocked)
