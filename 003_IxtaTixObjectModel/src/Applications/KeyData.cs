@@ -62,8 +62,8 @@ namespace IxtaTix.ObjectModel.Applications
         {
             base.SerializationStarted(serializer);
 
-            // Scratchpad keeps the editable MultiButtons list, so the packed binary is built only
-            // for the device and config file formats.
+            // The ConfigToolFormat (XML) keeps the editable MultiButtons list, so the packed binary
+            // is built only for the device formats.
             if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 return;
@@ -80,8 +80,8 @@ namespace IxtaTix.ObjectModel.Applications
                 items.AddRange(EventMappingEntityBase.EventProperty.GetByteValue(serializer, multiButton));
             }
 
-            // The binary is rebuilt on every non-scratchpad save, so edits to MultiButtons are
-            // always reflected in it.
+            // The binary is rebuilt on every save other than the ConfigToolFormat, so edits to
+            // MultiButtons are always reflected in it.
             this.KeyDataBinary = items.ToArray();
         }
     }

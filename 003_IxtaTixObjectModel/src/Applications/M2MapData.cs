@@ -7,7 +7,7 @@ namespace IxtaTix.ObjectModel.Applications
 {
     /// <summary>
     /// Application data holding the map engine choice, the chart data and a per-language dealer
-    /// category name, serialized to both profile and text formats.
+    /// category name, serialized to the ConfigToolFormat (XML) and large device formats.
     /// </summary>
     public class M2MapData : ApplicationDataBase
     {

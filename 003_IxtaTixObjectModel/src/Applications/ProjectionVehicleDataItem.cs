@@ -163,15 +163,15 @@ namespace IxtaTix.ObjectModel.Applications
         }
 
         /// <summary>
-        /// Before a Default-format write, the GUID is turned into the numeric id that compiled
+        /// Before a ConfigToolFormat (XML) write, the GUID is turned into the numeric id that compiled
         /// objects use, so IxtaTixVariableId is always recomputed and never edited directly.
         /// </summary>
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
             base.SerializationStarted(serializer);
 
-            // Only the Default format carries the id. The GUID property is declared with
-            // (SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) and is written in that format instead.
+            // Only the ConfigToolFormat carries the id. The GUID property is written in the
+            // ConfigToolFormat and the large device format.
             if (serializer.Format == SerializerFormats.ConfigToolFormat)
             {
                 if (this.Type == ProjectionVehicleDataType.String)

@@ -8,7 +8,7 @@ namespace IxtaTix.ObjectModel.Applications
 {
     /// <summary>
     /// Holds per-screen application settings; for now only the touch firmware choice, stored under
-    /// property id 201 in proto format.
+    /// property id 201 in the large device format.
     /// </summary>
     public class ScreenApplicationData : ApplicationDataBase
     {

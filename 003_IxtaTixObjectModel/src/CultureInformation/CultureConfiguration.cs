@@ -1367,9 +1367,9 @@ namespace IxtaTix.ObjectModel.CultureInformation
                         }
                     }
                 }
-                // Every property of type StringInstanceSet that is registered for TextV1 is added
-                // through reflection, so a new localized property is picked up without a code
-                // change. A property holding null adds null.
+                // Every property of type StringInstanceSet that is registered for the
+                // ConfigToolFormat is added through reflection, so a new localized property is
+                // picked up without a code change. A property holding null adds null.
                 IEntity e = gaugeObject;
                 {
                     var entityClass = EntityClass.GetEntityClass(gaugeObject.GetType());
@@ -1636,8 +1636,8 @@ namespace IxtaTix.ObjectModel.CultureInformation
             List<KeyValuePair<string, bool>> graphemeData = new List<KeyValuePair<string, bool>>();
 
             // Direction-aware ordering is used only when wrapping or clipping, and never on
-            // BinaryV2B platforms. Otherwise every grapheme is treated as left-to-right in its
-            // given order.
+            // platforms whose serializer format is the small device format. Otherwise every
+            // grapheme is treated as left-to-right in its given order.
             if ((wrapText || clipText) && ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat != SerializerFormats.SmallDeviceFormat)
             {
                 int index = 0;
@@ -2149,8 +2149,8 @@ namespace IxtaTix.ObjectModel.CultureInformation
             StringsList strings = serializer.GetStringsCache();
             PrepareBinaryStrings(strings, serializer);
 
-            // BinaryV2 reports the number of strings rather than bytes. Packed formats add the
-            // packed string, encoder and expression sizes.
+            // The large device format reports the number of strings rather than bytes. Packed
+            // formats add the packed string, encoder and expression sizes.
             if (serializer.Format == SerializerFormats.LargeDeviceFormat)
                 data.StringDataBytes = BinaryStrings.Count;
             else
@@ -2182,7 +2182,8 @@ namespace IxtaTix.ObjectModel.CultureInformation
                 }
             }
 
-            // Images count toward the configuration size only on platforms without BinaryV2B.
+            // Images count toward the configuration size only on platforms without the small
+            // device format.
             if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.SmallDeviceFormat))
             {
                 data.ConfigSizeBytes += data.ImageDataBytes;

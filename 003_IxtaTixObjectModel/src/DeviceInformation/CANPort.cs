@@ -27,9 +27,10 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         public static readonly EntityProperty DeviceInstancesProperty = new EntityProperty(100 + 12, "DeviceInstances");
         public static readonly EntityProperty FreeFormMessagesProperty = new EntityProperty(100 + 13, "FreeFormMessages");
         /// <summary>
-        /// This property is serialized only in the binary format and SerialCAN only in the YAML
-        /// format, according to the format arguments passed here. Property ids are offset from 100
-        /// and act as keys, so they must stay unique and stable.
+        /// This property is serialized only in the large device format and SerialCAN only in the
+        /// ConfigToolFormat (XML) and large device formats, according to the format arguments
+        /// passed here. Property ids are offset from 100 and act as keys, so they must stay unique
+        /// and stable.
         /// </summary>
         public static readonly EntityProperty NullInfoProperty = new EntityProperty(100 + 14, "NullInfo", SerializerFormats.LargeDeviceFormat);
         public static readonly EntityProperty FreeFormStringProperty = new EntityProperty(100 + 15, "FreeFormStringMessages");

@@ -297,8 +297,8 @@ namespace IxtaTix.ObjectModel.DeviceInformation
 
     public override void SerializationStarted(EntityDataSerializer serializer)
     {
-      // Items are sorted by StartBit only for Local and Console output, and the sort runs on the
-      // main thread because the bound list may be attached to the UI.
+      // Items are sorted by StartBit only for large and small device format output, and the sort
+      // runs on the main thread because the bound list may be attached to the UI.
       if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
         ConfigurationService.CurrentRootInvoker.InvokeOnMainThread(() => this.Variables.Sort(new DmMemoryMappingStartBitComparer()), true);
       base.SerializationStarted(serializer);

@@ -253,8 +253,8 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         {
             base.SerializationCompleted(entityDataSerializer);
 
-            // The packed arrays are cleared after binary and JSON writes so they do not linger in
-            // memory as stale data. After other non-XML formats they are left in place.
+            // The packed arrays are cleared after large and small device format writes so they do
+            // not linger in memory as stale data. After other formats they are left in place.
             if (entityDataSerializer.Format == SerializerFormats.LargeDeviceFormat || entityDataSerializer.Format == SerializerFormats.SmallDeviceFormat)
             {
                 DiagnosticFMIDescriptionsPacked = null;

@@ -20,8 +20,8 @@ namespace IxtaTix.ObjectModel.DeviceInformation
             new EntityClass("ModbusRegisterMapping");
 
         /// <summary>
-        /// Marked MapToParent, so the register type is serialized in the parent's form rather than
-        /// as a separate element.
+        /// The register type is serialized only in the ConfigToolFormat (XML) and large device
+        /// formats.
         /// </summary>
         public static readonly EntityProperty RegisterTypeProperty =
             new EntityProperty(101, "RegisterType",
@@ -41,7 +41,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation
             new EntityProperty(107, "Offset");
 
         /// <summary>
-        /// Computed property: it exists only for the BackwardCompatibleXml and Globals formats,
+        /// Computed property: it exists only for the large and small device formats,
         /// where type and address are packed into one int.
         /// </summary>
         public static readonly ModbusFullAddressProperty FullRegisterAddressProperty =
@@ -625,8 +625,8 @@ namespace IxtaTix.ObjectModel.DeviceInformation
         }
 
         /// <summary>
-        /// Value exists only in the legacy formats, for example type 4 and address 10 giving
-        /// 400010. Other formats get null.
+        /// Value exists only in the large and small device formats, for example type 4 and address
+        /// 10 giving 400010. Other formats get null.
         /// </summary>
         public override object GetValue(EntityBase entity, EntityDataSerializer serializer)
         {

@@ -8,7 +8,8 @@ namespace IxtaTix.ObjectModel.DeviceInformation
 {
     /// <summary>
     /// Entity property whose value is read live from the CAN parameter values of the current
-    /// configuration rather than stored on the entity; it is package-only.
+    /// configuration rather than stored on the entity; it is written only in the ConfigToolFormat
+    /// (XML) and large device formats.
     /// </summary>
     public class ParameterEntityProperty : EntityProperty
     {

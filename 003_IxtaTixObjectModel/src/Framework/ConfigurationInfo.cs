@@ -521,7 +521,7 @@ namespace IxtaTix.ObjectModel.Framework
 		{
 			base.SerializationStarted(serializer);
 
-			// Screen data is rebuilt before each save except NoChanges serializations, which
+			// Screen data is rebuilt before each save except ConfigToolFormat serializations, which
 			// export packages use, so no loaded configuration is needed then.
 			if (serializer.Format != SerializerFormats.ConfigToolFormat)
 			{

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace IxtaTix.ObjectModel.Framework;
 
 /// <summary>
-/// Values kept on the device at run time. All three properties are serialized only in the device
-/// format.
+/// Values kept on the device at run time. All three properties are serialized only in the large
+/// device format.
 /// </summary>
 public class CultureRuntimeData : EntityBase
 {

@@ -102,8 +102,8 @@ namespace IxtaTix.ObjectModel.Framework
 		}
 
 		/// <summary>
-		/// Overwrites any existing file. NoChanges keeps serialization from regenerating screen
-		/// data.
+		/// Overwrites any existing file. Writing in the ConfigToolFormat (XML) keeps serialization
+		/// from regenerating screen data.
 		/// </summary>
 		public static bool ExportPackage(string filepath, ExportPackage package)
 		{

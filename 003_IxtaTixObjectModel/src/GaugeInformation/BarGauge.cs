@@ -641,7 +641,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             List<PropertyEditInfo> l = base.GetEditableProperties();
 
-            // The image pickers are offered only when the platform format lacks the JSON flag,
+            // The image pickers are offered only when the platform format lacks the large device flag,
             // matching the hiding of zones in OnAddEditableProperty.
             if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
@@ -681,8 +681,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             if (info == null) { return false; }
 
-            // JSON-format platforms hide the warning zones editor, and GetEditableProperties adds
-            // no image pickers for them.
+            // Platforms whose format has the large device flag hide the warning zones editor, and
+            // GetEditableProperties adds no image pickers for them.
             if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 if (info.PropertyName == ZonesProperty.PropertyName)

@@ -38,8 +38,8 @@ public class ContainerWidget : PositionedObject, IScreenObjectContainer, IScreen
             };
 
     /// <summary>
-    /// These redirect to the width and height properties so that they serialize in ComposedXml
-    /// form.
+    /// These redirect to the width and height properties so that they serialize in the large
+    /// device format.
     /// </summary>
     public static readonly EntityRedirectProperty OverrideWidthProperty =
         new ( ContainerWidgetProperties + 2, WidthProperty )
@@ -527,7 +527,7 @@ public class ContainerWidget : PositionedObject, IScreenObjectContainer, IScreen
             info.Hyperlink = false;
         }
 
-        // On platforms whose serializer format includes ComposedXml, only the day color is
+        // On platforms whose serializer format includes the large device format, only the day color is
         // offered, and it is labelled simply "Color".
         if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
         {

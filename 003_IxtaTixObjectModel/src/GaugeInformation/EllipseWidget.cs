@@ -131,8 +131,8 @@ public class EllipseWidget : PositionedObject
         this.FillBrushStyle = BrushType.Solid;
 
         this.PenWidth = 2;
-        // The default follows the platform. The Binary platform starts as a circle, matching the
-        // forced circle in the drawing code.
+        // The default follows the platform. A platform whose format has both the ConfigToolFormat
+        // and large device flags starts as a circle, matching the forced circle in the drawing code.
         this.IsCircle = ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
     }
 
@@ -151,8 +151,9 @@ public class EllipseWidget : PositionedObject
             return false;
         }
 
-        // On the Binary serializer platform only solid fill is shown, so the gradient,
-        // radial-offset, style and day/night properties are hidden from the editor.
+        // On platforms whose format has both the ConfigToolFormat and large device flags only solid
+        // fill is shown, so the gradient, radial-offset, style and day/night properties are hidden
+        // from the editor.
         if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat))
         {
             // We don't need gradient on this platform
@@ -193,8 +194,9 @@ public class EllipseWidget : PositionedObject
             info.UpdateDropDownValues(collection);
         }
 
-        // IsCircle can be edited only where the Binary flag is not set. On the Binary platform
-        // circles are always drawn, so this returns early and skips the base check.
+        // IsCircle can be edited only where the platform format lacks the ConfigToolFormat and large
+        // device flags together. Where it has both, circles are always drawn, so this returns early
+        // and skips the base check.
         if (info.PropertyName == IsCircleProperty.PropertyName)
         {
             return !ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
@@ -229,7 +231,7 @@ public class EllipseWidget : PositionedObject
 
             if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat))
             {
-                // On the Binary platform the start color is forced to full opacity and keeps its
+                // On such a platform the start color is forced to full opacity and keeps its
                 // RGB. For example, (128, 10, 20, 30) becomes (255, 10, 20, 30).
                 if (this.FillColorBegin.A != 255)
                 {
@@ -238,8 +240,9 @@ public class EllipseWidget : PositionedObject
                 }
             }
 
-            // The Binary serializer platform always draws a circle, whatever IsCircle says,
-            // because IsCircle is hidden from editing there and cannot be turned off.
+            // A platform whose format has both the ConfigToolFormat and large device flags always
+            // draws a circle, whatever IsCircle says, because IsCircle is hidden from editing there
+            // and cannot be turned off.
             if (this.IsCircle || ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat))
             {
                 // Need to use smallest dimension

@@ -28,9 +28,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public readonly static EntityProperty SmoothingProperty = new EntityProperty(253, "Smoothing", "Smoothing", "Data") {  DecimalPlaces = 3,  MaxValue = 1, MinValue =.001M, DisplayOrdinal = 4, HelpText="Prevents a gauge from moving rapidly by minimizing the amount of movement for each screen refresh.  Value is between 0.001 and 1.  A value of 1 indicates that the gauge moves to the new value each time it is drawn." };
         public readonly static EntityProperty ToUnitNameProperty = new EntityProperty(254, "ToUnitName", "Variable Unit", "Data") { DisplayOrdinal = 1, SerializationType = SerializerFormats.ConfigToolFormat, HelpText="Unit of Measure to convert the variable to prior to display" };
         /// <summary>
-        /// The conversion factors serialize only to binary and protobuf, are rebuilt by
-        /// GenerateUOMConversionData before writing, and are hidden from change notification and
-        /// the editor.
+        /// The conversion factors serialize only to the ConfigToolFormat (XML) and large device
+        /// formats, are rebuilt by GenerateUOMConversionData before writing, and are hidden from
+        /// change notification and the editor.
         /// </summary>
         public readonly static EntityProperty ConversionMultiplyProperty = new EntityProperty(256, "ConversionMultiply", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { IgnoreInChangeNotification = true };
         public readonly static EntityProperty ConversionPostAddProperty = new EntityProperty(257, "ConversionPostAdd", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat) { IgnoreInChangeNotification = true };
@@ -233,8 +233,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 return false;
             }
 
-            // On protobuf platforms smoothing and the night and error blend colors are not
-            // offered, and the lone day color is shown as "Color".
+            // On platforms with the large device format smoothing and the night and error blend
+            // colors are not offered, and the lone day color is shown as "Color".
             if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 if (info.PropertyName == SmoothingProperty.PropertyName)

@@ -230,8 +230,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 List<EntityBase> screens =ConfigurationService.CurrentConfiguration.GatherEntities(typeof(IScreenObjectContainer), true, false);
                 DrawingMode mode = DrawingMode.Day | DrawingMode.Night;
 
-                // Protobuf platforms get day-mode primitives only, matching the editor hiding
-                // night properties there.
+                // Platforms with the large device format get day-mode primitives only, matching the
+                // editor hiding night properties there.
                 if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
                     mode = DrawingMode.Day;
 

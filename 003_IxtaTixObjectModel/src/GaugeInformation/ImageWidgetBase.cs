@@ -106,9 +106,10 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
                     if (!StretchImage)
                     {
-                        // On non-BIN platforms the widget grows to fit both day and night images;
-                        // on BIN platforms only the day image sets the size. For example, day
-                        // 100x40 and night 80x60 give 100x60 on non-BIN and 100x40 on BIN.
+                        // On platforms without the large device format the widget grows to fit
+                        // both day and night images; on large device format platforms only the day
+                        // image sets the size. For example, day 100x40 and night 80x60 give 100x60
+                        // without it and 100x40 with it.
                         if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
                         {
                             Height = Math.Max(value.Height, NightImageInstance.Height);
@@ -250,8 +251,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             var result = base.GetEditableProperties();
 
-            // BIN platforms expose a single "Image" editor bound to the day image; other platforms
-            // expose separate day and night editors.
+            // Large device format platforms expose a single "Image" editor bound to the day image;
+            // other platforms expose separate day and night editors.
             if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 result.Add(new PropertyEditInfo()
@@ -294,11 +295,11 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 return false;
             }
 
-            // Hide Stretch Image if Bin format (Stretch Image is not used and has no effect)
+            // Hide Stretch Image if large device format (Stretch Image is not used and has no effect)
             if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
-                // On BIN platforms the stretch editor is hidden because stretch has no effect
-                // there.
+                // On large device format platforms the stretch editor is hidden because stretch has
+                // no effect there.
                 if (info.PropertyName == StretchImageProperty.PropertyName)
                 {
                     return false;
@@ -355,7 +356,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 validationItems.Add(new ValidationError("Day Image size can not be larger than " + maxWidth + "x" + maxHeight + "px", "Image Widget", ErrorLevel.Error, this));
             }
 
-            //only check night image size if not BIN configuration
+            //only check night image size if not large device format configuration
             if (!ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 if (NightImageInstance != null && ((NightImageInstance.Width > maxWidth) || (NightImageInstance.Height > maxHeight)))

@@ -213,7 +213,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
             base.SerializationStarted(serializer);
-            // Packing only happens for the Custom and BackendVDT formats. SerializationCompleted
+            // Packing only happens for the large and small device formats. SerializationCompleted
             // clears the packed value again, so it is only populated for the length of one
             // serialization pass.
             if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
@@ -273,7 +273,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             base.SerializationCompleted(entityDataSerializer);
             // The packed array only exists to carry data through one serialization. Resetting it
-            // to null stops a stale buffer from being written by a later non-custom serialization.
+            // to null stops a stale buffer from being written by a later serialization that does
+            // not pack it.
             VariableDataPacked = default(Byte[]);
         }
 

@@ -72,7 +72,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
 		/// <summary>
 		/// Visible carries no label or group and is kept out of the property grid by
-		/// OnAddEditableProperty. It is only written in the DynamicRuntime format.
+		/// OnAddEditableProperty. It is only written in the ConfigToolFormat (XML) and large
+		/// device formats.
 		/// </summary>
 		public static readonly EntityProperty VisibleProperty = new(207, nameof(Visible), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 
@@ -150,7 +151,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 		public static readonly EntityProperty PrimitivesProperty = new(227, nameof(Primitives), SerializerFormats.LargeDeviceFormat);
 
 		/// <summary>
-		/// PrimitiveData is filled only while serializing in DynamicRuntimeBinary and is cleared
+		/// PrimitiveData is filled only while serializing in the small device format and is cleared
 		/// again once serialization completes.
 		/// </summary>
 		public static readonly EntityProperty PrimitiveDataProperty = new(228, nameof(PrimitiveData), SerializerFormats.SmallDeviceFormat);
@@ -191,7 +192,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
         /// <summary>
         /// Reserved is always hidden from the property grid and is only written in the
-        /// DynamicRuntime format.
+        /// ConfigToolFormat (XML) and large device formats.
         /// </summary>
         public static readonly EntityProperty ReservedProperty = new(234, nameof(Reserved), SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 

@@ -526,7 +526,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
 			base.SerializationStarted(serializer);
 
-            // The flat primitive bytes are produced only for DynamicRuntimeBinary, before the base
+            // The flat primitive bytes are produced only for the small device format, before the base
             // serialization writes PrimitiveData.
             if (serializer.Format == SerializerFormats.SmallDeviceFormat)
             {

@@ -68,7 +68,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat
         };
         /// <summary>
-        /// Ranges from 0 to 30. It is hidden on platforms that use the custom serializer format.
+        /// Ranges from 0 to 30. It is hidden on platforms whose serializer format includes the large
+        /// device format.
         /// </summary>
         public static readonly EntityProperty CornerRadiusProperty = new EntityProperty(407, "CornerRadius")
         {
@@ -329,7 +330,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 return false;
             }
 
-            // Platforms using the custom serializer format do not expose these settings, so they
+            // Platforms with the large device format do not expose these settings, so they
             // are removed from the editor before any drop-down setup runs.
             if(ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {

@@ -1278,8 +1278,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             //Add Gauge Specific Properties
             if (!(this is SmartRotaryGauge))
             {
-                // Under the v4p1 format, only one image entry is offered, and it edits the day
-                // image. Otherwise both day and night entries are listed.
+                // Under the large device format, only one image entry is offered, and it edits
+                // the day image. Otherwise both day and night entries are listed.
                 if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
                 {
                     properties.Add(new PropertyEditInfo()
@@ -1363,8 +1363,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 //Remove Night Colors and Change Day Colors to base colors
                 if (info.PropertyGroup.Contains("Color"))
                 {
-                    // Under v4p1, night colour settings are hidden from colour groups and the day
-                    // ones are relabelled plainly as Color.
+                    // Under the large device format, night colour settings are hidden from colour
+                    // groups and the day ones are relabelled plainly as Color.
                     if (info.PropertyName.Contains("Night"))
                         return false;
 
@@ -1380,7 +1380,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                     info.PropertyLabel = "Needle Width";
                 }
 
-                // Under v4p1, warning zones are not offered for editing.
+                // Under the large device format, warning zones are not offered for editing.
                 if (info.PropertyName == ZonesProperty.PropertyName)
                     return false;
             }

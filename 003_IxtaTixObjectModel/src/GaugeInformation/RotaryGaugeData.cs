@@ -18,16 +18,17 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         public static readonly EntityClass GaugeDataClass = new EntityClass("RotaryGaugeData");
         public static readonly EntityProperty SelectorIDProperty = new EntityProperty(215, "SelectorID");
         /// <summary>
-        /// The chosen unit is saved only in the Database format. P200 and Firmware output gets the
-        /// multiplier and add pair worked out in SerializationStarted instead.
+        /// The chosen unit is saved only in the ConfigToolFormat (XML). Large and small device
+        /// format output gets the multiplier and add pair worked out in SerializationStarted
+        /// instead.
         /// </summary>
         public static readonly EntityProperty GaugeDataUnitProperty = new EntityProperty(216, "GaugeDataUnit", "Variable Unit", "(Visible Condition)")
         {
             SerializationType = SerializerFormats.ConfigToolFormat
         };
         /// <summary>
-        /// Written only for P200 and Firmware, and left out of change notification because
-        /// SerializationStarted overwrites it before every such write.
+        /// Written only for the large and small device formats, and left out of change
+        /// notification because SerializationStarted overwrites it before every such write.
         /// </summary>
         public static readonly EntityProperty GaugeDataMultiplyProperty = new EntityProperty(218, "GaugeDataMultiply", SerializerFormats.LargeDeviceFormat | SerializerFormats.SmallDeviceFormat)
         {

@@ -11,9 +11,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 	public abstract class ScreenPrimitive : EntityBase, INotCacheable
 	{
 		/// <summary>
-		/// Outside the management format this property serializes DrawingMode and TouchMode
+		/// Outside the ConfigToolFormat (XML) this property serializes DrawingMode and TouchMode
 		/// combined into one value, so the touch flags are persisted through this property even
-		/// though TouchModeProperty itself is management only.
+		/// though TouchModeProperty itself is written only in the ConfigToolFormat.
 		/// </summary>
 		public static readonly DrawingModeProperty DrawingModeProperty = new DrawingModeProperty(101, nameof(DrawingMode))
 		{ 
@@ -237,7 +237,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 			{
 				return base.GetValue(entity, serializer);
 			}
-			// With a format other than Management the stored value is the bitwise union of both
+			// With a format other than the ConfigToolFormat the stored value is the bitwise union of both
 			// modes, e.g. Day with both touch states gives Day | Touched | NotTouched.
 			return ((ScreenPrimitive)entity).DrawingMode | ((ScreenPrimitive)entity).TouchMode;
 		}

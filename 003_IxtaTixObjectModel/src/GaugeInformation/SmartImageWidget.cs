@@ -51,7 +51,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         static SmartImageWidget()
         {
             // Day and night image properties of the base widget are only serialized for the
-            // IxtaTix format, because the per-selector images in GaugeDataValues replace them.
+            // ConfigToolFormat (XML), because the per-selector images in GaugeDataValues replace them.
             SmartTextWidgetClass.AddPropertyFilterProperty(NightImageProperty, SerializerFormats.ConfigToolFormat);
             SmartTextWidgetClass.AddPropertyFilterProperty(DayImageProperty, SerializerFormats.ConfigToolFormat);
         }
@@ -176,7 +176,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             base.SerializationStarted(serializer);
 
-            // Only the DeviceCSharp format packs the selector IDs, one byte each, in
+            // Only the large device format packs the selector IDs, one byte each, in
             // GaugeDataValues order; IDs above 255 or below 0 wrap when cast to byte.
             if (serializer.Format == SerializerFormats.LargeDeviceFormat)
             {
@@ -191,8 +191,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             base.SerializationCompleted(entityDataSerializer);
 
-            // The packed bytes are cleared after every format except Default, so they do not
-            // linger on the model between exports.
+            // The packed bytes are cleared after every format except the ConfigToolFormat, so they
+            // do not linger on the model between exports.
             if (entityDataSerializer.Format == SerializerFormats.ConfigToolFormat)
                 return;
             GaugeDataValuesPacked = null;

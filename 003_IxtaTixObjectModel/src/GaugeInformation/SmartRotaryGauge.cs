@@ -32,8 +32,9 @@ public class SmartRotaryGauge : RotaryGaugeBase, ISmartObject
 
 
     /// <summary>
-    /// Holds the setups packed to bytes only while a Binary or BXML save runs; it is filled in
-    /// SerializationStarted and cleared in SerializationCompleted.
+    /// Holds the setups packed to bytes only while a save in the small device format or in
+    /// ConfigToolFormat | LargeDeviceFormat runs; it is filled in SerializationStarted and cleared
+    /// in SerializationCompleted.
     /// </summary>
     public static readonly EntityProperty GaugeDataValuesPackedProperty =
         new EntityProperty(502, "GaugeDataValuesPacked",
@@ -45,7 +46,7 @@ public class SmartRotaryGauge : RotaryGaugeBase, ISmartObject
     /// <summary>
     /// These scale, label and image properties are held per setup in GaugeDataValues, so they are
     /// filtered from the listed formats rather than saved on the gauge. Min, max and conversion
-    /// values are filtered only from XML and BXML.
+    /// values are filtered only from the ConfigToolFormat (XML) and the small device format.
     /// </summary>
     static SmartRotaryGauge()
     {
@@ -546,7 +547,8 @@ public class SmartRotaryGauge : RotaryGaugeBase, ISmartObject
     {
         Arg.ValidateNotNull(nameof(serializer), serializer);
         base.SerializationStarted(serializer);
-        // Only Binary and BXML saves get the packed bytes; XML saves the collection itself.
+        // Only saves in the small device format or in ConfigToolFormat | LargeDeviceFormat get the
+        // packed bytes; the ConfigToolFormat alone saves the collection itself.
         if (serializer.Format == SerializerFormats.SmallDeviceFormat || serializer.Format == (SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat))
         {
             List<Byte> packedValues = PackValues(serializer, GaugeDataValues);

@@ -7,8 +7,8 @@ using IxtaTix.ObjectModel.Programming.Structures;
 namespace IxtaTix.ObjectModel.GaugeInformation
 {
     /// <summary>
-    /// Animator that binds a list column to on-screen text. All of its list settings are stored as
-    /// XML elements with the custom serializer attribute.
+    /// Animator that binds a list column to on-screen text. All of its list settings are stored in
+    /// the ConfigToolFormat (XML) and large device formats.
     /// </summary>
     public class TextScreenListDataAnimator : ScreenPrimitiveAnimator
     {

@@ -91,7 +91,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
         public static readonly EntityClass TextWidgetClass = new EntityClass("TextWidget");
         /// <summary>
-        /// Saved only in the gauge format; shown under the advanced group in the designer.
+        /// Saved only in the ConfigToolFormat (XML); shown under the advanced group in the designer.
         /// </summary>
         public static readonly EntityProperty ListBindingProperty = new EntityProperty(400, "ListBinding")
         {

@@ -214,8 +214,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 info.UpdateDropDownValues(items);
             }
 
-            // IPicture platforms have only one colour, so Night properties are hidden and the Day
-            // property is labelled just "Color".
+            // Platforms with the large device format have only one colour, so Night properties are
+            // hidden and the Day property is labelled just "Color".
             if (ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat) && info.PropertyGroup.Contains("Color"))
             {
                 if (info.PropertyName.Contains("Night")) return false;

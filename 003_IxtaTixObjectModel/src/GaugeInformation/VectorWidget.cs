@@ -342,7 +342,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 
 
         /// <summary>
-        /// Remove Properties based on Serialization Context for EFF.
+        /// Remove Properties based on Serialization Context for the large device format.
         /// </summary>
         /// <param name="info"></param>
         /// <returns></returns>
@@ -350,8 +350,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         {
             if (info == null)
                 return false;
-            // On EFF platforms these six properties are hidden from the editor, leaving only a
-            // solid fill with outline width and color.
+            // On large device format platforms these six properties are hidden from the editor,
+            // leaving only a solid fill with outline width and color.
             if(ConfigurationService.CurrentConfiguration.HardwareDefinition.PlatformSerializerFormat.HasFlag(SerializerFormats.LargeDeviceFormat))
             {
                 if (info.PropertyName == VectorWidget.CornerRadiusProperty.PropertyName ||

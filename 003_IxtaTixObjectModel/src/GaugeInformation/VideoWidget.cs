@@ -27,8 +27,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         };
 
         /// <summary>
-        /// Binary-format twin of VideoType; SerializationStarted fills it from the string before
-        /// non-gauge saves.
+        /// Large-device-format twin of VideoType; SerializationStarted fills it from the string
+        /// before every save other than the ConfigToolFormat (XML).
         /// </summary>
         public static readonly EntityProperty VideoTypeEnumProperty = new EntityProperty(302, "VideoTypeEnum")
         {
@@ -376,8 +376,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
         }
 
         /// <summary>
-        /// Gauge-format saves keep only the string; other formats get the integer: NTSC maps to 0,
-        /// anything else, including null, maps to 1.
+        /// ConfigToolFormat (XML) saves keep only the string; other formats get the integer: NTSC
+        /// maps to 0, anything else, including null, maps to 1.
         /// </summary>
         public override void SerializationStarted(EntityDataSerializer serializer)
         {

@@ -105,8 +105,9 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             }
             set
             {
-                // Stored in the StringWithoutJson format under property id 99. The ids 99 through
-                // 108 are the persisted keys, so they must not be renumbered; 105 is not used.
+                // Stored in the ConfigToolFormat (XML) and large device formats under property id 99.
+                // The ids 99 through 108 are the persisted keys, so they must not be renumbered; 105
+                // is not used.
                 SetValue(NameProperty, value, false);
             }
         }

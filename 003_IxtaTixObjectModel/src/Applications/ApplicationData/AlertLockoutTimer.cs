@@ -72,8 +72,8 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         {
             get
             {
-                // Stored under id 99 in the StringWithoutJson format; ids 101 to 104 hold the
-                // other persisted properties, and 100 is not used.
+                // Stored under id 99 in the ConfigToolFormat (XML) and large device formats; ids 101
+                // to 104 hold the other persisted properties, and 100 is not used.
                 return GetValue<string>(NameProperty);
             }
             set

@@ -280,7 +280,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         };
 
         /// <summary>
-        /// The two conversion values are serialized only for the ServiceClient and ConfigTool
+        /// The two conversion values are serialized only for the large and small device
         /// formats. SerializationStarted recomputes them from the unit for those formats, so they
         /// are never user settings.
         /// </summary>
@@ -704,7 +704,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
                 return;
             }
             base.SerializationStarted(serializer);
-            // The conversion values are worked out just before the ServiceClient and ConfigTool
+            // The conversion values are worked out just before the large and small device
             // formats write them out, so they always match the selected unit at save time.
             if (serializer.Format == SerializerFormats.LargeDeviceFormat ||
                 serializer.Format == SerializerFormats.SmallDeviceFormat)

@@ -279,8 +279,8 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             SerializationType = SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat,
         };
         /// <summary>
-        /// Unlike the other properties, Mirror is also written to presets and device configuration,
-        /// not only persisted.
+        /// Unlike the other properties, which are written in the ConfigToolFormat (XML) and large
+        /// device formats, Mirror is also written in the small device format.
         /// </summary>
         public static readonly EntityProperty MirrorProperty = new EntityProperty(429, "Mirror")
         {
@@ -581,7 +581,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             if (info == null)
                 return false;
 
-            // On platforms whose serializer format includes DeviceConfig, these background
+            // On platforms whose serializer format includes the large device format, these background
             // properties are hidden from the editor. Returning false here keeps them from being
             // offered. FillColorBegin and the radial center and radius properties are still
             // offered.

@@ -55,7 +55,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         }
 
         /// <summary>
-        /// DataSource is only serialized in the configuration format.
+        /// DataSource is only serialized in the ConfigToolFormat (XML) and large device formats.
         /// </summary>
         public static readonly EntityProperty DataSourceProperty = new EntityProperty(103, "DataSource", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
 

@@ -5,7 +5,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
 {
     /// <summary>
     /// Event log entry. Its event type selects the event it shows, and its description is written
-    /// only in the text formats.
+    /// only in the ConfigToolFormat (XML) and large device formats.
     /// </summary>
     public class LogViewEventConfiguration : EntityBase
     {

@@ -17,7 +17,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         public static readonly EntityProperty MultiplierProperty = new EntityProperty(202, "Multiplier");
         public static readonly EntityProperty OffsetProperty = new EntityProperty(203, "Offset");
         /// <summary>
-        /// The unit description is written only in the text and text XML formats.
+        /// The unit description is written only in the ConfigToolFormat (XML) and large device formats.
         /// </summary>
         public static readonly EntityProperty UnitDescriptionProperty =
           new EntityProperty(204, "UnitDescription", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);

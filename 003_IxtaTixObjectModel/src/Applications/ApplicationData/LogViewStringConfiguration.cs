@@ -6,7 +6,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
 {
     /// <summary>
     /// String log entry with a description that is shown. The description is written only in the
-    /// text formats.
+    /// ConfigToolFormat (XML) and large device formats.
     /// </summary>
     public class LogViewStringConfiguration : ReservedStringMappingEntityBase
     {

@@ -53,8 +53,8 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData {
         /// Whether to show this variable in the simplified UI.
         /// </summary>
         public bool ShowInSimplifiedUI {
-            // Serialized only in the clipboard format, so copy and paste keep it but the other
-            // serializer formats do not carry it.
+            // Serialized only in the ConfigToolFormat (XML) and large device formats; the small
+            // device format does not carry it.
             get { return this.GetValue<bool>(ShowInSimplifiedUIProperty); }
             set { this.SetValue(ShowInSimplifiedUIProperty, value); }
         }

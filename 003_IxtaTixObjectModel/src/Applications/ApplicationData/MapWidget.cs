@@ -925,7 +925,7 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
             // The base preparation runs before the conversion factors are written.
             base.SerializationStarted(serializer);
             // The conversion factors are only recomputed for the two formats those properties
-            // serialize under, ConfigurationXml and Instance. They are derived from the unit IDs
+            // serialize under, the large and small device formats. They are derived from the unit IDs
             // at save time rather than edited directly.
             if (serializer.Format == SerializerFormats.LargeDeviceFormat || serializer.Format == SerializerFormats.SmallDeviceFormat)
             {

@@ -47,13 +47,14 @@ namespace IxtaTix.ObjectModel.Applications.ApplicationData
         public static readonly EntityProperty WifiExpandedProperty = new EntityProperty(109, "WifiExpanded", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public static readonly EntityProperty GatewayExpandedProperty = new EntityProperty(110, "GatewayExpanded", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         /// <summary>
-        /// Serialized in both description and binary form, unlike the other view-only flags, so the
-        /// selected interface is part of what the controller receives.
+        /// Serialized in the ConfigToolFormat (XML) and large device formats, so the selected
+        /// interface is part of what the controller receives.
         /// </summary>
         public static readonly EntityProperty SupportedInterfaceProperty = new EntityProperty(111, "SupportedInterface", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         /// <summary>
-        /// The user-entered override is kept in description form only; the binary output carries
-        /// MACAddressOverrideFormatted instead, which SerializationStarted rebuilds each time.
+        /// The user-entered override is kept in the ConfigToolFormat (XML) and large device formats;
+        /// the large device format also carries MACAddressOverrideFormatted, which
+        /// SerializationStarted rebuilds each time.
         /// </summary>
         public static readonly EntityProperty MACAddressOverrideProperty = new EntityProperty(112, "MACAddressOverride", SerializerFormats.ConfigToolFormat | SerializerFormats.LargeDeviceFormat);
         public static readonly EntityProperty MACAddressOverrideFormattedProperty = new EntityProperty(113, "MACAddressOverrideFormatted", SerializerFormats.LargeDeviceFormat);

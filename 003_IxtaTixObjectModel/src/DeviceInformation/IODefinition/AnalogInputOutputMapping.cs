@@ -15,8 +15,8 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
     {
         public static readonly EntityClass AnalogInputOutputMappingClass = new EntityClass("AnalogInputOutputMapping");
         /// <summary>
-        /// IODefinitions is kept only in the database, while the packed index form below is written
-        /// only to the package.
+        /// IODefinitions is kept only in the ConfigToolFormat (XML), while the packed index form below
+        /// is written to the ConfigToolFormat and large device formats.
         /// </summary>
         public static readonly EntityProperty IODefinitionsProperty = new EntityProperty(200, "IODefinitions", SerializerFormats.ConfigToolFormat);
         public static readonly EntityProperty IODefinitionsPackedProperty = new EntityProperty(201, "IODefinitionsPacked",
@@ -134,8 +134,8 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
         public override void SerializationStarted(EntityDataSerializer serializer)
         {
             base.SerializationStarted(serializer);
-            // The packed indexes are rebuilt before every non-database serialization so they match
-            // the current IODefinitions order.
+            // The packed indexes are rebuilt before every serialization other than the
+            // ConfigToolFormat (XML), so they match the current IODefinitions order.
             if (serializer.Format != SerializerFormats.ConfigToolFormat)
             {
                 PackIODefinitions(this);
@@ -161,7 +161,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
             base.SerializationCompleted(entityDataSerializer);
             if (entityDataSerializer.Format != SerializerFormats.ConfigToolFormat)
             {
-                // The packed bytes only live for the duration of one package serialization and are
+                // The packed bytes only live for the duration of one device format serialization and are
                 // cleared afterwards.
                 IODefinitionsPacked = null;
             }
