@@ -316,7 +316,7 @@ namespace IxtaTix.StandInDisplay
                     {
                         var request = Read<SendEventMessage>(body);
                         State.Events.Enqueue(request);
-                        if (request.MessageType == EventMessageTypes.Reboot)
+                        if (request.MessageType == EventMessageTypes.MSG_ID_EVENT_REBOOT_VP)
                             State.RebootCount++;
                         Write(stream, IxtaTixProtoBufferTypes.eSendEventMessageReceipt, new SendEventMessageReceipt() { Status = MessageStatus.Success });
                         break;

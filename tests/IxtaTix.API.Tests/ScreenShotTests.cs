@@ -18,7 +18,7 @@ namespace IxtaTix.API.Tests
             {
                 capture.SetPixel(2, 1, Color.Red);
                 capture.Save(png, ImageFormat.Png);
-                state.Files[(FileLocation.ScriptLocation, "ScreenCapture.png")] = png.ToArray();
+                state.Files[(FileLocation.eScriptFolder, "ScreenCapture.png")] = png.ToArray();
             }
             using var display = new StandIn.StandInDisplay(state, -1, 1999, -1).Start();
             var api = JobTests.Start();

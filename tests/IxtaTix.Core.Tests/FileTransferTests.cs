@@ -134,7 +134,7 @@ public class FileTransferTests
 
         var download = new GetFileMessageHandler { SendMessage = { Location = FileLocation.FileSystem, Name = "SystemProfiler.pbuff" } };
         api.SendProtoMessage(download);
-        var upload = new SetFileMessageHandler { FileData = new MemoryStream(Content), SendMessage = { Location = FileLocation.ScriptLocation, Name = "CompileScript.txt", FileSize = Content.Length } };
+        var upload = new SetFileMessageHandler { FileData = new MemoryStream(Content), SendMessage = { Location = FileLocation.eScriptFolder, Name = "CompileScript.txt", FileSize = Content.Length } };
         api.SendProtoMessage(upload);
 
         var read = Serializer.Deserialize<SystemProfiler>(download.FileData);

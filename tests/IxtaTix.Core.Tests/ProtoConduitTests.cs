@@ -27,7 +27,7 @@ public class ProtoConduitTests
         deviceInfo.ListManagerTypes.AddRange(new[] { ListManagerType.CustomList000, ListManagerType.NoList });
 
         var listInfo = new GetListInfoMessageReceipt { Status = MessageStatus.Success, ListType = ListManagerType.WayPoints, MaxRows = 10, RowSize = 20 };
-        listInfo.ColumnData.Add(new ColumnInfo { ColumnName = "Name", ColumnWidth = 16, DataType = ListDataType.ListString });
+        listInfo.ColumnData.Add(new ColumnInfo { ColumnName = "Name", ColumnWidth = 16, DataType = ListDataType.CharArray });
 
         var getVariable = new GetVariableMessageHandler();
         getVariable.SendMessage.Keys.Add(3);
@@ -49,7 +49,7 @@ public class ProtoConduitTests
             (new SetStringMessageHandler(), new SetStringMessageReceipt { Status = MessageStatus.Failure, FailureReason = "read only" }),
             (new SendEventMessageHandler { SendMessage = { MessageType = EventMessageTypes.TouchDown, EventKey = (100 << 16) + 50 } },
                 new SendEventMessageReceipt { Status = MessageStatus.Success }),
-            (new GetFileListMessageHandler { SendMessage = { Location = FileLocation.ScriptFolder } }, new GetFileListMessageReceipt { Status = MessageStatus.Success }),
+            (new GetFileListMessageHandler { SendMessage = { Location = FileLocation.eScriptFolder } }, new GetFileListMessageReceipt { Status = MessageStatus.Success }),
         };
 
         var received = new List<(ushort Type, byte[] Body)>();

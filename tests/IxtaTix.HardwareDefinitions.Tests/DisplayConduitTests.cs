@@ -148,7 +148,7 @@ namespace IxtaTix.HardwareDefinitions.Tests
             conduit.SendMessage(new TouchEventMessage() { TouchX = 10, TouchY = 20, TouchType = TouchActionType.Start });
             conduit.SendMessage(new LoadDataMessage(DataMessageEnumeration.RebootDisplay));
 
-            Assert.Equal(new[] { EventMessageTypes.KeyPress, EventMessageTypes.TouchDown, EventMessageTypes.Reboot },
+            Assert.Equal(new[] { EventMessageTypes.KeyPress, EventMessageTypes.TouchDown, EventMessageTypes.MSG_ID_EVENT_REBOOT_VP },
                          display.State.Events.Select(e => e.MessageType));
             Assert.Equal(1, display.State.RebootCount);
         }
@@ -157,7 +157,7 @@ namespace IxtaTix.HardwareDefinitions.Tests
         public void ScreenShotIsTheDisplaysScreenCapture()
         {
             var png = new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 };
-            display.State.Files[(FileLocation.ScriptLocation, "ScreenCapture.png")] = png;
+            display.State.Files[(FileLocation.eScriptFolder, "ScreenCapture.png")] = png;
 
             var receipt = (GetScreenShotMessageReceipt)conduit.SendMessage(new GetScreenShotMessage());
 

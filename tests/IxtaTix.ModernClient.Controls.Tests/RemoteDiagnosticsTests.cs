@@ -104,7 +104,7 @@ namespace IxtaTix.ModernClient.Controls.Tests
         [Fact]
         public void FilesAreListedDownloadedAndDeleted()
         {
-            display.State.Files[(FileLocation.ScriptFolder, "main.lua")] = new byte[] { 1, 2, 3 };
+            display.State.Files[(FileLocation.eScriptFolder, "main.lua")] = new byte[] { 1, 2, 3 };
             var files = new FileViewerViewModel(remote) { IsConnected = true };
             Assert.Equal(new[] { "main.lua" }, files.Files);
 
@@ -113,7 +113,7 @@ namespace IxtaTix.ModernClient.Controls.Tests
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(path));
 
             Assert.True(files.Delete("main.lua"));
-            Assert.False(display.State.Files.ContainsKey((FileLocation.ScriptFolder, "main.lua")));
+            Assert.False(display.State.Files.ContainsKey((FileLocation.eScriptFolder, "main.lua")));
             Assert.Empty(files.Files);
         }
 
@@ -124,8 +124,8 @@ namespace IxtaTix.ModernClient.Controls.Tests
         public void ListRowsAreShownAndAnAddedRowIsWrittenToTheDisplay(string name, string written)
         {
             var list = new DisplayList { RowSize = 12 };
-            list.Columns.Add(new ColumnInfo { ColumnName = "Id", DataType = ListDataType.ListInt });
-            list.Columns.Add(new ColumnInfo { ColumnName = "Name", ColumnWidth = 8, DataType = ListDataType.ListString });
+            list.Columns.Add(new ColumnInfo { ColumnName = "Id", DataType = ListDataType.Integer32 });
+            list.Columns.Add(new ColumnInfo { ColumnName = "Name", ColumnWidth = 8, DataType = ListDataType.CharArray });
             list.Rows.Add(BitConverter.GetBytes(5).Concat(Encoding.UTF8.GetBytes("home\0\0\0\0")).ToArray());
             display.State.Lists[ListManagerType.WayPoints] = list;
             remote.WorkQueue = new ObjectModel.Framework.BackgroundWorkQueue();

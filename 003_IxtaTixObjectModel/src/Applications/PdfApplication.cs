@@ -246,8 +246,8 @@ namespace IxtaTix.ObjectModel.Applications
                 // text here is the bare enum names.
                 return new ConfigListItemCollection()
                 {
-                            { "UsbStick", FileLocation.UsbStick.ToString(), FileLocation.UsbStick },
-                            { "ScriptFolder", FileLocation.ScriptFolder.ToString(), FileLocation.ScriptFolder },
+                            { "UsbStick", FileLocation.eUsbStick.ToString(), FileLocation.eUsbStick },
+                            { "ScriptFolder", FileLocation.eScriptFolder.ToString(), FileLocation.eScriptFolder },
                             { "CustomerExtensions", FileLocation.CustomerExtensions.ToString(), FileLocation.CustomerExtensions }
                         };
             }

@@ -45,7 +45,7 @@ namespace IxtaTix.ObjectModel.Applications
         {
             // The constructor defaults to the USB stick so that a new action always has a
             // location.
-            FileLocation = FileLocation.UsbStick;
+            FileLocation = FileLocation.eUsbStick;
         }
 
         //===========================================================================================================
@@ -60,8 +60,8 @@ namespace IxtaTix.ObjectModel.Applications
             {
                 var result = new ConfigListItemCollection()
                         {
-                            { GetFileLocationText(FileLocation.UsbStick), FileLocation.UsbStick },
-                            { GetFileLocationText(FileLocation.ScriptFolder), FileLocation.ScriptFolder },
+                            { GetFileLocationText(FileLocation.eUsbStick), FileLocation.eUsbStick },
+                            { GetFileLocationText(FileLocation.eScriptFolder), FileLocation.eScriptFolder },
                             { GetFileLocationText(FileLocation.CustomerExtensions), FileLocation.CustomerExtensions }
                         };
                 info.UpdateDropDownValues(result);
@@ -97,9 +97,9 @@ namespace IxtaTix.ObjectModel.Applications
 
         private string GetFileLocationText(FileLocation location)
         {
-            if (location == FileLocation.UsbStick)
+            if (location == FileLocation.eUsbStick)
                 return "USB Stick";
-            if (location == FileLocation.ScriptFolder)
+            if (location == FileLocation.eScriptFolder)
                 return "Script Folder";
             if (location == FileLocation.CustomerExtensions)
                 return "Customer Extensions";

@@ -102,7 +102,7 @@ namespace IxtaTix.ObjectModel.Applications
         public SendNotificationData()
         {
             // A new step reads its file from the USB location until the user picks another one.
-            FileLocation = FileLocation.Usb;
+            FileLocation = FileLocation.eUsbStick;
         }
 
         /// <summary>
@@ -156,10 +156,10 @@ namespace IxtaTix.ObjectModel.Applications
                 // show up here until it is added to this list and to GetFileLocationText.
                 ConfigListItemCollection types = new ConfigListItemCollection
                 {
-                    { GetFileLocationText(FileLocation.Usb), FileLocation.Usb},
-                    { GetFileLocationText(FileLocation.Script), FileLocation.Script},
+                    { GetFileLocationText(FileLocation.eUsbStick), FileLocation.eUsbStick},
+                    { GetFileLocationText(FileLocation.eScriptFolder), FileLocation.eScriptFolder},
                     { GetFileLocationText(FileLocation.RawPath), FileLocation.RawPath},
-                    { GetFileLocationText(FileLocation.CustomerExtension), FileLocation.CustomerExtension}
+                    { GetFileLocationText(FileLocation.CustomerExtensions), FileLocation.CustomerExtensions}
                 };
 
                 // File Location sets no Hyperlink, unlike the three string properties.
@@ -190,11 +190,11 @@ namespace IxtaTix.ObjectModel.Applications
         {
             switch (location)
             {
-                case FileLocation.Usb:
+                case FileLocation.eUsbStick:
                     {
                         return "USB Stick";
                     }
-                case FileLocation.Script:
+                case FileLocation.eScriptFolder:
                     {
                         return "Script Folder";
                     }
@@ -202,7 +202,7 @@ namespace IxtaTix.ObjectModel.Applications
                     {
                         return "Raw Path";
                     }
-                case FileLocation.CustomerExtension:
+                case FileLocation.CustomerExtensions:
                     {
                         return "Customer Extensions";
                     }

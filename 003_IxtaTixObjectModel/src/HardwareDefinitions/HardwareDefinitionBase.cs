@@ -452,7 +452,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 {
                     string touchVersion = screeAppData.TouchFirmware.ToString();
 
-                    if (screeAppData.TouchFirmware == CustomTouchFirmwareType.None)
+                    if (screeAppData.TouchFirmware == CustomTouchFirmwareType.TouchNone)
                     {
                         return "0";
                     }

@@ -420,7 +420,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                     });
                 }
 
-                if (OTP.OtpPic == PicType.PIC)
+                if (OTP.OtpPic == PicType.ePicExists)
                 {
                     results.Add(new InstallComponentInfo
                     {
@@ -506,7 +506,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                     });
                 }
 
-                if (OTP.OtpPic == PicType.PIC)
+                if (OTP.OtpPic == PicType.ePicExists)
                 {
                     results.Add(new InstallComponentInfo
                     {
@@ -685,7 +685,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                     });
                 }
 
-                if (HardwareModel.OTP.OtpPic == PicType.PIC)
+                if (HardwareModel.OTP.OtpPic == PicType.ePicExists)
                 {
                     // Count - 2 depends on the cloud entry above. Without cloud, PIC firmware goes
                     // before CPLDFirmware; with cloud, it goes before OpenPVPackage.

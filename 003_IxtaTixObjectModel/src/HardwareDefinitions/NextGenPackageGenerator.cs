@@ -55,16 +55,16 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 new InstallPackage()
                 {
                     TypeID = HashCode32.GetHashCode32(nameof(InstallPackage)),
-                    PackageStructureVersion = packageType == PackageType.HeaderV2 ? 2 : 1,
+                    PackageStructureVersion = packageType == PackageType.PV2 ? 2 : 1,
                     HardwareFamily = ConfigurationService.CurrentConfiguration.HardwareDefinition.DeviceFamily,
                     HardwareTemplate = ((M2HardwareDefinitionBase)ConfigurationService.CurrentConfiguration.HardwareDefinition).HardwareTemplate,
                     SecurityMode = SecurityModes.None
                 };
 
             if (configurationInfo.PasswordLockingEnabled)
-                installPackage.SecurityMode |= SecurityModes.PasswordEnabled;
+                installPackage.SecurityMode |= SecurityModes.PasswordOnInstall;
             if (configurationInfo.ModelLockingEnabled)
-                installPackage.SecurityMode |= SecurityModes.ModelNumberEnabled;
+                installPackage.SecurityMode |= SecurityModes.ModelNumberLocked;
             // The Unencrypted flag is set only when encryption is off, so the default header
             // (isEncrypted true) carries no such flag.
             if (!isEncrypted)

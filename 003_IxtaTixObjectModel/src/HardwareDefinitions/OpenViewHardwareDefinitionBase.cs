@@ -313,7 +313,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
                 {
                     packages.Add(IxtaTixPackageTypes.Full);
                     packages.Add(IxtaTixPackageTypes.Prep);
-                    packages.Add(IxtaTixPackageTypes.Bootloader);
+                    packages.Add(IxtaTixPackageTypes.BootLoader);
                 }
                 else
                 {

@@ -47,7 +47,6 @@ namespace IxtaTix.Core.HardwareDefinitionProto{
     [ProtoEnum(Name = @"FW04401001A1")]
     Fw04401001a1 = 1010,
     // Names the object model uses; where one names a part listed above it shares that value.
-    None = TouchNone,
     FW04400201B3 = Fw04400201b3,
     FW04400301A0 = Fw04400301a0,
     FW04400401A9 = Fw04400401a9,
@@ -381,8 +380,6 @@ namespace IxtaTix.Core.HardwareDefinitionProto{
   {
     [ProtoEnum()] ePicNone = 0,
     [ProtoEnum()] ePicExists = 1,
-    // Names the object model uses; where one names a part listed above it shares that value.
-    PIC = ePicExists,
   }
 
   [Serializable, ProtoContract()]

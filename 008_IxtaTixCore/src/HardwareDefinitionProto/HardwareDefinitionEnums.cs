@@ -58,7 +58,6 @@ namespace IxtaTix.Core.HardwareDefinitionProto
     PicFirmware = PICFirmware,
     IPL = 8,
     TouchFirmware = 9,
-    Touch = TouchFirmware,
     Maps = 11,
     OTP = 13,
     NorImage = 14,

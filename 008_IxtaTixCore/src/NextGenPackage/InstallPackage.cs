@@ -5,7 +5,7 @@ using IxtaTix.Core.HardwareDefinitionProto;
 namespace IxtaTix.Core.NextGenPackage
 {
     /// <summary>
-    /// Security options of an install package header; PasswordEnabled and ModelNumberEnabled are
+    /// Security options of an install package header; PasswordOnInstall and ModelNumberLocked are
     /// the install-time password and model number checks, Unencrypted marks clear component data
     /// and Asymmetric a package signed with a certificate.
     /// </summary>
@@ -19,8 +19,6 @@ namespace IxtaTix.Core.NextGenPackage
         SerialNumberLocked = 8,
         Unencrypted = 16,
         Asymmetric = 32,
-        PasswordEnabled = PasswordOnInstall,
-        ModelNumberEnabled = ModelNumberLocked,
     }
 
     /// <summary>

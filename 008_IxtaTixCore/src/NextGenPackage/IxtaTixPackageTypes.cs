@@ -13,7 +13,6 @@ namespace IxtaTix.Core.NextGenPackage
     [Description("Configuration")] Configuration,
     [Description("Configuration Full")] ConfigurationFull,
     [Description("Bootloader")] BootLoader,
-    Bootloader = BootLoader,
     [Description("Factory")] Factory,
     [Description("Full (CPLD Only)")] FullButCpldOnly,
     [Description("Prep")] Prep,

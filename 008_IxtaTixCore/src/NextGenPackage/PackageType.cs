@@ -10,11 +10,8 @@ public enum PackageType
   PV2,
   PV2Clear,
   OPV,
-  // PV1 and PV2 are also the header structure versions (1 and 2), so the names callers use for
-  // those headers share their values. PackageTypeExtensions gives extensions and descriptions.
-  IxtaTixPackage = PV1,
-  IxtaTixPackageV2 = PV2,
-  HeaderV2 = PV2,
+  // PV1 and PV2 are also the header structure versions (1 and 2). PackageTypeExtensions gives
+  // extensions and descriptions.
   Full = 5,
   Factory,
   FullPackage,

@@ -40,21 +40,5 @@ namespace IxtaTix.Core.ProtoConduit
 
 		[ProtoEnum(Name = @"Integer64")]
 		Integer64 = 7,
-
-		// The same codes under the names the list viewer uses.
-		ListInt = Integer32,
-		ListFloat = Float,
-		ListDouble = Double,
-		ListBool = Bool,
-		ListShort = Integer16,
-		ListByte = Integer8,
-		ListString = CharArray,
-		ListLong = Integer64,
-		int32 = Integer32,
-		Boolean = Bool,
-		int16 = Integer16,
-		int8 = Integer8,
-		uint8 = Integer8,
-		StringValue = CharArray,
 	}
 }

@@ -50,7 +50,6 @@ namespace IxtaTix.Core.ProtoConduit
     {
         Failure = 0,
         Success = 1,
-        Succeeded = Success,
         /// <summary>Set on receipts built offline from a configuration (device info and list manifests).</summary>
         Processed = 2,
         /// <summary>The requested data has not changed since the last request.</summary>
@@ -77,21 +76,11 @@ namespace IxtaTix.Core.ProtoConduit
     public enum FileLocation
     {
         eUsbStick = 1,
-        UsbStick = eUsbStick,
-        USBStick = eUsbStick,
-        Usb = eUsbStick,
         eSDCard = 2,
         eScriptFolder = 3,
-        ScriptFolder = eScriptFolder,
-        ScriptLocation = eScriptFolder,
-        Script = eScriptFolder,
-        /// <summary>The working resources of the running configuration, which is the script folder.</summary>
-        FL_WORKINGRESOURCES = eScriptFolder,
         RawPath = 4,
         CustomerExtensions = 5,
-        CustomerExtension = CustomerExtensions,
         TempLocation = 6,
-        Temp = TempLocation,
         ExtendedTemporary = 7,
         /// <summary>Not a real file: the device answers or consumes the named item itself (keys, licences, OTP).</summary>
         Virtual = 8,
@@ -114,7 +103,6 @@ namespace IxtaTix.Core.ProtoConduit
         TouchMove = 4,
         TouchUp = 5,
         MSG_ID_EVENT_REBOOT_VP = 6,
-        Reboot = MSG_ID_EVENT_REBOOT_VP,
         MSG_ID_EVENT_ENTER_LOADER = 7,
     }
 

@@ -118,8 +118,6 @@ namespace IxtaTix.Core.SlippyMapProto{
   {
     [ProtoEnum()] TileSize256 = 256,
     [ProtoEnum()] TileSize512 = 512,
-    // Names the object model uses; where one names a part listed above it shares that value.
-    _256 = TileSize256,
   }
 
   [Serializable, ProtoContract()]

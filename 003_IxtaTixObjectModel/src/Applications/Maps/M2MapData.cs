@@ -75,7 +75,7 @@ namespace IxtaTix.ObjectModel.Applications.Maps
 		    this.NavionicsMapData = new MapData();
 		    // Tile size starts at the 256 member of SlippyMapTileSizes; serialized data that
 		    // carries its own value replaces this default.
-		    this.SlippyMapTileSize = SlippyMapTileSizes._256;
+		    this.SlippyMapTileSize = SlippyMapTileSizes.TileSize256;
 		    // The set has to exist before the next line, which passes it in to be checked against
 		    // the configured languages.
 		    this.DealerCategoryName = new StringInstanceSet();

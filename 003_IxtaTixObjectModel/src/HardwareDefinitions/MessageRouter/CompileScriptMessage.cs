@@ -43,7 +43,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
             // Both timeouts are unlimited, because compiling can take arbitrarily long and the
             // receipt only comes back once it is done. The script goes to the script location as
             // CompileScript.txt.
-            return new SetFileMessageHandler{ ReceiptTimeout = int.MaxValue, SendTimeout = int.MaxValue, FileData = new MemoryStream(ScriptText), SendMessage = {Location = FileLocation.ScriptLocation, FileSize = this.ScriptText.Length, Name = "CompileScript.txt"}};
+            return new SetFileMessageHandler{ ReceiptTimeout = int.MaxValue, SendTimeout = int.MaxValue, FileData = new MemoryStream(ScriptText), SendMessage = {Location = FileLocation.eScriptFolder, FileSize = this.ScriptText.Length, Name = "CompileScript.txt"}};
         }
 
         public override MessageReceipt ConvertToEntityMessageReceipt(IProtobufferMessageHandler protoMessageReceipt)

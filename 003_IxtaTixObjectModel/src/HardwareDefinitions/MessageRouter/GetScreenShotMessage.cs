@@ -32,7 +32,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
             // The screenshot is fetched as ScreenCapture.png from the script location. The 5000
             // limits on connection, send and receipt keep an unresponsive device from stalling the
             // caller.
-            return new GetFileMessageHandler { SendMessage = { Location = FileLocation.ScriptLocation, Name = @"ScreenCapture.png" }, ConnectionTimeout = 5000, ReceiptTimeout = 5000, SendTimeout = 5000 };
+            return new GetFileMessageHandler { SendMessage = { Location = FileLocation.eScriptFolder, Name = @"ScreenCapture.png" }, ConnectionTimeout = 5000, ReceiptTimeout = 5000, SendTimeout = 5000 };
          }
 
         public override MessageReceipt ConvertToEntityMessageReceipt(IProtobufferMessageHandler protoMessageReceipt)

@@ -89,7 +89,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
             if (this.DataMessageEnumeration == DataMessageEnumeration.RebootDisplay)
             {
                 SendEventMessageHandler handler = new SendEventMessageHandler();
-                handler.SendMessage.MessageType = EventMessageTypes.Reboot;
+                handler.SendMessage.MessageType = EventMessageTypes.MSG_ID_EVENT_REBOOT_VP;
 
                 return handler;
             }
@@ -103,7 +103,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 
                 // Data must be set already; a null Data throws here.
                 handler.SendMessage.FileSize = this.Data.Length;
-                handler.SendMessage.Location = FileLocation.Temp;
+                handler.SendMessage.Location = FileLocation.TempLocation;
                 handler.SendMessage.Name = "OTPData.bin";
                 handler.FileData = new MemoryStream(this.Data);
                 handler.SendDescription = "Uploading OTP Data";
@@ -118,7 +118,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 handler.SendTimeout = int.MaxValue;
 
                 handler.SendMessage.FileSize = this.Data.Length;
-                handler.SendMessage.Location = FileLocation.Temp;
+                handler.SendMessage.Location = FileLocation.TempLocation;
                 handler.SendMessage.Name = "NORImage.bin";
                 handler.FileData = new MemoryStream(this.Data);
                 handler.SendDescription = "Uploading NOR Image";
@@ -133,7 +133,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                 SetFileMessageHandler handler = new SetFileMessageHandler();
 
                 handler.SendMessage.FileSize = this.Data.Length;
-                handler.SendMessage.Location = FileLocation.Temp;
+                handler.SendMessage.Location = FileLocation.TempLocation;
                 handler.SendMessage.Name = "CurrentTime.bin";
                 handler.FileData = new MemoryStream(this.Data);
 

@@ -787,7 +787,7 @@ namespace IxtaTix.API
             }
 
             // Check the package signature to make sure the versions match for PV2
-            if (deviceData?.Item1.PackageStructureVersion == (uint)PackageType.IxtaTixPackageV2)
+            if (deviceData?.Item1.PackageStructureVersion == (uint)PackageType.PV2)
             {
                 var packageSig = NextGenPackageUtility.GetPackageSignature(pv2Stream);
                 var deviceSig = NextGenPackageUtility.GetPackageSignature(installedStream);
@@ -839,7 +839,7 @@ namespace IxtaTix.API
 
                 // The same message object is reused. Only FilePath changes, so WaitTime and
                 // CanCancel carry over.
-                getDeviceFileMessage.FilePath = "/fs/etfs/installed" + PackageType.IxtaTixPackageV2.GetFileExtension(true);
+                getDeviceFileMessage.FilePath = "/fs/etfs/installed" + PackageType.PV2.GetFileExtension(true);
                 receipt = ConfigurationService.CurrentConfiguration.HardwareDefinition.SelectedCommuncationConduit.SendMessage(getDeviceFileMessage) as GetFileDataMessageReceipt;
 
                 // Compare the signatures sent to prep with what the unit has
@@ -1149,7 +1149,7 @@ namespace IxtaTix.API
                     // get Touch
                     ptswPackage.Components[PtswComponentType.Touch] = new PtswComponent()
                     {
-                        ComponentData = ExtractComponent(installPackageBytes, new List<ComponentType>() { ComponentType.Touch}, out component),
+                        ComponentData = ExtractComponent(installPackageBytes, new List<ComponentType>() { ComponentType.TouchFirmware}, out component),
                         InstallComponent = component
                     };
 
@@ -1979,7 +1979,7 @@ namespace IxtaTix.API
         private void PushInstalledIPLVersion(string version)
         {
             //Create a package that only has an IPL version inside of it
-            var header = NextGenPackageUtility.ByteArrayToStructure<InstallPackage>(NextGenPackageGenerator.CreateInstallPackageHeader(1, PackageType.IxtaTixPackage, true));
+            var header = NextGenPackageUtility.ByteArrayToStructure<InstallPackage>(NextGenPackageGenerator.CreateInstallPackageHeader(1, PackageType.PV1, true));
             var component = new PV2InstallComponent()
             {
                 ComponentType = ComponentType.IPL,
@@ -3177,7 +3177,7 @@ namespace IxtaTix.API
             var stubPackageManifest = new InstallPackage
             {
                 TypeID = HashCode32.GetHashCode32("InstallPackage"),
-                PackageStructureVersion = (int) PackageType.IxtaTixPackage,
+                PackageStructureVersion = (int) PackageType.PV1,
                 HardwareFamily = hardwareFamily,
                 HardwareTemplate = default(HardwareTemplateType)
             };

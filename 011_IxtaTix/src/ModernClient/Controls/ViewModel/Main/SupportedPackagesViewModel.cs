@@ -46,7 +46,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
             {
                 /// If this is a binary or unencrypted raw file, hide the load button.
                 /// 
-                if (this.ModelObject == IxtaTixPackageTypes.Binary || this.ModelObject == IxtaTixPackageTypes.BinaryUnencrypted || this.ModelObject == IxtaTixPackageTypes.Bootloader)
+                if (this.ModelObject == IxtaTixPackageTypes.Binary || this.ModelObject == IxtaTixPackageTypes.BinaryUnencrypted || this.ModelObject == IxtaTixPackageTypes.BootLoader)
                 {
                     return Visibility.Collapsed;
                 }

@@ -163,7 +163,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
                                 // status.
                                 if (eventhanlder.ReceiptMessage != null)
                                 {
-                                    if (eventhanlder.ReceiptMessage.Status == MessageStatus.Succeeded)
+                                    if (eventhanlder.ReceiptMessage.Status == MessageStatus.Success)
                                     {
                                         item.Status = "Success";
                                         return;

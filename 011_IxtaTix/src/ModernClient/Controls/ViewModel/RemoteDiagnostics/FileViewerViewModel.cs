@@ -19,7 +19,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
     public class FileViewerViewModel : ViewModelBase<ConfigurationRoot, RemoteDiagnosticsViewModel>
     {
         private readonly List<string> allFiles = new List<string>();
-        private FileLocation location = FileLocation.ScriptFolder;
+        private FileLocation location = FileLocation.eScriptFolder;
         private string fileNameFilter = string.Empty;
         private bool visible;
         private bool isConnected;

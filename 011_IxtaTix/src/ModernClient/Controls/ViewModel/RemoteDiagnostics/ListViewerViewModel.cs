@@ -330,35 +330,35 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
                         Row row = ListData[r];
                         switch (columnInfo.DataType)
                         {
-                            case ListDataType.ListLong:
+                            case ListDataType.Integer64:
                                 val = BitConverter.ToInt64(listData, index);
                                 index += 8;
                                 break;
-                            case ListDataType.ListInt:
+                            case ListDataType.Integer32:
                                 val = BitConverter.ToInt32(listData, index);
                                 index += 4;
                                 break;
-                            case ListDataType.ListFloat:
+                            case ListDataType.Float:
                                 val = BitConverter.ToSingle(listData, index).ToString("N4");
                                 index += 4;
                                 break;
-                            case ListDataType.ListDouble:
+                            case ListDataType.Double:
                                 val = BitConverter.ToDouble(listData, index).ToString("N4");
                                 index += 8;
                                 break;
-                            case ListDataType.ListBool:
+                            case ListDataType.Bool:
                                 val = (BitConverter.ToInt32(listData, index) == 1);
                                 index += 4; // the server sends each bool as 4 bytes
                                 break;
-                            case ListDataType.ListShort:
+                            case ListDataType.Integer16:
                                 val = BitConverter.ToInt16(listData, index);
                                 index += 2;
                                 break;
-                            case ListDataType.ListByte:
+                            case ListDataType.Integer8:
                                 val = listData[index];
                                 index++;
                                 break;
-                            case ListDataType.ListString:
+                            case ListDataType.CharArray:
                                 // Strings are fixed-width fields padded with zero bytes; trimming
                                 // those gives the visible text.
                                 val = Encoding.UTF8.GetString(listData, index, columnInfo.ColumnWidth).TrimEnd(new char[] { '\0' });
@@ -393,22 +393,22 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
                 ColumnInfo columnInfo = currentListInfo.ColumnData[c];
                 switch (columnInfo.DataType)
                 {
-                    case ListDataType.ListLong:
-                    case ListDataType.ListDouble:
+                    case ListDataType.Integer64:
+                    case ListDataType.Double:
                         size += 8;
                         break;
-                    case ListDataType.ListInt:
-                    case ListDataType.ListFloat:
-                    case ListDataType.ListBool:
+                    case ListDataType.Integer32:
+                    case ListDataType.Float:
+                    case ListDataType.Bool:
                         size += 4;
                         break;
-                    case ListDataType.ListShort:
+                    case ListDataType.Integer16:
                         size += 2;
                         break;
-                    case ListDataType.ListByte:
+                    case ListDataType.Integer8:
                         size += 1;
                         break;
-                    case ListDataType.ListString:
+                    case ListDataType.CharArray:
                         // A negative width would shrink the row size and loosen the length check,
                         // so it is rejected here.
                         if (columnInfo.ColumnWidth < 0)
@@ -627,29 +627,29 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
                     val = 0;
                 switch (columnInfo.DataType)
                 {
-                    case ListDataType.ListLong:
+                    case ListDataType.Integer64:
                         buffer.AddRange(BitConverter.GetBytes(Convert.ToInt64(val)));
                         break;
-                    case ListDataType.ListInt:
+                    case ListDataType.Integer32:
                         buffer.AddRange(BitConverter.GetBytes(Convert.ToInt32(val)));
                         break;
-                    case ListDataType.ListFloat:
+                    case ListDataType.Float:
                         buffer.AddRange(BitConverter.GetBytes(Convert.ToSingle(val)));
                         break;
-                    case ListDataType.ListDouble:
+                    case ListDataType.Double:
                         buffer.AddRange(BitConverter.GetBytes(Convert.ToDouble(val)));
                         break;
-                    case ListDataType.ListBool:
+                    case ListDataType.Bool:
                         // Bools go out as 4-byte ints, matching the 4 bytes read per bool column.
                         buffer.AddRange(BitConverter.GetBytes(Convert.ToInt32(val)));
                         break;
-                    case ListDataType.ListShort:
+                    case ListDataType.Integer16:
                         buffer.AddRange(BitConverter.GetBytes(Convert.ToInt16(val)));
                         break;
-                    case ListDataType.ListByte:
+                    case ListDataType.Integer8:
                         buffer.Add(Convert.ToByte(val));
                         break;
-                    case ListDataType.ListString:
+                    case ListDataType.CharArray:
                         byte[] tmp = Encoding.UTF8.GetBytes(Convert.ToString(val));
                         // Strings are padded with zero bytes to the column width, so the row keeps
                         // the fixed size GetRowSize expects.

@@ -163,7 +163,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 					GetFileMessageHandler messageRequest = new GetFileMessageHandler();
 					messageRequest.ConnectionTimeout = 500;
 					messageRequest.ReceiptTimeout = 1000;
-					messageRequest.SendMessage.Location = IxtaTix.Core.ProtoConduit.FileLocation.FL_WORKINGRESOURCES;
+					messageRequest.SendMessage.Location = IxtaTix.Core.ProtoConduit.FileLocation.eScriptFolder;
 					messageRequest.SendMessage.Name = "ScreenCapture.png";
 					// The request is sent synchronously on the timer thread; a missing proto
 					// conduit throws here and is caught below.

@@ -26,8 +26,8 @@ namespace IxtaTix.ModernClient.Controls.Views.RemoteDiagnostics
             // maps SelectedIndex back to a FileLocation by position, so new locations are added
             // here only.
             locations = new List<KeyValuePair<FileLocation, string>>();
-            locations.Add(new KeyValuePair<FileLocation, string>(FileLocation.ScriptFolder, "Script Folder"));
-            locations.Add(new KeyValuePair<FileLocation, string>(FileLocation.USBStick, "USB Stick"));
+            locations.Add(new KeyValuePair<FileLocation, string>(FileLocation.eScriptFolder, "Script Folder"));
+            locations.Add(new KeyValuePair<FileLocation, string>(FileLocation.eUsbStick, "USB Stick"));
 
             // The combo holds only the display names. Setting SelectedItem below raises
             // LocationChanged, which writes the same Location back to the view model. If that

@@ -61,15 +61,14 @@ namespace IxtaTix.ModernClient.Controls.Views.RemoteDiagnostics
                     };
 
                     #region Set Styling and String Formatting Based On Column Data Type
-                    if ((currentColumn.DataType == ListDataType.Boolean) ||     // If it is a Boolean
-                       (currentColumn.DataType == ListDataType.uint8)   ||      // If it is a uint8
-                       (currentColumn.DataType == ListDataType.int8)    ||      // If it is an int8
-                       (currentColumn.DataType == ListDataType.int16)   ||      // If it is an int16
-                       (currentColumn.DataType == ListDataType.int32))          // If it is an int32
+                    if ((currentColumn.DataType == ListDataType.Bool) ||     // If it is a Boolean
+                       (currentColumn.DataType == ListDataType.Integer8)    ||      // If it is an int8
+                       (currentColumn.DataType == ListDataType.Integer16)   ||      // If it is an int16
+                       (currentColumn.DataType == ListDataType.Integer32))          // If it is an int32
                     {
                         newColumn.ElementStyle = CenterStyle;
                     }
-                    else if ((currentColumn.DataType == ListDataType.StringValue))  // If string
+                    else if ((currentColumn.DataType == ListDataType.CharArray))  // If string
                     {
                         newColumn.ElementStyle = LeftAlignedStyle;
                     }
@@ -99,7 +98,7 @@ namespace IxtaTix.ModernClient.Controls.Views.RemoteDiagnostics
                     // item being edited.
                     Binding valueBinding = new Binding(string.Format("EditValue.Properties[{0}]", loop));
 
-                    if (currentColumn.DataType == ListDataType.Boolean)              // If it is a Boolean
+                    if (currentColumn.DataType == ListDataType.Bool)              // If it is a Boolean
                     {
                         ComboBox valueBox = new ComboBox();
                         // The items are bool values, so SelectedItem binds straight to a boolean
@@ -116,16 +115,15 @@ namespace IxtaTix.ModernClient.Controls.Views.RemoteDiagnostics
                         TextBox valueBox = new TextBox();
                         valueBox.Width = 150;
                         #region Set Alignment and String Formatting
-                        if ((currentColumn.DataType == ListDataType.uint8)  ||      // If it is a uint8
-                           (currentColumn.DataType == ListDataType.int8)    ||      // If it is an int8
-                           (currentColumn.DataType == ListDataType.int16)   ||      // If it is an int16
-                           (currentColumn.DataType == ListDataType.int32))          // If it is an int32
+                        if ((currentColumn.DataType == ListDataType.Integer8)    ||      // If it is an int8
+                           (currentColumn.DataType == ListDataType.Integer16)   ||      // If it is an int16
+                           (currentColumn.DataType == ListDataType.Integer32))          // If it is an int32
                         {
                             // Integer columns edit without decimals, e.g. 42 rather than 42.0.
                             valueBinding.StringFormat = "0";
                             valueBox.HorizontalContentAlignment = HorizontalAlignment.Center;
                         }
-                        else if (currentColumn.DataType == ListDataType.StringValue)  // If string
+                        else if (currentColumn.DataType == ListDataType.CharArray)  // If string
                         {
                             // Allows one character fewer than ColumnWidth, e.g. a width of 16
                             // accepts 15 characters.
