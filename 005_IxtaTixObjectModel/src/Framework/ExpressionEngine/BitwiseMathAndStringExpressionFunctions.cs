@@ -18,10 +18,10 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
 
         internal override Token EvaluateFunction(Stack<Token> tokens)
         {
-            // Arguments come off the stack in reverse order, so the right operand is popped first.
+            // Arguments come off the stack in source order, so the left operand is popped first.
             // Negative inputs are clamped to 0, so BitwiseAnd(-1, 5) gives 0, not 5.
-            var right = Math.Max((int)tokens.Pop().AsNumber(),0);        //bitsRight
-            var left = Math.Max((int)tokens.Pop().AsNumber(),0);       //bitsLeft
+            var left = Math.Max((int)tokens.Pop().AsNumber(),0);        //bitsLeft
+            var right = Math.Max((int)tokens.Pop().AsNumber(),0);       //bitsRight
 
             // Both operands are non-negative ints here, so the cast to uint never changes the
             // value.
@@ -38,9 +38,9 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
 
         internal override Token EvaluateFunction(Stack<Token> tokens)
         {
-            // As in BitwiseAnd, the right operand is popped first and negatives are clamped to 0.
-            var right = Math.Max((int)tokens.Pop().AsNumber(), 0);       //bitsRight
-            var left = Math.Max((int)tokens.Pop().AsNumber(), 0);          //bitsLeft
+            // As in BitwiseAnd, the left operand is popped first and negatives are clamped to 0.
+            var left = Math.Max((int)tokens.Pop().AsNumber(), 0);       //bitsLeft
+            var right = Math.Max((int)tokens.Pop().AsNumber(), 0);          //bitsRight
 
             return CreateToken((uint)(left | right));
         }
@@ -56,9 +56,9 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
 
         internal override Token EvaluateFunction(Stack<Token> tokens)
         {
-            // As in BitwiseAnd, the right operand is popped first and negatives are clamped to 0.
-            var right = Math.Max((int)tokens.Pop().AsNumber(), 0);       //bitsRight
-            var left = Math.Max((int)tokens.Pop().AsNumber(), 0);          //bitsLeft
+            // As in BitwiseAnd, the left operand is popped first and negatives are clamped to 0.
+            var left = Math.Max((int)tokens.Pop().AsNumber(), 0);       //bitsLeft
+            var right = Math.Max((int)tokens.Pop().AsNumber(), 0);          //bitsRight
 
             return CreateToken((uint)(left ^ right));
         }
@@ -91,8 +91,8 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
 
         internal override Token EvaluateFunction(Stack<Token> tokens)
         {
-            // The first value popped is the top of the stack, which is the last argument written.
-            // So it is the value named "shift" in the signature that ends up in bits.
+            // The first value popped is the top of the stack, which is the first argument written.
+            // So bits and shift hold the values named so in the signature.
             var bits = Math.Max((int)tokens.Pop().AsNumber(), 0);
             var shift = Math.Max((int)tokens.Pop().AsNumber(), 0);
 
@@ -113,8 +113,8 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
 
         internal override Token EvaluateFunction(Stack<Token> tokens)
         {
-            // Same pop order as BitwiseShiftLeft: bits is the last argument written and shift is
-            // the first.
+            // Same pop order as BitwiseShiftLeft: bits is the first argument written and shift is
+            // the second.
             var bits = Math.Max((int)tokens.Pop().AsNumber(), 0);
             var shift = Math.Max((int)tokens.Pop().AsNumber(), 0);
 
@@ -516,11 +516,11 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
         }
         internal override Token EvaluateFunction(Stack<Token> tokens)
         {
-            var right = tokens.Pop().ToString();
             var left = tokens.Pop().ToString();
+            var right = tokens.Pop().ToString();
 
             // String.Equals is ordinal, so "abc" and "ABC" compare as unequal (0).
-            return CreateToken(right.Equals(left) ? 1 : 0);
+            return CreateToken(left.Equals(right) ? 1 : 0);
         }
     }
 
@@ -556,9 +556,9 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
         internal override Token EvaluateFunction(Stack<Token> tokens)
         {
             string result = string.Empty;
-            // Enumerating a Stack<T> goes from top to bottom and pops nothing. If the last
-            // argument is on top, the pieces are joined in reverse of how they were written, and
-            // the tokens stay on the stack.
+            // Enumerating a Stack<T> goes from top to bottom and pops nothing. The first argument
+            // is on top, so the pieces are joined in the order they were written, and the tokens
+            // stay on the stack.
             foreach (Token token in tokens)
             {
                 if (token.IsVariable())
@@ -604,8 +604,8 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
         }
         internal override Token EvaluateFunction(Stack<Token> tokens)
         {
-            // The first value popped is the last argument written, so "search" holds the find
-            // argument and "find" holds the search argument. The result is -1 when there is no
+            // The first value popped is the first argument written, so "search" holds the string
+            // searched and "find" holds the string looked for. The result is -1 when there is no
             // match.
             var search = tokens.Pop().ToString();
             var find = tokens.Pop().ToString();
@@ -642,7 +642,7 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
         /// </summary>
         internal override Token EvaluateFunction(Stack<Token> tokens)
         {
-            // Pop order is top-first, so the last argument written lands in search and the first
+            // Pop order is top-first, so the first argument written lands in search and the last
             // in length.
             var search = tokens.Pop().ToString();
             var start = tokens.Pop().AsNumber();

@@ -541,10 +541,10 @@ internal class XorExpressionFunction : ExpressionFunction
 
     internal override Token EvaluateFunction(Stack<Token> tokens)
     {
-        double right = tokens.Pop().AsNumber();
         double left = tokens.Pop().AsNumber();
+        double right = tokens.Pop().AsNumber();
         // Both operands are cast to int, which truncates fractions, before the XOR is applied. For
         // example, 5.9 XOr 3 gives 5 ^ 3 = 6.
-        return CreateToken((int)right ^ (int)left);
+        return CreateToken((int)left ^ (int)right);
     }
 }
