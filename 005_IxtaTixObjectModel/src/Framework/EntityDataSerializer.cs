@@ -735,7 +735,7 @@ namespace IxtaTix.ObjectModel.Framework
         #region Binary Serialize
 
         /// <summary>
-        /// The image is one header of 16 bytes, then headerSize Int32 offsets, then the objects in
+        /// The image is one header of 16 bytes, then tableEntryCount Int32 offsets, then the objects in
         /// offset order. Each object's length is the next offset minus its own, and the last object
         /// runs to totalBytes. For example, offsets 56 and 80 with a total of 100 give lengths 24
         /// and 20.
@@ -751,25 +751,25 @@ namespace IxtaTix.ObjectModel.Framework
             var totalBytes = BitConverter.ToInt32(headerBuffer, 4);
             var fileVer = BitConverter.ToInt32(headerBuffer, 8);
 
-            int headerSize = BitConverter.ToInt32(headerBuffer, BinaryHeaderSize);
+            int tableEntryCount = BitConverter.ToInt32(headerBuffer, BinaryHeaderSize);
 
-            // For example, headerSize 3 gives a first object offset of 16 + 12 = 28. Any offset
+            // For example, tableEntryCount 3 gives a first object offset of 16 + 12 = 28. Any offset
             // below that would point into the header.
-            long firstObjectOffset = headerBuffer.Length + (long)headerSize * 4;
-            if (headerSize <= 0 || totalBytes < firstObjectOffset || (stream.CanSeek && totalBytes > stream.Length))
+            long firstObjectOffset = headerBuffer.Length + (long)tableEntryCount * 4;
+            if (tableEntryCount <= 0 || totalBytes < firstObjectOffset || (stream.CanSeek && totalBytes > stream.Length))
             {
                 throw new ArgumentException("Binary file could not be read");
             }
 
-            byte[] tableOfContentsBuffer = new byte[headerSize * 4];
+            byte[] tableOfContentsBuffer = new byte[tableEntryCount * 4];
             stream.Read(tableOfContentsBuffer, 0, tableOfContentsBuffer.Length);
 
             List<byte[]> objectTableOfContents = new List<byte[]>();
-            for (int i = 0; i < headerSize; i++)
+            for (int i = 0; i < tableEntryCount; i++)
             {
                 int offset = BitConverter.ToInt32(tableOfContentsBuffer, i * 4);
                 int objectLength = -1;
-                if (i == headerSize - 1)
+                if (i == tableEntryCount - 1)
                 {
                     objectLength = totalBytes - offset;
                 }
@@ -900,29 +900,29 @@ namespace IxtaTix.ObjectModel.Framework
                     else if (typeof(EntityBase).IsAssignableFrom(property.PropertyType))
                     {
                         //Entity maybe null
-                        int arrayOffset = BitConverter.ToInt32(objectData, bufferOffset);
+                        int childIndex = BitConverter.ToInt32(objectData, bufferOffset);
                         bufferOffset += 4;
 
                         // -1 marks a null child. Any other value is a table index, not a byte
                         // offset.
-                        if (arrayOffset != -1)
+                        if (childIndex != -1)
                         {
-                            byte[] arrayObject = GetTableEntry(objectTableOfContents, arrayOffset);
+                            byte[] arrayObject = GetTableEntry(objectTableOfContents, childIndex);
                             value = this.BinaryDeserializeEntity(fileVersion, arrayObject, objectTableOfContents);
                         }
                     }
                     else if (typeof(byte[]).IsAssignableFrom(property.PropertyType))
                     {
                         //Not much data only 4 bytes have been read.
-                        int rawDataOffset = BitConverter.ToInt32(objectData, bufferOffset);
-                        if (rawDataOffset == -1)
+                        int rawDataIndex = BitConverter.ToInt32(objectData, bufferOffset);
+                        if (rawDataIndex == -1)
                         {
                             bufferOffset += 4;
                             value = new byte[0];
                         }
                         else
                         {
-                            byte[] arrayObject = GetTableEntry(objectTableOfContents, rawDataOffset);
+                            byte[] arrayObject = GetTableEntry(objectTableOfContents, rawDataIndex);
                             bufferOffset += 4;
 
                             if (arrayObject.Length < 8)
@@ -941,27 +941,27 @@ namespace IxtaTix.ObjectModel.Framework
                     {
                         // List properties take a 4-byte table index slot; -1 keeps the instance the
                         // new entity already holds. Entity lists are read from their table entry.
-                        int listOffset = BitConverter.ToInt32(objectData, bufferOffset);
+                        int listIndex = BitConverter.ToInt32(objectData, bufferOffset);
                         bufferOffset += 4;
                         value = property.GetValue(entity, this);
-                        if (listOffset != -1 && typeof(IEnumerable<EntityBase>).IsAssignableFrom(property.PropertyType))
+                        if (listIndex != -1 && typeof(IEnumerable<EntityBase>).IsAssignableFrom(property.PropertyType))
                         {
-                            byte[] listObject = GetTableEntry(objectTableOfContents, listOffset);
+                            byte[] listObject = GetTableEntry(objectTableOfContents, listIndex);
                             value = this.BinaryDeserializeVariableLengthObject(fileVersion, listObject, objectTableOfContents, property);
                         }
                     }
                     else
                     {
                         //Some kind of object array offset
-                        int arrayOffset = BitConverter.ToInt32(objectData, bufferOffset);
-                        if (arrayOffset == -1)
+                        int arrayIndex = BitConverter.ToInt32(objectData, bufferOffset);
+                        if (arrayIndex == -1)
                         {
                             bufferOffset += 4;
                             value = null;
                         }
                         else
                         {
-                            byte[] arrayObject = GetTableEntry(objectTableOfContents, arrayOffset);
+                            byte[] arrayObject = GetTableEntry(objectTableOfContents, arrayIndex);
                             bufferOffset += 4;
                             value = this.BinaryDeserializeVariableLengthObject(fileVersion, arrayObject, objectTableOfContents, property);
                         }
@@ -977,24 +977,24 @@ namespace IxtaTix.ObjectModel.Framework
         [DebuggerStepThrough]
         private object BinaryDeserializeVariableLengthObject(int fileVersion, byte[] objectData, List<byte[]> objectTableOfContents, EntityProperty property)
         {
-            int nameOffset = BitConverter.ToInt32(objectData, 0);
-            if (nameOffset != EntityClass.ListClass.BinaryIdentifier)
+            int classIdentifier = BitConverter.ToInt32(objectData, 0);
+            if (classIdentifier != EntityClass.ListClass.BinaryIdentifier)
             {
                 throw new ArgumentException("Binary file could not be read");
             }
 
-            int length = 4;
+            int position = 4;
             if (typeof(IList).IsAssignableFrom(property.PropertyType))
             {
                 //Collection of entities or collection of lists or int list or string list
                 IList entityCollection = Activator.CreateInstance(property.PropertyType) as IList;
 
-                int collection = BitConverter.ToInt32(objectData, length);
-                length += 4;
-                for (int i = 0; i < collection; i++)
+                int itemCount = BitConverter.ToInt32(objectData, position);
+                position += 4;
+                for (int i = 0; i < itemCount; i++)
                 {
-                    int offset = BitConverter.ToInt32(objectData, length);
-                    length += 4;
+                    int offset = BitConverter.ToInt32(objectData, position);
+                    position += 4;
                     byte[] heapBuffer = GetTableEntry(objectTableOfContents, offset);
                     entityCollection.Add(this.BinaryDeserializeEntity(fileVersion, heapBuffer, objectTableOfContents));
                 }
@@ -1008,9 +1008,9 @@ namespace IxtaTix.ObjectModel.Framework
             {
                 // The stored length includes the null terminator added when writing, so one is
                 // subtracted. For example, "ab" is stored as length 3.
-                int stringLen = BitConverter.ToInt32(objectData, length) - 1;
-                length += 4;
-                if (stringLen < 0 || stringLen > objectData.Length - length)
+                int stringLen = BitConverter.ToInt32(objectData, position) - 1;
+                position += 4;
+                if (stringLen < 0 || stringLen > objectData.Length - position)
                 {
                     throw new ArgumentException("Binary file could not be read");
                 }
@@ -1018,7 +1018,7 @@ namespace IxtaTix.ObjectModel.Framework
 
                 for (int i = 0; i < stringLen; i++)
                 {
-                    strBytes[i] = objectData[length + i];
+                    strBytes[i] = objectData[position + i];
                 }
 
                 return System.Text.Encoding.UTF8.GetString(strBytes);
