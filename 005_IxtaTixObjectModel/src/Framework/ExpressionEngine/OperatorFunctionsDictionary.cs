@@ -51,24 +51,24 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
             // one. For a stack built by pushing 7, 2, "-", the result is 7 - 2 = 5.
             Arg.ValidateNotNull("stack", stack);
 
-            Token oper1 = stack.Pop();
-            Token oper2 = stack.Pop();
-            Token oper3 = stack.Pop();
+            Token operatorToken = stack.Pop();
+            Token rightOperand = stack.Pop();
+            Token leftOperand = stack.Pop();
 
-            if (!SupportsOperator(oper1))
+            if (!SupportsOperator(operatorToken))
             {
-                throw new OperatorDoesNotExistException(oper1);
+                throw new OperatorDoesNotExistException(operatorToken);
             }
-            else if (!(oper3.IsNumber() && oper2.IsNumber()))
+            else if (!(leftOperand.IsNumber() && rightOperand.IsNumber()))
             {
-                throw new OperatorMisMatchException(oper1);
+                throw new OperatorMisMatchException(operatorToken);
             }
             else
             {
-                double op3 = oper3.AsNumber();
-                double op2 = oper2.AsNumber();
-                // oper3 was pushed first, so it is the left argument.
-                double evaluatedValue = this[oper1.Data].EvaluateOperator(op3, op2);
+                double leftValue = leftOperand.AsNumber();
+                double rightValue = rightOperand.AsNumber();
+                // The left operand was pushed first, so it is passed first.
+                double evaluatedValue = this[operatorToken.Data].EvaluateOperator(leftValue, rightValue);
 
                 // The result goes back as text, so a later AsNumber call re-parses it.
                 stack.Push(new Token()
