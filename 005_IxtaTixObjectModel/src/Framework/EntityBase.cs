@@ -79,14 +79,14 @@ namespace IxtaTix.ObjectModel.Framework
                     // Checks whether the top of the parent chain is the root model both before and
                     // after the change, so entering the tree adds this subtree to the cache and
                     // leaving it removes the subtree.
-                    bool isParentRootModel1 = GetParent(RootModelType, true).GetType() == RootModelType;
+                    bool wasInRootModel = GetParent(RootModelType, true).GetType() == RootModelType;
                     parent = value;
-                    bool isParentRootModel2 = GetParent(RootModelType, true).GetType() == RootModelType;
+                    bool isInRootModel = GetParent(RootModelType, true).GetType() == RootModelType;
 
                     // Moving within the tree or outside it leaves the cache unchanged.
-                    if (isParentRootModel1 == true && isParentRootModel2 == false)
+                    if (wasInRootModel == true && isInRootModel == false)
                         RemoveFromEntityCache();
-                    else if (isParentRootModel1 == false && isParentRootModel2 == true)
+                    else if (wasInRootModel == false && isInRootModel == true)
                         AddToEntityCache();
                 }
                 else
