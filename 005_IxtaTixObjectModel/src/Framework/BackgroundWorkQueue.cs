@@ -55,7 +55,7 @@ namespace IxtaTix.ObjectModel.Framework
 							var bg = Peek();
 							// The item passed to QueueWorker reaches the action as
 							// DoWorkEventArgs.Argument.
-							bg.RunWorkerAsync( bg.Sender );
+							bg.RunWorkerAsync( bg.Argument );
 						}
 					}
 				};
@@ -66,7 +66,7 @@ namespace IxtaTix.ObjectModel.Framework
 				if ( Count == 1 )
 				{
 					var bg = Peek();
-					bg.RunWorkerAsync( bg.Sender );
+					bg.RunWorkerAsync( bg.Argument );
 				}
 			}
 		}
@@ -74,12 +74,12 @@ namespace IxtaTix.ObjectModel.Framework
 		[System.Diagnostics.CodeAnalysis.SuppressMessage( "Microsoft.Design", "CA1034: Microsoft.Design : Change BackgroundWorkQueue.BackgroundWorkItem to not be nested. Move type outside of the enclosing type to fix this size violation." )]
 		public class BackgroundWorkItem : AbortableBackgroundWorker
 		{
-			public BackgroundWorkItem( object sender )
+			public BackgroundWorkItem( object argument )
 			{
-				Sender = sender;
+				Argument = argument;
 			}
 
-			public object Sender { get; private set; }
+			public object Argument { get; private set; }
 		}
 
 		private BackgroundWorkItem currentItem;
