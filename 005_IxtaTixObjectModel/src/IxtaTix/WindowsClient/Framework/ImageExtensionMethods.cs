@@ -35,7 +35,7 @@ namespace IxtaTix.WindowsClient.Framework
 		{
 			if ( Img == null ) throw new System.ArgumentNullException( "Img" );
 
-			ImageCodecInfo JpegEncoder = GetEncoder( ImageFormat.Gif );
+			ImageCodecInfo gifEncoder = GetEncoder( ImageFormat.Gif );
 
 			System.Drawing.Imaging.Encoder myEncoder = System.Drawing.Imaging.Encoder.Quality;
 
@@ -43,7 +43,7 @@ namespace IxtaTix.WindowsClient.Framework
 			using ( EncoderParameter myEncoderParameter = new EncoderParameter(myEncoder, Quality) )
 			{
 				myEncoderParameters.Param[0] = myEncoderParameter;
-				Img.Save(FileName, JpegEncoder, myEncoderParameters);
+				Img.Save(FileName, gifEncoder, myEncoderParameters);
 			}
 		}
 
