@@ -232,8 +232,8 @@ namespace IxtaTix.WindowsClient.Framework
             this.diagramView.Size = new System.Drawing.Size(770, 187);
             this.diagramView.TabIndex = 6;
             this.diagramView.Text = "diagramView";
-            this.diagramView.DragDrop += new System.Windows.Forms.DragEventHandler(this.diagram1_DragDrop);
-            this.diagramView.DragEnter += new System.Windows.Forms.DragEventHandler(this.diagram1_DragEnter);
+            this.diagramView.DragDrop += new System.Windows.Forms.DragEventHandler(this.diagramView_DragDrop);
+            this.diagramView.DragEnter += new System.Windows.Forms.DragEventHandler(this.diagramView_DragEnter);
             this.diagramView.MouseClick += new System.Windows.Forms.MouseEventHandler(this.TriggerTool);
             this.diagramView.MouseDown += new System.Windows.Forms.MouseEventHandler(this.diagramView_MouseDown);
             this.diagramView.MouseUp += new System.Windows.Forms.MouseEventHandler(this.diagramView_MouseUp);

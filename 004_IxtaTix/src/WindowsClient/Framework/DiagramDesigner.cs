@@ -21,7 +21,7 @@ namespace IxtaTix.WindowsClient.Framework
         private Diagram currentDiagram;
         private DiagramComponent activeTool;
         private List<DiagramComponent> diagramToolComponents = new List<DiagramComponent>();
-        private Point point = Point.Empty;
+        private Point dragStartPoint = Point.Empty;
         private bool dragLinkEnabled = true;
 
         public event EventHandler CopyRequested;
@@ -233,20 +233,20 @@ namespace IxtaTix.WindowsClient.Framework
             currentDiagramOwner.UndoManager.SuspendUndoTracking = true;
 
             this.diagramView.Diagram = this.currentDiagram = diagramOwner.Diagram as Diagram;
-            float minX = 0;
-            float maxX = 0;
             float minY = 0;
+            float maxX = 0;
+            float minX = 0;
             float maxY = 0;
             foreach (DiagramItem item in this.diagramView.Diagram.Items)
             {
                 var bounds = item.GetBounds();
-                if (bounds.Top < minX)
+                if (bounds.Top < minY)
                 {
-                    minX = bounds.Top;
+                    minY = bounds.Top;
                 }
-                if (bounds.Left < minY)
+                if (bounds.Left < minX)
                 {
-                    minY = bounds.Left;
+                    minX = bounds.Left;
                 }
                 if (bounds.Right > maxX)
                 {
@@ -282,10 +282,10 @@ namespace IxtaTix.WindowsClient.Framework
             currentDiagram.DrawNode += DrawCustomShape;
             currentDiagram.DrawAdjustmentHandles += DrawSelection;
             currentDiagram.HitTestAdjustmentHandles += MoveHitTest;
-            currentDiagram.LinkCreated += currentModel_LinkCreated;
-            currentDiagram.LinkModified += currentModel_LinkModified;
+            currentDiagram.LinkCreated += currentDiagram_LinkCreated;
+            currentDiagram.LinkModified += currentDiagram_LinkModified;
             currentDiagram.NodeModified += CurrentDiagram_NodeModified;
-            currentDiagram.SelectionChanged += currentModel_SelectionChanged;
+            currentDiagram.SelectionChanged += currentDiagram_SelectionChanged;
         }
         private void DisconnectEvents()
         {
@@ -293,10 +293,10 @@ namespace IxtaTix.WindowsClient.Framework
             currentDiagram.DrawAdjustmentHandles -= DrawSelection;
             currentDiagram.DrawNode -= DrawCustomShape;
             currentDiagram.HitTestAdjustmentHandles -= MoveHitTest;
-            currentDiagram.LinkCreated -= currentModel_LinkCreated;
-            currentDiagram.LinkModified -= currentModel_LinkModified;
+            currentDiagram.LinkCreated -= currentDiagram_LinkCreated;
+            currentDiagram.LinkModified -= currentDiagram_LinkModified;
             currentDiagram.NodeModified -= CurrentDiagram_NodeModified;
-            currentDiagram.SelectionChanged -= currentModel_SelectionChanged;
+            currentDiagram.SelectionChanged -= currentDiagram_SelectionChanged;
         }
         private void diagramView_MouseUp(object sender, MouseEventArgs e)
         {
@@ -375,7 +375,7 @@ namespace IxtaTix.WindowsClient.Framework
         /// Incoming links are salmon and outgoing links are blue. If a link runs between two
         /// selected nodes, the colour from the later node wins.
         /// </summary>
-        private void currentModel_SelectionChanged(object sender, EventArgs e)
+        private void currentDiagram_SelectionChanged(object sender, EventArgs e)
         {
             foreach (DiagramLink link in currentDiagram.Links)
             {
@@ -520,7 +520,7 @@ namespace IxtaTix.WindowsClient.Framework
         /// Every link component sees each modified link. A component that rejects the change
         /// through ProcessLinkChange restores the link data, otherwise it stores the new data.
         /// </summary>
-        private void currentModel_LinkModified(object sender, MindFusion.Diagramming.LinkEventArgs e)
+        private void currentDiagram_LinkModified(object sender, MindFusion.Diagramming.LinkEventArgs e)
         {
             currentDiagramOwner.UndoManager.AddUserActionSet();
             foreach (DiagramComponent component in diagramToolComponents)
@@ -580,7 +580,7 @@ namespace IxtaTix.WindowsClient.Framework
         /// Each link component is asked to initialise the new link, so components must ignore links
         /// that are not theirs.
         /// </summary>
-        private void currentModel_LinkCreated(object sender, MindFusion.Diagramming.LinkEventArgs e)
+        private void currentDiagram_LinkCreated(object sender, MindFusion.Diagramming.LinkEventArgs e)
         {
             currentDiagramOwner.UndoManager.AddUserActionSet();
             foreach (DiagramComponent component in diagramToolComponents)
@@ -628,30 +628,30 @@ namespace IxtaTix.WindowsClient.Framework
 
         private void box_MouseDown(object sender, MouseEventArgs e)
         {
-            point = e.Location;
+            dragStartPoint = e.Location;
         }
         private void box_MouseMove(object sender, MouseEventArgs e)
         {
             // A drag starts only after the pointer has moved more than 5 pixels from the press
             // point. Resetting the point afterwards stops a second DoDragDrop call during the same
             // press.
-            if (point != Point.Empty &&
-              Math.Sqrt(Math.Pow(e.X - point.X, 2) + Math.Pow(e.Y - point.Y, 2)) > 5)
+            if (dragStartPoint != Point.Empty &&
+              Math.Sqrt(Math.Pow(e.X - dragStartPoint.X, 2) + Math.Pow(e.Y - dragStartPoint.Y, 2)) > 5)
             {
                 Control ctrl = sender as Button;
                 DiagramComponent component = ctrl.Tag as DiagramComponent;
                 // The drag payload is the component's CommonName as text. DragEnter and DragDrop
                 // match against that same string.
                 ctrl.DoDragDrop(component.CommonName, DragDropEffects.Copy);
-                point = Point.Empty;
+                dragStartPoint = Point.Empty;
             }
         }
         private void box_MouseUp(object sender, MouseEventArgs e)
         {
-            point = Point.Empty;
+            dragStartPoint = Point.Empty;
         }
 
-        private void diagram1_DragEnter(object sender, DragEventArgs e)
+        private void diagramView_DragEnter(object sender, DragEventArgs e)
         {
             foreach (DiagramComponent component in diagramToolComponents)
             {
@@ -664,7 +664,7 @@ namespace IxtaTix.WindowsClient.Framework
             }
         }
 
-        private void diagram1_DragDrop(object sender, DragEventArgs e)
+        private void diagramView_DragDrop(object sender, DragEventArgs e)
         {
             foreach (DiagramComponent component in diagramToolComponents)
             {
@@ -1243,7 +1243,7 @@ namespace IxtaTix.WindowsClient.Framework
 
         #region Find
 
-        private List<KeyValuePair<string, DiagramItem>> list;
+        private List<KeyValuePair<string, DiagramItem>> findResults;
         private int FindNodeIndex;
         private string TextToSearch;
 
@@ -1298,13 +1298,13 @@ namespace IxtaTix.WindowsClient.Framework
                 if (dlg.ShowDialog() == DialogResult.OK && dlg.NewName.Length > 0)
                 {
                     TextToSearch = dlg.NewName;
-                    this.list = new List<KeyValuePair<string, DiagramItem>>();
-                    this.FillNodes(this.list);
-                    foreach (KeyValuePair<string, DiagramItem> x in this.list)
+                    this.findResults = new List<KeyValuePair<string, DiagramItem>>();
+                    this.FillNodes(this.findResults);
+                    foreach (KeyValuePair<string, DiagramItem> x in this.findResults)
                     {
                         if (x.Key != null && x.Key.ToUpperInvariant().Contains(this.TextToSearch.ToUpperInvariant()))
                         {
-                            this.FindNodeIndex = this.list.IndexOf(x);
+                            this.FindNodeIndex = this.findResults.IndexOf(x);
                             this.currentDiagram.Selection.Clear();
                             x.Value.Selected = true;
                             this.BringIntoView(x.Value);
@@ -1325,15 +1325,15 @@ namespace IxtaTix.WindowsClient.Framework
             {
                 return;
             }
-            if (this.list == null)
+            if (this.findResults == null)
             {
                 return;
             }
             // Search continues after the last match and does not wrap around. Once the end is
             // reached, every later Find Next shows the same message until Find runs again.
-            for (int i = FindNodeIndex + 1; i < list.Count; i++)
+            for (int i = FindNodeIndex + 1; i < findResults.Count; i++)
             {
-                KeyValuePair<string, DiagramItem> x = this.list[i];
+                KeyValuePair<string, DiagramItem> x = this.findResults[i];
                 if (x.Key.ToUpperInvariant().Contains(TextToSearch.ToUpperInvariant()))
                 {
                     this.FindNodeIndex = i;
