@@ -32,9 +32,9 @@ public class MultiSelectionForm : BaseForm
         {
             var list = new List<object>();
 
-            // bindingList is sorted by display text, so the selected values come back in
+            // itemsByText is sorted by display text, so the selected values come back in
             // alphabetical order of their ToString.
-            foreach (var item in this.bindingList.Values)
+            foreach (var item in this.itemsByText.Values)
             {
                 // The "(Select All)" row is only a control row and is never returned as a
                 // selection.
@@ -49,7 +49,7 @@ public class MultiSelectionForm : BaseForm
     }
 
     private List<object> list = new List<object>();
-    private SortedDictionary<string, MultiSelectionItem> bindingList = new SortedDictionary<string, MultiSelectionItem>();
+    private SortedDictionary<string, MultiSelectionItem> itemsByText = new SortedDictionary<string, MultiSelectionItem>();
 
     private static readonly string selectAllText = "(Select All)";
 
@@ -64,9 +64,9 @@ public class MultiSelectionForm : BaseForm
         {
             // Items are keyed by ToString, so two items with the same text appear only once, and
             // the first one wins.
-            if (!this.bindingList.ContainsKey(item.ToString()))
+            if (!this.itemsByText.ContainsKey(item.ToString()))
             {
-                this.bindingList.Add(item.ToString(), new MultiSelectionItem { Checked = false, Item = item.ToString(), ItemValue = item });
+                this.itemsByText.Add(item.ToString(), new MultiSelectionItem { Checked = false, Item = item.ToString(), ItemValue = item });
             }
         }
 
@@ -74,7 +74,7 @@ public class MultiSelectionForm : BaseForm
         // that position.
         var data = new List<MultiSelectionItem> { { new MultiSelectionItem { Checked = false, Item = selectAllText, ItemValue = new() } } };
 
-        foreach (var item in this.bindingList.Values)
+        foreach (var item in this.itemsByText.Values)
         {
             data.Add(item);
         }
@@ -89,7 +89,7 @@ public class MultiSelectionForm : BaseForm
         // item.
         var data = new List<MultiSelectionItem> { { new MultiSelectionItem { Checked = false, Item = selectAllText, ItemValue = new() } } };
 
-        foreach (var item in this.bindingList.Values)
+        foreach (var item in this.itemsByText.Values)
         {
             if (item.Item.ToString().ToUpperInvariant().Contains(this.textBoxFiilter.Text.ToUpperInvariant()))
             {
