@@ -31,7 +31,7 @@ namespace VRUStringEditor
 
             string version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
-            VRUVersionLabel.Text = "Rev L";
+            VRUVersionValue.Text = "Rev L";
 
             if (version != null)
                 Title = Title + " " + version;
