@@ -60,7 +60,7 @@ namespace VRUStringEditor
             }
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void GenerateButton_Click(object sender, RoutedEventArgs e)
         {
             List<TextBox> tbs = new List<TextBox>()
                 {

@@ -43,7 +43,7 @@ namespace VRUStringEditor.Tests
         [Fact]
         public void GenerateWritesThePackageWithTheEditedStrings()
         {
-            // Button_Click: the boxes' texts go back into their DTCs, then the worker runs Generate
+            // GenerateButton_Click: the boxes' texts go back into their DTCs, then the worker runs Generate
             foreach (DTC dtc in VRUConfiguration.DTCs("3"))
                 dtc.DTCActionMulti[0].Value = "Check coolant level";
             foreach (DTC dtc in VRUConfiguration.DTCs("5"))
