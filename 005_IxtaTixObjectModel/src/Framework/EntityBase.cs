@@ -814,13 +814,11 @@ namespace IxtaTix.ObjectModel.Framework
             // In the root-most entity parent, some parents and children are the same!            
             for (EntityBase parent = this.Parent; parent != null && parent.Parent != parent; parent = parent.Parent)
             {
-                EntityBase parentCast = parent;
+                if (parent != null && findTop == false)
+                    return parent;
 
-                if (parentCast != null && findTop == false)
-                    return parentCast;
-
-                if (parentCast != null)
-                    rootMostParent = parentCast;
+                if (parent != null)
+                    rootMostParent = parent;
             }
 
             return rootMostParent;

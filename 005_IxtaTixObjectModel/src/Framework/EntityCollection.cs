@@ -63,8 +63,7 @@ namespace IxtaTix.ObjectModel.Framework
             // undo.
             foreach (var item in this.Items.Reverse())
             {
-                var entity = (IEntity)item;
-                this.Remove((T)entity);
+                this.Remove(item);
             }
         }
 
@@ -190,8 +189,7 @@ namespace IxtaTix.ObjectModel.Framework
 
         public T[] ToArray()
         {
-            var l = new List<T>(this);
-            return l.ToArray();
+            return new List<T>(this).ToArray();
         }
 
         public EntityBase FindByKey(string guidKey)

@@ -433,7 +433,7 @@ namespace IxtaTix.ObjectModel.Framework
 
             // The version is taken as digits with the dots removed; for example, "2.1" gives 21.
             // This assembly's version is the default when the file has no version attribute.
-            int version = int.Parse(((Version)new Version(VersionNumber())).ToString().Replace(@".", ""));
+            int version = int.Parse(new Version(VersionNumber()).ToString().Replace(@".", ""));
             XElement rootElement = doc.Elements().First();
             XAttribute fileVer = rootElement.Attribute("version");
             if (fileVer!=null)
@@ -535,33 +535,25 @@ namespace IxtaTix.ObjectModel.Framework
                                 itemEntityClass = EntityClass.GetEntityClass(typeAttribute.Value);
                             }
 
-                            try
+                            EntityBase childEntity;
+                            //downlevel items may not have an item type
+                            if (itemEntityClass.ClassName.Equals(string.Empty))
                             {
-                                EntityBase childEntity;
-                                //downlevel items may not have an item type
-                                if (itemEntityClass.ClassName.Equals(string.Empty))
-                                {
-                                    childEntity = Activator.CreateInstance(property.PropertyType) as EntityBase;
+                                childEntity = Activator.CreateInstance(property.PropertyType) as EntityBase;
 
-                                    XmlDeserializeProperties(fileVersion, element2, EntityClass.GetEntityClass(property.PropertyType), childEntity);
-                                }
-                                else
-                                {
-                                    childEntity = Activator.CreateInstance(itemEntityClass.DeclaringType) as EntityBase;
-
-                                    XmlDeserializeProperties(fileVersion, element2, itemEntityClass, childEntity);
-                                }
-
-
-                                value = childEntity;
-
-                                childEntity.DeserializationComplete(this, element2);
+                                XmlDeserializeProperties(fileVersion, element2, EntityClass.GetEntityClass(property.PropertyType), childEntity);
                             }
-                            catch(Exception ex)
+                            else
                             {
-                                var message = ex.Message;
-                                throw;
+                                childEntity = Activator.CreateInstance(itemEntityClass.DeclaringType) as EntityBase;
+
+                                XmlDeserializeProperties(fileVersion, element2, itemEntityClass, childEntity);
                             }
+
+
+                            value = childEntity;
+
+                            childEntity.DeserializationComplete(this, element2);
                         }
                     }
                     else if (typeof(System.Drawing.PointF).IsAssignableFrom(property.PropertyType))
@@ -614,7 +606,7 @@ namespace IxtaTix.ObjectModel.Framework
                             }
                             else
                             {
-                                value = Convert.ChangeType((object)element2.Value, property.PropertyType);
+                                value = Convert.ChangeType(element2.Value, property.PropertyType);
                             }
                         }
                         else if (typeof(string).IsAssignableFrom(property.PropertyType))
@@ -631,7 +623,7 @@ namespace IxtaTix.ObjectModel.Framework
                                 }
                                 else
                                 {
-                                    value = element2.Value.ToString().Replace("\n", "\r\n"); ;
+                                    value = element2.Value.Replace("\n", "\r\n");
                                 }
                             }
                         }
@@ -639,7 +631,7 @@ namespace IxtaTix.ObjectModel.Framework
                         {
                             if (!element2.IsEmpty)
                             {
-                                value = Convert.ChangeType((object)element2.Value, property.PropertyType);
+                                value = Convert.ChangeType(element2.Value, property.PropertyType);
                             }
                         }
                     }
@@ -697,13 +689,13 @@ namespace IxtaTix.ObjectModel.Framework
                         else if (typeof(bool).IsAssignableFrom(property.PropertyType))
                         {
                             //Conversion of a string "False" to a bool not reliably supported
-                            if (string.IsNullOrEmpty(attribute.Value.ToString()))
+                            if (string.IsNullOrEmpty(attribute.Value))
                             {
                                 value = false;
                             }
                             else
                             {
-                                value = Convert.ChangeType((object)attribute.Value, property.PropertyType);
+                                value = Convert.ChangeType(attribute.Value, property.PropertyType);
                             }
                         }
                         else if (typeof(string).IsAssignableFrom(property.PropertyType))
@@ -712,15 +704,15 @@ namespace IxtaTix.ObjectModel.Framework
                             // This keeps line endings from doubling, unlike the element path.
                             if (attribute.Value != null)//Attribute and elements nulls are "Empty" so same handlng
                             {
-                                value = attribute.Value.ToString().Replace("\r", "").Replace("\n", "\r\n"); ;
+                                value = attribute.Value.Replace("\r", "").Replace("\n", "\r\n");
                             }
                         }
                         else
                         {
-                            if (!string.IsNullOrEmpty(attribute.Value.ToString()))
+                            if (!string.IsNullOrEmpty(attribute.Value))
                             {
                                 //All the "other" property types
-                                value = Convert.ChangeType((object)attribute.Value, property.PropertyType);
+                                value = Convert.ChangeType(attribute.Value, property.PropertyType);
                             }
                         }
                     }
@@ -1078,7 +1070,7 @@ namespace IxtaTix.ObjectModel.Framework
             buffer = BitConverter.GetBytes(0);
             objectsWriter.AddBytes(buffer);
 
-            buffer = BitConverter.GetBytes(int.Parse(((Version)new Version(VersionNumber())).ToString().Replace(@".","")));
+            buffer = BitConverter.GetBytes(int.Parse(new Version(VersionNumber()).ToString().Replace(@".","")));
             objectsWriter.AddBytes(buffer);
 
             // In optimized mode the header's fourth Int32 holds the format and no offset table is
@@ -1119,10 +1111,8 @@ namespace IxtaTix.ObjectModel.Framework
             //This loads the stream so we can update the file header with the file length
             objectsWriter.LoadStream(stream);
 
-            var scale = (OptimizedFormat ? 1 : 1);
-
             //Update the file header with the file length
-            this.ReplaceBytes(stream, 4, BitConverter.GetBytes(objectsWriter.CurrentPosition * scale));
+            this.ReplaceBytes(stream, 4, BitConverter.GetBytes(objectsWriter.CurrentPosition));
 
             //Update all the header pointers.
             foreach (var tocItem in toc.Items)

@@ -39,9 +39,8 @@ namespace IxtaTix.ObjectModel.Framework
             }
             else
             {
-                uint logip = 0;
                 string[] ipparts = base.GetValue(entity, serializer).ToString().Split('.');
-                return logip | (uint.Parse(ipparts[0]) << 24) | (uint.Parse(ipparts[1]) << 16) | (uint.Parse(ipparts[2]) << 8) | uint.Parse(ipparts[3]);
+                return (uint.Parse(ipparts[0]) << 24) | (uint.Parse(ipparts[1]) << 16) | (uint.Parse(ipparts[2]) << 8) | uint.Parse(ipparts[3]);
             }
         }
 

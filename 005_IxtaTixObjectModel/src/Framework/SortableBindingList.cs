@@ -32,15 +32,14 @@ namespace IxtaTix.ObjectModel.Framework
         {
             // Sorts in place through an adapter over this list. The sort property and direction
             // are left unchanged, and no ListChanged reset is raised here.
-            ArrayList.Adapter((IList)this).Sort(comparer);
+            ArrayList.Adapter(this).Sort(comparer);
         }
 
         public void Sort()
         {
-            var l = (IList)this;
             if (this.Count > 0)
             {
-                ArrayList.Adapter(l).Sort();
+                ArrayList.Adapter(this).Sort();
             }
         }
 

@@ -103,8 +103,7 @@ public class ExpressionEvaluator
     /// <returns>the resulting string.</returns>
     public static string RemoveComments(string expression)
     {
-        string returnValue = regex.Replace(expression, string.Empty);
-        return returnValue;
+        return regex.Replace(expression, string.Empty);
     }
 
     /// <summary>

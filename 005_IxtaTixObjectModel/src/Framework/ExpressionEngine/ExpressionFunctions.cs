@@ -467,8 +467,7 @@ internal class Log10ExpressionFunction : ExpressionFunction
         // NaN or -Infinity.
         if (value > 0)
         {
-            Token tok = CreateToken(Math.Log10(value));
-            return tok;
+            return CreateToken(Math.Log10(value));
         }
 
         return CreateToken(int.MinValue);
