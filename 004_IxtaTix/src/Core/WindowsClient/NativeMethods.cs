@@ -80,13 +80,13 @@ namespace IxtaTix.Core.WindowsClient
             // flag pair is packed as UIS_SET in the low word and UISF_HIDEFOCUS in the high word.
             SendMessage(c.Handle,
                         WM_CHANGEUISTATE,
-                        (int)MAKELONG(UIS_SET, UISF_HIDEFOCUS), 0);
+                        MAKELONG(UIS_SET, UISF_HIDEFOCUS), 0);
         }
         public static void MakeActiveInvisible(Control c)
         {
             SendMessage(c.Handle,
                         WM_CHANGEUISTATE,
-                        (int)MAKELONG(UIS_CLEAR, UISF_ACTIVE), 0);
+                        MAKELONG(UIS_CLEAR, UISF_ACTIVE), 0);
         }
         /// <summary>
         /// Returns the low 16 bits as a signed short, so 0x8000 and above come back negative
@@ -96,7 +96,7 @@ namespace IxtaTix.Core.WindowsClient
         {
             short retval = 0;
             ushort low = (ushort)(dw & 0xffff);
-            ushort kHighBit = (ushort)0x8000;
+            ushort kHighBit = 0x8000;
             if ((dw & kHighBit) != 0)
             {
                 retval = (short)(kHighBit | low);
@@ -114,7 +114,7 @@ namespace IxtaTix.Core.WindowsClient
             short high = LOWORD(wHigh);
             // Puts high in the upper 16 bits and low in the lower; MAKELONG(1, 1) gives 65536 | 1
             // = 65537. A negative low would set every upper bit through sign extension.
-            int retval = (((int)65536) * high) | low;
+            int retval = (65536 * high) | low;
 
             return retval;
         }

@@ -231,7 +231,7 @@ namespace IxtaTix.WindowsClient.Framework
             if (!returnValue.Equals(dataValue))
             {
                 returnValue = System.Convert.ToDecimal(this.Text);
-                Value = System.Convert.ToDecimal(returnValue);
+                Value = returnValue;
                 if (binding != null)
                 {
                     //force value update in the control

@@ -152,9 +152,7 @@ namespace IxtaTix.WindowsClient.Framework
 
         public void BuildDiagramItems(IHasDiagram diagramOwner)
         {
-            Diagram diagram = null;
-
-            diagram = diagramOwner.Diagram as Diagram;
+            Diagram diagram = diagramOwner.Diagram as Diagram;
 
             // Nodes are built in a first pass so that every origin and destination node exists
             // before any link is created in the second pass. A link can point to a shape that
