@@ -115,7 +115,7 @@ namespace IxtaTix.HardwareDefinitions
         {
             // A single analog range, 4-20 mA, stored with the value 210.
             var analogRange = new ConfigListItemCollection();
-            analogRange.Add("Analog in: 4-20mA", 210);
+            analogRange.Add("Analog in: 4-20mA", (int)InputOutputModeType.AnalogInput420mA);
             // Registered under AnalogIn. The five analog inputs below carry this flag
             // together with InputOutputMapping.
             InputOutputModes.Add(InputOutputPortType.AnalogIn, analogRange);

@@ -169,12 +169,11 @@ namespace IxtaTix.HardwareDefinitions
 
             // AnalogIn
             InputOutputModes.Add(InputOutputPortType.AnalogIn, new ConfigListItemCollection());
-            // These mode codes are the values stored for the chosen mode. The trailing numbers are
-            // the same codes in decimal: 0x50 = 80, 0xd2 = 210.
-            InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 0-5V", 0x50);	// 80
-            InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 4-20mA", 0xd2);	//210
-            InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: Resistive 400 ohms pull-up", 0x51);
-            InputOutputModes[InputOutputPortType.AnalogIn].Add("Digital in: 0-5V", 0x60);
+            // These mode codes are the values stored for the chosen mode.
+            InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 0-5V", (int)InputOutputModeType.AnalogInput);
+            InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 4-20mA", (int)InputOutputModeType.AnalogInput420mA);
+            InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: Resistive 400 ohms pull-up", (int)InputOutputModeType.AnalogInput400OhmPullUp);
+            InputOutputModes[InputOutputPortType.AnalogIn].Add("Digital in: 0-5V", (int)InputOutputModeType.DigitalInput);
             //AnalogOut
             // none
 

@@ -141,10 +141,10 @@ namespace IxtaTix.HardwareDefinitions
 			// numeric code stored for it.
 			this.InputOutputModes.Add(InputOutputPortType.AnalogIn,
 				new ConfigListItemCollection());
-			this.InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 0-5V", 80);
-			this.InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 4-20mA", 210);
-			this.InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: Resistive 400 ohms pull-up", 81);
-			this.InputOutputModes[InputOutputPortType.AnalogIn].Add("Digital in: 0-5V", 96);
+			this.InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 0-5V", (int)InputOutputModeType.AnalogInput);
+			this.InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 4-20mA", (int)InputOutputModeType.AnalogInput420mA);
+			this.InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: Resistive 400 ohms pull-up", (int)InputOutputModeType.AnalogInput400OhmPullUp);
+			this.InputOutputModes[InputOutputPortType.AnalogIn].Add("Digital in: 0-5V", (int)InputOutputModeType.DigitalInput);
 
 
 			AnalogInputOutputMapping analogInput1 = new AnalogInputOutputMapping();
