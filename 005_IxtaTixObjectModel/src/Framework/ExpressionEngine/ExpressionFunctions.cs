@@ -360,7 +360,7 @@ internal class IfExpressionFunction : ExpressionFunction
 
     internal override Token EvaluateFunction(Stack<Token> tokens)
     {
-        if (tokens.Count != 3)
+        if (tokens.Count != this.ArgumentCount)
         {
             // This guard covers direct calls to EvaluateFunction that bypass ValidateFunctionArgs.
             throw new ArgumentCountException(CreateToken("IF"), this.ArgumentCount);
