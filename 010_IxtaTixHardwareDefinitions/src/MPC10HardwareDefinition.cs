@@ -164,16 +164,16 @@ namespace IxtaTix.HardwareDefinitions
         /// </summary>
         protected override void OnBuildInputOutputDefinition()
         {
-            FunctionDigitalInput in1 = new FunctionDigitalInput {PortName = "Digital Input 1", PortType =InputOutputPortType.DigitalIn};    // valid on pins 1, 2; bottom of bezel
-            this.InputOutputDefinition.InputOutputChannels.Add(in1);
-            FunctionDigitalInput in2 = new FunctionDigitalInput { PortName = "Digital Input 2", PortType = InputOutputPortType.DigitalIn };    // valid on pins 1, 2; bottom of bezel
-            this.InputOutputDefinition.InputOutputChannels.Add(in2);
-            FunctionDigitalInput in3 = new FunctionDigitalInput { PortName = "Digital Input 3", PortType = InputOutputPortType.DigitalIn };    // valid on pins 1, 2; trailing edge
-            this.InputOutputDefinition.InputOutputChannels.Add(in3);
-            FunctionDigitalInput in4 = new FunctionDigitalInput { PortName = "Digital Input 4", PortType = InputOutputPortType.DigitalIn };    // valid on pins 1, 2; trailing edge
-            this.InputOutputDefinition.InputOutputChannels.Add(in4);
-            FunctionDigitalInput in5 = new FunctionDigitalInput { PortName = "Digital Input 5", PortType = InputOutputPortType.DigitalIn };    // valid on pins 1, 2; trailing edge
-            this.InputOutputDefinition.InputOutputChannels.Add(in5);
+            FunctionDigitalInput digitalInput1 = new FunctionDigitalInput {PortName = "Digital Input 1", PortType =InputOutputPortType.DigitalIn};    // valid on pins 1, 2; bottom of bezel
+            this.InputOutputDefinition.InputOutputChannels.Add(digitalInput1);
+            FunctionDigitalInput digitalInput2 = new FunctionDigitalInput { PortName = "Digital Input 2", PortType = InputOutputPortType.DigitalIn };    // valid on pins 1, 2; bottom of bezel
+            this.InputOutputDefinition.InputOutputChannels.Add(digitalInput2);
+            FunctionDigitalInput digitalInput3 = new FunctionDigitalInput { PortName = "Digital Input 3", PortType = InputOutputPortType.DigitalIn };    // valid on pins 1, 2; trailing edge
+            this.InputOutputDefinition.InputOutputChannels.Add(digitalInput3);
+            FunctionDigitalInput digitalInput4 = new FunctionDigitalInput { PortName = "Digital Input 4", PortType = InputOutputPortType.DigitalIn };    // valid on pins 1, 2; trailing edge
+            this.InputOutputDefinition.InputOutputChannels.Add(digitalInput4);
+            FunctionDigitalInput digitalInput5 = new FunctionDigitalInput { PortName = "Digital Input 5", PortType = InputOutputPortType.DigitalIn };    // valid on pins 1, 2; trailing edge
+            this.InputOutputDefinition.InputOutputChannels.Add(digitalInput5);
             // Prepopulate input/output modes for each IO port
             InputOutputModes.Add(InputOutputPortType.AnalogIn, new ConfigListItemCollection());
             InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: 0-5V", (int)InputOutputModeType.AnalogInput);
@@ -181,36 +181,36 @@ namespace IxtaTix.HardwareDefinitions
             InputOutputModes[InputOutputPortType.AnalogIn].Add("Analog in: Resistive 400 ohms pull-up", (int)InputOutputModeType.AnalogInput400OhmPullUp);
             InputOutputModes[InputOutputPortType.AnalogIn].Add("Digital in: 0-5V", (int)InputOutputModeType.DigitalInput);
 
-            AnalogInputOutputMapping in6 = new AnalogInputOutputMapping { PortName = "Analog Input 1", PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping };    // valid on pins 1, 2; bottom of bezel; backup smart input
-            this.InputOutputDefinition.InputOutputChannels.Add(in6);
-            AnalogInputOutputMapping in7 = new AnalogInputOutputMapping { PortName = "Analog Input 2", PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping };    // valid on pins 1, 2; trailing edge; backup smart input
-            this.InputOutputDefinition.InputOutputChannels.Add(in7);
-            AnalogInputOutputMapping in8 = new AnalogInputOutputMapping { PortName = "Analog Input 3", PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping };    // valid on pins 2, 1; leading edge; backup smart input (duplicate Smart Input AIN3)
-            this.InputOutputDefinition.InputOutputChannels.Add(in8);
-            FrequencyInput in4f = new FrequencyInput { PortName = "Frequency Input", PortType = InputOutputPortType.FrequencyIn, NumberOfSamples = 4 };    // valid on pins 1, 2; bottom of bezel; at 5V
-            this.InputOutputDefinition.InputOutputChannels.Add(in4f);
-            StandardInput in3t = new StandardInput { PortName = "Battery Voltage", PortType = InputOutputPortType.BatteryIn };    // valid on any input
-            this.InputOutputDefinition.InputOutputChannels.Add(in3t);
+            AnalogInputOutputMapping analogInput1 = new AnalogInputOutputMapping { PortName = "Analog Input 1", PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping };    // valid on pins 1, 2; bottom of bezel; backup smart input
+            this.InputOutputDefinition.InputOutputChannels.Add(analogInput1);
+            AnalogInputOutputMapping analogInput2 = new AnalogInputOutputMapping { PortName = "Analog Input 2", PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping };    // valid on pins 1, 2; trailing edge; backup smart input
+            this.InputOutputDefinition.InputOutputChannels.Add(analogInput2);
+            AnalogInputOutputMapping analogInput3 = new AnalogInputOutputMapping { PortName = "Analog Input 3", PortType = InputOutputPortType.AnalogIn | InputOutputPortType.InputOutputMapping };    // valid on pins 2, 1; leading edge; backup smart input (duplicate Smart Input AIN3)
+            this.InputOutputDefinition.InputOutputChannels.Add(analogInput3);
+            FrequencyInput frequencyInput = new FrequencyInput { PortName = "Frequency Input", PortType = InputOutputPortType.FrequencyIn, NumberOfSamples = 4 };    // valid on pins 1, 2; bottom of bezel; at 5V
+            this.InputOutputDefinition.InputOutputChannels.Add(frequencyInput);
+            StandardInput batteryVoltage = new StandardInput { PortName = "Battery Voltage", PortType = InputOutputPortType.BatteryIn };    // valid on any input
+            this.InputOutputDefinition.InputOutputChannels.Add(batteryVoltage);
 
             // One variable is reused for all three relays. Each Add stores the object before the
             // variable is reassigned, so three distinct channels are kept.
-            RelayOutput out1 = new RelayOutput { PortName = "Relay 1", PortType = InputOutputPortType.Relay };    // valid on pins 3, 4; bottom of bezel
-            this.InputOutputDefinition.InputOutputChannels.Add(out1);
-            out1 = new RelayOutput { PortName = "Relay 2", PortType = InputOutputPortType.Relay };    // valid on pins 3, 4; bottom of bezel
-            this.InputOutputDefinition.InputOutputChannels.Add(out1);
-            out1 = new RelayOutput { PortName = "Relay 3", PortType = InputOutputPortType.Relay };    // valid on pins 3, 4; bottom + left of bezel
-            this.InputOutputDefinition.InputOutputChannels.Add(out1);
+            RelayOutput relay = new RelayOutput { PortName = "Relay 1", PortType = InputOutputPortType.Relay };    // valid on pins 3, 4; bottom of bezel
+            this.InputOutputDefinition.InputOutputChannels.Add(relay);
+            relay = new RelayOutput { PortName = "Relay 2", PortType = InputOutputPortType.Relay };    // valid on pins 3, 4; bottom of bezel
+            this.InputOutputDefinition.InputOutputChannels.Add(relay);
+            relay = new RelayOutput { PortName = "Relay 3", PortType = InputOutputPortType.Relay };    // valid on pins 3, 4; bottom + left of bezel
+            this.InputOutputDefinition.InputOutputChannels.Add(relay);
 
             // The same reuse applies to the four 1A outputs. Each one is a separate RelayOutput
             // instance.
-            RelayOutput out2 = new RelayOutput { PortName = "High Side 1A 1", PortType = InputOutputPortType.HighSideOutput };    // valid on any output
-            this.InputOutputDefinition.InputOutputChannels.Add(out2);
-            out2 = new RelayOutput { PortName = "High Side 1A 2", PortType = InputOutputPortType.HighSideOutput };    // valid on any output
-            this.InputOutputDefinition.InputOutputChannels.Add(out2);
-            out2 = new RelayOutput { PortName = "Low Side 1A 1", PortType = InputOutputPortType.HighSideOutput };    // valid on any output
-            this.InputOutputDefinition.InputOutputChannels.Add(out2);
-            out2 = new RelayOutput { PortName = "Low Side 1A 2", PortType = InputOutputPortType.HighSideOutput };    // valid on any output
-            this.InputOutputDefinition.InputOutputChannels.Add(out2);
+            RelayOutput oneAmpOutput = new RelayOutput { PortName = "High Side 1A 1", PortType = InputOutputPortType.HighSideOutput };    // valid on any output
+            this.InputOutputDefinition.InputOutputChannels.Add(oneAmpOutput);
+            oneAmpOutput = new RelayOutput { PortName = "High Side 1A 2", PortType = InputOutputPortType.HighSideOutput };    // valid on any output
+            this.InputOutputDefinition.InputOutputChannels.Add(oneAmpOutput);
+            oneAmpOutput = new RelayOutput { PortName = "Low Side 1A 1", PortType = InputOutputPortType.HighSideOutput };    // valid on any output
+            this.InputOutputDefinition.InputOutputChannels.Add(oneAmpOutput);
+            oneAmpOutput = new RelayOutput { PortName = "Low Side 1A 2", PortType = InputOutputPortType.HighSideOutput };    // valid on any output
+            this.InputOutputDefinition.InputOutputChannels.Add(oneAmpOutput);
         }
     }
 }
