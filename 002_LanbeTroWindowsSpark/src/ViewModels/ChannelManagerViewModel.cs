@@ -352,7 +352,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
 			RefreshVisiblity = true;
 
 			// First we get all the subscription releases this account has.
-			SparkSubscribedReleaseDTOCollection markupCollection = await Task.Run(() =>
+			SparkSubscribedReleaseDTOCollection subscribedReleases = await Task.Run(() =>
 				{
 					lock (syncRoot)
 					{
@@ -380,7 +380,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
 
 			// Recreate the collection.
 			Subscriptions.Clear();
-			foreach (SparkSubscribedReleaseDTO item in markupCollection)
+			foreach (SparkSubscribedReleaseDTO item in subscribedReleases)
 			{
 				Subscriptions.Add(new SparkSubscriptionViewModel(item, this));
 			}
@@ -418,7 +418,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
 
 			// Hide all the visual elements.
 			RefreshVisiblity = false;
-            this.WatchlistHelpVisible = markupCollection.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
+            this.WatchlistHelpVisible = subscribedReleases.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
 
             return true;
 		}
@@ -648,45 +648,45 @@ namespace LanbeTro.Windows.Spark.ViewModels
 			string installLocation = null;
 
 			// Figure out all the display names and install locations.
-			Version vV = Version.Parse(containerVersion);
+			Version version = Version.Parse(containerVersion);
 			if (this.SelectedSubscription.ChannelName == "Toolkit")
 			{
-				if (vV.Major == 2 && vV.Minor == 9)
+				if (version.Major == 2 && version.Minor == 9)
 					displayName = $"IxtaTix Toolkit 2.9";
-				else if (vV >= new Version("3.53"))
-					displayName = $"IxtaTix Toolkit {vV.Major}.x ";
+				else if (version >= new Version("3.53"))
+					displayName = $"IxtaTix Toolkit {version.Major}.x ";
 				else
-					displayName = $"IxtaTix Toolkit {vV} ";
+					displayName = $"IxtaTix Toolkit {version} ";
 
 				installLocation = Path.Combine(this.SelectedSubscription.RootFolder, "IxtaTix Latest (Toolkit)");
 			}
 			else if (SelectedSubscription.ChannelName == "Mono.Internal")
 			{
-				if (vV.Major == 2 && vV.Minor == 9)
+				if (version.Major == 2 && version.Minor == 9)
 					displayName = $"IxtaTix 2.9 for Mono Displays (Internal)";
-				else if (vV >= new Version("3.53"))
+				else if (version >= new Version("3.53"))
 					displayName = $"IxtaTix 3.x for Mono Displays (Internal)";
 				else
-					displayName = $"IxtaTix {vV} for Mono Displays (Internal)";
+					displayName = $"IxtaTix {version} for Mono Displays (Internal)";
 
 				installLocation = Path.Combine(SelectedSubscription.RootFolder, "IxtaTix Latest (Mono.Internal)");
 
 			}
 			else if (SelectedSubscription.ChannelName == "Mono.Public")
 			{
-				if (vV.Major == 2 && vV.Minor == 9)
+				if (version.Major == 2 && version.Minor == 9)
 					displayName = $"IxtaTix 2.9 for Mono Displays (Public Release)";
-				else if (vV >= new Version("3.53"))
+				else if (version >= new Version("3.53"))
 					displayName = $"IxtaTix 3.x for Mono Displays (Public Release)";
 				else
-					displayName = $"IxtaTix {vV} for Mono Displays (Public Release)";
+					displayName = $"IxtaTix {version} for Mono Displays (Public Release)";
 
 				installLocation = Path.Combine(SelectedSubscription.RootFolder, "IxtaTix Latest (Mono.Public))");
 
 			}
 			else if (SelectedSubscription.ChannelName == "Controllers")
 			{
-				if (vV.Major == 2 && vV.Minor == 9)
+				if (version.Major == 2 && version.Minor == 9)
 					displayName = $"IxtaTix for Controllers 2.9";
 				else
 					displayName = $"IxtaTix 3.x for Controllers";
@@ -705,12 +705,12 @@ namespace LanbeTro.Windows.Spark.ViewModels
 					installLocation = pathToDirOld;
 
 
-				if (vV.Major == 2 && vV.Minor == 9)
+				if (version.Major == 2 && version.Minor == 9)
 					displayName = $"IxtaTix 2.9 for Color Displays (Internal)";
-				else if (vV >= new Version("5.84"))
+				else if (version >= new Version("5.84"))
 					displayName = $"IxtaTix {containerVersion} (Internal)";
 				else
-					displayName = $"IxtaTix {vV.Major}.x for Color Displays (Internal)";
+					displayName = $"IxtaTix {version.Major}.x for Color Displays (Internal)";
 
 			}
 			else if (SelectedSubscription.ChannelName == "Color.Public")
@@ -723,12 +723,12 @@ namespace LanbeTro.Windows.Spark.ViewModels
 				else if (Directory.Exists(pathToDirOld))
 					installLocation = pathToDirOld;
 
-				if (vV.Major == 2 && vV.Minor == 9)
+				if (version.Major == 2 && version.Minor == 9)
 					displayName = $"IxtaTix 2.9 for Color Displays (Public Release)";
-				else if (vV >= new Version("5.84"))
+				else if (version >= new Version("5.84"))
 					displayName = $"IxtaTix {containerVersion}";
 				else
-					displayName = $"IxtaTix {vV.Major}.x for Color Displays (Public Release)";
+					displayName = $"IxtaTix {version.Major}.x for Color Displays (Public Release)";
 			}
 
 			// Nothing?

@@ -78,12 +78,12 @@ namespace LanbeTro.Windows.Spark.ViewModels
                 {
                     // A null Expiration is sent as DateTime.MaxValue, meaning the link does not
                     // expire.
-                    var x = SparkAccountClient.SharedSparkClient.GetDownloadToken(SparkViewModel.SharedViewModel.ChannelManagerViewModel.SelectedSubscription.SelectedSubscriptionRelease.ModelObject.ReleaseID, Expiration ?? DateTime.MaxValue);
+                    var release = SparkAccountClient.SharedSparkClient.GetDownloadToken(SparkViewModel.SharedViewModel.ChannelManagerViewModel.SelectedSubscription.SelectedSubscriptionRelease.ModelObject.ReleaseID, Expiration ?? DateTime.MaxValue);
 
                     // On an empty result or any exception, the previous DownloadToken is kept
                     // unchanged.
-                    if (x.Contents.Count > 0)
-                        this.DownloadToken = x.Contents[0].DownloadToken;
+                    if (release.Contents.Count > 0)
+                        this.DownloadToken = release.Contents[0].DownloadToken;
                 }
                 catch { };
 

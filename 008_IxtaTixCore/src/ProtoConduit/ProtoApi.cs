@@ -214,14 +214,14 @@ namespace IxtaTix.Core.ProtoConduit
                         }
 
                         percentageComplete = (float)getFileMessageHandler.FileData.Position / (float)getFileMessageHandler.ReceiptMessage.FileSize * 100f;
-                        var percentageCompleteTruncated = (int)Math.Ceiling(percentageComplete);
+                        var percentageCompleteRoundedUp = (int)Math.Ceiling(percentageComplete);
 
-                        if (percentageCompleteTruncated != lastPercentageComplete)
+                        if (percentageCompleteRoundedUp != lastPercentageComplete)
                         {
-                            StatusProvider?.DisplayStatus(percentageCompleteTruncated, "Downloading Package");
+                            StatusProvider?.DisplayStatus(percentageCompleteRoundedUp, "Downloading Package");
                         }
 
-                        lastPercentageComplete = percentageCompleteTruncated;
+                        lastPercentageComplete = percentageCompleteRoundedUp;
                     }
 
                     getFileMessageHandler.FileData.Seek(0, SeekOrigin.Begin);
@@ -324,14 +324,14 @@ namespace IxtaTix.Core.ProtoConduit
                     }
 
                     var percentageComplete = (float)ordinalReceived / (float)numberOfBlocks * 100f;
-                    var percentageCompleteTruncated = (int)Math.Ceiling(percentageComplete);
+                    var percentageCompleteRoundedUp = (int)Math.Ceiling(percentageComplete);
 
-                    if (percentageCompleteTruncated != lastPercentageComplete)
+                    if (percentageCompleteRoundedUp != lastPercentageComplete)
                     {
-                        StatusProvider?.DisplayStatus(percentageCompleteTruncated, "Downloading Package");
+                        StatusProvider?.DisplayStatus(percentageCompleteRoundedUp, "Downloading Package");
                     }
 
-                    lastPercentageComplete = percentageCompleteTruncated;
+                    lastPercentageComplete = percentageCompleteRoundedUp;
                 }
 
                 getFileMessageHandler.FileData.Seek(0, SeekOrigin.Begin);
@@ -399,14 +399,14 @@ namespace IxtaTix.Core.ProtoConduit
                         SerializeAndWrite(IxtaTixProtoBufferTypes.eDataBlock, dataBlock, networkStream);
 
                         var percentageComplete = (float)messageHandler.FileData!.Position! / (float)messageHandler.FileData!.Length * 100f;
-                        var percentageCompleteTruncated = (int)Math.Ceiling(percentageComplete);
+                        var percentageCompleteRoundedUp = (int)Math.Ceiling(percentageComplete);
 
-                        if (percentageCompleteTruncated != lastPercentageComplete)
+                        if (percentageCompleteRoundedUp != lastPercentageComplete)
                         {
-                            StatusProvider?.DisplayStatus(percentageCompleteTruncated, messageHandler.SendDescription!);
+                            StatusProvider?.DisplayStatus(percentageCompleteRoundedUp, messageHandler.SendDescription!);
                         }
 
-                        lastPercentageComplete = percentageCompleteTruncated;
+                        lastPercentageComplete = percentageCompleteRoundedUp;
 
                         orderNumber++;
 
@@ -482,14 +482,14 @@ namespace IxtaTix.Core.ProtoConduit
                         }
 
                         var percentageComplete = (float)messageHandler!.FileData!.Position / (float)messageHandler!.FileData!.Length * 100f;
-                        var percentageCompleteTruncated = (int)Math.Ceiling(percentageComplete);
+                        var percentageCompleteRoundedUp = (int)Math.Ceiling(percentageComplete);
 
-                        if (percentageCompleteTruncated != lastPercentageComplete)
+                        if (percentageCompleteRoundedUp != lastPercentageComplete)
                         {
-                            StatusProvider?.DisplayStatus(percentageCompleteTruncated, messageHandler.SendDescription!);
+                            StatusProvider?.DisplayStatus(percentageCompleteRoundedUp, messageHandler.SendDescription!);
                         }
 
-                        lastPercentageComplete = percentageCompleteTruncated;
+                        lastPercentageComplete = percentageCompleteRoundedUp;
                     }
 
                     StatusProvider?.DisplayStatus(100, messageHandler.ReceiptDescription!);

@@ -53,14 +53,14 @@ namespace IxtaTix.Toolkit
         {
             if (configFiles != null)
             {
-                HardwareBaseline keyboardTemplate = new HardwareBaseline()
+                HardwareBaseline blankConfiguration = new HardwareBaseline()
                                                         {
                                                             DefinitionName = "Blank Configuration.zaldarenConfig",
                                                             FileData = IxtaTix.Toolkit.Properties.Resources.StandardConfig
                                                         };
                 // Indexer assignment replaces any existing entry of the same name instead of
                 // throwing on a duplicate.
-                configFiles[keyboardTemplate.DefinitionName] = keyboardTemplate;
+                configFiles[blankConfiguration.DefinitionName] = blankConfiguration;
             }
         }
 

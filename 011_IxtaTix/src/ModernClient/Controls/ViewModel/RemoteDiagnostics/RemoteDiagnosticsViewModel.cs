@@ -168,7 +168,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 				// bindings.
 				SendEventMessageHandler handler = new SendEventMessageHandler();
 				handler.SendMessage.MessageType = EventMessageTypes.MSG_ID_EVENT_REBOOT_VP;
-				return this.SendMessage(handler);
+				return this.CreateSendEventCommand(handler);
 			}
 		}
 
@@ -178,11 +178,11 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 			{
 				SendEventMessageHandler handler = new SendEventMessageHandler();
 				handler.SendMessage.MessageType = EventMessageTypes.MSG_ID_EVENT_ENTER_LOADER;
-				return this.SendMessage(handler);
+				return this.CreateSendEventCommand(handler);
 			}
 		}
 
-		private ICommand SendMessage(SendEventMessageHandler handler)
+		private ICommand CreateSendEventCommand(SendEventMessageHandler handler)
 		{
 			return new ViewModelDelegateCommand(() =>
 			{

@@ -27,7 +27,7 @@ namespace IxtaTix.ModernClient.Controls.Views.Dialogs
             ConfigUseAutoIP = ConfigurationService.CurrentConfiguration.ConfigurationInformation.TcpipSetupData.ConfigUseAutoIPDiscoveryAddress;
         }
 
-        private void applicationTextBox1_KeyPress(object sender, KeyEventArgs e)
+        private void IpAddressTextBox_KeyPress(object sender, KeyEventArgs e)
         {
             {
 

@@ -36,7 +36,7 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
         public OfflineView()
         {
             this.InitializeComponent();
-            InstantiateStuff();
+            CreateDownloadLists();
             UpdateDependencies();
             this.InitializeComponent();
 
@@ -49,7 +49,7 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
             }
         }
 
-        private void InstantiateStuff()
+        private void CreateDownloadLists()
         {
             _configDownloadList=new List<ConfigurationItem>();
             _hardwareDownloadList=new List<HardwareDefinitionBase>();

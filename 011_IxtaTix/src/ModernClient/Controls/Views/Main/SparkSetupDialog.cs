@@ -17,14 +17,13 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
         /// check it for null before writing.
         /// </summary>
         private SparkViewModel model;
-        private string guid;
+        private string placeholderPassword;
 
         public SparkSetupDialog()
         {
             // The first five characters of a fresh GUID fill a password box when a password is
             // already stored, so the box looks non-empty without loading the real secret.
-            Guid g = Guid.NewGuid();
-            guid = g.ToString().Substring(0, 5);
+            placeholderPassword = Guid.NewGuid().ToString().Substring(0, 5);
 
             // The password boxes are set before the model is assigned, so their PasswordChanged
             // handlers see a null model and do not overwrite the stored passwords with the
@@ -32,9 +31,9 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
             InitializeComponent();
             SparkViewModel m = new SparkViewModel(ConfigurationService.CurrentConfiguration);
             if (m.SparkPassword != null && m.SparkPassword.Length > 0)
-                SparkPassword.Password = guid;
+                SparkPassword.Password = placeholderPassword;
             if (m.OnlinePassword != null && m.OnlinePassword.Length > 0)
-                OnlinePassword.Password = guid;
+                OnlinePassword.Password = placeholderPassword;
             this.model = m;
             DataContext = m;
         }

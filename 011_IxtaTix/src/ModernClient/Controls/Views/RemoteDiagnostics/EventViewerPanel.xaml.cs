@@ -15,7 +15,7 @@ namespace IxtaTix.ModernClient.Controls.Views.RemoteDiagnostics
             this.currentViewModel = currentViewModel;
 
             InitializeComponent();
-            this.IsVisibleChanged += RemoteViewPanel_IsVisibleChanged;
+            this.IsVisibleChanged += EventViewerPanel_IsVisibleChanged;
 
             this.DataContext = this.currentViewModel;
         }
@@ -25,7 +25,7 @@ namespace IxtaTix.ModernClient.Controls.Views.RemoteDiagnostics
         /// model can tell whether the Events tab is on screen. NewValue is always a bool for
         /// IsVisible.
         /// </summary>
-        void RemoteViewPanel_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        void EventViewerPanel_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             this.currentViewModel.IsVisible = (bool)e.NewValue;
         }

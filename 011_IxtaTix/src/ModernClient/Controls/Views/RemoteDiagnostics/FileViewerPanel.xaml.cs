@@ -18,7 +18,7 @@ namespace IxtaTix.ModernClient.Controls.Views.RemoteDiagnostics
         {
             this.currentViewModel = currentViewModel;
             InitializeComponent();
-            this.IsVisibleChanged += RemoteViewPanel_IsVisibleChanged;
+            this.IsVisibleChanged += FileViewerPanel_IsVisibleChanged;
 
             this.DataContext = this.currentViewModel;
 
@@ -42,7 +42,7 @@ namespace IxtaTix.ModernClient.Controls.Views.RemoteDiagnostics
             comboBoxLocation.SelectedItem = locations.FirstOrDefault(x => x.Key == currentViewModel.Location).Value;
         }
 
-        void RemoteViewPanel_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        void FileViewerPanel_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             this.currentViewModel.IsVisible = (bool)e.NewValue;
         }

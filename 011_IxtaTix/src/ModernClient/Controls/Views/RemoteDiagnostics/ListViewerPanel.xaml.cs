@@ -21,7 +21,7 @@ namespace IxtaTix.ModernClient.Controls.Views.RemoteDiagnostics
             // Subscribes before the placeholder column is built. The grid shows that column until
             // a list is chosen and CurrentListInfo changes.
             this.currentViewModel.PropertyChanged += ViewPropertyChanged;
-            this.IsVisibleChanged += RemoteViewPanel_IsVisibleChanged;
+            this.IsVisibleChanged += ListViewerPanel_IsVisibleChanged;
 
             this.DataContext = this.currentViewModel;
 
@@ -158,7 +158,7 @@ namespace IxtaTix.ModernClient.Controls.Views.RemoteDiagnostics
             DataGrid.Columns.Add(newColumn);
         }
 
-        void RemoteViewPanel_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        void ListViewerPanel_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             this.currentViewModel.IsVisible = (bool)e.NewValue;
         }

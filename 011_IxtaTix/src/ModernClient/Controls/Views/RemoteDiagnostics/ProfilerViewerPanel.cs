@@ -16,12 +16,12 @@ namespace IxtaTix.ModernClient.Controls.Views.RemoteDiagnostics
 
             InitializeComponent();
 
-            IsVisibleChanged += RemoteViewPanel_IsVisibleChanged;
+            IsVisibleChanged += ProfilerViewerPanel_IsVisibleChanged;
 
             DataContext = this.currentViewModel;
         }
 
-        private void RemoteViewPanel_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void ProfilerViewerPanel_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // Mirrors visibility into the view model, which polls only while the panel is visible
             // and the device is connected.

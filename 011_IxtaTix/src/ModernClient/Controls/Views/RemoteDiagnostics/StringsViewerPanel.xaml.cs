@@ -15,14 +15,14 @@ namespace IxtaTix.ModernClient.Controls.Views.RemoteDiagnostics
         {
             this.currentViewModel = currentViewModel;
             InitializeComponent();
-            this.IsVisibleChanged += RemoteViewPanel_IsVisibleChanged;
+            this.IsVisibleChanged += StringsViewerPanel_IsVisibleChanged;
             this.DataContext = this.currentViewModel;
         }
 
         /// <summary>
         /// Update viewmodel to reflect the current visibility of the remote view panel.
         /// </summary>
-        private void RemoteViewPanel_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void StringsViewerPanel_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             currentViewModel.IsVisible = (bool)e.NewValue;
         }
