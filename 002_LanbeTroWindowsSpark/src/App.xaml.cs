@@ -58,7 +58,6 @@ namespace LanbeTro.Windows.Spark
                 // failures just show the message.
                 if (ex is ConfigurationException configEx)
                 {
-                    var filename = configEx.Filename;
                     if (!string.IsNullOrEmpty(configEx.Filename) && File.Exists(configEx.Filename))
                     {
                         File.Delete(configEx.Filename);

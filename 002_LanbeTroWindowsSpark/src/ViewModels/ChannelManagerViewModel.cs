@@ -566,8 +566,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
 			bool installSuccess = false;
 
 			// First lets download the thing.
-			ReleaseDTO downloadTokenDTO = null;
-			downloadTokenDTO = await DownloadRelease(installerFilePath);
+			ReleaseDTO downloadTokenDTO = await DownloadRelease(installerFilePath);
 			releaseDownloaded = downloadTokenDTO != null;
 
 			// Now we execute the installer.
@@ -904,7 +903,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
 				                    {
 				                        ostream.Write(buffer, 0, numBytes);
 				                        totalDownloaded += numBytes;
-				                        progressPercent = ((float)totalDownloaded / (long)release.OriginalFileSizeInBytes) * 100;
+				                        progressPercent = ((float)totalDownloaded / release.OriginalFileSizeInBytes) * 100;
 				                        progress?.Report(new ProgressStatusInfo { TitleText = "Fetching \"" + release.ReleaseName + " " + release.ContainerVersion + "\"", Percent = (int)progressPercent});
 				                        CancellationSource.Token.ThrowIfCancellationRequested();
 				                    }
@@ -1054,7 +1053,7 @@ namespace LanbeTro.Windows.Spark.ViewModels
 				                    {
 				                        ostream.Write(buffer, 0, numBytes);
 				                        totalDownloaded += numBytes;
-				                        progressPercent = ((float)totalDownloaded / (long)downloadDTO.OriginalFileSizeInBytes) * 100;
+				                        progressPercent = ((float)totalDownloaded / downloadDTO.OriginalFileSizeInBytes) * 100;
 				                        progress?.Report(new ProgressStatusInfo { TitleText = "Fetching \"" + downloadDTO.ContainerName + " " + downloadDTO.ContainerVersion + "\"", Percent = (int)progressPercent });
 				                        CancellationSource.Token.ThrowIfCancellationRequested();
 				                    }

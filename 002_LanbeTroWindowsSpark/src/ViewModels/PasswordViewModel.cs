@@ -68,9 +68,6 @@ namespace LanbeTro.Windows.Spark.ViewModels
             {
                 try
                 {
-                    // The result is not used below. The shared password is swapped rather than
-                    // restored.
-                    SecureString currentPassword = SparkViewModel.SharedViewModel.Password;
                     // The shared login uses SparkViewModel.SharedViewModel.Password, so the old
                     // password is put there for AttemptLoginInternal to check.
                     SparkViewModel.SharedViewModel.Password = PasswordOld;

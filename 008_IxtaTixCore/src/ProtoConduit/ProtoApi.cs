@@ -46,11 +46,11 @@ namespace IxtaTix.Core.ProtoConduit
                     {
                         if (messageHandler is SetFileMessageHandler setMessageHandler && setMessageHandler.SendMessage.MessageType != SetFileMessageType.DeleteFile)
                         {
-                            UploadFile(messageHandler as SetFileMessageHandler);
+                            UploadFile(setMessageHandler);
                         }
                         else if (messageHandler is GetFileMessageHandler getFileMessageHandler)
                         {
-                            DownloadFile(messageHandler as GetFileMessageHandler);
+                            DownloadFile(getFileMessageHandler);
                         }
                         else
                         {
@@ -186,9 +186,6 @@ namespace IxtaTix.Core.ProtoConduit
             isTransferInProgress = true;
             try
             {
-                System.Diagnostics.Stopwatch timer = new System.Diagnostics.Stopwatch();
-                timer.Start();
-
                 HandleProtoMessage(getFileMessageHandler);
 
                 if (getFileMessageHandler.ReceiptMessage.Status == MessageStatus.Success)
@@ -226,7 +223,6 @@ namespace IxtaTix.Core.ProtoConduit
 
                     getFileMessageHandler.FileData.Seek(0, SeekOrigin.Begin);
                 }
-                timer.Stop();
             }
             finally
             {
@@ -239,8 +235,6 @@ namespace IxtaTix.Core.ProtoConduit
             isTransferInProgress = true;
             try
             {
-                System.Diagnostics.Stopwatch timer = System.Diagnostics.Stopwatch.StartNew();
-
                 var networkStream = this.client!.GetStream();
 
                 getFileMessageHandler!.SendMessage.RequestedDataBlockSize = (uint)this.BufferSize;
@@ -335,7 +329,6 @@ namespace IxtaTix.Core.ProtoConduit
                 }
 
                 getFileMessageHandler.FileData.Seek(0, SeekOrigin.Begin);
-                timer.Stop();
             }
             finally
             {
@@ -438,7 +431,7 @@ namespace IxtaTix.Core.ProtoConduit
                         if (peekType == (short)IxtaTixProtoBufferTypes.eAbortTransfer)
                         {
                             // Tools-side initiated abort — consume and absorb any pending receipt
-                            var abort = ReadAndDeserialize<AbortTransfer>(networkStream, peekLen, messageHandler);
+                            ReadAndDeserialize<AbortTransfer>(networkStream, peekLen, messageHandler);
                             HandleReceiptStream(messageHandler, networkStream);
                         }
                         else if (peekType == (ushort)IxtaTixProtoBufferTypes.eSetFileMessageReceipt)
@@ -512,7 +505,7 @@ namespace IxtaTix.Core.ProtoConduit
         {
             var stream = new MemoryStream();
             stream.Write(BitConverter.GetBytes((short)handler.SendMessageType), 0, 2);
-            stream.Write(BitConverter.GetBytes((int)0), 0, 4);
+            stream.Write(BitConverter.GetBytes(0), 0, 4);
             handler.SerializeToStream(stream);
             stream.Seek(2, SeekOrigin.Begin);
             stream.Write(BitConverter.GetBytes((int)stream.Length - 6), 0, 4);
@@ -600,7 +593,7 @@ namespace IxtaTix.Core.ProtoConduit
             using var memoryStream = new MemoryStream();
 
             memoryStream.Write(BitConverter.GetBytes((short)messageType), 0, 2);
-            memoryStream.Write(BitConverter.GetBytes((int)0), 0, 4);
+            memoryStream.Write(BitConverter.GetBytes(0), 0, 4);
             Serializer.Serialize(memoryStream, message);
             memoryStream.Seek(2, SeekOrigin.Begin);
             memoryStream.Write(BitConverter.GetBytes((int)memoryStream.Length - 6), 0, 4);

@@ -265,8 +265,7 @@ namespace IxtaTix.Toolkit
         /// </summary>
         internal void RefreshStatus()
         {
-            bool connected = ConfigurationService.CurrentConfiguration.HardwareDefinition.SelectedCommuncationConduit.HardwareConnected;
-            IsConnected = connected;
+            IsConnected = ConfigurationService.CurrentConfiguration.HardwareDefinition.SelectedCommuncationConduit.HardwareConnected;
 
             if (IsConnected && SelectedDeviceInfo == null)
             {

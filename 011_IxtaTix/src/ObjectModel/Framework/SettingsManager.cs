@@ -288,9 +288,8 @@ namespace IxtaTix.ObjectModel.Framework
             }
             set
             {
-                Color color = value;
                 // Stored as a 32-bit ARGB integer, which ReadColor casts back.
-                Write(nameof(ImageButtonColor), color.ToArgb());
+                Write(nameof(ImageButtonColor), value.ToArgb());
             }
         }
 
@@ -323,8 +322,7 @@ namespace IxtaTix.ObjectModel.Framework
 
             try
             {
-                var temp = key.GetValue(keyName);
-                retValue = temp?.ToString();
+                retValue = key.GetValue(keyName)?.ToString();
             }
             catch
             {

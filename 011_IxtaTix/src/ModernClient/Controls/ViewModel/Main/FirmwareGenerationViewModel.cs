@@ -990,7 +990,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
                         await System.Threading.Tasks.Task.Run(() =>
                         {
                             rootFolder = System.IO.Path.GetDirectoryName(InstallPackagePath);
-                            string[] jsonFile = HardwareDefinitionBase.BuildReleaseJSON(InstallPackagePath);
+                            HardwareDefinitionBase.BuildReleaseJSON(InstallPackagePath);
 
                             ObjectModel.IxtaTixSparkService.UploadSparkPackage(ParentViewModelObject.DeviceModel.OnlineURL, ParentViewModelObject.DeviceModel.OnlineName, ParentViewModelObject.DeviceModel.OnlinePassword, rootFolder);
 

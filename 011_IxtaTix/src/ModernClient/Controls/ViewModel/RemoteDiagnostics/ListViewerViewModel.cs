@@ -168,8 +168,6 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
             if (fetchInProgress)
                 return;
             StopTimer();
-            Stopwatch time = new Stopwatch();
-            time.Start();
             // After the list type changes, CurrentListInfo is null, so the column layout is
             // fetched first and the rows are read with it.
             if (CurrentListInfo == null && SelectedListType != ListManagerType.None)
@@ -241,7 +239,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
             GetListDataMessageHandler dataHandler = new GetListDataMessageHandler();
             dataHandler.SendMessage.ListType = CurrentListInfo.ListType;
             dataHandler.SendMessage.Compressed = true;
-            dataHandler.SendMessage.Count = (int)CurrentListInfo.MaxRows;
+            dataHandler.SendMessage.Count = CurrentListInfo.MaxRows;
             ParentViewModelObject.ProtoConduit.SendProtoMessage(dataHandler);
 
             if (dataHandler.ReceiptMessage != null && dataHandler.ReceiptMessage.Status == MessageStatus.Success)

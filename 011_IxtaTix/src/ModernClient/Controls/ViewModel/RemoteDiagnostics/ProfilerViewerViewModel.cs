@@ -127,8 +127,6 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
         {
             //Get File from Profiler.
             StopTimer();
-            Stopwatch stopwatch = new Stopwatch();
-            stopwatch.Start();
             try
             {
                 GetFileMessageHandler fileMessage = new GetFileMessageHandler();

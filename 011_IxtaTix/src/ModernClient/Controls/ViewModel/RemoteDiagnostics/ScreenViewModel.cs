@@ -446,7 +446,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 						(sender, eventarg) =>
 						{
 							KeyPressMessage messag = new KeyPressMessage();
-							messag.KeyCode = (int)this.KeyDefinition.KeyCode;
+							messag.KeyCode = this.KeyDefinition.KeyCode;
 							messag.KeyPressType = KeyPressTypes.Press;
 							// Key presses go through the selected conduit directly, so they also
 							// work without a proto conduit.
@@ -468,7 +468,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
 						(sender, eventarg) =>
 						{
 							KeyPressMessage messag = new KeyPressMessage();
-							messag.KeyCode = (int)this.KeyDefinition.KeyCode;
+							messag.KeyCode = this.KeyDefinition.KeyCode;
 							messag.KeyPressType = KeyPressTypes.Up;
 							ConfigurationService.CurrentConfiguration.HardwareDefinition.SelectedCommuncationConduit.SendMessage(messag);
 						},

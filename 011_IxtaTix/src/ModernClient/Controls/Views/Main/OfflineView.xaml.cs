@@ -73,7 +73,7 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
         /// </summary>
         private void ClearDownloads()
         {
-            var binariesDirectory = Path.Combine(Environment.CurrentDirectory.ToString(), "Binaries");
+            var binariesDirectory = Path.Combine(Environment.CurrentDirectory, "Binaries");
             if (Directory.Exists(binariesDirectory))
             {
                 if (MessageBox.Show("Remove local dependencies?", "Questionable", MessageBoxButton.YesNo) ==

@@ -59,14 +59,14 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
         /// </summary>
         private void macByte_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            e.Handled = !Int32.TryParse(e.Text, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out var val);
+            e.Handled = !Int32.TryParse(e.Text, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out _);
         }
 
         private async void UpdateSparkKey_Click(object sender, RoutedEventArgs e)
         {
             SendSpinner.Visibility = Visibility.Visible;
 
-            var result = MessageBox.Show("Device Provisioning: " + await firmwareGenerationViewModel.DeviceModel.UpdateSparkKey(), "Device Provisioning");
+            MessageBox.Show("Device Provisioning: " + await firmwareGenerationViewModel.DeviceModel.UpdateSparkKey(), "Device Provisioning");
 
             SendSpinner.Visibility = Visibility.Hidden;
         }
