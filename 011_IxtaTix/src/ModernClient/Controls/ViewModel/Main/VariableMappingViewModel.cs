@@ -106,7 +106,7 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.Main
             {
                 // Compares the mapped variable against the sentinel text. Null or any other value
                 // counts as enabled.
-                if (ModelObject != null && ModelObject.MappedVariable != "(Not Mapped - Disabled)")
+                if (ModelObject != null && ModelObject.MappedVariable != VariableMappingEntityBase.EmptyText)
                     return true;
                 else
                     return false;

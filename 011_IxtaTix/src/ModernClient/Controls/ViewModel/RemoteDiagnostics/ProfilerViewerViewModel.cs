@@ -72,8 +72,8 @@ namespace IxtaTix.ModernClient.Controls.ViewModel.RemoteDiagnostics
         }
         private void StopTimer()
         {
-            // -1 is Timeout.Infinite, disabling the timer without disposing it.
-            timer.Change(-1, -1);
+            // Disables the timer without disposing it.
+            timer.Change(Timeout.Infinite, Timeout.Infinite);
         }
 
         private void StartTimer(int startDelay)
