@@ -65,14 +65,14 @@ namespace IxtaTix.ObjectModel
         }
       }
 
-      public static string DecryptToken(byte[] encry)
+      public static string DecryptToken(byte[] encryptedToken)
       {
           var rsaFactory = new RsaFactory();
           var rsaCngW = rsaFactory.CreateRsaW("RefreshToken");
 
           try
           {
-              return rsaCngW.UnProtect(encry);
+              return rsaCngW.UnProtect(encryptedToken);
           }
           catch (Exception e)
           {

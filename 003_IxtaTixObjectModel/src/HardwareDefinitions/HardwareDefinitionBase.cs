@@ -1687,7 +1687,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 
                     foreach (ListDefinitionColumn column in list.ColumnDefinitions)
                     {
-                        message.ColumnDatas.Add(new ColumnInfo()
+                        message.ColumnData.Add(new ColumnInfo()
                         {
                             ColumnName = column.Name,
                             ColumnWidth = column.ColumnWidth,

@@ -440,7 +440,7 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 
                         // Hash the file contents
                         item.MD5Hash = MD5.HashData(fd.File);
-                        pm.FileLists.Add(item);
+                        pm.FileList.Add(item);
 
                         // Manifest version
                         var hex = new StringBuilder();

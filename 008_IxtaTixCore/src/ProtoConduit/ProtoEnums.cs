@@ -43,7 +43,6 @@ namespace IxtaTix.Core.ProtoConduit
 
     /// <summary>
     /// Failure is 0, so default(MessageStatus) and a receipt without Status read as Failure.
-    /// Succeeded is the same value as Success.
     /// </summary>
     [ProtoContract(Name = @"MessageStatus")]
     public enum MessageStatus
@@ -69,8 +68,8 @@ namespace IxtaTix.Core.ProtoConduit
 
     /// <summary>
     /// Where a file lives on the device. 1 to 5 follow the script API numbering (1=USB, 2=SD,
-    /// 3=ScriptFolder, 4=raw path, 5=CustomerExtensions); the names the callers use for the same
-    /// place share one value. Starts at 1, so default(FileLocation) is 0 and names no member.
+    /// 3=ScriptFolder, 4=raw path, 5=CustomerExtensions). Starts at 1, so default(FileLocation) is 0
+    /// and names no member.
     /// </summary>
     [ProtoContract(Name = @"FileLocation")]
     public enum FileLocation

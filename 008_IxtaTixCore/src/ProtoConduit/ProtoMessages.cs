@@ -389,9 +389,6 @@ namespace IxtaTix.Core.ProtoConduit
         [ProtoMember(999, IsRequired = false, Name = @"FailureReason", DataFormat = DataFormat.Default)]
         [DefaultValue("")]
         public string FailureReason { get; set; } = "";
-
-        /// <summary>The same list as ColumnData.</summary>
-        public List<ColumnInfo> ColumnDatas => ColumnData;
     }
 
     /// <summary>

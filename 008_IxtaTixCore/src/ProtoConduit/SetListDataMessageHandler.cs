@@ -17,7 +17,6 @@ namespace IxtaTix.Core.ProtoConduit
         {
             get { return _FileList; }
         }
-        public List<PackageManifestItem> FileLists => _FileList;
         IExtension IExtensible.GetExtensionObject(bool createIfMissing)
         { return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
     }
