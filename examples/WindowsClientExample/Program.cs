@@ -167,7 +167,7 @@ namespace WindowsClientExample
         }
 
         /// <summary>
-        /// Opens a configuration file (by default the VRU configuration that 014 ships, copied beside the example) as a
+        /// Opens a configuration file (by default the VRU configuration that VRUStringEditor ships, copied beside the example) as a
         /// template, as the VRU string editor does, and returns its first state machine, made first if it has none.
         /// </summary>
         static StateMachine OpenStateMachine(string path)

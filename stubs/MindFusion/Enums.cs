@@ -1,4 +1,4 @@
-// Stand-in for MindFusion's diagram enumerations (see MindFusion.csproj): only the values 004 uses.
+// Stand-in for MindFusion's diagram enumerations (see MindFusion.csproj): only the values IxtaTix.Core.WindowsClient uses.
 namespace MindFusion.Diagramming
 {
     /// <summary>What a mouse drag on the view does.</summary>

@@ -1,7 +1,7 @@
 // SparkServer: a plain stand-in for the Spark cloud service (sign-in, releases, containers, devices, teams,
 // artifacts, logs, licences), which cannot be had here. It is not part of the product: an HTTPS server on
 // 127.0.0.1 that answers the calls of LanbeTro.Core's Spark clients (007 src/Client) from its own in-memory
-// state, with the client's own DTOs (001) as JSON (Newtonsoft, DataContract names, PascalCase, enums as numbers).
+// state, with the client's own DTOs (LanbeTro.Core.DataTransferObjects) as JSON (Newtonsoft, DataContract names, PascalCase, enums as numbers).
 //
 // Start:  dotnet run --project stubs/SparkServer -- [--port 0] [--users "me@x.com:secret[:role];..."]
 //         [--cert spark.crt --certkey spark.key | --cert spark.pfx --certpassword pw] [--portfile f]

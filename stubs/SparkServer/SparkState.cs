@@ -450,7 +450,7 @@ namespace SparkServer
         // AppEvent 1 (update to a new release) for each channel/release whose newest release the device has not been told of.
         private Reply AppChanges(Device d)
         {
-            var changes = new List<object>(); // AppChangesDTO (007) shape
+            var changes = new List<object>(); // AppChangesDTO (LanbeTro.Core) shape
             foreach (var latest in DeviceReleases(d).GroupBy(x => (x.R.ChannelName + "/" + x.R.ReleaseName).ToLowerInvariant()).Select(g => g.First()))
             {
                 string key = (latest.R.ChannelName + "/" + latest.R.ReleaseName).ToLowerInvariant();

@@ -15,7 +15,7 @@ namespace IxtaTix.ModernClient.Controls.Tests
     public class ViewBindingTests
     {
         static string Views([CallerFilePath] string self = null) =>
-            Path.Combine(Path.GetDirectoryName(self), "../../011_IxtaTix/src/ModernClient/Controls/Views/Main");
+            Path.Combine(Path.GetDirectoryName(self), "../../IxtaTix.ModernClient.Controls/src/ModernClient/Controls/Views/Main");
 
         [Theory]
         [InlineData("loginpanel.xaml", typeof(StartupViewModel), "TextBoxUserName ButtonLogin ButtonCancel")]

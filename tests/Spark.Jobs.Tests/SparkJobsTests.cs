@@ -105,14 +105,14 @@ namespace Spark.Jobs.Tests
                 SecurityUtilities.GetDeviceSignature(fingerPrint, key.ExportRSAPrivateKeyPem()).ToSecureString());
             Assert.Equal(new[] { "Dash", "M2Resources" }, SparkDisplayClient.SharedSparkClient.GetReleases().Select(r => r.ReleaseName).OrderBy(x => x));
 
-            // The app's dependency (M2 firmware) downloads into Binaries/<release id> with its MD5 checked (002's channel manager).
+            // The app's dependency (M2 firmware) downloads into Binaries/<release id> with its MD5 checked (LanbeTro.Windows.Spark's channel manager).
             SparkDependencyServiceClient.LoadDependenciesLookup(container.ReleaseID, root);
             Assert.Equal(SparkDependencyReleaseType.M2Firmware, SparkDependencyServiceClient.DownloadList.Single().ReleaseType);
             Assert.True(SparkDependencyServiceClient.DownloadSelectedDependencies(root, SparkDependencyServiceClient.DownloadList, new Progress<ProgressStatusInfo>()));
             var m2 = JsonConvert.DeserializeObject<ReleaseDTO>(File.ReadAllText(Path.Combine(root, "Binaries", "M2Resources.release.json")));
             Assert.Equal(firmware, File.ReadAllBytes(Path.Combine(root, "Binaries", m2.ReleaseID.ToString(), "m2.bin")));
 
-            // The same through SparkService (011's start-up): needed, downloaded, then needed again once a byte differs.
+            // The same through SparkService (IxtaTix.ModernClient.Controls' start-up): needed, downloaded, then needed again once a byte differs.
             SparkService.BinariesDirectory = Path.Combine(root, "Binaries2");
             SparkService.LoadDependenciesLookup(container.ReleaseID);
             Assert.True(SparkService.NeedsDownload(SparkDependencyReleaseType.M2Firmware));
