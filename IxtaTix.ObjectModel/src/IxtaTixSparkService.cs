@@ -719,7 +719,7 @@ namespace IxtaTix.ObjectModel
             {
                 // A key is created only when none exists under this name, so later calls reuse the
                 // stored key.
-                _ = RsaCngW.GenerateNewKey(keyName, 1024);
+                _ = RsaCngW.GenerateNewKey(keyName, 2048);
             }
 
             var rsa = CngKey.Open(keyName);
