@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using IxtaTix.Core.ProtoConduit;
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
@@ -84,6 +88,29 @@ namespace IxtaTix.HardwareDefinitions.Tests
             conduit.OverrideAddress = "127.0.0.2";
             Assert.Null(conduit.SendMessage(new GetHardwareInfoMessage()));
             Assert.False(conduit.HardwareConnected);
+        }
+
+        [Fact]
+        public async Task DiscoveryPassesOverAReplyWithoutSeparator()
+        {
+            // A device at 127.0.0.2 answers first with the prefix but no "|", then in full.
+            UseConfiguration("127.0.0.2");
+            using var device = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.2"), 1999));
+            var answer = Task.Run(() =>
+            {
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                device.Receive(ref from);
+                foreach (var reply in new[] { "PVDiscovery Address:127.0.0.2", "PVDiscovery Address:127.0.0.2|AA:BB:CC:DD:EE:FF" })
+                {
+                    var bytes = Encoding.ASCII.GetBytes(reply);
+                    device.Send(bytes, bytes.Length, from);
+                }
+            });
+
+            var found = IxtaTixDisplayQuery.FindLocalDisplaysWithDiscovery(false, false, 1000);
+            await answer;
+
+            Assert.Equal("127.0.0.2", found["AA:BB:CC:DD:EE:FF"]);
         }
 
         [Fact]

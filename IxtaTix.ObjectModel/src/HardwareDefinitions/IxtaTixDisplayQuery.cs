@@ -73,11 +73,10 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions
 						{
 							currentTry++;
 							string ipAddress = returnData["PVDiscovery Address:".Length..];
-							// A reply without "|" makes IndexOf return -1 and the slice throw
-							// ArgumentOutOfRangeException, which is not caught here.
-							ipAddress = ipAddress[..ipAddress.IndexOf("|")];
+							// A reply without "|" is passed over.
 							if (returnData.Contains("|"))
 							{
+								ipAddress = ipAddress[..ipAddress.IndexOf("|")];
 								string macaddress = returnData[(returnData.IndexOf("|") + 1)..];
 								// Keyed by the text after "|", so a repeated reply from the same
 								// device overwrites its earlier address.
