@@ -52,8 +52,8 @@ namespace IxtaTix.ObjectModel.Applications
         }
 
         /// <summary>
-        /// The declared maximum 4294967295 is the full unsigned 32-bit range, while the accessor
-        /// reads and writes an int.
+        /// The declared maximum 4294967295 is the full unsigned 32-bit range, which the accessor
+        /// reads and writes as a uint.
         /// </summary>
         public static readonly EntityProperty ServiceIDProperty = new(102, "ServiceID")
         {
@@ -64,9 +64,9 @@ namespace IxtaTix.ObjectModel.Applications
             MaxValue = 4294967295,
             HelpText = "The service ID for a DAB digital service"
         };
-        public int ServiceID
+        public uint ServiceID
         {
-            get { return GetValue<int>(ServiceIDProperty); }
+            get { return GetValue<uint>(ServiceIDProperty); }
             set { SetValue(ServiceIDProperty, value); }
         }
 
