@@ -528,7 +528,7 @@ namespace IxtaTix.ObjectModel.Applications
                 appData.MediaPlayerAudioDevice = MediaPlayerAudioDevice.None;
             }
 
-            if (!((DisplayHardwareDefinitionBase)ConfigurationService.CurrentConfiguration.HardwareDefinition).MediaCapabilities.AudioMediaDevices.Contains(appData.MediaPlayerAudioDevice))
+            if (!((DisplayHardwareDefinitionBase)ConfigurationService.CurrentConfiguration.HardwareDefinition).MediaCapabilities.AudioTunerDevices.Contains(appData.TunerAudioDevice))
             {
                 //tuner audio device not supported on this hardware revision, reset to None
                 appData.TunerAudioDevice = TunerAudioDevice.None;
