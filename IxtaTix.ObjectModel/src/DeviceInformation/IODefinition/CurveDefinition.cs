@@ -195,7 +195,7 @@ namespace IxtaTix.ObjectModel.DeviceInformation.IODefinition
                 UnitConversion uc = ConfigurationService.CurrentConfiguration.CultureConfiguration.GetUnitConversion(fromUnit, toUnit); //lets figure out how to convert the input to the output
                 if (uc != null)
                 {
-                    this.ConversionPostAdd = uc.PostAdd;
+                    this.ConversionPostAdd = uc.PreMultipliedAdd;
                     this.ConversionMultiply = uc.Multiplier;
                 }
                 else
