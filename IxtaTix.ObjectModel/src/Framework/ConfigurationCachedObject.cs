@@ -62,9 +62,10 @@ namespace IxtaTix.ObjectModel.Framework
             {
                 return true;
             }
-            // After a miss the object takes the current id, so its next check can succeed once
-            // Target is set.
+            // After a miss the object takes the current id and releases its item, which belongs
+            // to the earlier id, so it is never reported valid for the new configuration.
             localCacheID = cacheID;
+            cachedItem = null;
             return false;
         }
 
