@@ -97,10 +97,10 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 if (value == String.Empty || found == false)
                 {
 
-                    // FirstOrDefault returns null when no keyboards are configured, so this line
-                    // throws in that case; the same holds when ApplicationData itself is null,
-                    // which the loop above already dereferences.
-                    value = ApplicationData.Keyboards.FirstOrDefault().GuidAsString;
+                    // With no keyboards configured the value is null, and Bounds and the primitive
+                    // fall back to the built-in keypad; a null ApplicationData still throws, as
+                    // the loop above already dereferences it.
+                    value = ApplicationData.Keyboards.FirstOrDefault()?.GuidAsString;
                     // The fallback is written back with the final argument false, unlike the
                     // public setter, so reading the property can change the stored value in a
                     // different way than an assignment does.
@@ -124,7 +124,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 // keyboard is stored as given and is replaced later, when the getter runs.
                 if (temp == String.Empty)
                 {
-                    temp = ApplicationData.Keyboards.FirstOrDefault().GuidAsString;
+                    temp = ApplicationData.Keyboards.FirstOrDefault()?.GuidAsString;
                     SetValue(KeyboardProperty, temp, false);
                 }
             }
