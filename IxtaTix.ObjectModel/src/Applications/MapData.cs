@@ -59,6 +59,7 @@ namespace IxtaTix.ObjectModel.Applications
         private double maxScale;
         private double mDefaultScale;
         private double mLockedMinimum;
+        private bool mDefaultScaleSet;
 
         public int TileMultiplier
         {
@@ -183,6 +184,7 @@ namespace IxtaTix.ObjectModel.Applications
             set
             {
                 mDefaultScale = value;
+                mDefaultScaleSet = true;
                 // The setter writes to both the field and the "Maps.Scale" variable's initial
                 // value, keeping them in step; the variable must exist.
                 ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.FirstOrDefault(x => x.Name == "Maps.Scale").InitialValue = value;
@@ -266,15 +268,17 @@ namespace IxtaTix.ObjectModel.Applications
 
         /// <summary>
         /// Syncs the scale fields with the program variables. Sync runs in different directions:
-        /// the default scale is pushed from the field to the variable, while the minimum and
+        /// the default scale, once set, is pushed from the field to the variable, while the minimum and
         /// maximum are pulled from the variables into the fields.
         /// </summary>
         private void VerifyScale()
         {
             Variable scaleVariable = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.FirstOrDefault(x => x.Name == "Maps.Scale");
-            // The field wins here: if the variable was changed, it is overwritten with
-            // mDefaultScale.
-            if (scaleVariable.InitialValue != mDefaultScale)
+            // Until DefaultScale is set the variable is the source; after that the field wins: if
+            // the variable was changed, it is overwritten with mDefaultScale.
+            if (!mDefaultScaleSet)
+                mDefaultScale = scaleVariable.InitialValue;
+            else if (scaleVariable.InitialValue != mDefaultScale)
                 scaleVariable.InitialValue = mDefaultScale;
 
             Variable minVariable = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.FirstOrDefault(x => x.Name == "Maps.MinimumZoomScale");
