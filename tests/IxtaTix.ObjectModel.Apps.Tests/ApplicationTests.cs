@@ -96,6 +96,37 @@ namespace IxtaTix.ObjectModel.Apps.Tests
         }
 
         [Fact]
+        public void ADabServiceIdAboveTheSignedRangeIsKept()
+        {
+            Configs.Open("LoaderVG");
+            var station = new MediaAppTunerFrequency();
+            // the editor converts the typed text to the property's type, within its declared range
+            var serviceId = station.GetEditableProperties().Single(p => p.PropertyName == "ServiceID");
+            Assert.Equal(4294967295m, serviceId.MaxValue);
+            ((Framework.IEntity)station).SetValue(MediaAppTunerFrequency.ServiceIDProperty, System.Convert.ChangeType("3000000000", serviceId.PropertyType), false);
+
+            using var written = new Framework.EntityDataSerializer(Framework.SerializerFormats.ConfigToolFormat).SerializeEntity(station);
+            written.Position = 0;
+            var read = new Framework.EntityDataSerializer(Framework.SerializerFormats.ConfigToolFormat).DeserializeEntity<MediaAppTunerFrequency>(written);
+
+            Assert.Equal(3000000000L, (long)read.ServiceID);
+        }
+
+        [Fact]
+        public void ATunerDeviceTheHardwareLacksIsResetWhenTheMediaApplicationIsVerified()
+        {
+            var root = Configs.Open("LoaderVG");
+            var capabilities = ((HardwareDefinitions.DisplayHardwareDefinitionBase)root.HardwareDefinition).MediaCapabilities;
+            Assert.DoesNotContain(Applications.ApplicationData.MediaApp.TunerAudioDevice.CaribouTuner, capabilities.AudioTunerDevices);
+            var data = new Applications.ApplicationData.MediaApp.MediaAppData { TunerAudioDevice = Applications.ApplicationData.MediaApp.TunerAudioDevice.CaribouTuner };
+            root.ProgrammingConfiguration.Applications.Add(new ApplicationInformation { ApplicationName = MediaApplication.AppName, ApplicationDataEntity = data });
+
+            new MediaApplication().Verify(root);
+
+            Assert.Equal(Applications.ApplicationData.MediaApp.TunerAudioDevice.None, data.TunerAudioDevice);
+        }
+
+        [Fact]
         public void AnAccessPointsDhcpRangeIsCheckedInAddressOrder()
         {
             Configs.Open("CXM110");

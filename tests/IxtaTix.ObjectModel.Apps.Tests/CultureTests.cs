@@ -85,6 +85,28 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             Assert.Equal(100, culture.GetUnitConversion("degF", "degC").Convert(212), 3);
         }
 
+        [Fact]
+        public void ACurveBetweenUnitsIsWrittenForTheDeviceWithItsConversion()
+        {
+            var culture = Configs.Open("LoaderVG").CultureConfiguration;
+            Unit celsius = new Unit { UnitAbbr = "degC" }, fahrenheit = new Unit { UnitAbbr = "degF" };
+            culture.Units.Add(celsius);
+            culture.Units.Add(fahrenheit);
+            var conversion = new UnitConversion();
+            celsius.Conversions.Add(conversion);
+            conversion.ToUnit = fahrenheit;
+            conversion.Multiplier = 1.8f;
+            conversion.PostAdd = 32;
+            var curve = new DeviceInformation.IODefinition.CurveDefinition { InputUnit = "degF", OutputUnit = "degC" };
+
+            using var serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
+            serializer.SerializeEntity(curve).Dispose();
+
+            // the device converts a value as value * multiply + post add
+            Assert.Equal(100, 212 * curve.ConversionMultiply + curve.ConversionPostAdd, 3);
+            Assert.Equal(0, 32 * curve.ConversionMultiply + curve.ConversionPostAdd, 3);
+        }
+
         /// <summary>Glyphs of a fixed-width font: each as wide as the map is high.</summary>
         sealed class FixedWidthGlyphs : RasterDrawingEngine, IDrawingBuilders
         {

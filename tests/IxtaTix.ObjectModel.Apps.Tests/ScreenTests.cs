@@ -71,6 +71,22 @@ namespace IxtaTix.ObjectModel.Apps.Tests
         }
 
         [Fact]
+        public void AKeyboardWidgetWithNoKeyboardsConfiguredIsDrawnWithTheKeypad()
+        {
+            var root = Configs.Open("LoaderVG");
+            var page = AddMainPage(root);
+            var widget = new KeyboardWidget { X = 0, Y = 0 };
+            page.Children.Add(widget);
+            Assert.Empty(widget.ApplicationData.Keyboards);
+
+            page.GenerateDrawingPrimitives(DrawingMode.Day, 1);
+
+            var primitive = Assert.IsType<KeyboardPrimitive>(widget.GetDrawingPrimitives().Single());
+            // sized by the built-in keypad image
+            Assert.True(primitive.Width > 0 && primitive.Height > 0);
+        }
+
+        [Fact]
         public void AFreshObjectBuildsItsPrimitivesForFrameZero()
         {
             Configs.Open("LoaderVG");

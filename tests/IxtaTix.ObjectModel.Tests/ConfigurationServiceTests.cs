@@ -131,6 +131,19 @@ namespace IxtaTix.ObjectModel.Tests
         }
 
         [Fact]
+        public void AnItemCachedForOneConfigurationIsNotValidOnceAnotherIsOpened()
+        {
+            Open(WriteConfig("CachedFirst"));
+            var cached = new ConfigurationCachedObject("first configuration's list");
+            Assert.True(cached.IsCacheValid());
+
+            Open(WriteConfig("CachedSecond"));
+
+            Assert.False(cached.IsCacheValid());
+            Assert.False(cached.IsCacheValid());
+        }
+
+        [Fact]
         public void ValidationReportsAnEntityWhoseGuidIsTaken()
         {
             var root = Open(WriteConfig("Validated"));
