@@ -9,6 +9,7 @@ using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.Programming;
+using IxtaTix.ObjectModel.Programming.ActivityProgramming;
 
 // ConfigurationService holds one current configuration for the whole process.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -217,6 +218,45 @@ namespace IxtaTix.ObjectModel.Tests
 
             Assert.Equal(before + 1, target.ProgrammingConfiguration.Variables.Count);
             Assert.Contains(target.ProgrammingConfiguration.Variables, v => v.Name == "Speed");
+        }
+
+        /// <summary>
+        /// A flow whose expression names two variables it owns is imported into a configuration
+        /// that has variables of both names: both are renamed, and the expression follows both.
+        /// </summary>
+        [Fact]
+        public void AnImportedExpressionFollowsEveryVariableRenamedByTheImport()
+        {
+            var source = Open(WriteConfig("ExportingFlow"));
+            var speed = source.ProgrammingConfiguration.Variables.Single(v => v.Name == "Speed");
+            var rpm = new Variable { Name = "Rpm", NameIdentifier = "Rpm" };
+            source.ProgrammingConfiguration.Variables.Add(rpm);
+            var flow = new SequentialActivity { Name = "Flow" };
+            source.ProgrammingConfiguration.Activities.Add(flow);
+            var set = new SetVariableActivity();
+            flow.Children.Add(set);
+            foreach (var variable in new[] { speed, rpm })
+            {
+                var item = new SetVariableActivityItem();
+                set.MappedVariables.Add(item);
+                item.ConnectOwnedVariable(variable.GuidAsString);
+                item.Expression.UIExpression = "Speed + Rpm";
+            }
+            var package = ExportEngine.ValidateItemsToExport(new List<ExportImportItem> { new ExportImportItem(flow) });
+            var packageFile = Path.Combine(ConfigurationPath.TempFolder, "Flow.export");
+            Assert.True(ExportEngine.ExportPackage(packageFile, package));
+            ConfigurationService.CloseConfiguration();
+
+            var target = Open(WriteConfig("ImportingFlow"));
+            target.ProgrammingConfiguration.Variables.Add(new Variable { Name = "Rpm", NameIdentifier = "Rpm" });
+            ExportPackage read;
+            using (var stream = File.OpenRead(packageFile))
+                read = new EntityDataSerializer(SerializerFormats.ConfigToolFormat).DeserializeEntity<ExportPackage>(stream);
+            ExportEngine.ImportItems(read, read.PrimaryItems.Select(item => new ExportImportItem(item)).ToList());
+
+            var imported = target.ProgrammingConfiguration.Activities.OfType<SequentialActivity>().Single(a => a.Name == "Flow");
+            var expressions = imported.GatherEntities<SetVariableActivityItem>().Select(item => item.Expression.UIExpression).ToList();
+            Assert.Equal(new[] { "Speed_1 + Rpm_1", "Speed_1 + Rpm_1" }, expressions);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using IxtaTix.ObjectModel.Framework.ExpressionEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace IxtaTix.ObjectModel.Programming
 {
@@ -170,15 +171,12 @@ namespace IxtaTix.ObjectModel.Programming
 
         public override void ReprocessImport(Dictionary<string, string> renamedItems)
         {
-            foreach (var shift in renamedItems)
+            // Every rename is applied in one pass, each to whole names only, so "Speed" does not
+            // touch "SpeedMax" and a name that a rename produced is not renamed again.
+            string[] names = renamedItems.Keys.Where(n => n.Length > 0).OrderByDescending(n => n.Length).Select(n => Regex.Escape(n)).ToArray();
+            if (names.Length > 0)
             {
-                // Only the first matching rename is applied, as plain text replacement inside the
-                // expression.
-                if (ExternalKey.Contains(shift.Key))
-                {
-                    ExternalKey = ExternalKey.Replace(shift.Key, shift.Value);
-                    break;
-                }
+                ExternalKey = Regex.Replace(ExternalKey, @"(?<!\w)(" + string.Join("|", names) + @")(?!\w)", m => renamedItems[m.Value]);
             }
             base.ReprocessImport(renamedItems);
             // Turns the names back into keys; this also re-registers the references through the
