@@ -4,12 +4,14 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Threading;
+using System.Xml.Linq;
 using IxtaTix.Core.NextGenPackage;
 using IxtaTix.ObjectModel.Framework;
 using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.Programming.ActivityProgramming;
+using IxtaTix.ObjectModel.UpgradeItems.Version29;
 
 // ConfigurationService holds one current configuration for the whole process.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -90,6 +92,24 @@ namespace IxtaTix.ObjectModel.Tests
 
             Assert.Equal(name, info.ConfigurationName);
             Assert.Equal(upgradedDeviceName, info.DeviceName);
+        }
+
+        /// <summary>
+        /// The 2.9 media-source step, as the upgrade engine runs it on a file's programming section:
+        /// a radio plugin's Bluetooth (4) and USB audio (6) sources keep two different source types.
+        /// </summary>
+        [Fact]
+        public void TheMediaSourceUpgradeGivesTheRadiosBluetoothAndUsbSourcesTheirOwnTypes()
+        {
+            var document = XDocument.Parse(
+                "<ProgrammingConfiguration version=\"2.8.10000\"><Applications><ApplicationInformation><ApplicationName>MediaApp</ApplicationName><MediaSources>" +
+                "<MediaSource><Guid>8d7e4c1a-0000-4000-8000-000000000004</Guid><PluginType>FuriousRadio</PluginType><PluginSource>4</PluginSource></MediaSource>" +
+                "<MediaSource><Guid>8d7e4c1a-0000-4000-8000-000000000006</Guid><PluginType>FuriousRadio</PluginType><PluginSource>6</PluginSource></MediaSource>" +
+                "</MediaSources></ApplicationInformation></Applications></ProgrammingConfiguration>");
+
+            new MediaAppMediaSourceUpgrade29().UpgradeData(document, new Dictionary<string, object>());
+
+            Assert.Equal(new[] { "BluetoothInput1", "MediaPlayerUSB1" }, document.Descendants("SourceType").Select(e => e.Value));
         }
 
         [Fact]
