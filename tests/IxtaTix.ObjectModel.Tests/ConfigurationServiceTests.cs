@@ -109,7 +109,7 @@ namespace IxtaTix.ObjectModel.Tests
 
             new MediaAppMediaSourceUpgrade29().UpgradeData(document, new Dictionary<string, object>());
 
-            Assert.Equal(new[] { "BluetoothInput1", "MediaPlayerUSB1" }, document.Descendants("SourceType").Select(e => e.Value));
+            Assert.Equal(new[] { "BluetoothInput1", "MediaPlayeriPod" }, document.Descendants("SourceType").Select(e => e.Value));
         }
 
         [Fact]

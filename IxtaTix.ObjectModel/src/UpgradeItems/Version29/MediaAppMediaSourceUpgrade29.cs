@@ -200,8 +200,8 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
                 MediaSourceType sourceType = MediaSourceType.None;
 
                 // Tuner and the other radio plugin share one numeric PluginSource code table, in
-                // FireballSource order (4 Bluetooth, 6 USB audio). The media plugin uses its own
-                // table.
+                // FireballSource order (4 Bluetooth, 6 USB audio, which the iPod radio plugin
+                // carries). The media plugin uses its own table.
                 if (hasTuner || hasiPod)
                 {
                     if (mediaSource.Element("PluginSource").Value == "0")
@@ -230,7 +230,7 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
                     }
                     else if (mediaSource.Element("PluginSource").Value == "6")
                     {
-                        sourceType = MediaSourceType.MediaPlayerUSB1;
+                        sourceType = MediaSourceType.MediaPlayeriPod;
                     }
                     else if (mediaSource.Element("PluginSource").Value == "7")
                     {
