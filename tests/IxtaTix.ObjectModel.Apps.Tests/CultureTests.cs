@@ -68,8 +68,8 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             }
         }
 
-        [Fact]
-        public void AConversionAndItsInverseConvertBetweenUnits()
+        /// <summary>Opens a configuration whose culture converts degC to degF (and back, by the inverse).</summary>
+        static CultureConfiguration OpenWithCelsiusToFahrenheit()
         {
             var culture = Configs.Open("LoaderVG").CultureConfiguration;
             Unit celsius = new Unit { UnitAbbr = "degC" }, fahrenheit = new Unit { UnitAbbr = "degF" };
@@ -80,6 +80,13 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             conversion.ToUnit = fahrenheit;
             conversion.Multiplier = 1.8f;
             conversion.PostAdd = 32;
+            return culture;
+        }
+
+        [Fact]
+        public void AConversionAndItsInverseConvertBetweenUnits()
+        {
+            var culture = OpenWithCelsiusToFahrenheit();
 
             Assert.Equal(212, culture.GetUnitConversion("degC", "degF").Convert(100), 3);
             Assert.Equal(100, culture.GetUnitConversion("degF", "degC").Convert(212), 3);
@@ -88,15 +95,7 @@ namespace IxtaTix.ObjectModel.Apps.Tests
         [Fact]
         public void ACurveBetweenUnitsIsWrittenForTheDeviceWithItsConversion()
         {
-            var culture = Configs.Open("LoaderVG").CultureConfiguration;
-            Unit celsius = new Unit { UnitAbbr = "degC" }, fahrenheit = new Unit { UnitAbbr = "degF" };
-            culture.Units.Add(celsius);
-            culture.Units.Add(fahrenheit);
-            var conversion = new UnitConversion();
-            celsius.Conversions.Add(conversion);
-            conversion.ToUnit = fahrenheit;
-            conversion.Multiplier = 1.8f;
-            conversion.PostAdd = 32;
+            OpenWithCelsiusToFahrenheit();
             var curve = new DeviceInformation.IODefinition.CurveDefinition { InputUnit = "degF", OutputUnit = "degC" };
 
             using var serializer = new EntityDataSerializer(SerializerFormats.LargeDeviceFormat);
