@@ -67,55 +67,55 @@ namespace Ahsoka.System
                 {
                     LoadRuntimeConfig();
                 }
-            }
 
-            // The lookup runs outside the lock, after the cached configuration is guaranteed to be
-            // loaded.
-            var current = configuration.Services.FirstOrDefault(x => x.ServiceName == serviceName);
-            if (current == null)
-            {
-                var defaultConfig = CreateDefaultConfiguration(true);
+                // The lookup and the caching of a missing service stay inside the lock, so concurrent
+                // callers see and extend the same list one at a time.
+                var current = configuration.Services.FirstOrDefault(x => x.ServiceName == serviceName);
+                if (current == null)
+                {
+                    var defaultConfig = CreateDefaultConfiguration(true);
 
-                current = defaultConfig.Services.FirstOrDefault(x => x.ServiceName == serviceName);
-                if (current != null)
-                {
-                    AhsokaLogging.LogMessage(AhsokaVerbosity.Medium, "Configuration not Found, Falling back to Default Configuration for Service " + serviceName);                   
-                }
-                else
-                {
-                    // Generated services take one channel above the highest in use, capped at
-                    // 7000. A highest channel of 5010 gives 5011.
-                    current = new ServiceConfiguration()
+                    current = defaultConfig.Services.FirstOrDefault(x => x.ServiceName == serviceName);
+                    if (current != null)
                     {
-                        ServiceName = serviceName,
-                        DataChannel = Math.Min(7000, configuration.Services.Max(x => x.DataChannel) + 1),
-                        Behaviors = EndPointBehaviors.AutoStart,
-                        IsExtension = true,
-                        SocketType = TransportSocketTypes.TcpSocket,
-                        TcpListenAddress = "*",
-                        TcpConnectionAddress = "localhost",
+                        AhsokaLogging.LogMessage(AhsokaVerbosity.Medium, "Configuration not Found, Falling back to Default Configuration for Service " + serviceName);                   
+                    }
+                    else
+                    {
+                        // Generated services take one channel above the highest in use, capped at
+                        // 7000. A highest channel of 5010 gives 5011.
+                        current = new ServiceConfiguration()
+                        {
+                            ServiceName = serviceName,
+                            DataChannel = Math.Min(7000, configuration.Services.Max(x => x.DataChannel) + 1),
+                            Behaviors = EndPointBehaviors.AutoStart,
+                            IsExtension = true,
+                            SocketType = TransportSocketTypes.TcpSocket,
+                            TcpListenAddress = "*",
+                            TcpConnectionAddress = "localhost",
 
-                    };
+                        };
 
-                    AhsokaLogging.LogMessage(AhsokaVerbosity.Medium, $"Configuration not Found, AutoGenerating Local Only Configuration for Service {serviceName} at DataChannel{current.DataChannel}.");
+                        AhsokaLogging.LogMessage(AhsokaVerbosity.Medium, $"Configuration not Found, AutoGenerating Local Only Configuration for Service {serviceName} at DataChannel{current.DataChannel}.");
+                    }
+                    AhsokaLogging.LogMessage(AhsokaVerbosity.Medium, $"To prevent his message, add the service to your service configuration.");
+                    // The resolved entry is cached, so later calls for the same service return the
+                    // same channel.
+                    configuration.Services.Add(current);
                 }
-                AhsokaLogging.LogMessage(AhsokaVerbosity.Medium, $"To prevent his message, add the service to your service configuration.");
-                // The resolved entry is cached, so later calls for the same service return the
-                // same channel.
-                configuration.Services.Add(current);
-            }
 
-            // Callers receive a copy, so changing it does not alter the cached entry.
-            return new ServiceConfiguration()
-            {
-                ServiceName = current.ServiceName,
-                DataChannel = current.DataChannel,
-                Behaviors = current.Behaviors,
-                IsExtension = current.IsExtension,
-                SocketType = current.SocketType,
-                TcpListenAddress = current.TcpListenAddress,
-                TcpConnectionAddress = current.TcpConnectionAddress,
-            };
+                // Callers receive a copy, so changing it does not alter the cached entry.
+                return new ServiceConfiguration()
+                {
+                    ServiceName = current.ServiceName,
+                    DataChannel = current.DataChannel,
+                    Behaviors = current.Behaviors,
+                    IsExtension = current.IsExtension,
+                    SocketType = current.SocketType,
+                    TcpListenAddress = current.TcpListenAddress,
+                    TcpConnectionAddress = current.TcpConnectionAddress,
+                };
+            }
         }
 
         internal static RuntimeConfiguration GetRuntimeConfiguration()
