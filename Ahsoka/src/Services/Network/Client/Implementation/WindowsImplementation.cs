@@ -145,6 +145,7 @@ namespace Ahsoka.Services.Network.Client.Implementation
         }
 
         private readonly global::System.Threading.AutoResetEvent connectionListenerCompleted = new(false);
+        private WlanInterface.WlanConnectionNotificationEventHandler connectionNotificationHandler;
         /// <summary>
         /// Connects only to SSIDs that already have an OS profile; for any other SSID no
         /// notification at all is sent.
@@ -181,9 +182,10 @@ namespace Ahsoka.Services.Network.Client.Implementation
                 }
             };
 
-            // A fresh lambda is created on every call, so this removal never matches the earlier
-            // handler; each call adds one more subscription to the adapter.
-            adapter.WlanConnectionNotification -= wlanConnectionNotification;
+            // The handler of the previous call is kept and removed here, so only the handler of the
+            // latest request stays subscribed to the adapter.
+            adapter.WlanConnectionNotification -= connectionNotificationHandler;
+            connectionNotificationHandler = wlanConnectionNotification;
             adapter.WlanConnectionNotification += wlanConnectionNotification;
             // The wait is given in milliseconds, so 30 seconds becomes 30000.
             var connected = adapter.ConnectSynchronously(WlanConnectionMode.Profile, Dot11BssType.Any, connectionRequest.Ssid, connectionRequest.WaitForConnectionSeconds * 1000);
