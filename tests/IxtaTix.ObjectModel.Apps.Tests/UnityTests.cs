@@ -29,5 +29,16 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             Assert.Equal(UnityObjectResponse.UnityObjectQueryResponseClass.UnityTypeID, bytes[0]);
             AssertSameInput(new UnitySerializer().DeserializeEntity<UnityObjectResponse>(new MemoryStream(bytes)));
         }
+
+        [Fact]
+        public void AModbusTransmittersByteEnumsReadBackInPlace()
+        {
+            Configs.Start();
+            var sent = new UnityObjectResponse { UnityEntity = new UnityMODBUSTransmitter { Description = "Pump", TableTypeEnum = ModbusTableTypeEnum.HoldingRegisters, TableDataType = ModbusTableDataTypeEnum.Float } };
+            var bytes = new UnitySerializer().SerializeEntity(sent).ToArray();
+
+            var read = Assert.IsType<UnityMODBUSTransmitter>(new UnitySerializer().DeserializeEntity<UnityObjectResponse>(new MemoryStream(bytes)).UnityEntity);
+            Assert.Equal((ModbusTableTypeEnum.HoldingRegisters, ModbusTableDataTypeEnum.Float), (read.TableTypeEnum, read.TableDataType));
+        }
     }
 }

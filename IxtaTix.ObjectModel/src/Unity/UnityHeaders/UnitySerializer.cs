@@ -428,12 +428,12 @@ namespace IxtaTix.ObjectModel.Unity.UnityHeaders
                 return BitConverter.GetBytes((UInt64)value);
             else if (typeof(Enum).IsAssignableFrom(value.GetType()))
             {
-                // Enum width follows the underlying type: 1-byte enums are written as 2 bytes,
+                // Enum width follows the underlying type: 1-byte enums are written as 1 byte,
                 // 2-byte enums as Int16 and all others as Int32.
                 var underlyingType = Enum.GetUnderlyingType(value.GetType());
                 var sizeOfEnum = Marshal.SizeOf(underlyingType);
                 if (sizeOfEnum == 1)
-                    return BitConverter.GetBytes((Int16)(Byte)value);
+                    return new Byte[] { (Byte)value };
                 else if (sizeOfEnum == 2)
                     return BitConverter.GetBytes((Int16)value);
                 else
