@@ -42,6 +42,33 @@ public class TargetCommandTests
         }
     }
 
+    /// <summary>An upload cancelled after its load reply, then started again: the cancelled one's timeout does not end the new one.</summary>
+    [Fact]
+    public void UploadStartedAgainAfterACancelOutlastsTheCancelledOnesTimeout()
+    {
+        var port = Target.FreePort();
+        var target = new SystemService(new ServiceConfiguration { ServiceName = "SystemService", TcpListenAddress = "127.0.0.1", DataChannel = port });
+        target.Start();
+        try
+        {
+            var client = new SystemServiceClient(Target.Client("SystemService", port));
+            LoadApplicationReply Load(int timeout) => client.SendMessageWithResponse<LoadApplicationReply>(SystemMessageTypes.Ids.LoadApplication,
+                new LoadApplication { FileName = "again.opv", FileSize = 4, TimeoutInMs = timeout }, 10000);
+            var cancelled = Load(1000);
+            Assert.Equal(MessageReplyStatus.Cancelled, client.SendMessageWithResponse<LoadApplicationDataReply>(SystemMessageTypes.Ids.LoadApplicationCancelled,
+                new LoadApplicationCancelled { UploadId = cancelled.UploadId }, 10000).ReplyStatus);
+            var upload = Load(60000);
+            Thread.Sleep(2000);
+
+            Assert.Equal(MessageReplyStatus.Success, client.SendMessageWithResponse<LoadApplicationDataReply>(SystemMessageTypes.Ids.LoadApplicationData,
+                new LoadApplicationData { UploadId = upload.UploadId, MessageData = [1, 2, 3, 4] }, 10000).ReplyStatus);
+        }
+        finally
+        {
+            AhsokaRuntime.Default.StopEndPoints(target);
+        }
+    }
+
     /// <summary>
     /// The target's installer (this command line started under the installer's name, serving SystemService on 5001)
     /// answers once the application is stopped over SSH; the target lacks systemd, which the command does not check.

@@ -121,6 +121,7 @@ namespace Ahsoka.Utility
 
     internal T? HandleClientCancellation<T>(IFileTransmitCancelled message) where T : class, IFileTransmitDataReply, new()
     {
+      timer.Stop();
       EndTransfer();
       var response = new T();
       response.ReplyStatus = MessageReplyStatus.Cancelled;
