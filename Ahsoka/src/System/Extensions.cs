@@ -366,9 +366,13 @@ namespace Ahsoka.System
 
                 foreach (var extension in extensionInfos)
                 {
-                    // An ExtensionInfo with no loaded configuration yields null here and the next
-                    // line throws.
+                    // An ExtensionInfo with no loaded configuration is skipped, as InstallExtension
+                    // skips it.
                     var extensionConfig = workingExtensions.FirstOrDefault(x => x.ExtensionName == extension.ExtensionName);
+                    if (extensionConfig == null)
+                    {
+                        continue;
+                    }
 
                     // Add required project references..
                     var refElement = new XElement("PackageReference");
