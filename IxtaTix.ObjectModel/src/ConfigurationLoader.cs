@@ -496,8 +496,8 @@ namespace IxtaTix.ObjectModel
         {
           // On a failed project save, each ".temp" backup is moved back over its original, for
           // example "GaugeApp.xml.temp" back to "GaugeApp.xml". Old resources that were listed but
-          // never backed up are also in this list.
-          foreach (var file in tempFiles)
+          // never backed up are also in this list; they are still in place and are left as they are.
+          foreach (var file in tempFiles.Where(f => f.EndsWith(SaveFileExtension)))
           {
             var originalFile = file.Replace(SaveFileExtension, "");
             if (File.Exists(originalFile))

@@ -348,5 +348,20 @@ namespace IxtaTix.ObjectModel.Tests
             Assert.Equal(before, File.ReadAllBytes(path));
             Assert.False(File.Exists(path + ".partial"));
         }
+
+        [Fact]
+        public void AFailedProjectSaveKeepsTheResourcesOnDiskAndReportsItsOwnError()
+        {
+            var root = Open(WriteConfig("Expanded"));
+            var project = Path.Combine(Directory.CreateTempSubdirectory("project-").FullName, "Expanded.pvproject");
+            ConfigurationService.SaveAsConfiguration(root, project);
+            var resource = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(project), "Resources")).FullName, "Logo.png");
+            File.WriteAllBytes(resource, new byte[] { 1, 2, 3 });
+            BinaryFileManager.Current = null;
+
+            Assert.Throws<NullReferenceException>(() => ConfigurationService.SaveConfiguration(root));
+
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(resource));
+        }
     }
 }
