@@ -43,7 +43,7 @@ namespace LanbeTro.Core.Tests
         }
 
         [Fact]
-        public void RefusedRefresh_EndsTheSession_AndOtherErrorsLogOut()
+        public void RefusedRefresh_EndsTheSession_AndOtherErrorsKeepIt()
         {
             using var server = new TestServer((line, auth, body) => TestServer.TokenService(line) ?? (line.StartsWith("GET /V1/SparkAccount/Service.svc/Devices") ? (500, "database down") : (401, "")));
             WebException reason = null;
@@ -56,7 +56,7 @@ namespace LanbeTro.Core.Tests
             client.LoginToSpark(server.Host, SparkEndPointType.Azure, SecurityGroopType.RoleBased, "u", "pw".ToSecureString());
             var error = Assert.Throws<WebException>(() => client.GetDevices());
             Assert.Equal("database down", Assert.IsType<SparkException>(error.InnerException).Message);
-            Assert.Null(client.CurrentAuthorization);
+            Assert.Equal("access1", client.CurrentAuthorization?.Token);
         }
 
         [Fact]

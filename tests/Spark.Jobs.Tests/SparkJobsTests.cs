@@ -159,7 +159,7 @@ namespace Spark.Jobs.Tests
             client.UpdateTeamDevice(device, team);
             Assert.Equal(("bench unit", "Fleet Beta"), client.GetTeamDevices(team.TeamID.ToString()).Devices.Select(d => (d.Description, d.GroopName)).Single());
 
-            // Licences: the stand-in grants none, through either client; a refused call ends the team client's session.
+            // Licences: the stand-in grants none, through either client; a refused call keeps the team client's session.
             var info = new ProvisioningInfo { ModuleLicenseList = new ModuleLicenseList { TeamId = team.TeamID, DeviceId = device.DeviceID.ToString() }, DeviceInfo = device };
             var projects = SparkProjectClient.SharedSparkClient;
             projects.LoginToSpark(spark.Host, SparkEndPointType.Teams, SecurityGroopType.Account, User, "secret".ToSecureString());
@@ -167,7 +167,7 @@ namespace Spark.Jobs.Tests
             client.DeleteTeamDevice(device, team);
             Assert.Empty(client.GetTeamDevices().Devices);
             Assert.Equal(HttpStatusCode.BadRequest, Status(Assert.Throws<WebException>(() => client.ProvisionDeviceLicenses(team.TeamID.ToString(), device.DeviceID.ToString(), info))));
-            Assert.Null(client.CurrentAuthorization);
+            Assert.NotNull(client.CurrentAuthorization);
         }
     }
 }

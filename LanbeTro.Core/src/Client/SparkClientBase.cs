@@ -234,8 +234,8 @@ namespace LanbeTro.Core.Client
 
         #region Authentication
         /// <summary>
-        /// Returns true only when a retry is worth making; any non-401 HTTP error logs the client
-        /// out, and a response-less failure returns false.
+        /// Returns true only when a retry is worth making; any non-401 HTTP error or a
+        /// response-less failure returns false and keeps the session.
         /// </summary>
         private bool CheckRefresh(HttpWebResponse httpWebResponse)
         {
@@ -267,7 +267,6 @@ namespace LanbeTro.Core.Client
                 }
                 else
                 {
-                    RequestLogout();
                     return false;
                 }
             }
