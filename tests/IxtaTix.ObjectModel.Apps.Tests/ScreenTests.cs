@@ -87,6 +87,22 @@ namespace IxtaTix.ObjectModel.Apps.Tests
         }
 
         [Fact]
+        public void AKeyboardWidgetInAProjectWithoutTheKeyboardApplicationIsDrawnAndEdited()
+        {
+            var root = Configs.Open("LoaderVG");
+            var applications = root.ProgrammingConfiguration.Applications;
+            applications.Remove(applications.Single(a => a.ApplicationName == "Keyboard"));
+            var page = AddMainPage(root);
+            var widget = new KeyboardWidget { X = 0, Y = 0 };
+            page.Children.Add(widget);
+
+            page.GenerateDrawingPrimitives(DrawingMode.Day, 1);
+
+            Assert.Null(Assert.IsType<KeyboardPrimitive>(widget.GetDrawingPrimitives().Single()).Keyboard);
+            Assert.Contains(widget.GetEditableProperties(), p => p.PropertyName == "Keyboard");
+        }
+
+        [Fact]
         public void AFreshObjectBuildsItsPrimitivesForFrameZero()
         {
             Configs.Open("LoaderVG");

@@ -82,7 +82,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 string value = GetValue<string>(KeyboardProperty);
                 bool found = false;
 
-                foreach (Keyboard keyboard in ApplicationData.Keyboards)
+                foreach (Keyboard keyboard in ApplicationData?.Keyboards ?? Enumerable.Empty<Keyboard>())
                 {
                     if (keyboard.GuidAsString == value)
                     {
@@ -97,10 +97,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 if (value == String.Empty || found == false)
                 {
 
-                    // With no keyboards configured the value is null, and Bounds and the primitive
-                    // fall back to the built-in keypad; a null ApplicationData still throws, as
-                    // the loop above already dereferences it.
-                    value = ApplicationData.Keyboards.FirstOrDefault()?.GuidAsString;
+                    // With no keyboards configured, or no Keyboard application, the value is
+                    // null, and Bounds and the primitive fall back to the built-in keypad.
+                    value = ApplicationData?.Keyboards.FirstOrDefault()?.GuidAsString;
                     // The fallback is written back with the final argument false, unlike the
                     // public setter, so reading the property can change the stored value in a
                     // different way than an assignment does.
@@ -124,7 +123,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                 // keyboard is stored as given and is replaced later, when the getter runs.
                 if (temp == String.Empty)
                 {
-                    temp = ApplicationData.Keyboards.FirstOrDefault()?.GuidAsString;
+                    temp = ApplicationData?.Keyboards.FirstOrDefault()?.GuidAsString;
                     SetValue(KeyboardProperty, temp, false);
                 }
             }
@@ -352,9 +351,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             {
                 ConfigListItemCollection items = new ConfigListItemCollection();
 
-                // ApplicationData is not checked for null here, so this throws when no Keyboard
-                // application is configured.
-                foreach (Keyboard keyboard in ApplicationData.Keyboards)
+                // With no Keyboard application configured the list stays empty.
+                foreach (Keyboard keyboard in ApplicationData?.Keyboards ?? Enumerable.Empty<Keyboard>())
                 {
                     // The list shows keyboard names but stores identifiers, the form that the
                     // Keyboard getter compares against.
