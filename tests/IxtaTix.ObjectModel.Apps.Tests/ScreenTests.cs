@@ -103,6 +103,24 @@ namespace IxtaTix.ObjectModel.Apps.Tests
         }
 
         [Fact]
+        public void AnImportedFontGroupWhoseLanguagesTheProjectLacksGetsTheProjectsLanguages()
+        {
+            var root = Configs.Open("LoaderVG");
+            IxtaTix.Tests.DefaultFontGroup.AddTo(root.CultureConfiguration);
+            var group = new FontGroup { Name = "Foreign" };
+            group.Fonts.Add(new FontGroupFont { Name = "Foreign Sans", Language = "German" });
+            var text = new TextWidget { FontGroup = group.GuidAsString };
+            var package = new Framework.ExportPackage();
+            package.PrimaryItems.Add(text);
+            package.SecondaryItems.Add(group);
+
+            Framework.ExportEngine.ImportItems(package, new() { new Framework.ExportImportItem(text) });
+
+            var font = root.CultureConfiguration.FontGroups.Single(g => g.Name == "Foreign").Fonts.Single();
+            Assert.Equal(("Foreign Sans", "English"), (font.Name, font.Language));
+        }
+
+        [Fact]
         public void AFreshObjectBuildsItsPrimitivesForFrameZero()
         {
             Configs.Open("LoaderVG");

@@ -1001,8 +1001,8 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 				foreach (var importedFont in packagedFontGroup.Fonts)
                 {
 					// Fonts in languages the project lacks are dropped, and missing languages get
-					// copies of the default font renamed to the first packaged font. This needs at
-					// least one resident group and one packaged font left.
+					// copies of the default font renamed to the first packaged font (the first
+					// dropped one when none is left). This needs at least one resident group.
 					if(defaultFontGroup.Fonts.All(x => x.Language != importedFont.Language))
                     {
 						fontsToDelete.Add(importedFont);
@@ -1019,7 +1019,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
 					if(packagedFontGroup.Fonts.All(x=> x.Language != resFont.Language))
                     {
 						var newFont = resFont.Copy<FontGroupFont>(true);
-						newFont.Name = packagedFontGroup.Fonts.First().Name;
+						newFont.Name = (packagedFontGroup.Fonts.FirstOrDefault() ?? fontsToDelete.FirstOrDefault() ?? resFont).Name;
 						packagedFontGroup.Fonts.Add(newFont);
 					}
 				}
