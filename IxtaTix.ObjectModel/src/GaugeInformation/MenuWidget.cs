@@ -317,9 +317,9 @@ namespace IxtaTix.ObjectModel.GaugeInformation
                                                       select new { ID = enumValue.GuidAsString, Selected = variable.InitialValue == enumValue.Value, MyText = enumValue.DisplayValue, MyStyle = enumVariableItem.GetStyle(variable.InitialValue == enumValue.Value), MyVariable = variable.GuidAsString, MyUnit = (string)null, MyLabel = (StringInstanceSet)null, MyDecimalPlaces = 0 });
                     }
                 }
-                // Any edit-variable item, including an enum item, replaces everything above with
-                // just itself. That discards the enumeration rows added above.
-                if(currentItem is MenuDataItemEditVariableBase)
+                // Any other edit-variable item replaces everything above with just itself. An
+                // enum item keeps the enumeration rows added above.
+                if(currentItem is MenuDataItemEditVariableBase && enumVariableItem == null)
                 {
 
                     allVisible = from menuItem in ((MenuDataItemBase)currentItem.Parent).VisibleMenuItems
