@@ -182,11 +182,7 @@ namespace IxtaTix.ObjectModel.GaugeInformation
             set { SetValue(StretchImageProperty, value, false); }
         }
 
-        /// <summary>
-        /// Stretch is declared through the image-id property type, like the day and night image
-        /// ids.
-        /// </summary>
-        public static readonly EntityProperty StretchImageProperty = new EntityImageIdProperty(303, "StretchImage")
+        public static readonly EntityProperty StretchImageProperty = new EntityProperty(303, "StretchImage")
         {
             IsAdvanced = true,
             Label = "Stretch Image",
