@@ -113,9 +113,9 @@ namespace IxtaTix.ObjectModel.Applications
             Actions.Add(new HardwareAction("NNGRemovePreviousDestination", EMPTY_TYPE, string.Empty));
             Actions.Add(new HardwareAction("NNGGenerateUpdateFingerprint", EMPTY_TYPE, string.Empty));
             Actions.Add(new HardwareAction("NNGSelectVisiblePOI", EMPTY_TYPE, string.Empty));
-            Actions.Add(new HardwareAction("NNGSwapSearchResults ", EMPTY_TYPE, string.Empty));
-            Actions.Add(new HardwareAction("NNGGetTripDistanceAndTime ", EMPTY_TYPE, string.Empty));
-            Actions.Add(new HardwareAction("NNGPickLocation ", EMPTY_TYPE, string.Empty));
+            Actions.Add(new HardwareAction("NNGSwapSearchResults", EMPTY_TYPE, string.Empty));
+            Actions.Add(new HardwareAction("NNGGetTripDistanceAndTime", EMPTY_TYPE, string.Empty));
+            Actions.Add(new HardwareAction("NNGPickLocation", EMPTY_TYPE, string.Empty));
             Actions.Add(new HardwareAction("NNGClearNewTrip", EMPTY_TYPE, string.Empty));
             Actions.Add(new HardwareAction("NNGSaveTrip", SaveTripSource, string.Empty));
             Actions.Add(new HardwareAction("NNGAddToTrip", CalculateSourceType, string.Empty));
