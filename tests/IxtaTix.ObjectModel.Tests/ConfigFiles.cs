@@ -6,11 +6,13 @@ namespace IxtaTix.ObjectModel.Tests
 {
     /// <summary>
     /// Writes .zaldarenConfig files (zips of the six XML sections) the way the tool lays them out;
-    /// a null variable name gives a programming section without variables.
+    /// a null variable name gives a programming section without variables. Given programming
+    /// content replaces the variables; given screen information content is added to the
+    /// ScreenApplicationInfo element.
     /// </summary>
     static class ConfigFiles
     {
-        public static byte[] Make(string name, string version, string deviceName = "CXM110", string variableName = "Speed")
+        public static byte[] Make(string name, string version, string deviceName = "CXM110", string variableName = "Speed", string programming = null, string screenInfo = null)
         {
             using var stream = new MemoryStream();
             using (var zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
@@ -19,15 +21,16 @@ namespace IxtaTix.ObjectModel.Tests
                     $"<ConfigurationInfo version=\"{version}\" ConfigurationName=\"{name}\" ConfigurationVersion=\"{version}\" DeviceName=\"{deviceName}\" />");
                 Add(zip, "CultureConfiguration/CultureConfiguration.xml",
                     $"<CultureConfiguration version=\"{version}\"><Languages><Language Name=\"English\" /></Languages></CultureConfiguration>");
+                programming ??= variableName == null
+                    ? "<Variables />"
+                    : $"<Variables><Variable Name=\"{variableName}\" NameIdentifier=\"{variableName}\" /></Variables>";
                 Add(zip, "ProgrammingConfiguration/ProgrammingConfiguration.xml",
-                    variableName == null
-                        ? $"<ProgrammingConfiguration version=\"{version}\"><Variables /></ProgrammingConfiguration>"
-                        : $"<ProgrammingConfiguration version=\"{version}\"><Variables><Variable Name=\"{variableName}\" NameIdentifier=\"{variableName}\" /></Variables></ProgrammingConfiguration>");
+                    $"<ProgrammingConfiguration version=\"{version}\">{programming}</ProgrammingConfiguration>");
                 Add(zip, "CANConfiguration/CANConfiguration.xml", $"<CANConfiguration version=\"{version}\" />");
                 Add(zip, "DeviceConfiguration/DeviceConfiguration.xml",
                     $"<DeviceConfiguration version=\"{version}\"><DevicePortInformation {Id()}><InputOutputDefinition {Id()} /></DevicePortInformation></DeviceConfiguration>");
                 Add(zip, "GaugeAppConfiguration/GaugeApp.xml",
-                    $"<GaugeAppConfiguration version=\"{version}\"><PageViewConfiguration {Id()} /><ScreenApplicationInfo {Id()}><DeviceBootImage /><DeviceBootImage1 /><DeviceBootImage2 /><DeviceBootImage3 /><DeviceBootImage4 /></ScreenApplicationInfo></GaugeAppConfiguration>");
+                    $"<GaugeAppConfiguration version=\"{version}\"><PageViewConfiguration {Id()} /><ScreenApplicationInfo {Id()}><DeviceBootImage /><DeviceBootImage1 /><DeviceBootImage2 /><DeviceBootImage3 /><DeviceBootImage4 />{screenInfo}</ScreenApplicationInfo></GaugeAppConfiguration>");
             }
 
             return stream.ToArray();

@@ -57,10 +57,10 @@ namespace IxtaTix.ObjectModel.Tests
             public void InvokeOnMainThread(Action callback, bool waitForComplete = true) => callback();
         }
 
-        static string WriteConfig(string name, string version = "8.12", string deviceName = "CXM110", string variable = "Speed")
+        static string WriteConfig(string name, string version = "8.12", string deviceName = "CXM110", string variable = "Speed", string programming = null, string screenInfo = null)
         {
             var path = Path.Combine(ConfigurationPath.ConfigDirectory, name + ".zaldarenConfig");
-            File.WriteAllBytes(path, ConfigFiles.Make(name, version, deviceName, variable));
+            File.WriteAllBytes(path, ConfigFiles.Make(name, version, deviceName, variable, programming, screenInfo));
             return path;
         }
 
@@ -110,6 +110,23 @@ namespace IxtaTix.ObjectModel.Tests
             new MediaAppMediaSourceUpgrade29().UpgradeData(document, new Dictionary<string, object>());
 
             Assert.Equal(new[] { "BluetoothInput1", "MediaPlayeriPod" }, document.Descendants("SourceType").Select(e => e.Value));
+        }
+
+        /// <summary>
+        /// Opening a 2.9 file (entities written as elements) moves a PLU variable or PLU event into
+        /// the group of the variable or event it writes.
+        /// </summary>
+        [Theory]
+        [InlineData("ConfigurationEventPLUVariable", "8d7e4c1a-0000-4000-8000-0000000000a1", "Engine")]
+        [InlineData("ConfigurationEventPLUEvent", "8d7e4c1a-0000-4000-8000-0000000000a2", "Alarms")]
+        public void OpeningA29FileMovesAConditionIntoTheGroupOfItsOutput(string condition, string output, string group)
+        {
+            var path = WriteConfig("Conditions", version: "2.9.10000", programming:
+                "<Variables><Variable><Guid>8d7e4c1a-0000-4000-8000-0000000000a1</Guid><Name>Speed</Name><GroupName>Engine</GroupName></Variable></Variables><Events>" +
+                "<ConfigurationEvent><Guid>8d7e4c1a-0000-4000-8000-0000000000a2</Guid><Name>Alarm</Name><GroupName>Alarms</GroupName></ConfigurationEvent>" +
+                $"<{condition}><Guid>{Guid.NewGuid()}</Guid><Name>Set</Name><GroupName>User Events</GroupName><PLUOutputObject>{output}</PLUOutputObject></{condition}></Events>");
+
+            Assert.Equal(group, Open(path).ProgrammingConfiguration.Events.Single(e => e.Name == "Set").GroupName);
         }
 
         [Fact]

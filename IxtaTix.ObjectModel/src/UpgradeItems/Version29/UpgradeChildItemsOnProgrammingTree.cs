@@ -7,7 +7,7 @@ using System.Xml.Linq;
 namespace IxtaTix.ObjectModel.UpgradeItems.Version29
 {
     /// <summary>
-    /// Visits the PLU event and PLU variable entries of the programming tree.
+    /// Moves the PLU event and PLU variable entries of the programming tree into the group of their output.
     /// </summary>
     public class UpgradeChildItemsOnProgrammingTree : UpgradeMethod
     {
@@ -30,10 +30,11 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
             {
                 // Each PLU event needs PLUOutputObject and GroupName children.
                 string pluOutput = pluEvent.Element("PLUOutputObject").Value;
-                // If no Guid element equals the output object, FirstOrDefault returns null and
-                // parent is null.
+                // The event moves into the group of the event it writes. If no Guid element equals
+                // the output object, parent is null and the event keeps its group.
                 var parent = document.Descendants("Guid").Where(x => x.Value == pluOutput).FirstOrDefault()?.Parent;
-                pluEvent.Element("GroupName").Value = pluEvent.Element("GroupName").Value;
+                if (parent != null)
+                    pluEvent.Element("GroupName").Value = parent.Element("GroupName").Value;
 
             }
 
@@ -41,8 +42,10 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
             {
                 // Each PLU variable needs PLUOutputObject and GroupName children.
                 string pluOutput = pluVariable.Element("PLUOutputObject").Value;
-                var parent = document.Descendants("Guid").Where(x => x.Value == pluOutput).FirstOrDefault();
-                pluVariable.Element("GroupName").Value = pluVariable.Element("GroupName").Value;
+                // The variable event moves into the group of the variable it writes, as above.
+                var parent = document.Descendants("Guid").Where(x => x.Value == pluOutput).FirstOrDefault()?.Parent;
+                if (parent != null)
+                    pluVariable.Element("GroupName").Value = parent.Element("GroupName").Value;
 
             }
         }
