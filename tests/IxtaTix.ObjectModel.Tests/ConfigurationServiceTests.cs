@@ -129,6 +129,20 @@ namespace IxtaTix.ObjectModel.Tests
             Assert.Equal(group, Open(path).ProgrammingConfiguration.Events.Single(e => e.Name == "Set").GroupName);
         }
 
+        /// <summary>
+        /// Opening a file from before 5.906 gives every boot logo the rotate delay, also a logo that
+        /// holds its delay as an element.
+        /// </summary>
+        [Fact]
+        public void OpeningA59FileGivesABootLogoWrittenAsElementsTheRotateDelay()
+        {
+            var path = WriteConfig("BootLogos", version: "5.900", screenInfo:
+                "<RotateBootLogoMS>500</RotateBootLogoMS><RotateBootLogoCollection><ScreenApplicationBootLogo><AnimationDelay>100</AnimationDelay></ScreenApplicationBootLogo></RotateBootLogoCollection>");
+
+            var logo = Assert.Single(Open(path).GaugeAppConfiguration.ScreenApplicationInfo.RotateBootLogoCollection);
+            Assert.Equal(500, logo.AnimationDelay);
+        }
+
         [Fact]
         public void AConfigurationWithoutVariablesOpensAndNumbersItsNewVariablesAlikeEachTime()
         {

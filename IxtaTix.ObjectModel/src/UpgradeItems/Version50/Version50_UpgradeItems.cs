@@ -363,12 +363,13 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
 				?? screenApplicationInfo.Element("RotateBootLogoMS")?.Value;
 
 			string rotateBootLogoMS = value;
-			// Copies the global rotate delay onto every boot logo. If RotateBootLogoMS is absent,
-			// the value is null and the assignment throws, as does a logo with no AnimationDelay
-			// attribute.
+			// Copies the global rotate delay onto every boot logo, as an attribute or an element,
+			// whichever the logo holds. If RotateBootLogoMS is absent, the logos keep their delays.
+			if (rotateBootLogoMS == null)
+				return;
 			foreach (var bl in screenApplicationInfo.Descendants("ScreenApplicationBootLogo"))
 			{
-				bl.Attribute("AnimationDelay")!.Value = rotateBootLogoMS;
+				SetAttributeOrElementValue(bl, "AnimationDelay", rotateBootLogoMS);
 			}
 		}
 	}
