@@ -23,6 +23,18 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             Assert.Equal(3, ExpressionManagement.EvaluateExpression(new Expression { UIExpression = "Int(3.7)" }));
         }
 
+        [Theory]
+        [InlineData("BitwiseAnd(BitwiseNot(0), 2147483648)", 2147483648)]
+        [InlineData("BitwiseOr(2147483648, 1)", 2147483649)]
+        [InlineData("BitwiseNot(BitwiseNot(5))", 5)]
+        [InlineData("BitwiseShiftRight(BitwiseNot(0), 28)", 15)]
+        public void BitwiseFunctionsKeepTheTopBitOfA32BitValue(string equation, double result)
+        {
+            Configs.Open("CXM110");
+
+            Assert.Equal(result, ExpressionManagement.EvaluateExpression(new Expression { UIExpression = equation }));
+        }
+
         [Fact]
         public void WhileCachingAValidationPassLeavesEvaluationWithInitialValuesAndNoStrayLocals()
         {

@@ -5,8 +5,8 @@ using IxtaTix.ObjectModel.Framework.Utility;
 namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
 {
     /// <summary>
-    /// Takes two numbers, truncates each to int and clamps negatives to zero, then returns their
-    /// bitwise AND as an unsigned value.
+    /// Takes two numbers, clamps negatives to zero and truncates each to a 32-bit unsigned value,
+    /// then returns their bitwise AND.
     /// </summary>
     internal class BitwiseAndExpressionFunction : ExpressionFunction
     {
@@ -20,11 +20,10 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
         {
             // Arguments come off the stack in source order, so the left operand is popped first.
             // Negative inputs are clamped to 0, so BitwiseAnd(-1, 5) gives 0, not 5.
-            var left = Math.Max((int)tokens.Pop().AsNumber(),0);        //bitsLeft
-            var right = Math.Max((int)tokens.Pop().AsNumber(),0);       //bitsRight
+            var left = (uint)Math.Max(tokens.Pop().AsNumber(),0);        //bitsLeft
+            var right = (uint)Math.Max(tokens.Pop().AsNumber(),0);       //bitsRight
 
-            // Both operands are non-negative ints here, so the cast to uint never changes the
-            // value.
+            // Both operands are 32-bit unsigned values here, so all 32 bits take part.
             return CreateToken((uint)(left & right));
         }
     }
@@ -39,8 +38,8 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
         internal override Token EvaluateFunction(Stack<Token> tokens)
         {
             // As in BitwiseAnd, the left operand is popped first and negatives are clamped to 0.
-            var left = Math.Max((int)tokens.Pop().AsNumber(), 0);       //bitsLeft
-            var right = Math.Max((int)tokens.Pop().AsNumber(), 0);          //bitsRight
+            var left = (uint)Math.Max(tokens.Pop().AsNumber(), 0);       //bitsLeft
+            var right = (uint)Math.Max(tokens.Pop().AsNumber(), 0);          //bitsRight
 
             return CreateToken((uint)(left | right));
         }
@@ -57,8 +56,8 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
         internal override Token EvaluateFunction(Stack<Token> tokens)
         {
             // As in BitwiseAnd, the left operand is popped first and negatives are clamped to 0.
-            var left = Math.Max((int)tokens.Pop().AsNumber(), 0);       //bitsLeft
-            var right = Math.Max((int)tokens.Pop().AsNumber(), 0);          //bitsRight
+            var left = (uint)Math.Max(tokens.Pop().AsNumber(), 0);       //bitsLeft
+            var right = (uint)Math.Max(tokens.Pop().AsNumber(), 0);          //bitsRight
 
             return CreateToken((uint)(left ^ right));
         }
@@ -74,9 +73,10 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
 
         internal override Token EvaluateFunction(Stack<Token> tokens)
         {
-            // Because the input is clamped to 0 or more, ~bits always has the top bit set. For
-            // example, BitwiseNot(0) gives 4294967295 and BitwiseNot(5) gives 4294967290.
-            var bits = Math.Max((int)tokens.Pop().AsNumber(), 0);          //bits 
+            // The input is clamped to 0 or more and taken as 32 unsigned bits. For example,
+            // BitwiseNot(0) gives 4294967295, BitwiseNot(5) gives 4294967290 and
+            // BitwiseNot(4294967290) gives 5.
+            var bits = (uint)Math.Max(tokens.Pop().AsNumber(), 0);          //bits 
             return CreateToken((uint)~bits);
         }
     }
@@ -93,12 +93,11 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
         {
             // The first value popped is the top of the stack, which is the first argument written.
             // So bits and shift hold the values named so in the signature.
-            var bits = Math.Max((int)tokens.Pop().AsNumber(), 0);
+            var bits = (uint)Math.Max(tokens.Pop().AsNumber(), 0);
             var shift = Math.Max((int)tokens.Pop().AsNumber(), 0);
 
             // C# masks an int shift count to its low 5 bits, so a shift of 32 acts like 0. The
-            // shift works on int and is cast to uint afterwards, so bits shifted into the sign
-            // position come out as large unsigned values.
+            // shift works on 32 unsigned bits, so bits shifted past the top bit are dropped.
             return CreateToken((uint)(bits << shift));
         }
     }
@@ -115,10 +114,10 @@ namespace IxtaTix.ObjectModel.Framework.ExpressionEngine
         {
             // Same pop order as BitwiseShiftLeft: bits is the first argument written and shift is
             // the second.
-            var bits = Math.Max((int)tokens.Pop().AsNumber(), 0);
+            var bits = (uint)Math.Max(tokens.Pop().AsNumber(), 0);
             var shift = Math.Max((int)tokens.Pop().AsNumber(), 0);
 
-            // bits is clamped to 0 or more, so this arithmetic shift never brings in sign bits.
+            // bits is unsigned, so this shift brings in zeros from the top.
             // The shift count is masked to 5 bits, as in the left shift.
             return CreateToken((uint)(bits >> shift));
         }
