@@ -51,6 +51,24 @@ namespace IxtaTix.ObjectModel.Apps.Tests
             Assert.Matches(@"class _PersistentVariableIDs\r\n\{  uint Rpm;", file);
         }
 
+        [Theory]
+        [InlineData("Startup", false)]
+        [InlineData("Mhrs", true)]
+        public void AnApplicationEventOrVariableWhoseItemWasDeletedIsWrittenUnmappedToTheDevicePackage(string application, bool variable)
+        {
+            var root = Configs.Open("LoaderVG");
+            IxtaTix.Tests.DefaultFontGroup.AddTo(root.CultureConfiguration);
+            var app = root.ProgrammingConfiguration.Applications.Single(a => a.ApplicationName == application);
+            if (variable)
+                app.Variables.Single().MappedVariableObject.Delete();
+            else
+                app.Events.Single().MappedEventObject.Delete();
+
+            var package = root.HardwareDefinition.CreateInstallPackage(IxtaTix.Core.NextGenPackage.IxtaTixPackageTypes.Configuration);
+
+            Assert.True(File.Exists(package));
+        }
+
         [Fact]
         public void StoryboardIsOfferedOnlyInAnAllInstallationWithoutTheFeature()
         {

@@ -184,13 +184,13 @@ namespace IxtaTix.ObjectModel.Programming
 
                 foreach (var eventItem in Events.OrderBy(x => x.Ordinal))
                 {
-                    // First throws if no configuration event matches MappedEvent, so an unmapped
-                    // application event aborts the whole save.
-                    ConfigurationEventBase eventBase = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Events.First(x => x.GuidAsString == eventItem.MappedEvent);
+                    // An application event mapped to no configuration event is written as ID 0,
+                    // which names no event, as an unset event pointer is written.
+                    ConfigurationEventBase eventBase = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Events.FirstOrDefault(x => x.GuidAsString == eventItem.MappedEvent);
                     // Each ID is truncated to a 16-bit short, two bytes per entry, so the packed
                     // array is twice the event count. IDs above 32767 wrap; the byte order follows
                     // the host (BitConverter).
-                    linearData.AddRange(BitConverter.GetBytes((short)eventBase.ObjectId));
+                    linearData.AddRange(BitConverter.GetBytes((short)(eventBase?.ObjectId ?? 0)));
                 }
                 EventsPacked = linearData.ToArray();
                 linearData.Clear();
@@ -212,10 +212,10 @@ namespace IxtaTix.ObjectModel.Programming
                 {
                     if(variableItem != null)
                     {
-                        // As with events, First throws when no programming variable has the mapped
-                        // GUID.
-                        Variable variable = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.First(x => x.GuidAsString == variableItem.MappedVariable);
-                        linearData.AddRange(BitConverter.GetBytes((short)variable.ObjectId));
+                        // As with events, an application variable mapped to no programming
+                        // variable is written as ID 0.
+                        Variable variable = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Variables.FirstOrDefault(x => x.GuidAsString == variableItem.MappedVariable);
+                        linearData.AddRange(BitConverter.GetBytes((short)(variable?.ObjectId ?? 0)));
                     }
                 }
                 VariablesPacked = linearData.ToArray();
