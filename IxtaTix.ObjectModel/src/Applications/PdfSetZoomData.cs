@@ -14,7 +14,7 @@ namespace IxtaTix.ObjectModel.Applications
         public static readonly EntityProperty ZoomModeProperty = new(100, "ZoomMode");
         /// <summary>
         /// The percentage is limited to 30 to 1000 in the editor. It only matters when ZoomMode is
-        /// ZoomPercent.
+        /// Percentage.
         /// </summary>
         public static readonly EntityProperty PercentageProperty = new(101, "Percentage") { MinValue = 30, MaxValue = 1000 };
 
