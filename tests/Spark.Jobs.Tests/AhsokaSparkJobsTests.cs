@@ -104,6 +104,24 @@ namespace Spark.Jobs.Tests
             Assert.NotEqual(0, Run("DownloadFromSpark", connection, Path.Combine(Root, "none"), "Dash", "9.9.9").Code);
         }
 
+        /// <summary>A device file with a blank line (here a trailing one): the line is passed over, the listed device reaches Spark, which refuses its licence.</summary>
+        [Fact]
+        public void PreProvisioning_PassesABlankLineOfTheDeviceFile()
+        {
+            using var spark = new SparkStandIn(User + ":secret");
+            var team = Team(spark);
+            var folder = Path.Combine(Root, "pre");
+            var connection = ConnectionFile(spark, folder);
+            var request = Write(folder, "provisioning.json", $$"""
+                { "packageName": "Dash", "applicationId": "{{team.TeamID}}", "licenses": [ { "licenseId": "vision-1", "licenseName": "Vision" } ] }
+                """);
+            var devices = Write(folder, "devices.csv", $"Ubuntu64,PN-1,SN-1,{Guid.NewGuid()}\n\n");
+
+            var pre = Run("PreProvisonDisplays", devices, connection, request);
+
+            Assert.True(pre.Code != 0 && pre.Output.Contains("no licence can be issued"), pre.Output);
+        }
+
         [Fact]
         public void SparkService_IsProvisionedWithoutLicence_ListsAndDownloadsReleases_AndPreProvisioningIsRefused()
         {

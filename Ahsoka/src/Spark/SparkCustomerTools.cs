@@ -352,7 +352,10 @@ public static class SparkCustomerTools
                     // part number, serial number, device ID.
                     string[] entries = line.Split(",", StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
                     if (entries.Length < 4)
+                    {
                         progress.Report($"Error Importing Line {lineNum}");
+                        continue;
+                    }
                     
                     // Enum.Parse throws on an unknown family name, which the catch reports as this
                     // line; rows read before it stay in deviceList.
