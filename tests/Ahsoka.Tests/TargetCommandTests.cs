@@ -70,6 +70,41 @@ public class TargetCommandTests
     }
 
     /// <summary>
+    /// An upload whose chunk the target cannot write (its storage full: the temp file stands on /dev/full) still ends at its
+    /// timeout, so the same file can be uploaded again.
+    /// </summary>
+    [Fact]
+    public void UploadWhoseChunkCannotBeWrittenEndsAtItsTimeout()
+    {
+        var port = Target.FreePort();
+        var target = new SystemService(new ServiceConfiguration { ServiceName = "SystemService", TcpListenAddress = "127.0.0.1", DataChannel = port });
+        var file = Path.Combine(Directory.CreateDirectory(SystemInfo.HardwareInfo.TargetPathInfo.GetInstallerPath(System.Hardware.InstallerPaths.WatchFolder, true)).FullName, "full.opv");
+        File.CreateSymbolicLink(file + ".temp", "/dev/full");
+        target.Start();
+        try
+        {
+            var client = new SystemServiceClient(Target.Client("SystemService", port));
+            LoadApplicationReply Load() => client.SendMessageWithResponse<LoadApplicationReply>(SystemMessageTypes.Ids.LoadApplication,
+                new LoadApplication { FileName = "full.opv", FileSize = 8192, TimeoutInMs = 1000 }, 10000);
+            var upload = Load();
+            Assert.Equal(MessageReplyStatus.Success, upload.ReplyStatus);
+            Assert.Equal(MessageReplyStatus.Error, client.SendMessageWithResponse<LoadApplicationDataReply>(SystemMessageTypes.Ids.LoadApplicationData,
+                new LoadApplicationData { UploadId = upload.UploadId, MessageData = new byte[8192] }, 10000).ReplyStatus);
+            Thread.Sleep(2000);
+
+            upload = Load();
+            Assert.True(upload.ReplyStatus == MessageReplyStatus.Success, upload.ReplyReason);
+            client.SendMessageWithResponse<LoadApplicationDataReply>(SystemMessageTypes.Ids.LoadApplicationCancelled, new LoadApplicationCancelled { UploadId = upload.UploadId }, 10000);
+        }
+        finally
+        {
+            AhsokaRuntime.Default.StopEndPoints(target);
+            File.Delete(file + ".temp");
+            File.Delete(file);
+        }
+    }
+
+    /// <summary>
     /// The target's installer (this command line started under the installer's name, serving SystemService on 5001)
     /// answers once the application is stopped over SSH; the target lacks systemd, which the command does not check.
     /// </summary>

@@ -101,6 +101,7 @@ namespace Ahsoka.Utility
       }
       catch
       {
+        timer.Start();
         response.ReplyStatus = MessageReplyStatus.Error;
         return response;
       }
