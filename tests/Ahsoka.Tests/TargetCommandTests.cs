@@ -104,6 +104,21 @@ public class TargetCommandTests
         }
     }
 
+    /// <summary>The application key copied to a target folder its SSH user cannot write: the copy error reaches the caller.</summary>
+    [Fact]
+    public void ApplicationKeyThatCannotBeCopiedIsNotReportedInstalled()
+    {
+        var folder = Target.Folder("appkey");
+        var factory = Directory.CreateDirectory(Path.Combine(folder, "factory")).FullName;
+        File.SetUnixFileMode(factory, UnixFileMode.UserRead | UnixFileMode.UserExecute | UnixFileMode.GroupRead | UnixFileMode.GroupExecute
+            | UnixFileMode.OtherRead | UnixFileMode.OtherExecute);
+        var key = Target.Write(folder, "key.pem", "application key");
+        var info = Utility.JsonUtility.Deserialize<System.Hardware.TargetConnectionInfo>(File.ReadAllText(Target.ConnectionFile(folder)));
+
+        Assert.ThrowsAny<Exception>(() => SshUtility.AddApplicationKey(info, key, Path.Combine(factory, "key.enc"), Guid.NewGuid()));
+        Assert.False(File.Exists(Path.Combine(factory, "key.enc")));
+    }
+
     /// <summary>
     /// The target's installer (this command line started under the installer's name, serving SystemService on 5001)
     /// answers once the application is stopped over SSH; the target lacks systemd, which the command does not check.

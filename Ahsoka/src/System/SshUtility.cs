@@ -273,7 +273,8 @@ internal class SshUtility
         }
         catch (ScpException)
         {
-            // Ignore upload failures.
+            // Nothing was written: the copy error goes to the caller.
+            throw;
         }
 
         return $"Installer Signing Key installed at  {factoryPath}";
