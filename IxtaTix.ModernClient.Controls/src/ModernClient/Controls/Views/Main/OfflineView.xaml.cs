@@ -42,7 +42,7 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
 
 
             // Lets a host supply its own close behaviour. When none is set, the window closes
-            // itself after a download is started.
+            // itself after a download completes.
             if (CloseAction == null)
             {
                 CloseAction = this.Close;
@@ -185,6 +185,7 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
                             {
                                 MessageBox.Show("All resources downloaded successfully", "Success", MessageBoxButton.OK,
                                     MessageBoxImage.Information);
+                                CloseAction();
                             }
                             catch
                             {
@@ -196,11 +197,8 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
                     }
                 };
 
+                // The window stays open until the work completes; the completion handler closes it.
                 BackgroundProcessManager.RunInBackground(null, false);
-                // Closes the window right after the work is queued. The completion handler can
-                // therefore run against a closed window, and setting DialogResult throws unless
-                // the window was shown with ShowDialog.
-                CloseAction();
             }
         }
 
@@ -232,6 +230,7 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
                             {
                                 MessageBox.Show("All resources downloaded successfully", "Success", MessageBoxButton.OK,
                                     MessageBoxImage.Information);
+                                CloseAction();
                             }
                             catch
                             {
@@ -244,8 +243,6 @@ namespace IxtaTix.ModernClient.Controls.Views.Main
                 };
 
                 BackgroundProcessManager.RunInBackground(null, false);
-
-                CloseAction();
             }
         }
 
