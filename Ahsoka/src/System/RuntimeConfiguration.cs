@@ -74,8 +74,8 @@ namespace Ahsoka.System
         private IExtension extensionData;
 
         /// <summary>
-        /// A service whose behaviors were never set or parsed to None is promoted to AutoStart, so
-        /// None can never survive parsing.
+        /// A service whose behaviors were never set or parsed to NoBehavior is promoted to AutoStart, so
+        /// NoBehavior can never survive parsing.
         /// </summary>
         internal override void ParseComplete()
         {
