@@ -62,6 +62,7 @@ short RP1210_SendMessage(short client, const uint8_t *m, short size, short notif
 short RP1210_ReadMessage(short client, uint8_t *buffer, short size, short block)
 {
     if (!connected || client != 0) return -ERR_INVALID_CLIENT_ID;
+    if (!ccp_adapter_present()) return -ERR_HARDWARE_NOT_RESPONDING;
     if (count == 0 || size < FRAME) return 0;
     memcpy(buffer, queue[head], FRAME);
     head = (head + 1) % QUEUE;

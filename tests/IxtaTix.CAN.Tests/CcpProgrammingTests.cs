@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using IxtaTix.Core.NextGenPackage;
 using IxtaTix.ObjectModel;
 using IxtaTix.ObjectModel.Framework;
@@ -128,6 +130,21 @@ namespace IxtaTix.CAN.Tests
             CcpController.Answering = false;
 
             var error = Assert.Throws<TimeoutException>(() => connection.SendMessage(new GetHardwareInfoMessage()));
+
+            Assert.Equal("CAN target device failed to reply", error.Message);
+        }
+
+        [Fact]
+        public void AnAdapterUnpluggedDuringASendFailsThatSend()
+        {
+            var connection = Use(2);
+            CcpController.Answering = false;
+            var send = Task.Run(() => connection.SendMessage(new GetHardwareInfoMessage()));
+            // unplugged while the send waits for the controller's reply (3 s)
+            Thread.Sleep(1500);
+            CcpController.AdapterConnected = false;
+
+            var error = Assert.Throws<TimeoutException>(() => send.GetAwaiter().GetResult());
 
             Assert.Equal("CAN target device failed to reply", error.Message);
         }

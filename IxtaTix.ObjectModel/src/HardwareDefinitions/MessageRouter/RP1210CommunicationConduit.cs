@@ -671,7 +671,9 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
                         catch (IxtaTixException)
                         {
                             if (disconnecting) continue;
-                            throw;
+                            // A failed read (the adapter unplugged) ends the thread; the send
+                            // waiting in Receive then times out.
+                            break;
                         }
                     }
 
