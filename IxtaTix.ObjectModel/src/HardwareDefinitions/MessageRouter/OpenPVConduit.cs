@@ -283,11 +283,11 @@ namespace IxtaTix.ObjectModel.HardwareDefinitions.MessageRouter
 				try
 				{
 					this.latestHardwareInfo = opvClient.GetHardwareInformation(1000);
-					Task.Delay(2000).Wait();
 				}
 				catch(Exception)
 				{
 				}
+				Task.Delay(2000).Wait();
 			}
 		}
 
