@@ -2,10 +2,11 @@
 // protocol, on 127.0.0.1:
 //  - FTP (FubarDev.FtpServer over the folder DisplayState.FileSystemRoot, which holds the unit's
 //    /tmp and /fs/etfs): stores uploads and serves them, for the user root;
-//  - a telnet shell: asks login and password, echoes each command and answers it, ending with the
-//    "# " prompt; "mount" lists /fs/etfs; "reboot" counts a boot (DisplayState.RebootCount), drops
-//    the shell sessions and refuses new ones for a moment (RebootTime), like a restart; the
-//    protocol stays up, so a client finds the display again at the same address.
+//  - a telnet shell: asks login and password, echoes each command and answers it from
+//    DisplayState.ShellAnswers ("mount" lists /fs/etfs), ending with the "# " prompt; "reboot"
+//    counts a boot (DisplayState.RebootCount), drops the shell sessions and refuses new ones for a
+//    moment (RebootTime), like a restart; the protocol stays up, so a client finds the display
+//    again at the same address; "exit" ends the session a moment later.
 // No command is run: the shell only answers.
 using System;
 using System.Collections.Generic;
@@ -133,9 +134,12 @@ namespace IxtaTix.StandInDisplay
                             Reboot();
                             return;
                         }
-                        var answer = line == "mount" ? "/dev/etfs0 on /fs/etfs type etfs\r\n/dev/shmem on / type shmem\r\n" : "";
+                        State.ShellAnswers.TryGetValue(line, out var answer);
                         Send(stream, line + "\r\n" + answer + "# ");
                     }
+                    // "exit" ends the session a moment later, as a unit across a network does
+                    if (line == "exit")
+                        Thread.Sleep(100);
                 }
             }
             catch (IOException) { }

@@ -57,6 +57,12 @@ namespace IxtaTix.StandInDisplay
         /// <summary>The unit's file systems (/tmp, /fs/etfs) as a folder: FTP uploads are stored here (a new temporary folder when not set).</summary>
         public string FileSystemRoot { get; set; }
 
+        /// <summary>The telnet shell's answer to each command, between its echo and the next prompt; other commands get none.</summary>
+        public ConcurrentDictionary<string, string> ShellAnswers { get; } = new ConcurrentDictionary<string, string>
+        {
+            ["mount"] = "/dev/etfs0 on /fs/etfs type etfs\r\n/dev/shmem on / type shmem\r\n",
+        };
+
         /// <summary>Password of the unit's root account (FTP and telnet).</summary>
         public string RootPassword { get; set; } = "DEVICE_PASSWORD";
 

@@ -36,6 +36,12 @@ namespace IxtaTix.API.Tests
                 display.RebootTime = TimeSpan.FromSeconds(5);
                 Assert.Equal("Failed to reboot", Assert.Throws<IxtaTixAPIException>(() => api.Reboot(2)).Message);
                 Assert.Equal(2, state.RebootCount);
+
+                // nor is a display that is back but has not mounted /fs/etfs
+                display.RebootTime = TimeSpan.FromSeconds(1);
+                state.ShellAnswers["mount"] = "/dev/shmem on / type shmem\r\n";
+                Assert.Equal("Failed to reboot", Assert.Throws<IxtaTixAPIException>(() => api.Reboot(3)).Message);
+                Assert.Equal(3, state.RebootCount);
             }
             finally { api.ShutDownService(); }
         }

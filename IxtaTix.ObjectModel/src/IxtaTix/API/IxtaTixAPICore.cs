@@ -399,7 +399,6 @@ namespace IxtaTix.API
                         if (currentRebootCount == -1)
                         {
                             //get current boot count value by checking if the WES completely loaded - this takes a long time
-                            newRebootCount = 0;
                             // A short 1 s login makes the loop retry quickly while the unit is
                             // still down. The TimeoutException it throws is caught below.
                             using var tc = LoginToTelnet(1000);
