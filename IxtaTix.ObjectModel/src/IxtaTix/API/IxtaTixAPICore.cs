@@ -1077,13 +1077,19 @@ namespace IxtaTix.API
                     }
 
                     //Wait for the reboot - boot count will be 0
-                    WaitForReboot(bootCount + 1, 90);
+                    if (!WaitForReboot(bootCount + 1, 90))
+                    {
+                        throw new IxtaTixAPIException("Failed to discover Display after reboot");
+                    }
                 }
                 else
                 {
                     // With no package to install, -1 selects the telnet mount check to detect that
                     // the unit came back.
-                    WaitForReboot(-1, 60); //This will work if the bootup count is exactly 0 and actually did reboot
+                    if (!WaitForReboot(-1, 60)) //This will work if the bootup count is exactly 0 and actually did reboot
+                    {
+                        throw new IxtaTixAPIException("Failed to discover Display after reboot");
+                    }
                 }
 
                 return "Success";
@@ -3156,8 +3162,6 @@ namespace IxtaTix.API
 
         /// <summary>
         /// Runs "ls" on /proc/boot/QuickScreen and returns true only when it is reported missing.
-        /// With the echo-free response used in ExecutePrepScript, the caller's condition always
-        /// sees false here.
         /// </summary>
         private bool IsProductionNor(TelnetConnection connection)
         {
@@ -3473,17 +3477,14 @@ namespace IxtaTix.API
                         tc.WriteLine("ls /proc/boot/QuickScreen");
                     }
 
-                    // response stays empty because neither wait result is stored. The
-                    // SyncFileSystem and IsProductionNor checks below therefore test an empty
-                    // string.
                     var response = string.Empty;
                     if (telnetScript == TelnetScripts.UpgradeNOR)
                     {
-                        WaitForNorCompletion(tc, 2, 360000, 20, progressInfo);
+                        response = WaitForNorCompletion(tc, 2, 360000, 20, progressInfo);
                     }
                     else
                     {
-                        WaitForTelnetPrompt(tc);
+                        response = WaitForTelnetPrompt(tc);
                     }
 
                     if (telnetScript == TelnetScripts.SyncFileSystem)
