@@ -11,6 +11,7 @@ using IxtaTix.ObjectModel.Framework.Utility;
 using IxtaTix.ObjectModel.HardwareDefinitions;
 using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.Programming.ActivityProgramming;
+using IxtaTix.ObjectModel.UpgradeItems.Version27;
 using IxtaTix.ObjectModel.UpgradeItems.Version29;
 
 // ConfigurationService holds one current configuration for the whole process.
@@ -110,6 +111,22 @@ namespace IxtaTix.ObjectModel.Tests
             new MediaAppMediaSourceUpgrade29().UpgradeData(document, new Dictionary<string, object>());
 
             Assert.Equal(new[] { "BluetoothInput1", "MediaPlayeriPod" }, document.Descendants("SourceType").Select(e => e.Value));
+        }
+
+        /// <summary>
+        /// The 2.7 list-binding step, as the upgrade engine runs it on the screens of the
+        /// configuration being opened: a binding that names a list the configuration no longer has
+        /// keeps its column number.
+        /// </summary>
+        [Fact]
+        public void TheListBindingUpgradeKeepsABindingToAMissingList()
+        {
+            Open(WriteConfig("ListBound"));
+            var document = XDocument.Parse("<GaugeAppConfiguration version=\"2.7.10000\"><ListBinding><ListName>CustomList000</ListName><ListColumn>2</ListColumn></ListBinding></GaugeAppConfiguration>");
+
+            new ListUpgrade271().UpgradeData(document, new Dictionary<string, object>());
+
+            Assert.Equal("2", document.Descendants("ListColumn").Single().Value);
         }
 
         /// <summary>

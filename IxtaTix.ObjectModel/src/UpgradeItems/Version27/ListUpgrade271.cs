@@ -19,9 +19,11 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version27
 
                 if (listNameNode != null)
                 {
-                    // The list is matched by its ListManagerType name. If no list matches,
-                    // definition is null and the loop below throws.
+                    // The list is matched by its ListManagerType name. If no list matches, the
+                    // binding keeps its old number.
                     var definition = ConfigurationService.CurrentConfiguration.ProgrammingConfiguration.Lists.FirstOrDefault(x => x.ListManagerType.ToString() == listNameNode.Value);
+                    if (definition == null)
+                        continue;
                     var columnOffsetNode = x.Element("ListColumn");
                     int offset = 0;
 
