@@ -114,6 +114,26 @@ namespace IxtaTix.ObjectModel.Tests
         }
 
         /// <summary>
+        /// The 2.9 media-source step records the media app's Bluetooth device: the plain one when
+        /// a radio plugin carries a Bluetooth source (4), none without one.
+        /// </summary>
+        [Theory]
+        [InlineData("FuriousRadio", 4, "Simple")]
+        [InlineData("FireballRadioV1", 4, "Simple")]
+        [InlineData("FuriousRadio", 2, "None")]
+        public void TheMediaSourceUpgradeRecordsTheBluetoothDeviceOfABluetoothSource(string plugin, int source, string device)
+        {
+            var document = XDocument.Parse(
+                "<ProgrammingConfiguration version=\"2.8.10000\"><Applications><ApplicationInformation><ApplicationName>MediaApp</ApplicationName><MediaSources>" +
+                $"<MediaSource><Guid>8d7e4c1a-0000-4000-8000-000000000004</Guid><PluginType>{plugin}</PluginType><PluginSource>{source}</PluginSource></MediaSource>" +
+                "</MediaSources><ApplicationDataEntity type=\"MediaAppData\" /></ApplicationInformation></Applications></ProgrammingConfiguration>");
+
+            new MediaAppMediaSourceUpgrade29().UpgradeData(document, new Dictionary<string, object>());
+
+            Assert.Equal(device, document.Descendants("BluetoothAudioDevice").Single().Value);
+        }
+
+        /// <summary>
         /// The 2.7 list-binding step, as the upgrade engine runs it on the screens of the
         /// configuration being opened: a binding that names a list the configuration no longer has
         /// keeps its column number.

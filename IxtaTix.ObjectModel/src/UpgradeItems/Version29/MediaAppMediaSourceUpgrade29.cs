@@ -282,7 +282,12 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version29
                     tunerAudioDevice = TunerAudioDevice.InternalTuner;
                 }
 
-
+                // A radio plugin's Bluetooth source is the single Bluetooth input of the plain
+                // (Simple) device.
+                if (sourceType == MediaSourceType.BluetoothInput1)
+                {
+                    bluetoothAudioDevice = BluetoothAudioDevice.Simple;
+                }
 
                 if (hasMedia)
                 {
