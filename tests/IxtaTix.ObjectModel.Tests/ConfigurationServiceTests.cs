@@ -13,6 +13,7 @@ using IxtaTix.ObjectModel.Programming;
 using IxtaTix.ObjectModel.Programming.ActivityProgramming;
 using IxtaTix.ObjectModel.UpgradeItems.Version27;
 using IxtaTix.ObjectModel.UpgradeItems.Version29;
+using IxtaTix.ObjectModel.UpgradeItems.Version50;
 
 // ConfigurationService holds one current configuration for the whole process.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -178,6 +179,26 @@ namespace IxtaTix.ObjectModel.Tests
 
             var logo = Assert.Single(Open(path).GaugeAppConfiguration.ScreenApplicationInfo.RotateBootLogoCollection);
             Assert.Equal(500, logo.AnimationDelay);
+        }
+
+        /// <summary>
+        /// The 5.980 step, as the upgrade engine runs it on a file's device section: with ten
+        /// digital inputs their numbers are padded to two digits, and an input the user gave a
+        /// custom name, short or long, keeps it.
+        /// </summary>
+        [Theory]
+        [InlineData("Horn")]
+        [InlineData("Brake pressure 3")]
+        public void TheDigitalInputNameUpgradePadsTheNumbersAndKeepsACustomName(string customName)
+        {
+            var names = Enumerable.Range(1, 9).Select(n => $"Digital Input {n}").Append(customName);
+            var document = XDocument.Parse("<DeviceConfiguration version=\"5.970\"><DevicePortInformation><InputOutputDefinition><InputOutputChannels>" +
+                string.Concat(names.Select(name => $"<StandardInput PortName=\"{name}\" PortType=\"DigitalIn\" />")) +
+                "</InputOutputChannels></InputOutputDefinition></DevicePortInformation></DeviceConfiguration>");
+
+            new DeviceUpgradeDigitalInputPortNames().UpgradeData(document, new Dictionary<string, object>());
+
+            Assert.Equal(Enumerable.Range(1, 9).Select(n => $"Digital Input {n:00}").Append(customName), document.Descendants("StandardInput").Select(e => e.Attribute("PortName").Value));
         }
 
         [Fact]

@@ -237,9 +237,10 @@ namespace IxtaTix.ObjectModel.UpgradeItems.Version50
 				foreach (XElement port in digitalPorts)
 				{
 					int n;
-					// Assumes every name starts with "Digital Input "; a shorter name makes
-					// Substring throw. A suffix that is not a number leaves the port unchanged.
-					if (int.TryParse(GetAttributeOrElementValue(port, "PortName").Substring("Digital Input ".Length), out n))
+					// A name that does not start with "Digital Input ", such as a custom one, or
+					// whose suffix is not a number leaves the port unchanged.
+					string name = GetAttributeOrElementValue(port, "PortName");
+					if (name.StartsWith("Digital Input ") && int.TryParse(name.Substring("Digital Input ".Length), out n))
 					{
 						SetAttributeOrElementValue(port, "PortName", $"Digital Input {n:00}");
 						// Port ids are zero-based, so "Digital Input 10" gets PortId 9.
