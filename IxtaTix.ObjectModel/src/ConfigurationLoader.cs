@@ -137,13 +137,13 @@ namespace IxtaTix.ObjectModel
             }
           }
         }
-        // Templates and read-only items are marked BASELINE and linked to their hardware
-        // definition by name; all other configurations are EDITABLE.
+        // Templates and read-only items are marked BASELINE and linked to the hardware baseline
+        // kept under their path; all other configurations are EDITABLE.
         if (configItem.IsTemplateConfig || configItem.IsReadOnly)
         {
           foreach (var item in HardwareDefinitionBase.ConfigFiles)
           {
-            if (item.Key == configItem.Name)
+            if (item.Key == configItem.Path)
             {
               root.LoadedFromBaseline = item.Value;
             }

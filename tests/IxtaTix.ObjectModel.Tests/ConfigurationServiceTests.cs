@@ -240,6 +240,22 @@ namespace IxtaTix.ObjectModel.Tests
             Assert.Contains(path, ConfigurationService.ConfigurationRecentList.Select(item => item.Path));
         }
 
+        /// <summary>
+        /// Opening a template gives its variables the initial values its baseline holds for them.
+        /// </summary>
+        [Fact]
+        public void OpeningATemplateGivesItsVariablesTheBaselinesDefaults()
+        {
+            var baseline = new HardwareBaseline { DefinitionName = "Defaults.zaldarenConfig", FileData = ConfigFiles.Make("Defaults", "8.12") };
+            baseline.VariableDefaults["Speed"] = 12.5f;
+            HardwareDefinitionBase.ConfigFiles[baseline.DefinitionName] = baseline;
+
+            var root = ConfigurationService.OpenConfiguration(ConfigurationService.ConfigurationTemplateList.Single(item => item.Name == "Defaults"));
+
+            Assert.True(root.LoadCompleted, root.UpgradeErrorMessage);
+            Assert.Equal(12.5, root.ProgrammingConfiguration.Variables.Single(v => v.Name == "Speed").InitialValue);
+        }
+
         [Fact]
         public void AnItemCachedForOneConfigurationIsNotValidOnceAnotherIsOpened()
         {
